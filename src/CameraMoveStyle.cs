@@ -1,0 +1,15 @@
+public enum CameraMoveStyle
+{
+	MoveTo,
+	MoveBy,
+	PivotTo,	
+	FocusOn,	
+	BezierPath,
+	Reset,
+	SetFov,
+	SetRotation,
+	/// <summary>
+	/// Max is a count, not a real move style.
+	/// </summary>
+	Max
+}
