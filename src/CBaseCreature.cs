@@ -961,7 +961,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
 
     public void ClearHideMoveBuf()
     {
-        if (IsStateAttr((int)ETipState.UNITE_HIDE))
+        if (IsStateAttr((int)EStateAttr.ES_HIDE))
         {
 
         }

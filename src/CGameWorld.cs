@@ -1206,7 +1206,7 @@ public class CGameWorld : MonoBehaviour {
 	
 	public static int GetStrengthMaxlvl()
 	{
-		return Mathf.Min(FightRole().GetAttr((int)CrAttr.CrAt_Level), 100);
+		return Mathf.Min(FightRole().GetAttr((int)IPD.LEVEL), 100);
 	}
 	
 	public static void SetFightRole(IcRole role, bool bDisableOld = true)

@@ -16,7 +16,7 @@ class CNetReceiver
     /// the login prefs, mark the login connection as logged in, and then read a role id to choose
     /// between entering with the first role or going to role creation.
     /// </summary>
-    public static bool net_r2c_login_chat(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_login_chat(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         sbyte cmd = pPacket.ReadSByte();
@@ -145,7 +145,7 @@ class CNetReceiver
     /// Handles role-management replies from the login server. Deleting and creating roles each read
     /// their own data through the game handler.
     /// </summary>
-    public static bool net_l2c_login_server(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_login_server(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         sbyte cmd = pPacket.ReadSByte();
@@ -205,7 +205,7 @@ class CNetReceiver
     /// Handles scene-server login results: the first entry, a reconnect reset, a value reset and
     /// being kicked.
     /// </summary>
-    public static bool net_r2c_login_ret(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_login_ret(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         sbyte cmd = pPacket.ReadSByte();
@@ -350,7 +350,7 @@ class CNetReceiver
     /// <summary>
     /// Chat packets on this channel are accepted and ignored.
     /// </summary>
-    public static bool net_r2c_chat(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_chat(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -363,7 +363,7 @@ class CNetReceiver
     /// Handles attribute updates for the main role and its servants. The packet layout depends on
     /// the sub-command.
     /// </summary>
-    public static bool net_r2c_update_attr(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_update_attr(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -524,7 +524,7 @@ class CNetReceiver
     /// have their own managers and their own packet layouts, so no sub-command byte is read for
     /// them.
     /// </summary>
-    public static bool net_r2c_update_item(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_update_item(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -778,7 +778,7 @@ class CNetReceiver
     /// <summary>
     /// Handles task list and state updates.
     /// </summary>
-    public static bool net_r2c_update_task(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_update_task(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -851,7 +851,7 @@ class CNetReceiver
     /// Handles general game events. Raw numeric cases are sub-commands that have no named constant
     /// here.
     /// </summary>
-    public static bool net_r2c_even(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_even(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1423,7 +1423,7 @@ class CNetReceiver
     /// <summary>
     /// Handles VIP currency, VIP level and purchase confirmation.
     /// </summary>
-    public static bool net_r2c_vip(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_vip(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1527,7 +1527,7 @@ class CNetReceiver
     /// Handles task results. Every sub-command here carries a task id short right after the command
     /// byte.
     /// </summary>
-    public static bool net_r2c_task(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_task(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1623,7 +1623,7 @@ class CNetReceiver
     /// <summary>
     /// Adds one item to a container. Debris and gem containers have their own managers and layouts.
     /// </summary>
-    public static bool net_r2c_add_item(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_add_item(short cmdID, CG_CmdPacket pPacket)
     {
         //添加物品
         if (pPacket == null) return false;
@@ -1676,7 +1676,7 @@ class CNetReceiver
     /// <summary>
     /// Removes one item by object id. It returns false when the container or the item is not found.
     /// </summary>
-    public static bool net_r2c_remove_item(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_remove_item(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1723,7 +1723,7 @@ class CNetReceiver
     /// Handles life-skill results: VIP rewards, HP changes, month card, crystal refresh and gem
     /// slots.
     /// </summary>
-    public static bool net_r2c_lifeskill(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_lifeskill(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1945,7 +1945,7 @@ class CNetReceiver
     #endregion
 
     #region CMD_SKILL
-    public static bool net_r2c_update_skill(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_update_skill(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -1958,7 +1958,7 @@ class CNetReceiver
     /// <summary>
     /// Handles use-item replies. Only smelting is handled.
     /// </summary>
-    public static bool net_r2c_use_item(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_use_item(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2005,7 +2005,7 @@ class CNetReceiver
     /// Applies a position snapshot. It starts with the main role, then a short count of other
     /// roles, each as an id followed by its data.
     /// </summary>
-    public static bool net_r2c_snapshot(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_snapshot(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         int ID = pPacket.ReadInt();
@@ -2035,7 +2035,7 @@ class CNetReceiver
     /// <summary>
     /// Teleports a fight role to server coordinates. The second coordinate is stored as the Z axis.
     /// </summary>
-    public static bool net_r2c_teleport(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_teleport(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         int ID = pPacket.ReadInt();
@@ -2080,7 +2080,7 @@ class CNetReceiver
     /// <summary>
     /// Handles leaving the game. Being kicked closes the map connection.
     /// </summary>
-    public static bool net_r2c_leave_game(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_leave_game(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
         short packetType = pPacket.ReadSByte();
@@ -2103,7 +2103,7 @@ class CNetReceiver
     /// <summary>
     /// Handles servant and equipment commands.
     /// </summary>
-    public static bool net_r2c_pet_command(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_pet_command(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2170,7 +2170,7 @@ class CNetReceiver
                         if (pHero != null)
                         {
                             int iSlotType = pPacket.ReadSByte();
-                            CIsObject pItem = pHero.GetEquipBox().GetPetItem((EEquipPart)iSlotType);
+                            CIsObject pItem = pHero.GetEquipBox().GetPetItem((EEquipPart)iSlotType, false);
                             if (pItem != null)
                             {
                                 if (pHero.IsCanShowItem(pItem.QueryItem()))
@@ -2347,7 +2347,7 @@ class CNetReceiver
                 {
                     int nId = pPacket.ReadInt();
                     int nResult = pPacket.ReadSByte();
-                    if (CGameWorld.MainRole().GiveServantJiang(nId, nResult,false))
+                    if (CGameWorld.MainRole().GiveServantJiang(nId, (sbyte)nResult,false))
                     {
                         IcGetPreParManager tempManager = IcCommonUIManager.Instance.GetPreParManager();
                         if (null != tempManager)
@@ -2480,7 +2480,7 @@ class CNetReceiver
     /// <summary>
     /// Handles scene changes. The spawn position must be set before the map change starts.
     /// </summary>
-    public static bool net_r2c_change_scene(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_change_scene(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2518,7 +2518,7 @@ class CNetReceiver
     /// <summary>
     /// Handles dungeon entry, drops, results and cards.
     /// </summary>
-    public static bool net_r2c_dungeon(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_dungeon(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2680,7 +2680,7 @@ class CNetReceiver
     /// Friend packets are handed entirely to the social data manager. Its result becomes this
     /// handler's result.
     /// </summary>
-    public static bool net_l2c_friend_command(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_friend_command(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2692,7 +2692,7 @@ class CNetReceiver
     /// <summary>
     /// Handles shop results.
     /// </summary>
-    public static bool net_r2c_shop_item(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_shop_item(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2784,7 +2784,7 @@ class CNetReceiver
     /// <summary>
     /// Handles achievement and activity-point updates.
     /// </summary>
-    public static bool net_r2c_chengjiu(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_chengjiu(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2973,7 +2973,7 @@ class CNetReceiver
     /// <summary>
     /// Chat from the login server. It is dropped with false when achievement data is not ready yet.
     /// </summary>
-    public static bool net_l2c_chat(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_chat(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -2991,7 +2991,7 @@ class CNetReceiver
     #endregion
 
     #region CMD_FIGHT
-    public static bool net_r2c_use_skill(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_use_skill(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3000,7 +3000,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_effect_list(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_effect_list(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3009,7 +3009,7 @@ class CNetReceiver
         return true;
     }    
 
-    public static bool net_r2c_show_other_type(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_show_other_type(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3018,7 +3018,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_relive(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_relive(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3027,7 +3027,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_update_state_attr(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_update_state_attr(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3036,7 +3036,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_skill_hp(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_skill_hp(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3045,7 +3045,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_skill_att(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_skill_att(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3054,7 +3054,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_dixiao_hp(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_dixiao_hp(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3063,7 +3063,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_teshu_hp(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_teshu_hp(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3072,7 +3072,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_fanshan_hp(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_fanshan_hp(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3081,7 +3081,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_fight_hp(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_fight_hp(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3090,7 +3090,7 @@ class CNetReceiver
         return true;
     }
     
-    public static bool net_r2c_level_up(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_level_up(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3099,7 +3099,7 @@ class CNetReceiver
         return true;
     }
 
-    public static bool net_r2c_killed(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_killed(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3107,21 +3107,21 @@ class CNetReceiver
 
         return true;
     }
-    public static bool net_r2c_begin_see(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_begin_see(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
         return CGameWorld.GetFightManager().RecvBeginSee(pPacket);
     }
     
-    public static bool net_r2c_end_see(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_end_see(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
         return CGameWorld.GetFightManager().RecvEndSee(pPacket);
     }
     
-    public static bool net_r2c_show_type(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_show_type(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3133,7 +3133,7 @@ class CNetReceiver
     /// <summary>
     /// Team packets go straight to the team manager.
     /// </summary>
-    public static bool net_r2c_team(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_team(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3148,7 +3148,7 @@ class CNetReceiver
     /// Handles a second set of event replies: towers, expedition, secret realms, city war and
     /// arena.
     /// </summary>
-    public static bool net_r2c_new_2_even(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_new_2_even(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3578,7 +3578,7 @@ class CNetReceiver
     #endregion
 
     #region CMD_L2C_TEAM
-    public static bool net_l2c_team(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_team(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3592,7 +3592,7 @@ class CNetReceiver
     /// <summary>
     /// Handles login-server events: big boss teams, mail, ranking and PVP.
     /// </summary>
-    public static bool net_l2c_even(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_even(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3806,7 +3806,7 @@ class CNetReceiver
     /// <summary>
     /// Handles system data: boss damage rankings and world boss kills.
     /// </summary>
-    public static bool net_r2c_info(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_info(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3851,7 +3851,7 @@ class CNetReceiver
     #endregion
 
     #region CMD_RUNSCRIPT
-    public static bool net_r2c_runscript(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_runscript(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -3864,7 +3864,7 @@ class CNetReceiver
     /// <summary>
     /// Handles guild replies from the login server.
     /// </summary>
-    public static bool net_l2c_guild_command(short cmdId, PrivatorIM.CG_CmdPacket pPacket) // pvp
+    public static bool net_l2c_guild_command(short cmdId, CG_CmdPacket pPacket) // pvp
     {
         if (pPacket == null) return false;
 
@@ -4276,7 +4276,7 @@ class CNetReceiver
     /// <summary>
     /// Handles guild replies from the scene server.
     /// </summary>
-    public static bool net_r2c_guild_command(short cmdId, PrivatorIM.CG_CmdPacket pPacket) // pvp
+    public static bool net_r2c_guild_command(short cmdId, CG_CmdPacket pPacket) // pvp
     {
         if (pPacket == null) return false;
 
@@ -4374,7 +4374,7 @@ class CNetReceiver
     /// <summary>
     /// Handles login-server city war and arena tower events.
     /// </summary>
-    public static bool net_l2c_new_2_even(short cmdId, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_l2c_new_2_even(short cmdId, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -4418,7 +4418,7 @@ class CNetReceiver
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeDuoCheng);
                     // The layout depends on the main role's guild rank: a leader gets the member
                     // id and a flag, others get the leader's id and name.
-                    if (CGameWorld.MainRole().m_iGuildZhiWei == (sbyte)EGuild.GZhiWei_ShouLing)
+                    if (CGameWorld.MainRole().m_iGuildZhiWei == (sbyte)EGuildPowerType.EPT_HuiZhang)
                     {
                         int huiyuanid = pPacket.ReadInt();
                         int iFlag = pPacket.ReadSByte();
@@ -4434,7 +4434,7 @@ class CNetReceiver
             case SMsgNew_2_Event.EVENT_C_DUOCHENG_INVITE_RESULT:
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeDuoCheng);
-                    if (CGameWorld.MainRole().m_iGuildZhiWei == (sbyte)EGuild.GZhiWei_ShouLing)
+                    if (CGameWorld.MainRole().m_iGuildZhiWei == (sbyte)EGuildPowerType.EPT_HuiZhang)
                     {
                         int m_huiyuanId = pPacket.ReadInt();
                         string strHuiyuanName = pPacket.ReadString();
@@ -4524,7 +4524,7 @@ class CNetReceiver
     #endregion
 
     #region CMD_CHALLENGE
-    public static bool net_r2c_challenge(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_challenge(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -4537,7 +4537,7 @@ class CNetReceiver
     /// Handles gift packs. The seven-day wait is closed before the command is read, for every
     /// reply.
     /// </summary>
-    public static bool net_r2c_libao(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_libao(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 
@@ -4648,7 +4648,7 @@ class CNetReceiver
     /// <summary>
     /// Handles item processing replies.
     /// </summary>
-    public static bool net_r2c_do_item(short cmdID, PrivatorIM.CG_CmdPacket pPacket)
+    public static bool net_r2c_do_item(short cmdID, CG_CmdPacket pPacket)
     {
         if (pPacket == null) return false;
 

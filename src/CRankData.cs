@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Dalmezo.Pchero3D.Network;
 /// <summary>
 /// One ranking row, filled from a packet by ReadInfo for the normal boards or ReadPvpInfo for the
 /// PvP boards.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 
-public class CRoleManager
+public partial class CRoleManager
 {
     private const int HORIZONTAL_INDEX = 0;
     private const int VERTICAL_INDEX = 1;
@@ -3756,7 +3756,7 @@ public class CRoleManager
         {
             // Walks down from the previous guide id to the axis's first id and returns the nearest
             // existing guide.
-            for (int i = (buttonCur.m_iGuideId - 1); i >= (int)EMaterialDefault.EMD_Recruit; i--)
+            for (int i = (buttonCur.m_iGuideId - 1); i >= (int)EButtonGuide.EBG_JueSe; i--)
             {
                 needButton = GetButtonGuideBaseGuideId(i);
                 if (needButton != null)
@@ -3767,7 +3767,7 @@ public class CRoleManager
         }
         else
         {
-            for (int j = (buttonCur.m_iGuideId -1); j >= (int)EMaterialDefault.EMD_EremiticPalaceOpen; j--)
+            for (int j = (buttonCur.m_iGuideId -1); j >= (int)EButtonGuide.EBG_ZhaoHuan; j--)
             {
                 needButton = GetButtonGuideBaseGuideId(j);
                 if (needButton != null)

@@ -1,4 +1,3 @@
-using Pathfinding.Util;
 
 internal enum Crystal_Buff
 {

@@ -22,4 +22,5 @@ public enum ECloseType
     /// ECT_None takes the next value after 14, which is 15.
     /// </summary>
     ECT_None,
+    ECT_UIClose,
 }

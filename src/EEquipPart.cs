@@ -16,5 +16,10 @@ public enum EEquipPart
 	EEP_Wing = 6,			// boos装备 - 翅膀
 	EEP_SZ_Armor = 7,           // 时装
 	EEP_Ride = 8,           // 坐骑
-	EEP_Max = 9
+	EEP_Max = 9,
+	EEP_MAX = EEP_Max,
+	max = EEP_Max,
+	EEquipPart_Helmet = EEP_Weapon,
+	EEquipPart_Max = EEP_Max,
+	EEquipPart_Pet = EEP_Ride,
 }

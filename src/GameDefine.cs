@@ -220,6 +220,8 @@ public enum EIsType
     EIS_CHONG_RELIVE = 217,
     EIS_ZHANSHOU_ATTR = 218,
     EIS_Role_Quality = 219,
+    /// <summary>Last type that may carry a capacity (the potions end here).</summary>
+    EIS_END = EIS_PET_ONE_HP_PER,
 }
 
 /// <summary>
@@ -253,6 +255,8 @@ public enum EItemContainer
     ITEM_GUILDSTORAGE = 13,
     ITEM_PETEQUIP = 14,
     ITEM_PETEQUIPOTHER = 15,
+    EIC_Debris = ITEM_DEBRIS,
+    EIC_Gems = ITEM_GEMS,
 }
 
 public enum EMapDungeonType
@@ -352,6 +356,8 @@ public enum EMaterialDefault
     EMD_GuildShop = 1028,
     EMD_FengMoshiShop = 1029,
     EMD_RongYuShop = 1030,
+    eMaterial_Default_PromotionList = 1031,
+    eMaterial_Default_PromotionBanding = 1032,
 }
 
 public enum EMoveModel
@@ -458,6 +464,8 @@ public enum EPetEggIndex
     ePetEggIndex_0 = 0,
     ePetEggIndex_1 = 1,
     ePetEggIndexMax = 2,
+    Index_Ride = ePetEggIndex_0,
+    Index_Max = ePetEggIndexMax,
 }
 
 /// <summary>
@@ -542,6 +550,45 @@ public enum ERoleType
     EROLE_CLONE = 11,
     EROLE_COLLECTION = 12,
     EROLE_MAX = 13,
+    /// <summary>Players: the main player, the other players and the arena leader.</summary>
+    ERT_Player = EROLE_PLAYER,
+    ERT_MainPlayer = EROLE_PLAYER,
+    ERT_NetPlayer = EROLE_PLAYER,
+    PLAYER = EROLE_PLAYER,
+    ROLE_PLAYER = EROLE_PLAYER,
+    PLAYER_SELF = EROLE_PLAYER,
+    MAINROLE = EROLE_PLAYER,
+    ROLE_MAINPLAYER = EROLE_PLAYER,
+    Master_Player = EROLE_PLAYER,
+    ROLE_LEADER = EROLE_PLAYER,
+    ERoleTypeServant = EROLE_SERVANT,
+    ERoleType_Hero = EROLE_SERVANT,
+    Hero = EROLE_SERVANT,
+    FORMATION_OTHER = EROLE_SERVANT,
+    ERT_Pet = EROLE_PET,
+    ERoleType_Pet = EROLE_PET,
+    ERT_NPC = EROLE_NPC,
+    ERT_Npc = EROLE_NPC,
+    NPC = EROLE_NPC,
+    Npc = EROLE_NPC,
+    ROLE_NPC = EROLE_NPC,
+    ROLE_DOODAD = EROLE_NPC,
+    ERT_Monster = EROLE_MONSTER,
+    MONSTER = EROLE_MONSTER,
+    EROLE_MONSTER1 = EROLE_MONSTER,
+    ERT_Elite = EROLE_MONSTER_ELITE,
+    ERT_Boss = EROLE_BOSS,
+    /// <summary>End of the monster kinds (monsters are 5 to 8).</summary>
+    EROLE_BATTLESTATION = 9,
+    ERT_Trap = EROLE_TRAP,
+    ERT_CollectNpc = EROLE_COLLECTION,
+    ERT_ActivityBoss = 14,
+    WORLD_BOSS = 15,
+    ROLE_BOX = 16,
+    MAGIC_FIGHT = 17,
+    MONSTER_EVOLVE = 18,
+    EROLE_STALL = 19,
+    EROLE_MERMAID = 20,
 }
 
 public enum ERule_Type
@@ -654,6 +701,7 @@ public enum EShopMoneyType
     EShopMoneyType_FengMoShi = 2,
     EShopMoneyType_GongXian = 3,
     EShopMoneyType_Max = 4,
+    EShopMoneyType_Diamond = EShopMoneyType_VipMoney,
 }
 
 public enum EShopUiIndex
@@ -664,6 +712,9 @@ public enum EShopUiIndex
     ESysUi_guild = 3,
     ESysUi_couragesea = 4,
     ESysUi_Max = 5,
+    /// <summary>The expedition shop is the FengMoShi shop page.</summary>
+    ESysUi_YuanZheng = ESysUi_FengMoShi,
+    ESysUi_max = ESysUi_Max,
 }
 
 public enum EStarUpType
@@ -677,6 +728,8 @@ public enum EStarUpType
     ShiZHuang = 6,
     Ride = 7,
     Max = 8,
+    EStarUp_Weapon = Weapon,
+    max = Max,
 }
 
 /// <summary>
@@ -698,6 +751,7 @@ public enum ETaskType
     ETT_None = -1,
     ETT_Main = 0,
     ETT_FuMo = 1,
+    ETT_Daily = 2,
 }
 
 /// <summary>
@@ -798,6 +852,14 @@ public enum EToClientMsg
     Msg_Err_Star = 88,
     Msg_Err_Quality = 89,
     Msg_Err_Max = 90,
+    Msg_Succ = Msg_Succes,
+    Msg_Succeed = Msg_Succes,
+    Msg_OK = Msg_Succes,
+    ECCM_Success = Msg_Succes,
+    ETCM_NullMsg = Msg_Succes,
+    Msg_NONE = Msg_None,
+    TOCLIENTMSG_COMMINPUT_DAILYAWARD = 91,
+    TOCLIENTMSG_COMMINPUT_VIP_CHID = 92,
 }
 
 /// <summary>
@@ -808,6 +870,7 @@ public enum EUseNumType
 {
     RestartCourage = 0,
     Max = 10,
+    EUseNumType_Max = Max,
 }
 
 public enum EWaitType
@@ -932,6 +995,7 @@ public enum GemSlotState
     GemSlotState_unOpen = -1,
     GemSlotState_Open = 0,
     GemSlotState_equipped = 1,
+    GemSlotState_canOpen = 2,
 }
 
 /// <summary>

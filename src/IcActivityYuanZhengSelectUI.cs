@@ -257,7 +257,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
         {
             if (mecenaryList[i].m_iRoleDataId != myId)
             {
-                if (mecenaryList[i].m_pCre.GetAttr((int)EActorAttribute.EAA_Level) >= YUANZHENG_OPEN_LEVEL)
+                if (mecenaryList[i].m_pCre.GetAttr((int)IPD.LEVEL) >= YUANZHENG_OPEN_LEVEL)
                 {
                     return true;
                 }
@@ -341,7 +341,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
 
         foreach (KeyValuePair<long,IcRole> item in roleInfo)
 		{
-            if (item.Value.GetAttr((int)EActorAttribute.EAA_Level) >= YUANZHENG_OPEN_LEVEL)
+            if (item.Value.GetAttr((int)IPD.LEVEL) >= YUANZHENG_OPEN_LEVEL)
             {
                 m_allServants.Add(item.Value);
             }

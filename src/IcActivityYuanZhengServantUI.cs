@@ -187,7 +187,7 @@ public class IcActivityYuanZhengServantUI : MonoBehaviour
 
         Name = pCre.GetName();
         Fight = pCre.GetZhanLi().ToString();
-        Lvl = string.Format("Lv{0}", pCre.GetAttr((int)EActorAttribute.EAA_Level));
+        Lvl = string.Format("Lv{0}", pCre.GetAttr((int)IPD.LEVEL));
         Icon = pCre.IconSprite;
 
         if (m_slider != null)

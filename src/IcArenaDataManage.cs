@@ -747,7 +747,7 @@ public class IcArenaDataManage
             return;
         }
         //战术碎片是紫色或者是红色的话，需要已经拥有该碎片
-        if ((pCreateItem.m_eType == EIsType.EIS_ITEM_DEBRIS) && (pCreateItem.m_eQLvl >= 3))
+        if ((pCreateItem.m_eType == EIsType.EIS_ITEM_DEBRIS) && ((int)pCreateItem.m_eQLvl >= 3))
         {
             if (CGameWorld.GetDebrisManage().GetDebrisCount(pCreateItem.m_iItemID) < 1)
             {

@@ -739,12 +739,12 @@ public class IcArenaTower : MonoBehaviour
         if (0 != iSuccess)
         {
             stItemInfo pInfo = new stItemInfo();
-            pInfo.m_iItemId = (int)EGold.EG_Gold;
+            pInfo.m_iItemId = (int)EAwardType.eAward_Money;
             pInfo.m_iItemNum = pPacket.ReadInt();
             m_pAwardList.Add(pInfo);
 
             pInfo = new stItemInfo();
-            pInfo.m_iItemId = (int)EGold.EG_Exp;
+            pInfo.m_iItemId = (int)EAwardType.eAward_Exp;
             pInfo.m_iItemNum = pPacket.ReadInt();
             m_pAwardList.Add(pInfo);
             for (int i = 0; i < 4; i++)

@@ -86,7 +86,7 @@ public class IcArenaTowerMain : MonoBehaviour
                     IcMessageQueue.PushMessage(Language.Get("TextFightGold"));
                     return;
                 }
-                if (CGameWorld.MainRole().GetSaveAttr((int)ERoleAttribute.ROLE_ATT_POWER) < IcArenaTower.NEED_NAILI_BY_CHALLENGE_ARENA_TOWER)
+                if (CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili) < IcArenaTower.NEED_NAILI_BY_CHALLENGE_ARENA_TOWER)
                 {
                     Language.ShowToClientMsg(EToClientMsg.Msg_Err_NaiLi);
                     return;

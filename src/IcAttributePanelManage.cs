@@ -978,7 +978,7 @@ public class IcAttributePanelManage : MonoBehaviour
         {
             m_advanceObjOk.SetActive(false);
             m_advanceObjNo.SetActive(true);
-            if (CGameWorld.GetUIDataManager().INewFunctionId == (int)EFunctionGuide.EFG_JinJie)
+            if (CGameWorld.GetUIDataManager().INewFunctionId == (int)EFunctionGuideType.EFT_JinJie)
             {
                 IcNewGuideManagerUI.Instance.DeleteFunctionGuide(false, EFunctionGuideType.EFT_JinJie);
             }
@@ -1004,7 +1004,7 @@ public class IcAttributePanelManage : MonoBehaviour
             bool isCanUp = true;
             // isCanUp is true only when quality has reached QualityType.Max. Either that or
             // hitting the star cap hides the material slider.
-            if (quality < (int)QualityType.Max)
+            if (quality < stQualityLvlInfo.Max)
             {
                 isCanUp = false;
             }
@@ -1133,7 +1133,7 @@ public class IcAttributePanelManage : MonoBehaviour
         }
         int iTypeId = m_selRole.GetTypeId();
         int iQuality = m_selRole.GetAttr((int)ERoleAttr.ERA_Quality);
-        if (iQuality >= (int)QualityType.Max)
+        if (iQuality >= stQualityLvlInfo.Max)
         {
             return -1;
         }

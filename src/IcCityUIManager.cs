@@ -587,7 +587,7 @@ public class IcCityUIManager : MonoBehaviour
 
         // Stamina is shown against a fixed cap of 100, e.g. 45 gives a slider value of 0.45 and
         // the label "45/100".
-        value = m_mainRole.GetSaveAttr((int)EPlayerSaveAttr.EPSA_Tili);
+        value = m_mainRole.GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tili);
         if (value != m_info.currentTili)
         {
             TiLiSliderNum = value / 100.0f;
@@ -596,7 +596,7 @@ public class IcCityUIManager : MonoBehaviour
         }
 
         // Endurance is shown against a fixed cap of 30, e.g. 12 gives 0.4 and "12/30".
-        value = m_mainRole.GetSaveAttr((int)EPlayerSaveAttr.EPSA_Naili);
+        value = m_mainRole.GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili);
         if (value != m_info.currentNaili)
         {
             NaiLiSlider = value / 30.0f;

@@ -60,7 +60,7 @@ public class IcCourageSeaPanel : MonoBehaviour {
 
         // Save value packs two counters: value % 1000 is the current stage index, value / 1000 the
         // highest reached; e.g. 7012 gives current 12, highest 7.
-        int iCourageInfo = CGameWorld.MainRole().GetSaveAttr((int)SAVE_ATTR.SAVE_ATTR_Courage_Info);
+        int iCourageInfo = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_CourageInfo);
         int iNowGuan = iCourageInfo % 1000;
         int iNowMaxGuan = iCourageInfo / 1000;
 
@@ -137,7 +137,7 @@ public class IcCourageSeaPanel : MonoBehaviour {
             return;
         }
 
-        int iCourageInfo = CGameWorld.MainRole().GetSaveAttr((int)SAVE_ATTR.SAVE_ATTR_Courage_Info);
+        int iCourageInfo = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_CourageInfo);
         int iNowGuan = iCourageInfo % 1000;
         // Only the next stage, id equal to current index plus one, opens the detail popup.
         if (pInfo.m_iId != iNowGuan + 1) {
@@ -190,7 +190,7 @@ public class IcCourageSeaPanel : MonoBehaviour {
 			case BtnType.Restart:
 			{
 				// Restart needs at least one stage cleared.
-				int iNowGuan = CGameWorld.MainRole().GetSaveAttr((int)SAVE_ATTR.SAVE_ATTR_Courage_Info) % 1000;
+				int iNowGuan = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_CourageInfo) % 1000;
 				if( iNowGuan < 1 ){
 					Language.ShowToClientMsg(EToClientMsg.Msg_Err_NeverRestart);
 					return;

@@ -1251,7 +1251,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
         if (m_pNowObject != null)
         {
             // Parts from EIP_WUQI upward open the make panel on the ShengWu tab.
-            if (m_pNowObject.QueryItem().m_ePart >= EIsPart.EIP_WUQI)
+            if (m_pNowObject.QueryItem().m_ePart >= EEquipPart.EEP_Weapon)
             {
                 IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_MakeShengWu;
             }

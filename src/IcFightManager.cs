@@ -843,11 +843,11 @@ public class IcFightManager
                 role.ReadPlayerSeeInfo(pPacket);
 
             // 处理有关NPC的内容，例如任务
-            if (role.GetPlayerType() == (int)ERoleType.ROLE_NPC) {
+            if (role.GetPlayerType() == ERoleType.ROLE_NPC) {
                 CGameWorld.GetUIManager().GetNpcTaskManage().InitRoleTask(role);
             } else if (role.IsMonster()) {
                 // boss
-                if (role.IsWorldBoss() || role.GetPlayerType() == (int)ERoleType.WORLD_BOSS) {
+                if (role.IsWorldBoss() || role.GetPlayerType() == ERoleType.WORLD_BOSS) {
                     IcFightUIMessage fightMsg = IcCommonUIManager.Instance.FightUIMessageManage;
                     if (fightMsg != null)
                         fightMsg.InitBossInfo(role);
@@ -948,7 +948,7 @@ public class IcFightManager
             int iId = pPacket.ReadInt();
             IcRole role = CGameWorld.GetRoleManager().GetRole(iId);
             if (role != null) {
-                if (role.GetPlayerType() == (int)ERoleType.ROLE_NPC) {
+                if (role.GetPlayerType() == ERoleType.ROLE_NPC) {
                     CGameWorld.GetUIManager().GetNpcTaskManage().RemoveRoleTask(role.m_iId);
                 }
                 // 强制等待10s

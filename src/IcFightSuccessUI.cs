@@ -66,7 +66,7 @@ public class IcFightSuccessUI : MonoBehaviour
             // Expedition floors go up to 15. Below that the activity panel reopens on the
             // expedition page; at 15 or more a message is shown and the panel closes as if close
             // were pressed.
-            int nNextfloor = CGameWorld.MainRole().GetSaveAttr((int)HuLuwaAttr.HUAT_YUANZHENGFLOOR);
+            int nNextfloor = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengLvl);
             if (nNextfloor < 15)
             {
                 IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_YuanZhengAward;

@@ -2370,7 +2370,7 @@ public class IcFightUIMessage : MonoBehaviour {
         IcRoleInfo rInfo = m_pNowMap.GetMonsterBoss();
         if (null != rInfo)
         {
-            CGameWorld.GetGameHandler().SendDungeonKillMonsterDirectly(m_pNowMap.m_iId, (int)rInfo.GetTypeId());
+            CGameWorld.GetGameHandler().SendDungeonKillMonsterDirectly(m_pNowMap.m_iId, (int)rInfo.GetTypeId(), 0, 0, 0);
             CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeEscort);
         }
         else

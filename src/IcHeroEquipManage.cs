@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Games.GlobeDefine;
-using Games.ChatHistory;
 
-public class IcHeroEquipManage: IcFightServantUI
+public partial class IcHeroEquipManage: IcFightServantUI
 {
     public CIsObject m_NowItem = null;
     private const float m_sourcePanelPosY = 200;			//源面板y位置

@@ -271,12 +271,12 @@ public class IcHeroInfoUi : MonoBehaviour
 			if (m_money != 0)
 			{
 				index ++;
-				award.SetAward(index, (int)EItemType.EIT_MONEY, m_money);
+				award.SetAward(index, (int)EAwardType.eAward_Money, m_money);
 			}
 			if ( m_fengMoShi != 0)
 			{
 				index ++;
-				award.SetAward(index, (int)EItemType.EIT_FENGMOSHI, m_fengMoShi);
+				award.SetAward(index, (int)EAwardType.eAward_Feng_Stone, m_fengMoShi);
 			}
 			foreach (var item in m_iItemInfo)
 			{

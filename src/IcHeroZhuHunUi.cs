@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using com.game.vo;
 
 /// <summary>
 /// Screen for strengthening the selected hero. It recycles MAX_VISIBLE_DISPLAY + 1 level rows so

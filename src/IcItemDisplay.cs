@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 
-using com.game.vo;
 
 public class IcItemDisplay : MonoBehaviour
 {

@@ -389,7 +389,7 @@ public class IcNewStrengthUI : MonoBehaviour
         int iValue = CGameWorld.GetItemManager().GetStrengthNeed(m_selCobj, ref iMatId, ref iMatNum, iNum);
 
         // A cost of 0 or less means no gold is required, so the gold check is skipped.
-        if (iValue > 0 && iValue > CGameWorld.MainRole().GetSaveAttr((int)EGameMoney.GMY_Gold))
+        if (iValue > 0 && iValue > CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban))
         {
             Language.ShowToClientMsg(EToClientMsg.Msg_Err_Gold);
             return false;
@@ -473,7 +473,7 @@ public class IcNewStrengthUI : MonoBehaviour
 
         IcPlayer roleMain = CGameWorld.MainRole();
 
-        int iMoney = roleMain.GetSaveAttr((int)EGameMoney.GMY_Gold);
+        int iMoney = roleMain.GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban);
 
         int iCanAddLvl = CGameWorld.GetStrengthMaxlvl() - m_selCobj.QueryData().GetAttr(1);
 
@@ -527,7 +527,7 @@ public class IcNewStrengthUI : MonoBehaviour
         int iMatNum = 0;
         int iValue = CGameWorld.GetItemManager().GetStrengthNeed(m_selCobj, ref iMatId, ref iMatNum, iNum);
 
-        if (iValue > 0 && iValue > CGameWorld.MainRole().GetSaveAttr((int)EGameMoney.GMY_Gold))
+        if (iValue > 0 && iValue > CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban))
         {
             return EToClientMsg.Msg_Err_Gold;
         }
@@ -792,7 +792,7 @@ public class IcNewStrengthUI : MonoBehaviour
                         // The gold shown is for the next single level, (current level + 1) * coef.
                         // Example: level 4 with coef 100 shows 500.
                         int iM = (m_selCobj.QueryData().GetAttr(1) + 1) * info.m_iCoef;
-                        int iC = CGameWorld.MainRole().GetSaveAttr((int)EGameMoney.GMY_Gold);
+                        int iC = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban);
                         Color color = iC >= iM ? Color.green : Color.red;
                         NeedMoney = String.Format("{0}/{1}", iM.ToString("N0"), IcColorDB.GetColorFormatStr(color, iC.ToString("N0")));
                     }

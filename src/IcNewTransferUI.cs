@@ -465,7 +465,7 @@ public class IcNewTransferUI : MonoBehaviour
         {
             short sAddNum = pPacket.ReadByte();     // 对应强化材料铭刻个数
             short sRealNum = pPacket.ReadShort();   // 实际铭刻个数
-            short sMingKeNum = m_selCobj.QueryData().m_iMingKeNum;
+            short sMingKeNum = (short)m_selCobj.QueryData().m_iMingKeNum;
             // The server returns the new total, so the gained count is the total minus the local
             // count; 0 or less means nothing was added.
             short sEquipeNum = (short)(sRealNum - sMingKeNum); // 实际铭刻个数

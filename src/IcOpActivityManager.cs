@@ -1,6 +1,4 @@
 #region
-using JALVEDOR.SoulRiders;
-using JALVEDOR.SoulRidersData;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1666,7 +1666,7 @@ public class IcPlayer : IcRole
         int iLvl = CGameWorld.MainRole().GetSaveAttr((int)(ESaveAttrIndex.ESaveAttrIndex_MilitaryLvl)) / iTemp % 100;
         return iLvl + 1;
     }
-    public int GetDoEven(int iDayIndex, int index)
+    public int GetDoEven(int iDayIndex, int index = 0)
     {
 
         // Only these three day-event indexes are decoded. Anything else reads 0.

@@ -242,7 +242,7 @@ public class IcPropItemUI : MonoBehaviour
                     }
                 case CoinType.ECT_YongQiZhi:
                     {
-                        int num = CGameWorld.MainRole().GetSaveAttr((int)enumSAVEATTR.ESAVEATTR_COURAGE);
+                        int num = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Courage);
                         if (num < m_yzShopData.m_iPrice)
                         {
                             Language.ShowToClientMsg(EToClientMsg.Msg_Err_CourageMoney);

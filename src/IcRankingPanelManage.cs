@@ -1,6 +1,4 @@
 using UnityEngine;
-using mimeren;
-using Dalmezo.Pchero3D.Network;
 using System.Collections.Generic;
 /// <summary>
 /// Leaderboard panel: one tab per Button_Type, the top LOOK_PAIHANG_MAX rows of the chosen board,

@@ -40,7 +40,7 @@ public partial class IcRole : CBaseCreature
         int itemCount = 0;
         // The material kind and count are filled through the ref arguments, and the return value
         // is compared against gold.
-        int strengthExp = CGameWorld.GetItemManager().GetStrengthNeed(cObj, ref itemkind, ref itemCount);
+        int strengthExp = CGameWorld.GetItemManager().GetStrengthNeed(cObj, ref itemkind, ref itemCount, 1);
         if (strengthExp > 0 && strengthExp > CGameWorld.MainRole().GetSaveAttr((int)IcRoleAttr.EROLE_GOLD))
             return false;
 

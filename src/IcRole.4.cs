@@ -330,7 +330,7 @@ public partial class IcRole : CBaseCreature {
 	/// <summary>
 	/// 设置角色扣血事件
 	/// </summary>
-	public void AddHpEvent(eHpEventType eType, int hitState, int num, float delay, IcRole caster, CBaseSkill skill) {
+	public void AddHpEvent(eHpEventType eType, int hitState, int num, float delay = 0f, IcRole caster = null, CBaseSkill skill = null) {
 		if (Mathf.Abs(num) > 0) {
 			if (eType == eHpEventType.fangshang) {
 				Beaten(hitState, skill, caster);

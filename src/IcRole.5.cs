@@ -2,14 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;
-using CFG.bag;
-using CFG.conf;
-using BorderCross;
-using CFG.npc;
-using Hello.Attr;
-using CFG.monstermove;
-using CFG.msg;
-using STA_BAOZI;
 
 public partial class IcRole : CBaseCreature {	
 	public void StopServerMove(Vector3 worldPos)
@@ -633,7 +625,7 @@ public partial class IcRole : CBaseCreature {
 		Vector3 groundPos = Vector3.zero;
 		// Roles spawned with BORN_RIGHT_NOW keep their stored height, and all others are snapped
 		// onto the ground when a ground point is found.
-		if ( GetBornType() != (int)RoleBornType.BORN_RIGHT_NOW && CGameWorld.GetSceneManager().WorldToGroundPosition( m_initPosition, out groundPos ) ) {
+		if ( GetBornType() != (int)eBloodBorn.BLOOD_BORN_NORMAL && CGameWorld.GetSceneManager().WorldToGroundPosition( m_initPosition, out groundPos ) ) {
 			m_initPosition = groundPos;
 		}
 

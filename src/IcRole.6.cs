@@ -137,7 +137,7 @@ public partial class IcRole : CBaseCreature
 		return false;
 	}
 
-	public void ChangeStateAsync(eAnimatorState eState, IcStateParam param)
+	public void ChangeStateAsync(eAnimatorState eState, IcStateParam param = null)
 	{
 		// Only one pending asynchronous change is kept; a new request stops the previous loop so
 		// two loops never fight over the state.
@@ -680,7 +680,7 @@ public partial class IcRole : CBaseCreature
 	}
 
 	// 召唤位置
-	public Vector3 CalcSummonPosition(float radius)
+	public Vector3 CalcSummonPosition(float radius = 2f)
 	{
 		Vector3 right = this.GetRight();
 		Vector3 toPos = this.GetPosition() + right * radius;
@@ -689,7 +689,7 @@ public partial class IcRole : CBaseCreature
 	}
 
 	// 计算一个角色附近的具有一定的随机性的位置偏移
-	public Vector3 CalcRandomPositionNearby(bool bUseInitPosition)
+	public Vector3 CalcRandomPositionNearby(bool bUseInitPosition = false)
 	{
 		Vector2 random = UnityEngine.Random.insideUnitCircle * 2.0f;
 		// The offset is a random point in a radius-2 circle shifted by +1.5 on X and Z, so for

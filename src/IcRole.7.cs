@@ -4,7 +4,6 @@ using UnityEngine;
 
 public partial class IcRole : CBaseCreature
 {
-	public delegate void OnLoaded(IcRole role);
 	
 	/// <summary>
 	/// Returns 0 while the main role is below level 25 and 3 from level 25 upward; the level read

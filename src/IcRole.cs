@@ -787,7 +787,7 @@ public partial class IcRole : CBaseCreature
     /// Goes through the shared audio system instead of the role's own slots, so several sounds can
     /// play at once.
     /// </summary>
-    public IcAudioSource PlayMultiAudio(string fileName, Transform emitter, float volume, bool loop)
+    public IcAudioSource PlayMultiAudio(string fileName, Transform emitter, float volume = 1f, bool loop = false)
     {
         IcAudioSource source = IcAudioSystem.Instance.PlayEffect(fileName, emitter, volume, loop);
         return source;

@@ -419,7 +419,7 @@ public class IcRoleEffect : MonoBehaviour
 		}
 	}
 
-    public void Fade(float from, float to, float time, bool dynamicRenderer, bool restore)
+    public void Fade(float from, float to, float time, bool dynamicRenderer = false, bool restore = true)
     {
         StartCoroutine(FadeCoroutine(from, to, time, dynamicRenderer, restore));
     }
@@ -550,7 +550,7 @@ public class IcRoleEffect : MonoBehaviour
         }
     }
 
-    public void ChangeScale(float scale, float time)
+    public void ChangeScale(float scale, float time = 0f)
     {
         StopCoroutine("DoChangeScale");
         StartCoroutine(DoChangeScale(scale, time));

@@ -1,7 +1,7 @@
 using System.Text;
 using UnityEngine;
 
-public class IcRoleHud
+public partial class IcRoleHud
 {
     private IcRole m_owner;
     private eIndictor tempIndictor;
@@ -108,7 +108,7 @@ public class IcRoleHud
                     hud.showHP = roleData.bShowHP;
                     hud.showTitle = roleData.bShowTitle;
 
-                    if (CGameWorld.GetMap().GetMapTypeSub() == eMapTypeSub.eMapTypeSub_Boss)
+                    if (CGameWorld.GetMap().GetMapTypeSub() == (int)eMapTypeSub.eMapTypeSub_Boss)
                     {
                         hud.showTitle = true;
                     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IcsSdk;
 using UnityEngine;
 
 public class IcRoleInfo : IcSlotObject

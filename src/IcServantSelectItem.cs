@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Network.Packets;
 
 /// <summary>
 /// One row of the helper picker, showing an owned hero, a hired mercenary or a guild member to

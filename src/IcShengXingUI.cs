@@ -133,7 +133,7 @@ public class IcShengXingUI : MonoBehaviour
 
         // The wait grows with the star count, e.g. 3 stars x 0.15 s = 0.45 s, roughly when the
         // SetRoleStar pop-ins finish.
-        float timeLength = m_selRole.GetAttr((int)eROLEATTR.STAR);
+        float timeLength = m_selRole.GetAttr((int)IPD.POWER);
         yield return new WaitForSeconds(timeLength * m_durStarTime);
         SetAttrEffect();
 
@@ -179,7 +179,7 @@ public class IcShengXingUI : MonoBehaviour
             yield break;
 
         // The STAR attribute counts from 0, so one more sprite than its value is shown.
-        int starNum = m_selRole.GetAttr((int)eROLEATTR.STAR) + 1;
+        int starNum = m_selRole.GetAttr((int)IPD.POWER) + 1;
         for (int index = 0; index < MAX_STAR_NUM; ++index)
         {
             if (m_roleStars[index] == null)
@@ -228,7 +228,7 @@ public class IcShengXingUI : MonoBehaviour
     {
         if (m_selRole == null)
             return;
-        int starCount = m_selRole.GetAttr((int)eROLEATTR.STAR);
+        int starCount = m_selRole.GetAttr((int)IPD.POWER);
         m_iFull = true;
 
         // A STAR value of 4 or more is treated as full, matching five stars with the 0-based

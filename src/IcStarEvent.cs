@@ -14,6 +14,7 @@ public enum eStarEventType
     EventUseHero = 10,              //使用指定英雄
     EventBossTime = 11,             //在指定时间内击杀指定NPC
     EventMax,
+    EventLastDead,
 }
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Utility;
 
 
 public class IcSystemConfigUI : MonoBehaviour

@@ -189,7 +189,7 @@ public class IcTrap : IcRole
             return;
         }
 
-        if (GetTrapActivateType() == ETrapActivateType.RANGE)
+        if (GetTrapActivateType() == eTrapActivateType.sightRange)
         {
             bool found = false;
             List<IcRole> watched = CGameWorld.GetRoleManager().GetSceneRole(true);

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Network.Packets;
-using Network;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network.Packets;
 
 /// <summary>
 /// The 3D view of one formation hero, with its name, level and star row.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 
-using com.game.Public.Message;
 
 /// <summary>
 /// 领悟星魂单个项

@@ -1,0 +1,2 @@
+// The main role as the charge award items name it.
+global using CRole = IcPlayer;

@@ -1,0 +1,4 @@
+public enum EAppMsgType
+{
+    EAppMsgType_OperationActivity = 1221,
+}

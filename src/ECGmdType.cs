@@ -1,0 +1,4 @@
+public enum ECGmdType
+{
+    CMDT_ProUI_Message = 1222,
+}

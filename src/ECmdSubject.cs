@@ -1,0 +1,4 @@
+public enum ECmdSubject
+{
+    ECS_Logic = 1217,
+}

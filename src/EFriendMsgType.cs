@@ -1,0 +1,4 @@
+public enum EFriendMsgType
+{
+    FriendMsg_SomeOneInviteFriend = 1,
+}

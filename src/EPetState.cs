@@ -1,0 +1,4 @@
+public enum EPetState
+{
+    EPetState_Disable_Skill = 4,
+}

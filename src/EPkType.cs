@@ -1,0 +1,4 @@
+public enum EPkType
+{
+    Ept_vip = 1,
+}

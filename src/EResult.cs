@@ -1,0 +1,5 @@
+/// <summary>Result code of a request.</summary>
+public enum EResult
+{
+    ER_Success = 0,
+}

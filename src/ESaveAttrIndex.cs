@@ -1,0 +1,38 @@
+/// <summary>
+/// Index of a player's save attribute (IcPlayer.GetSaveAttr), 0 to ESaveAttrIndex_Max - 1.
+/// The numbers the code names are kept: 0 money, 4 star count, 20 FengMoShi, 26 GongXian; the
+/// day counters (GetDoEven) live in 8, 9 and 35. The other save attribute enums alias these.
+/// </summary>
+public enum ESaveAttrIndex
+{
+    ESaveAttrIndex_Tongban = 0,
+    ESaveAttrIndex_Tili = 1,
+    ESaveAttrIndex_Naili = 2,
+    ESaveAttrIndex_SkillPoint = 3,
+    ESaveAttrIndex_Courage = 5,
+    ESaveAttrIndex_ExpPool = 6,
+    ESaveAttrIndex_Credits = 7,
+    ESaveAttrIndex_QiYuanMoney = 10,
+    ESaveAttrIndex_YuanZhengLvl = 11,
+    ESaveAttrIndex_Zhuangtai = 12,
+    ESaveAttrIndex_SummonPoint = 13,
+    ESaveAttrIndex_CourageInfo = 14,
+    ESaveAttrIndex_PowerLose = 15,
+    ESaveAttrIndex_Time_Act = 16,
+    ESaveAttrIndex_State_Save = 17,
+    ESaveAttrIndex_Huodong_State = 18,
+    ESaveAttrIndex_UseNum = 19,
+    ESaveAttrIndex_FengMoShi = 20,
+    ESaveAttrIndex_MilitaryLvl = 21,
+    ESaveAttrIndex_YZMcneaty = 22,
+    ESaveAttrIndex_YuanZhengPass = 23,
+    ESaveAttrIndex_Reserved5 = 24,
+    ESaveAttrIndex_YuanHao = 25,
+    ESaveAttrIndex_GongXian = 26,
+    ESaveAttrIndex_SignDay = 27,
+    ESaveAttrIndex_GetDayAward = 28,
+    ESaveAttrIndex_GetVipAward = 29,
+    ESaveAttrIndex_GetLvlAward = 30,
+    ESaveAttrIndex_MonthCardAward = 31,
+    ESaveAttrIndex_Max = 40,
+}

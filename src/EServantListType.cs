@@ -1,0 +1,4 @@
+public enum EServantListType
+{
+    EMNL_DAN = 1000,
+}

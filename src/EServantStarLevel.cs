@@ -1,0 +1,4 @@
+public enum EServantStarLevel
+{
+    ESS_STAR_FOUR = 4,
+}

@@ -1,0 +1,4 @@
+public enum ESkillType
+{
+    ESkillType_Initiative = 1,
+}

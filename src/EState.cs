@@ -1,0 +1,4 @@
+public enum EState
+{
+    ES_TempYaoQing = 2,
+}

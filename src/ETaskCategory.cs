@@ -1,0 +1,4 @@
+public enum ETaskCategory
+{
+    ETC_Roll = 1,
+}

@@ -1,0 +1,4 @@
+public enum EUseOpType
+{
+    EUseOp_BuyNaiLi = 1,
+}

@@ -1,0 +1,4 @@
+public enum GameCmdType
+{
+    CMD_PLAYER = 1232,
+}

@@ -1,0 +1,127 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The equipment models worn by one role, by mount part, with the effect shown on each; and the
+/// flying swords of a sword role. Models are art and stay unloaded here, so no part has a model
+/// object.
+/// </summary>
+public class IcEquipManager
+{
+    IcRole m_owner;
+    IcActor m_actor;
+    Dictionary<int, string> m_oEquipNames = new Dictionary<int, string>();
+    Dictionary<int, int> m_oEffects = new Dictionary<int, int>();
+    string m_strSword;
+
+    public void SetOwner(IcRole owner)
+    {
+        m_owner = owner;
+    }
+
+    public void Initialize(IcActor actor)
+    {
+        m_actor = actor;
+    }
+
+    /// <summary>
+    /// Puts the model on a part, replacing what was there.
+    /// </summary>
+    public bool ChangeEquipment(int iTypeId, string strName, int iPart)
+    {
+        if (string.IsNullOrEmpty(strName))
+        {
+            return false;
+        }
+        m_oEquipNames[iPart] = strName;
+        m_oEffects.Remove(iPart);
+        return true;
+    }
+
+    public void RemoveEquipment(int iPart)
+    {
+        m_oEquipNames.Remove(iPart);
+        m_oEffects.Remove(iPart);
+    }
+
+    public bool IsEquipLoaded(int iPart)
+    {
+        return m_oEquipNames.ContainsKey(iPart);
+    }
+
+    /// <summary>
+    /// The model object worn on a part.
+    /// </summary>
+    public Component GetEquipment(int iPart)
+    {
+        return null;
+    }
+
+    public void SetEffect(int iPart, int iEffect)
+    {
+        m_oEffects[iPart] = iEffect;
+    }
+
+    public void RemoveEffect(int iPart, int iEffect)
+    {
+        int iNow = 0;
+        if (m_oEffects.TryGetValue(iPart, out iNow) && iNow == iEffect)
+        {
+            m_oEffects.Remove(iPart);
+        }
+    }
+
+    /// <summary>
+    /// The weapon model's node of hand 0 or 1 (for weapon trails).
+    /// </summary>
+    public GameObject GetActorNode(int index)
+    {
+        return null;
+    }
+
+    // ------------------------------------------------------------------
+    //  飞剑
+    // ------------------------------------------------------------------
+    public bool SetSword(string strName)
+    {
+        if (string.IsNullOrEmpty(strName))
+        {
+            return false;
+        }
+        m_strSword = strName;
+        return true;
+    }
+
+    /// <summary>
+    /// Swords flying round the role.
+    /// </summary>
+    public int GetSwordsCount()
+    {
+        return 0;
+    }
+
+    public void ApplySwordOffset(Vector3 offset)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void ReverseSwordOffset()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public long LaunchAttack(IcEquipSwordController.AttackStyle style, Vector3[] targetPositions, float[] args)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public long LaunchAttack(IcEquipSwordController.AttackStyle style, Transform[] targets, float[] args)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void GetSwordStatus(out long launchCount, out bool finish, List<Vector3> position)
+    {
+        throw new System.NotImplementedException();
+    }
+}

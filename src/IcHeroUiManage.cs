@@ -1,0 +1,87 @@
+using UnityEngine;
+
+/// <summary>
+/// The hero screen: its pages (info, equipment, favour, soul infusion) show one hero.
+/// Registered with IcCommonUIManager while open.
+/// </summary>
+public class IcHeroUiManage : MonoBehaviour
+{
+    private IcRole m_pNowRole;
+
+    void Awake()
+    {
+        IcCommonUIManager.Instance.HeroUiManage = this;
+    }
+
+    void OnDestroy()
+    {
+        if (IcCommonUIManager.Instance != null && IcCommonUIManager.Instance.HeroUiManage == this)
+        {
+            IcCommonUIManager.Instance.HeroUiManage = null;
+        }
+    }
+
+    /// <summary>
+    /// A request about the hero went out: waits for the reply.
+    /// </summary>
+    public void BeginWait()
+    {
+        CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeHero);
+    }
+
+    /// <summary>
+    /// The server's reply to adding favour: the hero's new favour value.
+    /// </summary>
+    public void FavorReturn(int iFriendship)
+    {
+        CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHero);
+        IcHeroFriendlyUi pFriendly = GetComponentInChildren<IcHeroFriendlyUi>();
+        if (pFriendly != null)
+        {
+            pFriendly.UpdateFavour(iFriendship);
+        }
+    }
+
+    /// <summary>
+    /// Shows the hero on every page; bCopy is passed to the equipment page.
+    /// </summary>
+    public void UpdateRole(IcRole pRole, bool bCopy)
+    {
+        if (pRole == null)
+        {
+            return;
+        }
+        m_pNowRole = pRole;
+        IcHeroInfoUi pInfo = GetComponentInChildren<IcHeroInfoUi>();
+        if (pInfo != null)
+        {
+            pInfo.UpdateRole(pRole);
+        }
+        IcHeroItemUi pItem = GetComponentInChildren<IcHeroItemUi>();
+        if (pItem != null)
+        {
+            pItem.UpdateRole(pRole, bCopy);
+        }
+        IcHeroFriendlyUi pFriendly = GetComponentInChildren<IcHeroFriendlyUi>();
+        if (pFriendly != null)
+        {
+            pFriendly.UpdateRole(this, pRole);
+        }
+        IcHeroZhuHunUi pZhuHun = GetComponentInChildren<IcHeroZhuHunUi>();
+        if (pZhuHun != null)
+        {
+            pZhuHun.UpdateRole(pRole);
+        }
+    }
+
+    /// <summary>
+    /// Switches the screen to another hero.
+    /// </summary>
+    public void SetNewRole(IcRole pRole)
+    {
+        if (pRole != m_pNowRole)
+        {
+            UpdateRole(pRole, false);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Standing up again.
+/// </summary>
+public class IcRoleStateUp : IcRoleState
+{
+    public IcRoleStateUp(IcRole owner)
+        : base(owner, eAnimatorState.up, true)
+    {
+    }
+}

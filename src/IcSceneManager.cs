@@ -1,0 +1,795 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Loads and changes the map the player is on, keeps the map tables (map settings, dungeons,
+/// bosses, group battles, courage seas), the scene roots roles and effects hang under, and turns
+/// server coordinates into world positions and back.
+/// </summary>
+public class IcSceneManager : MonoBehaviour
+{
+    /// <summary>
+    /// World units per server coordinate.
+    /// </summary>
+    public const float SERVER_UNIT = 1f;
+
+    /// <summary>
+    /// Star goals per map.
+    /// </summary>
+    private const int STAR_EVENT_NUM = 3;
+
+    private Dictionary<int, IcMapSetting> m_oMapSettings = new Dictionary<int, IcMapSetting>();
+    private Dictionary<int, IcDungeonInfo> m_oDungeons = new Dictionary<int, IcDungeonInfo>();
+    private Dictionary<int, CBigBossBaseInfo> m_oBigBoss = new Dictionary<int, CBigBossBaseInfo>();
+    private Dictionary<int, stTuanZhanInfo> m_oTuanZhan = new Dictionary<int, stTuanZhanInfo>();
+
+    /// <summary>
+    /// The courage sea stages, in table order.
+    /// </summary>
+    public List<stCourageInfo> m_oAllCourages = new List<stCourageInfo>();
+
+    private CBaseMap m_currentMap = null;
+
+    /// <summary>
+    /// The main city the player was last in, where ReturnToCity goes.
+    /// </summary>
+    private int m_iCityMapId = 0;
+
+    private Transform m_sceneRoot = null;
+    private Transform m_roleRoot = null;
+    private Transform m_effectRoot = null;
+    private Transform m_shadowRoot = null;
+    private Transform m_damageRoot = null;
+
+    /// <summary>
+    /// Set while the camera dwells on a dying boss in slow motion.
+    /// </summary>
+    public bool isSlowMotion = false;
+    private float m_slowMotionEnd = 0f;
+
+    public bool Init()
+    {
+        IcMapSetting.SetNoMaCode();
+
+        m_sceneRoot = new GameObject("SceneRoot").transform;
+        m_roleRoot = NewRoot("Roles");
+        m_effectRoot = NewRoot("Effects");
+        m_shadowRoot = NewRoot("Shadows");
+        m_damageRoot = NewRoot("Damages");
+
+        if (!LoadMapSettings())
+        {
+            IcLog.LogError("map setting load error.");
+            return false;
+        }
+        if (!LoadDungeons())
+        {
+            IcLog.LogError("dungeon load error.");
+            return false;
+        }
+        if (!LoadBigBoss())
+        {
+            IcLog.LogError("big boss load error.");
+            return false;
+        }
+        if (!LoadTuanZhan())
+        {
+            IcLog.LogError("tuanzhan load error.");
+            return false;
+        }
+        if (!LoadCourages())
+        {
+            IcLog.LogError("courage load error.");
+            return false;
+        }
+        return true;
+    }
+
+    private Transform NewRoot(string name)
+    {
+        GameObject go = new GameObject(name);
+        CUtil.AddChild(m_sceneRoot, go.transform, true);
+        return go.transform;
+    }
+
+    #region 表
+
+    /// 地图配置，星级评定
+    private bool LoadMapSettings()
+    {
+        Dictionary<int, stStarEvent> starEvents = new Dictionary<int, stStarEvent>();
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/starevent");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        int iCount = 0;
+        int iTemp = 0;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            stStarEvent ev = new stStarEvent();
+            if (!pFile.TextGetInt(out ev.m_iId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out ev.m_strName, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            ev.m_eType = (eStarEventType)iTemp;
+            if (!pFile.TextGetString(out ev.m_strFormatName, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out ev.m_iDefault, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out ev.m_iValue1, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out ev.m_iValue2, IcCSVFile.NEXTWORD))
+                return false;
+            starEvents[ev.m_iId] = ev;
+            pFile.NextLine();
+        }
+
+        pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/mapsetting");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            IcMapSetting setting = new IcMapSetting();
+            if (!pFile.TextGetInt(out setting.id, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.name, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            setting.mapType = (eMapType)iTemp;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            setting.subType = (eMapTypeSub)iTemp;
+            if (!pFile.TextGetInt(out setting.dungeonId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            setting.dungeonDifficulty = (eDungeonDifficulty)iTemp;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            setting.stateAttr = iTemp;
+            if (!pFile.TextGetString(out setting.display, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.weather, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.path, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.streamedPath, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.fileName, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.sceneMusic, IcCSVFile.NEXTWORD))
+                return false;
+            for (int j = 0; j < setting.m_awardItemId.Length; j++)
+            {
+                if (!pFile.TextGetInt(out setting.m_awardItemId[j], IcCSVFile.NEXTWORD))
+                    return false;
+            }
+            if (!pFile.TextGetInt(out setting.intoLvl, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.recomFight, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.exhaustion, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.limitTime, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.limitNum, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.m_awardExp, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.m_awardMoney, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.randomTypeId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.randomCount, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out setting.mapDesc, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            setting.bAccount = iTemp != 0;
+            if (!pFile.TextGetInt(out setting.bornPointX, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.bornPointY, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetFloat(out setting.bornRotation, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out setting.dynamicLvlDiff, IcCSVFile.NEXTWORD))
+                return false;
+            // Star goals by id; 0 or an unknown id leaves the slot empty.
+            for (int j = 0; j < STAR_EVENT_NUM; j++)
+            {
+                if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                    return false;
+                stStarEvent ev = null;
+                starEvents.TryGetValue(iTemp, out ev);
+                setting.m_pStarEvent[j] = ev;
+            }
+            m_oMapSettings[setting.id] = setting;
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    /// 副本
+    private bool LoadDungeons()
+    {
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/dungeon");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        int iCount = 0;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            IcDungeonInfo info = new IcDungeonInfo();
+            if (!pFile.TextGetInt(out info.id, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out info.name, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out info.description, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetFloat(out info.posX, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetFloat(out info.posY, IcCSVFile.NEXTWORD))
+                return false;
+            for (int j = 0; j < info.maps.Length; j++)
+            {
+                if (!pFile.TextGetInt(out info.maps[j], IcCSVFile.NEXTWORD))
+                    return false;
+            }
+            m_oDungeons[info.id] = info;
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    /// 首领
+    private bool LoadBigBoss()
+    {
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/bigboss");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        int iCount = 0;
+        int iTemp = 0;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            CBigBossBaseInfo info = new CBigBossBaseInfo();
+            if (!pFile.TextGetInt(out info.m_iId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out info.m_iMapId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            info.m_iStyle = (EBigBossType)iTemp;
+            if (!pFile.TextGetInt(out info.m_iFbLvl, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out info.m_name, IcCSVFile.NEXTWORD))
+                return false;
+            m_oBigBoss[info.m_iId] = info;
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    /// 团战
+    private bool LoadTuanZhan()
+    {
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/tuanzhan");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        int iCount = 0;
+        int iTemp = 0;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            stTuanZhanInfo info = new stTuanZhanInfo();
+            if (!pFile.TextGetInt(out info.iId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetString(out info.name, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                return false;
+            info.bPk = iTemp != 0;
+            if (!pFile.TextGetInt(out info.iMaxRole, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out info.iBeginTime, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out info.iEndTime, IcCSVFile.NEXTWORD))
+                return false;
+            for (int j = 0; j < info.iBrithX.Length; j++)
+            {
+                if (!pFile.TextGetInt(out info.iBrithX[j], IcCSVFile.NEXTWORD))
+                    return false;
+                if (!pFile.TextGetInt(out info.iBrithY[j], IcCSVFile.NEXTWORD))
+                    return false;
+            }
+            // Three level brackets, each with its map.
+            for (int j = 0; j < info.mapSetting.Length; j++)
+            {
+                if (!pFile.TextGetInt(out info.iMinLvl[j], IcCSVFile.NEXTWORD))
+                    return false;
+                if (!pFile.TextGetInt(out info.iMaxLvl[j], IcCSVFile.NEXTWORD))
+                    return false;
+                if (!pFile.TextGetInt(out iTemp, IcCSVFile.NEXTWORD))
+                    return false;
+                info.mapSetting[j] = GetMapSetting(iTemp);
+            }
+            m_oTuanZhan[info.iId] = info;
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    /// 勇气之海
+    private bool LoadCourages()
+    {
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/courage");
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            return false;
+        int iCount = 0;
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            stCourageInfo info = new stCourageInfo();
+            if (!pFile.TextGetInt(out info.m_iId, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out info.m_iOpenLvl, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetInt(out info.m_iMapId, IcCSVFile.NEXTWORD))
+                return false;
+            float x, y, z;
+            if (!pFile.TextGetFloat(out x, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetFloat(out y, IcCSVFile.NEXTWORD))
+                return false;
+            if (!pFile.TextGetFloat(out z, IcCSVFile.NEXTWORD))
+                return false;
+            info.m_iPosition = new Vector3(x, y, z);
+            for (int j = 0; j < info.m_iAwardType.Length; j++)
+            {
+                if (!pFile.TextGetInt(out info.m_iAwardType[j], IcCSVFile.NEXTWORD))
+                    return false;
+                if (!pFile.TextGetInt(out info.m_iAwardValue[j], IcCSVFile.NEXTWORD))
+                    return false;
+            }
+            for (int j = 0; j < info.m_iMonsterId.Length; j++)
+            {
+                if (!pFile.TextGetInt(out info.m_iMonsterId[j], IcCSVFile.NEXTWORD))
+                    return false;
+            }
+            m_oAllCourages.Add(info);
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    public IcMapSetting GetMapSetting(int mapId)
+    {
+        IcMapSetting setting = null;
+        m_oMapSettings.TryGetValue(mapId, out setting);
+        return setting;
+    }
+
+    public IcDungeonInfo GetDungeonInfo(int dungeonId)
+    {
+        IcDungeonInfo info = null;
+        m_oDungeons.TryGetValue(dungeonId, out info);
+        return info;
+    }
+
+    public CBigBossBaseInfo FindBigBoss(int iId)
+    {
+        CBigBossBaseInfo info = null;
+        m_oBigBoss.TryGetValue(iId, out info);
+        return info;
+    }
+
+    public List<CBigBossBaseInfo> FindBigBossList(EBigBossType eType)
+    {
+        List<CBigBossBaseInfo> list = new List<CBigBossBaseInfo>();
+        foreach (CBigBossBaseInfo info in m_oBigBoss.Values)
+        {
+            if (info.m_iStyle == eType)
+            {
+                list.Add(info);
+            }
+        }
+        return list;
+    }
+
+    public stTuanZhanInfo FindTuanZhanInfo(int iId)
+    {
+        stTuanZhanInfo info = null;
+        m_oTuanZhan.TryGetValue(iId, out info);
+        return info;
+    }
+
+    #endregion
+
+    #region 场景节点
+
+    public Transform GetSceneRoot()
+    {
+        return m_sceneRoot;
+    }
+
+    public Transform GetRoleRoot()
+    {
+        return m_roleRoot;
+    }
+
+    public Transform GetEffectRoot()
+    {
+        return m_effectRoot;
+    }
+
+    public Transform GetShadowRoot()
+    {
+        return m_shadowRoot;
+    }
+
+    public Transform GetDamageRoot()
+    {
+        return m_damageRoot;
+    }
+
+    #endregion
+
+    #region 切换地图
+
+    public CBaseMap GetCurrentMap()
+    {
+        return m_currentMap;
+    }
+
+    /// <summary>
+    /// Leaves the current map and loads map mapId on the client. The player keeps the position
+    /// given him (by the server or the caller) when bKeepPosition or not bBornPoint; otherwise he
+    /// starts on the map's born point.
+    /// </summary>
+    public void ChangeToMap(int mapId, bool bKeepPosition = false, bool bBornPoint = true)
+    {
+        LoadMap(mapId, bKeepPosition || !bBornPoint, false);
+    }
+
+    /// <summary>
+    /// Loads a map whose fight the client runs (bClientFight) or the server settles (bFromServer).
+    /// </summary>
+    public void ChangeToClientMap(int mapId, bool bClientFight = true, bool bFromServer = false)
+    {
+        LoadMap(mapId, false, bClientFight && !bFromServer);
+    }
+
+    public void ChangeToArena()
+    {
+        ChangeToSubTypeMap(eMapTypeSub.eMapTypeSub_Arena);
+    }
+
+    /// <summary>
+    /// A plunder fight is fought on an arena map.
+    /// </summary>
+    public void ChangeToPlunder()
+    {
+        ChangeToSubTypeMap(eMapTypeSub.eMapTypeSub_Arena);
+    }
+
+    public void ChangeToArenaTower()
+    {
+        ChangeToSubTypeMap(eMapTypeSub.eMapTypeSub_ArenaTower);
+    }
+
+    /// <summary>
+    /// The guild melee is fought on a guild map.
+    /// </summary>
+    public void ChangeToLuanZhan()
+    {
+        ChangeToSubTypeMap(eMapTypeSub.eMapTypeSub_Guild);
+    }
+
+    private void ChangeToSubTypeMap(eMapTypeSub subType)
+    {
+        foreach (IcMapSetting setting in m_oMapSettings.Values)
+        {
+            if (setting.subType == subType)
+            {
+                ChangeToClientMap(setting.id, true, false);
+                return;
+            }
+        }
+        IcLog.LogError(string.Format("no map of sub type {0}.", subType));
+    }
+
+    /// <summary>
+    /// Enters group battle iId on the map of the player's level bracket.
+    /// </summary>
+    public void IntoTuanZhan(int iId)
+    {
+        stTuanZhanInfo info = FindTuanZhanInfo(iId);
+        if (info == null)
+        {
+            IcLog.LogError(string.Format("tuanzhan {0} not found.", iId));
+            return;
+        }
+        int index = info.GetIndex(CGameWorld.MainRole().GetLevel());
+        if (index < 0 || info.mapSetting[index] == null)
+        {
+            return;
+        }
+        if (CGameWorld.IsGameOnline())
+        {
+            ChangeToMapServer(info.mapSetting[index].id);
+        }
+        else
+        {
+            ChangeToMap(info.mapSetting[index].id);
+        }
+    }
+
+    /// <summary>
+    /// Asks the server to move the player to map mapId.
+    /// </summary>
+    public void ChangeToMapServer(int mapId)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    /// <summary>
+    /// Asks the server to move the player from map fromMapId to map toMapId through entrance
+    /// entranceId.
+    /// </summary>
+    public void ChangeToMapServer(int fromMapId, int toMapId, int entranceId)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    /// <summary>
+    /// Tells the server the player leaves the dungeon he is in.
+    /// </summary>
+    public void SendDungeonLeave()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    /// <summary>
+    /// Back to the main city: online the server is told the dungeon is left (it then sends the
+    /// city), offline the city is loaded at once.
+    /// </summary>
+    public void ReturnToCity()
+    {
+        if (CGameWorld.IsGameOnline())
+        {
+            SendDungeonLeave();
+            return;
+        }
+        if (m_iCityMapId > 0)
+        {
+            ChangeToMap(m_iCityMapId);
+        }
+    }
+
+    public void ReadFightBaseInfo(CG_CmdPacket pPacket)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void RecvDungeonClear(CG_CmdPacket pPacket)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void TeamFightEnd(CG_CmdPacket pPacket)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    private void LoadMap(int mapId, bool bKeepPosition, bool bClientFight)
+    {
+        IcMapSetting setting = GetMapSetting(mapId);
+        if (setting == null)
+        {
+            IcLog.LogError(string.Format("map {0} not found.", mapId));
+            return;
+        }
+
+        string oldWindow = IcCommonUIManager.Instance.GetMapType();
+        List<IcRole> keep = new List<IcRole>();
+        if (m_currentMap != null)
+        {
+            foreach (IcRole role in m_currentMap.GetRoles())
+            {
+                if (IsPlayerRole(role))
+                {
+                    keep.Add(role);
+                }
+                else
+                {
+                    role.Delete();
+                }
+                m_currentMap.RemoveRole(role.GetId());
+            }
+        }
+        ClearMap();
+
+        CBaseMap map = new CBaseMap(setting);
+        map.ClientFight = bClientFight;
+        map.Load(m_sceneRoot);
+        m_currentMap = map;
+        if (map.IsMainCityMap())
+        {
+            m_iCityMapId = mapId;
+        }
+
+        IcRole fightRole = CGameWorld.FightRole();
+        if (fightRole != null && !bKeepPosition)
+        {
+            fightRole.m_initPosition = GetPosition(setting.bornPointX, setting.bornPointY);
+            fightRole.m_initRotation = Quaternion.Euler(0, setting.bornRotation, 0);
+        }
+        if (CGameWorld.MainRole() != null && !keep.Contains(CGameWorld.MainRole()))
+        {
+            keep.Add(CGameWorld.MainRole());
+        }
+        if (fightRole != null && !keep.Contains(fightRole))
+        {
+            keep.Add(fightRole);
+        }
+        foreach (IcRole role in keep)
+        {
+            map.AddRole(role);
+        }
+        if (fightRole != null)
+        {
+            fightRole.TelePort(fightRole.m_initPosition);
+        }
+
+        string newWindow = IcCommonUIManager.Instance.GetMapType();
+        if (newWindow != oldWindow)
+        {
+            IcCommonUIManager.Instance.DeleteWindow(oldWindow);
+        }
+        IcCommonUIManager.Instance.ShowWindow(newWindow, EWindowOpenType.EWT_None, false);
+        if (IcCommonUIManager.Instance.FightUIMessageManage != null)
+        {
+            IcCommonUIManager.Instance.FightUIMessageManage.UpdateInfo(map);
+        }
+        if (!string.IsNullOrEmpty(setting.sceneMusic))
+        {
+            IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
+        }
+    }
+
+    /// <summary>
+    /// The player's own roles (the main role, the fighting role and his servants) go with him
+    /// from map to map.
+    /// </summary>
+    private static bool IsPlayerRole(IcRole role)
+    {
+        IcPlayer mainRole = CGameWorld.MainRole();
+        if (role == null || mainRole == null)
+        {
+            return false;
+        }
+        return role == mainRole || role == CGameWorld.FightRole() || mainRole.GetServantByDataId(role.m_iDataId) == role;
+    }
+
+    /// <summary>
+    /// Unloads the current map.
+    /// </summary>
+    public void ClearMap()
+    {
+        if (m_currentMap != null)
+        {
+            m_currentMap.Unload();
+            m_currentMap = null;
+        }
+    }
+
+    #endregion
+
+    #region 坐标
+
+    /// <summary>
+    /// The ground position of server coordinates (x, z).
+    /// </summary>
+    public Vector3 GetPosition(int x, int z)
+    {
+        return new Vector3(x * SERVER_UNIT, GetGroundHeight(), z * SERVER_UNIT);
+    }
+
+    /// <summary>
+    /// The position of server coordinates (x, z) at the height heightType asks for (the ground).
+    /// </summary>
+    public Vector3 GetPosition(int x, int z, eMapHeightType heightType)
+    {
+        return GetPosition(x, z);
+    }
+
+    public void GetServerPosition(Vector3 worldPos, out int x, out int z)
+    {
+        x = Mathf.RoundToInt(worldPos.x / SERVER_UNIT);
+        z = Mathf.RoundToInt(worldPos.z / SERVER_UNIT);
+    }
+
+    private float GetGroundHeight()
+    {
+        if (m_currentMap != null && m_currentMap.GetGridGraph() != null)
+        {
+            return m_currentMap.GetGridGraph().origin.y;
+        }
+        return 0f;
+    }
+
+    /// <summary>
+    /// worldPos put down on the ground; false when it lies off the current map.
+    /// </summary>
+    public bool WorldToGroundPosition(Vector3 worldPos, out Vector3 groundPos)
+    {
+        groundPos = new Vector3(worldPos.x, GetGroundHeight(), worldPos.z);
+        if (m_currentMap == null || m_currentMap.GetGridGraph() == null)
+        {
+            return false;
+        }
+        int x, z;
+        m_currentMap.GetGridGraph().WorldToCell(groundPos, out x, out z);
+        return m_currentMap.GetGridGraph().IsInside(x, z);
+    }
+
+    /// <summary>
+    /// The ground point under screen position screenPos, seen through the main camera.
+    /// </summary>
+    public bool ScreenToGroundPosition(Vector3 screenPos, out Vector3 groundPos)
+    {
+        groundPos = Vector3.zero;
+        Camera camera = CGameWorld.GetCameraManager() != null ? CGameWorld.GetCameraManager().mainCamera : null;
+        if (camera == null)
+        {
+            return false;
+        }
+        Vector3 near = camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 1f));
+        Vector3 far = camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 100f));
+        Vector3 dir = far - near;
+        float height = GetGroundHeight();
+        if (Mathf.Abs(dir.y) < 0.0001f)
+        {
+            return false;
+        }
+        float t = (height - near.y) / dir.y;
+        if (t < 0)
+        {
+            return false;
+        }
+        return WorldToGroundPosition(near + dir * t, out groundPos);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Dwells on role (a dying boss) in slow motion: time runs at timeScale for duration real
+    /// seconds.
+    /// </summary>
+    public void CameraFocus(IcRole role, float timeScale, float distance, float height, float duration, float blendTime)
+    {
+        isSlowMotion = true;
+        Time.timeScale = timeScale;
+        m_slowMotionEnd = Time.realtimeSinceStartup + duration;
+    }
+
+    public void OnUpdate()
+    {
+        if (isSlowMotion && Time.realtimeSinceStartup >= m_slowMotionEnd)
+        {
+            isSlowMotion = false;
+            Time.timeScale = 1f;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A message from one game entity to another, read in the receiver's HandleMessage. No sender
+/// fills one in yet, so it carries nothing.
+/// </summary>
+public class IcTelegram
+{
+}

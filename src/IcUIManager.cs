@@ -1,0 +1,208 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sits on the UI root. Keeps the open windows by name (IcCommonUIManager opens and closes them),
+/// the waiting panel shown while a request is out, the loading screen, and the chat and NPC-task
+/// data shared by several screens.
+/// </summary>
+public class IcUIManager : MonoBehaviour
+{
+    /// <summary>
+    /// View names of the waiting (reconnect) panel and of the loading screen under the UI folder.
+    /// </summary>
+    public const string RECONNECT_PANEL = "reconnectpanel";
+    public const string LOADING_PANEL = "loadingpanel";
+
+    private Dictionary<string, GameObject> m_windows = new Dictionary<string, GameObject>();
+    private GameObject m_reconnectPanel = null;
+    private GameObject m_loadingPanel = null;
+
+    private IcChatUIData m_chatUIData = new IcChatUIData();
+    private IcChatInfoData m_sendChatData = new IcChatInfoData();
+    private IcTaskForNpc m_npcTaskManage = new IcTaskForNpc();
+
+    /// <summary>
+    /// Makes sure the common UI manager exists under the root; the windows are opened under it.
+    /// </summary>
+    public bool Init()
+    {
+        if (IcCommonUIManager.Instance == null)
+        {
+            IcCommonUIManager common = GetComponentInChildren<IcCommonUIManager>();
+            if (common == null)
+            {
+                GameObject go = new GameObject("CommonUI");
+                go.transform.parent = transform;
+                go.transform.localPosition = Vector3.zero;
+                go.transform.localScale = Vector3.one;
+                go.layer = gameObject.layer;
+                common = go.AddComponent<IcCommonUIManager>();
+            }
+        }
+        return IcCommonUIManager.Instance != null;
+    }
+
+    /// <summary>
+    /// Called once a frame by the game world: forgets windows that were destroyed directly.
+    /// </summary>
+    public void OnUpdate()
+    {
+        List<string> removed = null;
+        foreach (KeyValuePair<string, GameObject> pair in m_windows)
+        {
+            if (pair.Value == null)
+            {
+                if (removed == null)
+                {
+                    removed = new List<string>();
+                }
+                removed.Add(pair.Key);
+            }
+        }
+        if (removed != null)
+        {
+            for (int i = 0; i < removed.Count; i++)
+            {
+                m_windows.Remove(removed[i]);
+            }
+        }
+    }
+
+    public bool IsHasWindow(string strName)
+    {
+        return GetWindow(strName) != null;
+    }
+
+    public GameObject GetWindow(string strName)
+    {
+        GameObject win;
+        if (string.IsNullOrEmpty(strName) || !m_windows.TryGetValue(strName, out win))
+        {
+            return null;
+        }
+        if (win == null)
+        {
+            m_windows.Remove(strName);
+            return null;
+        }
+        return win;
+    }
+
+    /// <summary>
+    /// Registers an opened window under its name (used by IcCommonUIManager).
+    /// </summary>
+    public void AddWindow(string strName, GameObject win)
+    {
+        m_windows[strName] = win;
+    }
+
+    /// <summary>
+    /// Forgets a window and returns it, or null when none was open under that name.
+    /// </summary>
+    public GameObject RemoveWindow(string strName)
+    {
+        GameObject win = GetWindow(strName);
+        m_windows.Remove(strName);
+        return win;
+    }
+
+    /// <summary>
+    /// Names of all windows currently open.
+    /// </summary>
+    public List<string> GetWindowNames()
+    {
+        OnUpdate();
+        return new List<string>(m_windows.Keys);
+    }
+
+    /// <summary>
+    /// Shows or hides the whole window layer.
+    /// </summary>
+    public void ShowUI(bool bShow)
+    {
+        if (IcCommonUIManager.Instance != null)
+        {
+            IcCommonUIManager.Instance.gameObject.SetActive(bShow);
+        }
+    }
+
+    /// <summary>
+    /// Shows or hides the waiting panel; it is loaded from the UI folder the first time.
+    /// </summary>
+    public void ShowWaiting(bool bShow)
+    {
+        if (m_reconnectPanel == null)
+        {
+            if (!bShow)
+            {
+                return;
+            }
+            m_reconnectPanel = LoadPanel(RECONNECT_PANEL);
+            if (m_reconnectPanel == null)
+            {
+                return;
+            }
+        }
+        m_reconnectPanel.SetActive(bShow);
+    }
+
+    /// <summary>
+    /// The waiting panel (holding IcWaitConnect), or null before it was first shown.
+    /// </summary>
+    public Transform GetReconnectPanel()
+    {
+        return m_reconnectPanel != null ? m_reconnectPanel.transform : null;
+    }
+
+    /// <summary>
+    /// Shows the loading screen over everything, e.g. while logging in again.
+    /// </summary>
+    public void ShowLoading()
+    {
+        if (m_loadingPanel == null)
+        {
+            m_loadingPanel = LoadPanel(LOADING_PANEL);
+            if (m_loadingPanel == null)
+            {
+                return;
+            }
+        }
+        m_loadingPanel.SetActive(true);
+    }
+
+    public IcChatUIData GetChatUIData()
+    {
+        return m_chatUIData;
+    }
+
+    public IcChatInfoData GetSendChatData()
+    {
+        return m_sendChatData;
+    }
+
+    public IcTaskForNpc GetNpcTaskManage()
+    {
+        return m_npcTaskManage;
+    }
+
+    private GameObject LoadPanel(string strName)
+    {
+        Object prefab = Resources.Load(IcCommonUIManager.UI_PATH + strName);
+        if (prefab == null)
+        {
+            Debug.LogWarning("UI view not found: " + strName);
+            return null;
+        }
+        GameObject go = Object.Instantiate(prefab) as GameObject;
+        if (go == null)
+        {
+            return null;
+        }
+        go.name = strName;
+        go.transform.parent = transform;
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localScale = Vector3.one;
+        return go;
+    }
+}

@@ -1,0 +1,4 @@
+public enum LoginNetCmd
+{
+    CMD_SERVANT = 1208,
+}

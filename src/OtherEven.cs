@@ -1,0 +1,5 @@
+public enum OtherEven
+{
+    EVEN_HLZT = 15,
+    EVEN_JNSH_MP = 16,
+}

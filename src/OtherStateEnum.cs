@@ -1,0 +1,4 @@
+public enum OtherStateEnum
+{
+    SKILL_NO_SKILL = 8,
+}

@@ -1,0 +1,8 @@
+/// <summary>Sub ids of ClientToZoneServer.CTOZS_REQUEST_VIPSHOP and CTOZS_REQUEST_ACTIVITY_PLATFORM.</summary>
+public enum ReqOtherManagerActivity
+{
+    REQ_OTHERACTIVITY_1 = 1,
+    REQ_OTHERACTIVITY_MAXTIME = 2,
+    REQ_OTHERACTIVITY_TAKEITEM = 3,
+    REQ_OTHERACTIVITY_GET_JIAONA = 4,
+}

@@ -1,0 +1,5 @@
+public enum eAccumChargeType
+{
+    EAccumChargeType_7 = 7,
+    EAccumChargeType_Max = 8,
+}

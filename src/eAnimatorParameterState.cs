@@ -1,0 +1,4 @@
+public enum eAnimatorParameterState
+{
+    show1 = 1,
+}

@@ -1,0 +1,6 @@
+public enum eAudioType
+{
+    Music,
+    SoundEffect,
+    SoundUI,
+}

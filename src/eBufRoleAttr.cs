@@ -1,0 +1,4 @@
+public enum eBufRoleAttr
+{
+    BUFR_RESCUE_FRIENDS = 1,
+}

@@ -1,0 +1,6 @@
+public enum eDebugGizmosType
+{
+    general,
+    serverRolePosition,
+    sendRolePosition,
+}

@@ -1,0 +1,9 @@
+public enum eDelayEventType
+{
+    eDelayEventScript,
+    eDelayEventCreateRole,
+    eDelayEventCallFunc,
+    eDelayAccumulation,
+    eDelayAccumulationDamage,
+    eDelaySkill_NoCasterAction,
+}

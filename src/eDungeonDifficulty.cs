@@ -1,0 +1,4 @@
+/// <summary>Difficulty of a dungeon map setting.</summary>
+public enum eDungeonDifficulty
+{
+}

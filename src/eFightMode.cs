@@ -1,0 +1,5 @@
+public enum eFightMode
+{
+    NORMAL_MODE,
+    AUTO_MODE,
+}

@@ -1,0 +1,6 @@
+/// <summary>Result of learning a skill.</summary>
+public enum eGCError
+{
+    egc_NULL,
+    egc_SUCCESS,
+}

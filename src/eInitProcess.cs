@@ -1,0 +1,7 @@
+public enum eInitProcess
+{
+    Initialized,
+    loading,
+    loaded_success,
+    loaded_fail,
+}

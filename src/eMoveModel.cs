@@ -1,0 +1,4 @@
+public enum eMoveModel
+{
+    MOVE_MODEL_RUN = 1,
+}

@@ -1,0 +1,4 @@
+public enum eNewTaskType
+{
+    ENTT_IntelligenceDataShow1 = 1,
+}

@@ -1,0 +1,4 @@
+public enum eOtherEffectType
+{
+    eOET_Die = 17,
+}

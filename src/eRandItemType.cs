@@ -1,0 +1,5 @@
+public enum eRandItemType
+{
+    ERandItemType_One,
+    ERandItemType_Ten,
+}

@@ -1,0 +1,5 @@
+public enum eRandJiangType
+{
+    ERandJiangType_One,
+    ERandJiangType_Ten,
+}

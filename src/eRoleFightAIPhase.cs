@@ -1,0 +1,6 @@
+public enum eRoleFightAIPhase
+{
+    idle,
+    findTarget,
+    usingSkill,
+}

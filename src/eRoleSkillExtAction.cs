@@ -1,0 +1,6 @@
+public enum eRoleSkillExtAction
+{
+    turnBack,
+    disapear_up,
+    fall,
+}

@@ -1,0 +1,6 @@
+public enum eSkillEndDo
+{
+    NotLose = 3,
+    GanRan = 4,
+    seDoInterval = 5,
+}

@@ -1,0 +1,4 @@
+/// <summary>Gesture bound to a skill.</summary>
+public enum eSkillGestureType
+{
+}

@@ -1,0 +1,4 @@
+public enum eSkillHurtType
+{
+    TYPE_Miss = 1,
+}

@@ -1,0 +1,5 @@
+/// <summary>When a trap goes off.</summary>
+public enum eTrapActivateType
+{
+    sightRange,
+}

@@ -1,0 +1,300 @@
+// Stand-in of the game's servers: the few columns of the game's own data tables
+// (src/Resources/otherdata/attrres/...) that the servers need to answer, read with the client's
+// IcCSVFile in the same column order as the client's loaders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace GameServer
+{
+    /// <summary>One item of the item tables: what the server needs to build and use it.</summary>
+    public class ItemInfo
+    {
+        public int Id;
+        public string Name = string.Empty;
+        public EIsType Type;
+        public int UseLevel;
+        public int Capacity = 1;
+        public int Price;
+        public int VNum0;
+        public int Attr1;
+        public int Attr2;
+
+        public bool IsEquip
+        {
+            get { return CItemDefine.IsEquipType(Type); }
+        }
+
+        public EEquipPart Part
+        {
+            get { return CItemDefine.GetPartByType(Type); }
+        }
+    }
+
+    /// <summary>One row of the vip shop table (otherdata/attrres/vipshop).</summary>
+    public class ShopEntry
+    {
+        public int Index;
+        public int ItemId;
+        public int Num;
+        public int NeedLevel;
+        public EShopMoneyType MoneyType;
+        public int NeedMoney;
+    }
+
+    /// <summary>One map of otherdata/attrres/mapsetting.</summary>
+    public class MapInfo
+    {
+        public int Id;
+        public eMapType Type;
+        public int DungeonId;
+        public int AwardExp;
+        public int AwardMoney;
+        public int Exhaustion;
+        public int BornX;
+        public int BornY;
+    }
+
+    /// <summary>
+    /// The tables, read once at start from a Resources folder. A missing table leaves its list empty
+    /// (the servers then fall back to plain defaults and say so on the console).
+    /// </summary>
+    public class GameTables
+    {
+        public readonly Dictionary<int, ItemInfo> Items = new Dictionary<int, ItemInfo>();
+        public readonly List<ShopEntry> Shop = new List<ShopEntry>();
+        public readonly Dictionary<int, MapInfo> Maps = new Dictionary<int, MapInfo>();
+        /// <summary>Role types of the roleinfo table whose role type is ERT_Player, in file order.</summary>
+        public readonly List<int> PlayerTypes = new List<int>();
+        /// <summary>Role types whose role type is EROLE_SERVANT, in file order.</summary>
+        public readonly List<int> ServantTypes = new List<int>();
+        public readonly Dictionary<int, string> RoleNames = new Dictionary<int, string>();
+
+        readonly string m_root;
+
+        public GameTables(string resourcesRoot)
+        {
+            m_root = resourcesRoot;
+            // Column numbers of the client's CItemManager loaders: id, type, capacity, price, vnum0,
+            // and for equipment the two attribute values.
+            LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 10, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_armor", 3, -1, 10, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_potion", 4, 9, 11, 8, -1, -1);
+            LoadItems("otherdata/attrres/item/is_stuff", 2, 13, 14, 8, -1, -1);
+            LoadItems("otherdata/attrres/item/is_general", 4, 12, 14, 15, -1, -1);
+            LoadShop();
+            LoadMaps();
+            LoadRoles();
+        }
+
+        public ItemInfo FindItem(int id)
+        {
+            ItemInfo info;
+            Items.TryGetValue(id, out info);
+            return info;
+        }
+
+        public ShopEntry FindShopByItem(int itemId)
+        {
+            foreach (ShopEntry entry in Shop)
+            {
+                if (entry.ItemId == itemId)
+                {
+                    return entry;
+                }
+            }
+            return null;
+        }
+
+        public MapInfo FindMap(int id)
+        {
+            MapInfo info;
+            Maps.TryGetValue(id, out info);
+            return info;
+        }
+
+        /// <summary>The first main city of the map table (0 when there is none).</summary>
+        public MapInfo FindCity()
+        {
+            foreach (MapInfo map in Maps.Values)
+            {
+                if (map.Type == eMapType.MAP_TYPE_CITY)
+                {
+                    return map;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The map of a dungeon id (or of a map id given as such).</summary>
+        public MapInfo FindDungeonMap(int dungeonId)
+        {
+            foreach (MapInfo map in Maps.Values)
+            {
+                if (map.DungeonId == dungeonId && dungeonId != 0)
+                {
+                    return map;
+                }
+            }
+            return FindMap(dungeonId);
+        }
+
+        IcCSVFile Open(string path)
+        {
+            string file = Path.Combine(m_root, path + ".txt");
+            if (!File.Exists(file))
+            {
+                Console.WriteLine("tables: {0} not found", file);
+                return null;
+            }
+            IcCSVFile csv = new IcCSVFile(File.ReadAllText(file));
+            if (!csv.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD))
+            {
+                Console.WriteLine("tables: {0} has no yinku line", file);
+                return null;
+            }
+            return csv;
+        }
+
+        /// <summary>Reads the words of the current row (the cursor moves to the next row).</summary>
+        static List<string> Row(IcCSVFile csv)
+        {
+            List<string> words = new List<string>();
+            string word;
+            while (csv.TextGetString(out word, IcCSVFile.NEXTWORD))
+            {
+                words.Add(word);
+            }
+            csv.NextLine();
+            return words;
+        }
+
+        static int Int(List<string> row, int col)
+        {
+            int value;
+            if (col < 0 || col >= row.Count || !int.TryParse(row[col], out value))
+            {
+                return 0;
+            }
+            return value;
+        }
+
+        void LoadItems(string path, int typeCol, int capCol, int priceCol, int vnumCol, int attr1Col, int attr2Col)
+        {
+            IcCSVFile csv = Open(path);
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                if (row.Count <= typeCol)
+                {
+                    break;
+                }
+                ItemInfo info = new ItemInfo();
+                info.Id = (short)Int(row, 0);
+                info.Name = row[1];
+                info.Type = (EIsType)Int(row, typeCol);
+                info.UseLevel = Int(row, 2);
+                info.Capacity = capCol >= 0 ? Math.Max(1, Int(row, capCol)) : 1;
+                info.Price = Int(row, priceCol);
+                info.VNum0 = Int(row, vnumCol);
+                info.Attr1 = Int(row, attr1Col);
+                info.Attr2 = Int(row, attr2Col);
+                Items[info.Id] = info;
+            }
+        }
+
+        void LoadShop()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/vipshop");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                if (row.Count < 8 || Int(row, 0) == 0)
+                {
+                    continue;
+                }
+                ShopEntry entry = new ShopEntry();
+                entry.Index = Int(row, 1);
+                entry.ItemId = Int(row, 2);
+                entry.Num = Int(row, 3);
+                entry.NeedLevel = Int(row, 5);
+                entry.MoneyType = (EShopMoneyType)Int(row, 6);
+                entry.NeedMoney = Int(row, 7);
+                Shop.Add(entry);
+            }
+        }
+
+        void LoadMaps()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/mapsetting");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                if (row.Count < 5)
+                {
+                    break;
+                }
+                // Columns as IcSceneManager.LoadMapSettings reads them: id, name, type, sub type,
+                // dungeon id, difficulty, state, display, weather, path, streamed path, file,
+                // music, the award items, then level, fight, exhaustion, time, number, exp, money,
+                // random type and count, description, account flag, born x and y.
+                MapInfo map = new MapInfo();
+                map.Id = Int(row, 0);
+                map.Type = (eMapType)Int(row, 2);
+                map.DungeonId = Int(row, 4);
+                int award = 13 + new IcMapSetting().m_awardItemId.Length;
+                map.Exhaustion = Int(row, award + 2);
+                map.AwardExp = Int(row, award + 5);
+                map.AwardMoney = Int(row, award + 6);
+                map.BornX = Int(row, award + 11);
+                map.BornY = Int(row, award + 12);
+                Maps[map.Id] = map;
+            }
+        }
+
+        void LoadRoles()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/roleinfo");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // IcRoleInfo.Load: name, type id, attack, beaten and move model, role type.
+                List<string> row = Row(csv);
+                if (row.Count < 6)
+                {
+                    break;
+                }
+                int typeId = Int(row, 1);
+                ERoleType roleType = (ERoleType)Int(row, 5);
+                RoleNames[typeId] = row[0];
+                if (roleType == ERoleType.ERT_Player)
+                {
+                    PlayerTypes.Add(typeId);
+                }
+                else if (roleType == ERoleType.EROLE_SERVANT)
+                {
+                    ServantTypes.Add(typeId);
+                }
+            }
+        }
+    }
+}
