@@ -1003,7 +1003,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
 
     protected bool DoseRoleTypeCanMove()
     {
-        if (GetAttackMode() == EAttackModel.EAM_Stop) return false;
+        if (GetAttackMode() == EAttackModel.EAM_ATTACK_NOMOVE) return false;
         if (GetMoveModel() == EMoveModel.EMoveModel_Unable) return false;
         return true;
     }
@@ -2145,7 +2145,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
         {
             return false;
         }
-        for (int i = 0; i < (int)EEquipPart.EEP_MAX; ++i) // 不包含时装在内，只对九个装备部位进行查询查看
+        for (int i = 0; i < (int)EEquipPart.EEP_Max; ++i) // 不包含时装在内，只对九个装备部位进行查询查看
         {
             if (m_pEquipment.m_PetItem[i] != null)
             {
@@ -2161,7 +2161,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
         {
             return false;
         }
-        for (int i = 0; i < (int)EEquipPart.EEP_MAX; ++i) // 不包含时装在内，只对九个装备部位进行查询查看
+        for (int i = 0; i < (int)EEquipPart.EEP_Max; ++i) // 不包含时装在内，只对九个装备部位进行查询查看
         {
             if (m_pEquipment.m_PetItem[i] != null && m_pEquipment.m_PetItem[i].QueryData() != null &&
                 m_pEquipment.m_PetItem[i].QueryData().GetAttr(1) > 0) // 强化等级
@@ -2442,7 +2442,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
         {
             return m_roleInfo.GetAttackMode();
         }
-        return EAttackModel.EAM_AttackNear;
+        return EAttackModel.EAM_ATTACK;
     }
     public EBeatenModel GetBeatenModel()
     {
@@ -2450,7 +2450,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
         {
             return m_roleInfo.GetBeatenModel();
         }
-        return EBeatenModel.EBM_STAY;
+        return EBeatenModel.EBeatenModel_OK;
     }
     public EMoveModel GetMoveModel()
     {
@@ -2896,7 +2896,7 @@ public class CBaseCreature : IcBaseEntity, IcSlotObject
             if (m_gemInfo == null)
             {
                 m_gemInfo = new Dictionary<EEquipPart, EquipPartGemInfo>();
-                for (int i = 0; i < (int)EEquipPart.EEP_MAX; ++i)
+                for (int i = 0; i < (int)EEquipPart.EEP_Max; ++i)
                 {
                     m_gemInfo.Add((EEquipPart)i, new EquipPartGemInfo(this.m_iDataId, (EEquipPart)i));
                 }

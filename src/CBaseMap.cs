@@ -665,7 +665,7 @@ public class CBaseMap
         m_monsters.Clear();
         m_fightTime = 0f;
         ResetStarEvents();
-        int passIndex = CGameWorld.MainRole().GetSaveAttr((int)EActorMemSaveX.EMSX_YuanZheng_Pass_Index);
+        int passIndex = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengPass);
         LoadWave(passIndex);
     }
 

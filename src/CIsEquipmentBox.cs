@@ -177,7 +177,7 @@ public class CIsEquipmentBox : CIsContainer
         }
 
         // 是否显示物品
-        if (pRole != null && pRole.IsCanShowItem(item, pRole.GetPlayerType() == ERoleType.ERT_Pet))
+        if (pRole != null && pRole.IsCanShowItem(item, pRole.GetPlayerType() == ERoleType.EROLE_PLAYER))
         {
             pRole.SetShowItemType(item, obj.GetMingKeEffectLvl(), false);
         }

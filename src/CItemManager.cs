@@ -1533,7 +1533,7 @@ public class CItemManager
         }
 
         int itemId = pItem.m_iVNum0;
-        int career = CGameWorld.FightRole().GetAttr(VariableID.ROLE_UNIQUE_ATTR);
+        int career = CGameWorld.FightRole().GetAttr((int)IPD.METIER);
 
         // Marksman reads m_iVNum1 and Mage reads m_iVNum2. Every other career uses m_iVNum0.
         if (career == (int)ECareer.ECareer_Marksman)
@@ -2212,7 +2212,7 @@ public class CItemManager
 
     public stPolishedInfo GetPolishedInfo(EEquipPart iPart, EIsQuality iQuality)
     {
-        if (iPart < 0 || iPart >= EEquipPart.max)
+        if (iPart < 0 || iPart >= EEquipPart.EEP_Max)
         {
             return null;
         }
@@ -2477,7 +2477,7 @@ public class CItemManager
 
     public List<stVipShopData> GetVipShopList(EShopMoneyType iType)
     {
-        if (iType < EShopMoneyType.EShopMoneyType_Diamond || iType >= EShopMoneyType.EShopMoneyType_Max)
+        if (iType < EShopMoneyType.EShopMoneyType_VipMoney || iType >= EShopMoneyType.EShopMoneyType_Max)
         {
             return null;
         }
@@ -2982,7 +2982,7 @@ public class CItemManager
                 }
                 // An ItemReplaceID award with a non-zero value must name a loaded creature
                 // template.
-                if (pInfo.m_iAwardType[j] == (int)EAwardType.eAward_ItemReplaceID && pInfo.m_iAwardValue[j] != 0)
+                if (pInfo.m_iAwardType[j] == (int)EAwardType.eAward_Hero && pInfo.m_iAwardValue[j] != 0)
                 {	//物品
 					//check角色存在
                     if (CGameWorld.GetRoleManager().FindCreatureTP(pInfo.m_iAwardValue[j]) == null)
@@ -3093,7 +3093,7 @@ public class CItemManager
                 {
                     return false;
                 }
-                if (pInfo.m_iAwardType[j] == (int)EAwardType.eAward_ItemReplaceID && pInfo.m_iAwardValue[j] != 0)
+                if (pInfo.m_iAwardType[j] == (int)EAwardType.eAward_Hero && pInfo.m_iAwardValue[j] != 0)
                 {	//物品
 					//check角色存在
                     if (CGameWorld.GetRoleManager().FindCreatureTP(pInfo.m_iAwardValue[j]) == null)
@@ -3385,7 +3385,7 @@ public class CItemManager
 
     public int GetVipMaxNum(int iSaveIndex, int iIndex)
     {
-        if(iSaveIndex < VariableID.SAVE8_DATA0_INDEX && iSaveIndex > VariableID.SAVE9_DATA0_INDEX)
+        if(iSaveIndex < (int)EPlayerDayEx.EPlayerDayEx_Challenge && iSaveIndex > (int)EPlayerDayEx.EPlayerDayEx_Get)
         {
             return 0;
         }
@@ -3405,11 +3405,11 @@ public class CItemManager
             value *= 10;
         }
         int data = pVipPower.m_iAddDayNum;
-        if(iSaveIndex == VariableID.SAVE9_DATA0_INDEX)
+        if(iSaveIndex == (int)EPlayerDayEx.EPlayerDayEx_Get)
         {
             data = pVipPower.m_iAddHuoDongNum;
         }
-        else if(iSaveIndex == VariableID.SAVE35_DATA0_INDEX)
+        else if(iSaveIndex == (int)EPlayerDayEx.EPlayerDayEx_8DayOpen)
         {
             data = pVipPower.m_iAddAuthorityNum;
         }
@@ -3489,7 +3489,7 @@ public class CItemManager
                 {
                     return false;
                 }
-                if (pInfo.m_iItemType[j] == (int)EAwardType.eAward_ItemReplaceID && pInfo.m_iItemValue[j] != 0)
+                if (pInfo.m_iItemType[j] == (int)EAwardType.eAward_Hero && pInfo.m_iItemValue[j] != 0)
                 {	//物品
 					//check角色存在
                     if (CGameWorld.GetRoleManager().FindCreatureTP(pInfo.m_iItemValue[j]) == null)
@@ -3870,7 +3870,7 @@ public class CItemManager
 
     public CIsItem FindRideIdByEgg(int iRoleId, EPetEggIndex iIndex)
     {
-        if (iIndex < EPetEggIndex.Index_Ride || iIndex >= EPetEggIndex.Index_Max)
+        if (iIndex < EPetEggIndex.ePetEggIndex_0 || iIndex >= EPetEggIndex.ePetEggIndexMax)
         {
             return null;
         }
@@ -3992,12 +3992,12 @@ public class CItemManager
         // The row count must equal types times levels exactly. Every row's first two numbers must
         // be its type index and its 1-based level, in order. EStarUpType.max and MAX_STAR_UP must
         // stay within the 8 x 10 array.
-        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount != (int)EStarUpType.max * GameDefine.MAX_STAR_UP)
+        if (!pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE) || iCount != (int)EStarUpType.Max * GameDefine.MAX_STAR_UP)
             return false;
 
         int iTemp = 0;
         int iTemp2 = 0;
-        for (int i = 0; i < (int)EStarUpType.max; i++)
+        for (int i = 0; i < (int)EStarUpType.Max; i++)
         {
             for (int j = 0; j < GameDefine.MAX_STAR_UP; j++)
             {
@@ -4029,7 +4029,7 @@ public class CItemManager
 
     public stItemStarUp FindItemStarUp(EStarUpType iType, int iLvl)
     {
-        if (iType < EStarUpType.EStarUp_Weapon || iType >= EStarUpType.max)
+        if (iType < EStarUpType.Weapon || iType >= EStarUpType.Max)
         {
             return null;
         }
@@ -4044,7 +4044,7 @@ public class CItemManager
     /// 此类型装备的升星等级，对应的增加百分比
     public int GetAddAttrByStarLvl(EStarUpType iType, int iLvl)
     {
-        if (iType < EStarUpType.EStarUp_Weapon || iType >= EStarUpType.max)
+        if (iType < EStarUpType.Weapon || iType >= EStarUpType.Max)
         {
             return 0;
         }

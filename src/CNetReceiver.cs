@@ -376,7 +376,7 @@ class CNetReceiver
         {
             case SMsgPlayer.PLAYER_UPDATE_CLIENT_ONE:
                 IcPlayer player = CGameWorld.MainRole();
-                (player as CBaseCreature).SetAttr(ECreature.Exp, pPacket.ReadInt());
+                (player as CBaseCreature).SetAttr((int)IPD.LEVEL_EXP, pPacket.ReadInt());
                 (player as CBaseCreature).SetAttr(ECreature.TalentPointEx, pPacket.ReadShort());
                 (player as CBaseCreature).SetAttr(ECreature.TalentPointPVP, pPacket.ReadInt());
                 (player as CBaseCreature).SetAttr(ECreature.MonthCardStatus, pPacket.ReadSByte());
@@ -386,7 +386,7 @@ class CNetReceiver
                 IcPlayer player2 = CGameWorld.MainRole();
                 // The base update sends exactly (int)ECreature.Saveend ints, indexed from 0.
                 // Changing that enum value changes how much of the packet is consumed.
-                for (int i = 0; i < (int)ECreature.Saveend; ++i)
+                for (int i = 0; i < (int)ESaveAttrIndex.ESaveAttrIndex_Max; ++i)
                 {
                     player2.SetSaveAttr(i, pPacket.ReadInt());
                 }
@@ -530,11 +530,11 @@ class CNetReceiver
 
         sbyte keyWord = pPacket.ReadSByte();
 
-        if (keyWord == (sbyte)EItemContainer.EIC_Debris)
+        if (keyWord == (sbyte)EItemContainer.ITEM_DEBRIS)
         {
             return CGameWorld.GetDebrisManage().ReceAllDebris(pPacket);
         }
-        else if (keyWord == (sbyte)EItemContainer.EIC_Gems)
+        else if (keyWord == (sbyte)EItemContainer.ITEM_GEMS)
         {
             // Gem updates carry a gem type byte before the gem list.
             sbyte gemType = pPacket.ReadSByte();
@@ -817,7 +817,7 @@ class CNetReceiver
                 CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeUpdateDailyTask);
                 //更新日常任务
                 EToClientMsg eMsgRetDaliy = (EToClientMsg)pPacket.ReadSByte();
-                if (eMsgRetDaliy != EToClientMsg.Msg_Succ)
+                if (eMsgRetDaliy != EToClientMsg.Msg_Succes)
                 {
                     Language.ShowToClientMsg(eMsgRetDaliy);
                 }
@@ -1630,12 +1630,12 @@ class CNetReceiver
 
         int container = pPacket.ReadSByte();
         //背包
-        if (container == (int)EItemContainer.EIC_Debris)
+        if (container == (int)EItemContainer.ITEM_DEBRIS)
         {
             //更新一个碎片
             return CGameWorld.GetDebrisManage().UpdateOneDebris(pPacket);
         }
-        else if (container == (int)EItemContainer.EIC_Gems)
+        else if (container == (int)EItemContainer.ITEM_GEMS)
         {
             return CGameWorld.GetGemsManage().UpdateOneGems(pPacket);
         }
@@ -1647,7 +1647,7 @@ class CNetReceiver
 
         pItem.m_oId = osid;
 
-        if (container != (int)EItemContainer.EIC_Debris && container != (int)EItemContainer.EIC_Gems
+        if (container != (int)EItemContainer.ITEM_DEBRIS && container != (int)EItemContainer.ITEM_GEMS
             && pItem != null)//为更新数量
         {
             // The whole stack size is shown as the gain, because this is a new object.
@@ -1681,7 +1681,7 @@ class CNetReceiver
         if (pPacket == null) return false;
 
         int container = pPacket.ReadSByte();
-        if (container == (int)EItemContainer.EIC_Gems)
+        if (container == (int)EItemContainer.ITEM_GEMS)
         {
             return CGameWorld.GetGemsManage().RemoveItem(pPacket);
         }
@@ -1800,7 +1800,7 @@ class CNetReceiver
             case SMsgLifeSkill.LIFE_SKILL_RESULT_EQUIP_GEM:
                 {
                     int iResult = pPacket.ReadSByte();
-                    if (iResult == (int)EToClientMsg.Msg_Succ)
+                    if (iResult == (int)EToClientMsg.Msg_Succes)
                     {
                         int iHeroId = pPacket.ReadInt();
                         int iWear = pPacket.ReadByte();
@@ -1852,7 +1852,7 @@ class CNetReceiver
             case SMsgLifeSkill.LIFE_SKILL_RESULT_UNEQUIP_GEM:
                 {
                     int iResult = pPacket.ReadSByte();
-                    if (iResult == (int)EToClientMsg.Msg_Succ)
+                    if (iResult == (int)EToClientMsg.Msg_Succes)
                     {
                         int iHeroId = pPacket.ReadInt();
                         int iWear = pPacket.ReadByte();
@@ -1900,7 +1900,7 @@ class CNetReceiver
             case SMsgLifeSkill.LIFE_SKILL_RESULT_OPEN_GEM_SLOT:
                 {
                     int iResult = pPacket.ReadSByte();
-                    if (iResult == (int)EToClientMsg.Msg_Succ)
+                    if (iResult == (int)EToClientMsg.Msg_Succes)
                     {
                         int iHeroId = pPacket.ReadInt();
                         int iWear = pPacket.ReadByte();
@@ -1926,7 +1926,7 @@ class CNetReceiver
             case SMsgLifeSkill.LIFE_SKILL_RESULT_COMBINE_GEM:
                 {
                     int iResult = pPacket.ReadSByte();
-                    if (iResult == (int)EToClientMsg.Msg_Succ)
+                    if (iResult == (int)EToClientMsg.Msg_Succes)
                     {
                         if (IcCommonUIManager.Instance.HeroEquipManage != null)
                         {
@@ -2120,7 +2120,7 @@ class CNetReceiver
                         CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeGiveItem);
                     }
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         int itemId = pPacket.ReadInt();
                         int heroId = pPacket.ReadInt();
@@ -2130,7 +2130,7 @@ class CNetReceiver
                             CIsObject pObj = CGameWorld.MainRole().GetBackPack().QueryItemId(itemId);
                             if (pObj != null)
                             {
-                                if (pRole.GetPlayerType() == ERoleType.FORMATION_OTHER)
+                                if (pRole.GetPlayerType() == ERoleType.EROLE_SERVANT)
                                 {
                                     CGameWorld.GetTaskManager().CheckFinishedUITask();
                                 }
@@ -2163,7 +2163,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeGetItem);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         int heroId = pPacket.ReadInt();
                         IcRole pHero = CGameWorld.MainRole().GetServantByDataId(heroId);
@@ -2229,7 +2229,7 @@ class CNetReceiver
                     CGameWorld.GetApp().WaitCloseNow();
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
                     // A failed learn returns at once, and no hero or skill data follows.
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                         return true;
@@ -2287,7 +2287,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeServant);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         int iZhenIndex = pPacket.ReadSByte();
                         IcRole pal = CGameWorld.MainRole().RemoveZhenServant(iZhenIndex);
@@ -2309,7 +2309,7 @@ class CNetReceiver
             case SMsgPet.PET_CMD_OPEN_ZHEN:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         if (IcCommonUIManager.Instance.PreparingPanelManager != null)
                         {
@@ -2325,7 +2325,7 @@ class CNetReceiver
             case SMsgPet.PET_CMD_SELL_OK:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         int nMoneyAdd = pPacket.ReadShort();
 
@@ -2429,7 +2429,7 @@ class CNetReceiver
                     {
                         CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHero);
                         EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                        if (eMsg == EToClientMsg.Msg_Succ)
+                        if (eMsg == EToClientMsg.Msg_Succes)
                         {
                             int heroId = pPacket.ReadInt();
 
@@ -2449,7 +2449,7 @@ class CNetReceiver
                     {
                         EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
 
-                        if (eMsg == EToClientMsg.Msg_Succ)
+                        if (eMsg == EToClientMsg.Msg_Succes)
                         {
                             int heroId = pPacket.ReadInt();
                             // The removed servant's equipment is returned before the servant
@@ -2633,7 +2633,7 @@ class CNetReceiver
                 break;
             case SMsgDungeon.DUNGEON_RAND_SHOW:
                 sbyte cFlag = pPacket.ReadSByte();
-                if (cFlag == (sbyte)EToClientMsg.Msg_Succ)
+                if (cFlag == (sbyte)EToClientMsg.Msg_Succes)
                 {
                     if (IcCommonUIManager.Instance.WorldMapUIManage != null)
                     {
@@ -2652,7 +2652,7 @@ class CNetReceiver
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeUpJunXianSkill);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
                     sbyte idx = pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         IcJunXianPanel pPanel = IcCommonUIManager.Instance.GetJunXianPanel();
                         if (null != pPanel)
@@ -2805,7 +2805,7 @@ class CNetReceiver
                     // The result is read as an unsigned byte here, unlike most handlers, which
                     // read a signed byte.
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         IcChengJiuDataManage pManage = CGameWorld.GetChengJiuData();
                         if (pManage != null)
@@ -2873,7 +2873,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHeroHuoYue);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                         return true;
@@ -2908,7 +2908,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHeroHuoYue);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                         return true;
@@ -2934,7 +2934,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHeCheng);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                         return true;
@@ -3178,7 +3178,7 @@ class CNetReceiver
             case SMsgNew_2_Event.EVENT_C_TOWER_RESET:   //重置苦痛之塔次数
                 {
                     sbyte bFlag = pPacket.ReadSByte();
-                    if (bFlag == (sbyte)EToClientMsg.Msg_Succ)
+                    if (bFlag == (sbyte)EToClientMsg.Msg_Succes)
                     {
                         IcMessageQueue.PushMessage(Language.Get("ResetTrialSuccess"));
                         if (IcTrialMain.instance != null)
@@ -3310,7 +3310,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeHero);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg == EToClientMsg.Msg_Succ)
+                    if (eMsg == EToClientMsg.Msg_Succes)
                     {
                         int pet_id = pPacket.ReadInt();
                         int pet_attr = pPacket.ReadInt();
@@ -3347,7 +3347,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeYuanZhengReset);
                     sbyte bFlag = pPacket.ReadSByte();
-                    if (bFlag == (int)EToClientMsg.Msg_Succ)
+                    if (bFlag == (int)EToClientMsg.Msg_Succes)
                     {
                         IcMessageQueue.PushMessage(Language.Get("UpdateOk"));
                         if (IcCommonUIManager.Instance.ActivityManage)
@@ -3365,7 +3365,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeYuanZhengBegin);
                     sbyte bResult = pPacket.ReadSByte();
-                    if (bResult == (int)EToClientMsg.Msg_Succ)
+                    if (bResult == (int)EToClientMsg.Msg_Succes)
                     {
                         CGameWorld.MainRole().ReadAllServantYuanZhengHp(pPacket);
                         CGameWorld.MainRole().ReadYuanZhengMonsterHp(pPacket);
@@ -3384,7 +3384,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeYuanZhengEnd);
                     sbyte bResult = pPacket.ReadSByte();
-                    if (bResult == (int)EToClientMsg.Msg_Succ)
+                    if (bResult == (int)EToClientMsg.Msg_Succes)
                     {
                         sbyte cWin = pPacket.ReadSByte();
                         if (cWin == 1)
@@ -3434,7 +3434,7 @@ class CNetReceiver
                         case SMsgNew_2_Event.EVENT_C_MIJING_REQ_INFO_END:    //对自己
                             {
                                 iRet = pPacket.ReadSByte();
-                                if (iRet == (int)EToClientMsg.Msg_Succ)
+                                if (iRet == (int)EToClientMsg.Msg_Succes)
                                 {
                                     int mijingId = pPacket.ReadSByte();
                                     if (IcCommonUIManager.Instance.WorldMapUIManage != null)
@@ -3451,7 +3451,7 @@ class CNetReceiver
                         case SMsgNew_2_Event.EVENT_C_MIJING_REQ_REWARD: //迷境无道通关结算
                             {
                                 iRet = pPacket.ReadSByte();
-                                if (iRet == (int)EToClientMsg.Msg_Succ)
+                                if (iRet == (int)EToClientMsg.Msg_Succes)
                                 {
                                     CGameWorld.MainRole().UpdateMijingOne(pPacket);
                                 }
@@ -3469,7 +3469,7 @@ class CNetReceiver
                         case SMsgNew_2_Event.EVENT_C_MIJING_FIGHT_BACK:     //返回消息
                             {
                                 iRet = pPacket.ReadSByte();
-                                if (iRet != (int)EToClientMsg.Msg_Succ)
+                                if (iRet != (int)EToClientMsg.Msg_Succes)
                                 {
                                     Language.ShowToClientMsg((EToClientMsg)iRet);
                                 }
@@ -3482,7 +3482,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeShiLian);
                     EToClientMsg eFlag = (EToClientMsg)pPacket.ReadSByte();
-                    if (eFlag != EToClientMsg.Msg_Succ)
+                    if (eFlag != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eFlag);
                     }
@@ -3530,7 +3530,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeCourageSea);
                     EToClientMsg eFlag = (EToClientMsg)pPacket.ReadSByte();
-                    if (eFlag != EToClientMsg.Msg_Succ)
+                    if (eFlag != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eFlag);
                         return true;
@@ -3680,7 +3680,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeArena);
                     sbyte retFlag = pPacket.ReadSByte();
-                    if (retFlag == (sbyte)EToClientMsg.Msg_Succ)
+                    if (retFlag == (sbyte)EToClientMsg.Msg_Succes)
                     {
                         CGameWorld.MainRole().ReadLookPlayerInfo(pPacket);
                     }
@@ -3694,7 +3694,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeLueDuoUpdate);
                     EToClientMsg eFlag = (EToClientMsg)pPacket.ReadSByte();
-                    if (eFlag == EToClientMsg.Msg_Succ)
+                    if (eFlag == EToClientMsg.Msg_Succes)
                     {
                         CGameWorld.GetArenaDataManage().ReadPlunderList(pPacket);
                     }
@@ -3708,7 +3708,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeLueDuoFight);
                     EToClientMsg eFlag = (EToClientMsg)pPacket.ReadSByte();
-                    if (eFlag == EToClientMsg.Msg_Succ)
+                    if (eFlag == EToClientMsg.Msg_Succes)
                     {
                         CGameWorld.GetArenaDataManage().ReadPlunderPlayerInfo(pPacket);
                     }
@@ -4191,7 +4191,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeGuild);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4341,7 +4341,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeGuild);
                     EToClientMsg eToClientMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eToClientMsg == EToClientMsg.Msg_Succ)
+                    if (eToClientMsg == EToClientMsg.Msg_Succes)
                     {
                         IcMessageQueue.PushMessage(Language.Get("Msg_MoBaiChengGong"));
                     }
@@ -4564,7 +4564,7 @@ class CNetReceiver
             case SMsgLibao.LIBAO_LIBAO_GET_RET:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4582,7 +4582,7 @@ class CNetReceiver
             case SMsgLibao.LIBAO_ACHIEVEMENT_GET_RET:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4600,7 +4600,7 @@ class CNetReceiver
             case SMsgLibao.LIBAO_QIANDAO_SUM_GET_RET:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4620,7 +4620,7 @@ class CNetReceiver
             case SMsgLibao.LIBAO_CON_BUY_GET_RET:   //每日累计购买领取奖励
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4673,7 +4673,7 @@ class CNetReceiver
             case SMsgDoItem.DO_ITEM_COURAGE_KEY:
                 {
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                     }
@@ -4711,7 +4711,7 @@ class CNetReceiver
                 {
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeMakeItem);
                     EToClientMsg eMsg = (EToClientMsg)pPacket.ReadSByte();
-                    if (eMsg != EToClientMsg.Msg_Succ)
+                    if (eMsg != EToClientMsg.Msg_Succes)
                     {
                         Language.ShowToClientMsg(eMsg);
                         return true;

@@ -363,7 +363,7 @@ public partial class CRoleManager
         {
             role = new IcServant();
         }
-        else if (((int)eRoleType >= (int)ERoleType.EROLE_MONSTER1 && (int)eRoleType < (int)ERoleType.EROLE_BATTLESTATION) || eRoleType == ERoleType.EROLE_COLLECTION)
+        else if (((int)eRoleType >= (int)ERoleType.EROLE_MONSTER && (int)eRoleType < (int)ERoleType.EROLE_BATTLESTATION) || eRoleType == ERoleType.EROLE_COLLECTION)
         {
             role = new IcMonster();
         }
@@ -1524,7 +1524,7 @@ public partial class CRoleManager
             {
                 if (roleInfo.GetMonlvlIndex() >= 0 && roleInfo.GetMonlvlIndex() < 9)
                 {
-                    roleInfo.SetMonAttrByLvl(roleInfo.GetAttr((int)eAttributeType.AT_LVL));
+                    roleInfo.SetMonAttrByLvl(roleInfo.GetAttr((int)IPD.LEVEL));
                 }
             }
             csvContent.NextLine();
@@ -1657,7 +1657,7 @@ public partial class CRoleManager
                     return false;
                 }
 
-                int lvl = monRoleInfo.GetAttr((int)eAttributeType.AT_LVL);
+                int lvl = monRoleInfo.GetAttr((int)IPD.LEVEL);
                 if (lvl < 0 || lvl >= 101)
                 {
                     IcLog.LogError(string.Format("LoadMonLvlInfo error, lvl out of range, monDifficultyLvl={0}, typeId={1}", iLvl, monRoleInfo.GetTypeId()));
@@ -2052,14 +2052,14 @@ public partial class CRoleManager
             //增加熟练度
             long iExeNum = cSkill.GetSkillInfo().GetLevelInfo(iLvl + 1, (int)eSkillField.SF_Experience) * (95 + 5 * (iLvl + 1)) / 100;
 
-            long iPlayerExe = CGameWorld.MainRole().GetSaveAttr((int)eAttributeType.AT_ExpPool);//玩家经验池的经验
+            long iPlayerExe = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_ExpPool);//玩家经验池的经验
 
             if (iPlayerExe < iExeNum)
                 continue;
 
             long iDayExeNum = cSkill.GetSkillInfo().GetLevelInfo(iLvl + 1, (int)eSkillField.SF_DayMaxExp);
 
-            long iDayExeMaxNum = CGameWorld.MainRole().GetSaveAttr((int)eAttributeType.AT_CREDITS);
+            long iDayExeMaxNum = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Credits);
 
             if (iDayExeMaxNum < iDayExeNum)
                 continue;
@@ -2669,11 +2669,11 @@ public partial class CRoleManager
                     role.m_showEffect[k] = pPacket.ReadSByte();
                 }
 
-                role.SetAttr((int)eAttributeType.AT_LVL, lvl);
-                role.SetAttr((int)eAttributeType.AT_ATTACK_DIS, attackDis);
+                role.SetAttr((int)IPD.LEVEL, lvl);
+                role.SetAttr((int)IPD.SCAN_RADIUS, attackDis);
                 // The temporary attribute slots hold the second value of each pair: guard
                 // distance, and the upper flag value.
-                role.SetTmpAttr((int)eAttributeType.AT_ATTACK_DIS, guardDis);
+                role.SetTmpAttr((int)IPD.SCAN_RADIUS, guardDis);
                 role.SetAttr((int)eAttributeType.AT_GUARD_DIS, flagMin);
                 role.SetTmpAttr((int)eAttributeType.AT_GUARD_DIS, flagMax);
             }
@@ -2713,7 +2713,7 @@ public partial class CRoleManager
 
         if (role != null)
         {
-            role.SetAttr((int)eAttributeType.AT_CUR_LVL, 1);
+            role.SetAttr((int)IPD.LEVEL, 1);
 
             role.InitBornSkill();
 
@@ -4084,7 +4084,7 @@ public partial class CRoleManager
         }
 
         // 是不是达到满星了
-        int iStar = cRole.GetAttr((int)eAttributeType.AT_NOTES);
+        int iStar = cRole.GetAttr((int)IPD.POWER);
         // The star cap is ESTAR_MAX − 1. Quality must be at least (star + 1) × ESTAR_STEP before
         // the request is sent.
         if (iStar >= (int)EStarLvl.ESTAR_MAX - 1)
@@ -4094,7 +4094,7 @@ public partial class CRoleManager
         }
 
         // 是否红品满足
-        if (cRole.GetAttr((int)eAttributeType.AT_QzlValue) < ((iStar + 1) * (int)EStarLvl.ESTAR_STEP))
+        if (cRole.GetAttr((int)IPD.QUALITY) < ((iStar + 1) * (int)EStarLvl.ESTAR_STEP))
         {
             Language.ShowToClientMsg(EToClientMsg.Msg_Err_Quality);
             return;

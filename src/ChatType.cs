@@ -1,4 +1,4 @@
-/// <summary>Chat channels. CT_FightUI is the world channel typed in the fight screen.</summary>
+/// <summary>Chat channels.</summary>
 public enum ChatType
 {
     CT_Normal = 0,
@@ -7,5 +7,4 @@ public enum ChatType
     CT_Guild = 3,
     CT_Team = 4,
     CT_System = 5,
-    CT_FightUI = CT_World,
 }

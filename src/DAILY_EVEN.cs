@@ -1,4 +1,4 @@
-/// <summary>Digits of the daily events in EEvenType.EVEN_9.</summary>
+/// <summary>Digits of the daily events in EPlayerDayEx.EPlayerDayEx_Get.</summary>
 public enum DAILY_EVEN
 {
     DE_WORLD_BOSS = 1,

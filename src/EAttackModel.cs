@@ -53,10 +53,6 @@ public enum EAttackModel
 	/// EAM_MAX is one more than the highest value.
 	/// </summary>
 	EAM_MAX=204,
-	/// <summary>Default when a creature has no role table entry: it attacks.</summary>
-	EAM_AttackNear = EAM_ATTACK,
-	/// <summary>Stands still: the creature does not move.</summary>
-	EAM_Stop = EAM_ATTACK_NOMOVE,
 	EAM_AttackEachOther = 205,
 	onVehicle = 206,
 }

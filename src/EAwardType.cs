@@ -21,12 +21,5 @@ public enum EAwardType
     /// eAward_Max is one more than the highest value and can be used as an array size.
     /// </summary>
     eAward_Max          = 17,
-    /// <summary>Award kinds whose value is a creature template id.</summary>
-    eAward_Role = eAward_Hero,
-    eAward_Partner = eAward_Hero,
-    EA_Serve = eAward_Hero,
-    eAward_ItemReplaceID = eAward_Hero,
-    /// <summary>Positive ids below this are award kinds; larger ones are items.</summary>
-    ET_HeroDebris = eAward_Max,
     EAT_Item = 18,
 }

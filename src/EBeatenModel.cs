@@ -7,7 +7,5 @@ public enum EBeatenModel
     EBeatenModel_OK = 0,
 	/// <summary>受击动作</summary>
     EBeatenModel_IMM = 1,
-	/// <summary>Default when a creature has no role table entry.</summary>
-	EBM_STAY = EBeatenModel_OK,
 	Model_Invite = 2,
 }

@@ -1,10 +1,9 @@
 /// <summary>
-/// Passed to SetAttr without a cast, so constants. Exp takes the experience slot; the other
-/// player values share the spare combat slots.
+/// Passed to SetAttr without a cast, so constants. These player values have no slot of their
+/// own in IPD and share the spare combat slots.
 /// </summary>
 public static class ECreature
 {
-    public const int Exp = (int)IPD.LEVEL_EXP;
     public const int TalentPointEx = (int)IPD.FORWARD_DAMAGE;
     public const int TalentPointPVP = (int)IPD.COMBO;
     public const int MonthCardStatus = (int)IPD.MP;

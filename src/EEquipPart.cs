@@ -17,9 +17,4 @@ public enum EEquipPart
 	EEP_SZ_Armor = 7,           // 时装
 	EEP_Ride = 8,           // 坐骑
 	EEP_Max = 9,
-	EEP_MAX = EEP_Max,
-	max = EEP_Max,
-	EEquipPart_Helmet = EEP_Weapon,
-	EEquipPart_Max = EEP_Max,
-	EEquipPart_Pet = EEP_Ride,
 }

@@ -2,7 +2,6 @@ public enum ESkillOtherEven
 {
     SOEN_NOSELECT_TARGET = 6,
     SOEN_LINK = 7,
-    SOEN_CLONE = (int)eOtherEven.AddClone,
     SOEN_EXP_MORE = 9,
 }
 

@@ -24,8 +24,8 @@ public static class GameDefine
     public const int MAX_CONSUME_AWARD_COUNT = 4;
     /// <summary>Upper bound a consume award's diamond requirement must stay below.</summary>
     public const int MAX_CONSUME_AWARD_NEED_CONSUME_VIP_MONEY = 1000000;
-    /// <summary>Days of the seven-day gift.</summary>
-    public const int MAX_QIRI_LIBAO = 7;
+    /// <summary>Packs of the seven-day gift (the item manager keeps three).</summary>
+    public const int MAX_QIRI_LIBAO = 3;
     public const int MAX_QIRI_LIBAO_AWARD_COUNT = 4;
     public const int MAX_QIRI_HUOYUE_COUNT = 7;
     public const int MAX_QIRI_HUOYUE_AWARD_COUNT = 4;

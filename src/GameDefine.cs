@@ -255,8 +255,6 @@ public enum EItemContainer
     ITEM_GUILDSTORAGE = 13,
     ITEM_PETEQUIP = 14,
     ITEM_PETEQUIPOTHER = 15,
-    EIC_Debris = ITEM_DEBRIS,
-    EIC_Gems = ITEM_GEMS,
 }
 
 public enum EMapDungeonType
@@ -464,8 +462,6 @@ public enum EPetEggIndex
     ePetEggIndex_0 = 0,
     ePetEggIndex_1 = 1,
     ePetEggIndexMax = 2,
-    Index_Ride = ePetEggIndex_0,
-    Index_Max = ePetEggIndexMax,
 }
 
 /// <summary>
@@ -550,38 +546,8 @@ public enum ERoleType
     EROLE_CLONE = 11,
     EROLE_COLLECTION = 12,
     EROLE_MAX = 13,
-    /// <summary>Players: the main player, the other players and the arena leader.</summary>
-    ERT_Player = EROLE_PLAYER,
-    ERT_MainPlayer = EROLE_PLAYER,
-    ERT_NetPlayer = EROLE_PLAYER,
-    PLAYER = EROLE_PLAYER,
-    ROLE_PLAYER = EROLE_PLAYER,
-    PLAYER_SELF = EROLE_PLAYER,
-    MAINROLE = EROLE_PLAYER,
-    ROLE_MAINPLAYER = EROLE_PLAYER,
-    Master_Player = EROLE_PLAYER,
-    ROLE_LEADER = EROLE_PLAYER,
-    ERoleTypeServant = EROLE_SERVANT,
-    ERoleType_Hero = EROLE_SERVANT,
-    Hero = EROLE_SERVANT,
-    FORMATION_OTHER = EROLE_SERVANT,
-    ERT_Pet = EROLE_PET,
-    ERoleType_Pet = EROLE_PET,
-    ERT_NPC = EROLE_NPC,
-    ERT_Npc = EROLE_NPC,
-    NPC = EROLE_NPC,
-    Npc = EROLE_NPC,
-    ROLE_NPC = EROLE_NPC,
-    ROLE_DOODAD = EROLE_NPC,
-    ERT_Monster = EROLE_MONSTER,
-    MONSTER = EROLE_MONSTER,
-    EROLE_MONSTER1 = EROLE_MONSTER,
-    ERT_Elite = EROLE_MONSTER_ELITE,
-    ERT_Boss = EROLE_BOSS,
     /// <summary>End of the monster kinds (monsters are 5 to 8).</summary>
     EROLE_BATTLESTATION = 9,
-    ERT_Trap = EROLE_TRAP,
-    ERT_CollectNpc = EROLE_COLLECTION,
     ERT_ActivityBoss = 14,
     WORLD_BOSS = 15,
     ROLE_BOX = 16,
@@ -701,7 +667,6 @@ public enum EShopMoneyType
     EShopMoneyType_FengMoShi = 2,
     EShopMoneyType_GongXian = 3,
     EShopMoneyType_Max = 4,
-    EShopMoneyType_Diamond = EShopMoneyType_VipMoney,
 }
 
 public enum EShopUiIndex
@@ -712,9 +677,6 @@ public enum EShopUiIndex
     ESysUi_guild = 3,
     ESysUi_couragesea = 4,
     ESysUi_Max = 5,
-    /// <summary>The expedition shop is the FengMoShi shop page.</summary>
-    ESysUi_YuanZheng = ESysUi_FengMoShi,
-    ESysUi_max = ESysUi_Max,
 }
 
 public enum EStarUpType
@@ -728,8 +690,6 @@ public enum EStarUpType
     ShiZHuang = 6,
     Ride = 7,
     Max = 8,
-    EStarUp_Weapon = Weapon,
-    max = Max,
 }
 
 /// <summary>
@@ -852,12 +812,6 @@ public enum EToClientMsg
     Msg_Err_Star = 88,
     Msg_Err_Quality = 89,
     Msg_Err_Max = 90,
-    Msg_Succ = Msg_Succes,
-    Msg_Succeed = Msg_Succes,
-    Msg_OK = Msg_Succes,
-    ECCM_Success = Msg_Succes,
-    ETCM_NullMsg = Msg_Succes,
-    Msg_NONE = Msg_None,
     TOCLIENTMSG_COMMINPUT_DAILYAWARD = 91,
     TOCLIENTMSG_COMMINPUT_VIP_CHID = 92,
 }
@@ -870,7 +824,6 @@ public enum EUseNumType
 {
     RestartCourage = 0,
     Max = 10,
-    EUseNumType_Max = Max,
 }
 
 public enum EWaitType

@@ -1,11 +1,7 @@
-/// <summary>
-/// Item data indexes as the advance and fuse panels name them. ATTR_ROLE_END is the number of
-/// role attributes.
-/// </summary>
+/// <summary>Item data indexes as the advance and fuse panels name them.</summary>
 public enum ICE_ATTR_TYPE
 {
     ATTR_LEVEL = 1,
     ATTR_ITEM_SUCCESS = 5,
     ATTR_LEVEL_ADVANCE_COUNT = 7,
-    ATTR_ROLE_END = (int)IPD.ATTR_MAX,
 }

@@ -213,7 +213,7 @@ public class IcActivityYZShopItemUI : MonoBehaviour {
             CoinType type = (CoinType)m_yzShopData.m_iHuoBiType;
             switch (type) {
                 case CoinType.ECT_JingBi:
-                    int goldCoin = CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_GOLD_COIN);
+                    int goldCoin = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban);
                     if (goldCoin < m_yzShopData.m_iPrice) {
                         IcMessageQueue.PushMessage(string.Format(Language.Get("FormatNoEnough"), Language.Get("Gold")));
                         return;
@@ -221,7 +221,7 @@ public class IcActivityYZShopItemUI : MonoBehaviour {
                     message = string.Format(Language.Get("UseMoney_ForHeiShi"), m_yzShopData.m_iPrice, Language.Get("Gold"));
                     break;
                 case CoinType.ECT_FengMoShi:
-                    int mohoshi = CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_MONEY_QIYUAN);
+                    int mohoshi = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_QiYuanMoney);
                     if (mohoshi < m_yzShopData.m_iPrice) {
                         IcMessageQueue.PushMessage(string.Format(Language.Get("FormatNoEnough"), Language.Get("FengMoShi")));
                         return;
@@ -229,7 +229,7 @@ public class IcActivityYZShopItemUI : MonoBehaviour {
                     message = string.Format(Language.Get("UseMoney_ForHeiShi"), m_yzShopData.m_iPrice, Language.Get("FengMoShi"));
                     break;
                 case CoinType.ECT_YongQiZhi:
-                    int courageMoney = CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_COURAGE_MONEY);
+                    int courageMoney = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Courage);
                     if (courageMoney < m_yzShopData.m_iPrice) {
                         Language.ShowToClientMsg(EToClientMsg.Msg_Err_CourageMoney);
                         return;
@@ -245,7 +245,7 @@ public class IcActivityYZShopItemUI : MonoBehaviour {
                     message = string.Format(Language.Get("UseMoney_ForHeiShi"), m_yzShopData.m_iPrice, Language.Get("VIP_MONEY"));
                     break;
                 default:
-                    int gongxian = CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_VOLUME);
+                    int gongxian = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_GongXian);
                     if (gongxian < m_yzShopData.m_iPrice) {
                         IcMessageQueue.PushMessage(string.Format(Language.Get("FormatNoEnough"), Language.Get("GongXian")));
                         return;

@@ -69,7 +69,7 @@ public class IcActivityYuanZhengLvlDetailUI : MonoBehaviour {
             return;
         }
 
-        if (NowLvl != CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_YUANZHENG_LVL)) {
+        if (NowLvl != CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengLvl)) {
             Language.ShowToClientMsg(EToClientMsg.Msg_Err_YZ_LVL);
             return;
         }

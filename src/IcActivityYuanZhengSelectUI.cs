@@ -130,7 +130,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
         if (m_pNowShiLian != null)
         {
             // In trial mode the saved value is used directly as the mercenary id.
-            int mecenaryId = CGameWorld.MainRole().GetSaveAttr((int)EActorMemSaveX.EMSX_Add_Reserved_5);
+            int mecenaryId = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Reserved5);
             if (mecenaryId > 0)
             {
                 if (!IsHasEmptyRole())
@@ -170,7 +170,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
             // The expedition value packs the mercenary id times 1000 plus a remainder. For example
             // 12050 means id 12 with remainder 50, and a remainder of 0 is treated as a dead
             // mercenary.
-            int mecenaryId = CGameWorld.MainRole().GetSaveAttr((int)EActorMemSaveX.EMSX_YuanZheng_Mecenary_Id);
+            int mecenaryId = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YZMcneaty);
             if (mecenaryId > 0)
             {
                 if (mecenaryId % 1000 < 1)
@@ -294,7 +294,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
 
         CGameWorld.GetUIDataManager().SaveYuanZhengDataId(dataIdList);
         
-        int pass_index = CGameWorld.MainRole().GetSaveAttr((int)EActorMemSaveX.EMSX_YuanZheng_Pass_Index);
+        int pass_index = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengPass);
         stYuanZhengMonster info = CGameWorld.GetTrialManager().GetYuanZhengMonsters(pass_index);
         
         if (info != null)
@@ -760,7 +760,7 @@ public class IcActivityYuanZhengSelectUI : MonoBehaviour
         // The per-day remaining count is stored under a separate key for each trial type, offset
         // from the base event by m_iType.
         int check = (int)EActorDoEven.EADE_Shi_Lian_Times + m_pNowShiLian.m_iType;
-        if (player.GetDoEven((int)EActorDoEvenDay.EADE_DAY, check) < 1 )
+        if (player.GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get, check) < 1 )
         {
             Language.ShowToClientMsg(EToClientMsg.Msg_Err_DayNoNum);
             return;

@@ -290,7 +290,7 @@ public class IcAdvanceItem : MonoBehaviour
         // The first byte is the result code; on failure nothing else is read from the packet.
         EToClientMsg nErrorID = (EToClientMsg)pPacket.ReadSByte();
         // 不为0则进阶失败
-        if (nErrorID != EToClientMsg.Msg_Succeed)
+        if (nErrorID != EToClientMsg.Msg_Succes)
         {
             Language.ShowToClientMsg(nErrorID);
             return;
@@ -317,8 +317,8 @@ public class IcAdvanceItem : MonoBehaviour
             return;
         }
         // 临时存储进阶前数据
-        int[] nAllAttr = new int[(int)ICE_ATTR_TYPE.ATTR_ROLE_END];
-        for (int i = 0; i < (int)ICE_ATTR_TYPE.ATTR_ROLE_END; ++i)
+        int[] nAllAttr = new int[(int)IPD.ATTR_MAX];
+        for (int i = 0; i < (int)IPD.ATTR_MAX; ++i)
         {
             nAllAttr[i] = m_selRole.GetValidAttr(i);
         }
@@ -349,7 +349,7 @@ public class IcAdvanceItem : MonoBehaviour
 
         // 与进阶前相比的属性变化
         List<string> listAttr = new List<string>();
-        for (int i = 0; i < (int)ICE_ATTR_TYPE.ATTR_ROLE_END; ++i)
+        for (int i = 0; i < (int)IPD.ATTR_MAX; ++i)
         {
             int nTemp = m_selRole.GetValidAttr(i) - nAllAttr[i];
             // 有变化且为正

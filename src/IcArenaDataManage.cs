@@ -972,12 +972,12 @@ public class IcArenaDataManage
         {
             // 铜钱奖励
             stItemInfo stInfo = new stItemInfo();
-            stInfo.m_iItemId = (int)EMoney.EM_MONEY_COIN;
+            stInfo.m_iItemId = (int)EAwardType.eAward_Money;
             stInfo.m_iItemNum = pPacket.ReadInt();
             m_pLueDuoAward.Add(stInfo);
             // 仙果
             stInfo = new stItemInfo();
-            stInfo.m_iItemId = (int)EMoney.EM_MONEY_GOLD;
+            stInfo.m_iItemId = (int)EAwardType.eAward_YuanBao;
             stInfo.m_iItemNum = pPacket.ReadInt();
             m_pLueDuoAward.Add(stInfo);
             // 武将战术碎片
@@ -1020,7 +1020,7 @@ public class IcArenaDataManage
         sbyte bResult = pPacket.ReadSByte();
         // 铜钱奖励
         stItemInfo stInfo = new stItemInfo();
-        stInfo.m_iItemId = (int)EMoney.EM_MONEY_COIN;
+        stInfo.m_iItemId = (int)EAwardType.eAward_Money;
         stInfo.m_iItemNum = pPacket.ReadInt();
         if (stInfo.m_iItemNum > 0)
             m_pMiJingAward.Add(stInfo);
@@ -1028,7 +1028,7 @@ public class IcArenaDataManage
             stInfo = null;
         // 仙果
         stInfo = new stItemInfo();
-        stInfo.m_iItemId = (int)EMoney.EM_MONEY_GOLD;
+        stInfo.m_iItemId = (int)EAwardType.eAward_YuanBao;
         stInfo.m_iItemNum = pPacket.ReadInt();
         if (stInfo.m_iItemNum > 0)
             m_pMiJingAward.Add(stInfo);
@@ -1091,12 +1091,12 @@ public class IcArenaDataManage
 
         // 铜钱奖励
         stItemInfo stInfo = new stItemInfo();
-        stInfo.m_iItemId = (int)EMoney.EM_MONEY_COIN;
+        stInfo.m_iItemId = (int)EAwardType.eAward_Money;
         stInfo.m_iItemNum = pPacket.ReadInt();
         m_pShiLianAward.Add(stInfo);
         // 仙果
         stInfo = new stItemInfo();
-        stInfo.m_iItemId = (int)EMoney.EM_MONEY_GOLD;
+        stInfo.m_iItemId = (int)EAwardType.eAward_YuanBao;
         stInfo.m_iItemNum = pPacket.ReadInt();
         m_pShiLianAward.Add(stInfo);
         // 掉落奖励.

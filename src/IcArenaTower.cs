@@ -445,7 +445,7 @@ public class IcArenaTower : MonoBehaviour
     {
         CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeArena);
         EToClientMsg msg = (EToClientMsg)pPacket.ReadSByte();
-        if (EToClientMsg.Msg_NONE != msg)
+        if (EToClientMsg.Msg_None != msg)
         {
             Language.ShowToClientMsg(msg);
             return;
@@ -473,7 +473,7 @@ public class IcArenaTower : MonoBehaviour
                 m_iTarServantCount++;
                 // The first opponent is the default leader; any ROLE_LEADER found later replaces
                 // it.
-                if (null == m_pTarLeader || mServantsData.GetPlayerType() == ERoleType.ROLE_LEADER)
+                if (null == m_pTarLeader || mServantsData.GetPlayerType() == ERoleType.EROLE_PLAYER)
                 {
                     m_pTarLeader = mServantsData;
                 }
@@ -545,7 +545,7 @@ public class IcArenaTower : MonoBehaviour
             {
                 CGameWorld.MainRole().AddServantToFightList(m_pMyServants[i]);
                 m_iMyServantCount++;
-                if (null == m_pMyLeader || m_pMyServants[i].GetPlayerType() == ERoleType.ROLE_LEADER)
+                if (null == m_pMyLeader || m_pMyServants[i].GetPlayerType() == ERoleType.EROLE_PLAYER)
                 {
                     m_pMyLeader = m_pMyServants[i];
                 }

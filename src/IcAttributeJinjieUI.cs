@@ -160,21 +160,21 @@ public class IcAttributeJinjieUI : MonoBehaviour
         if (m_matItem == null || m_pAdvanceInfo == null)
             return;
 
-        int iQuality = m_selRole.GetAttr((int)EBaseAttr.EBA_Quality);
+        int iQuality = m_selRole.GetAttr((int)IPD.QUALITY);
         // The level check comes before the star and max checks, so it is reported first. The
         // message shows the target tier as quality + 1.
-        if (m_selRole.GetAttr((int)EBaseAttr.EBA_Lvl) < m_pAdvanceInfo.m_iOpenLvl)
+        if (m_selRole.GetAttr((int)IPD.LEVEL) < m_pAdvanceInfo.m_iOpenLvl)
         {
             //需要英雄等级[]
             IcMessageQueue.PushMessage(string.Format(Language.Get("FormatNeedHeroHave"), iQuality + 1, m_pAdvanceInfo.m_iOpenLvl));
             return;
         }
 
-        int iStar = m_selRole.GetAttr((int)EBaseAttr.EBA_Star);
+        int iStar = m_selRole.GetAttr((int)IPD.POWER);
         // Each star allows ten quality steps, so quality must stay below (star + 1) * 10. For
         // example, a 2-star hero can advance up to quality 29, and reaching 30 needs a third star
         // first.
-        if (m_selRole.GetAttr((int)EBaseAttr.EBA_Quality) >= (iStar + 1) * 10)
+        if (m_selRole.GetAttr((int)IPD.QUALITY) >= (iStar + 1) * 10)
         {
             IcMessageQueue.PushMessage(string.Format(Language.Get("FormatNeedStarHave"), iStar + 1));//需要新的星格
             return;
@@ -265,7 +265,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
     {
         if (m_selRole == null)
             return;
-        int iQuality = m_selRole.GetAttr((int)EBaseAttr.EBA_Quality);
+        int iQuality = m_selRole.GetAttr((int)IPD.QUALITY);
         m_iFull = true;
         // Quality 50 is treated as the top tier, and GetNeedMatNum uses the same limit.
         if (iQuality < 50)
@@ -282,7 +282,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
         }
 
         //星级是否满
-        bool bStarFull = iQuality < ((m_selRole.GetAttr((int)EBaseAttr.EBA_Star) + 1)  * 10)? true : false;
+        bool bStarFull = iQuality < ((m_selRole.GetAttr((int)IPD.POWER) + 1)  * 10)? true : false;
 
         int iCountIndex = -1, iHaveAttr = 0;
         for (int iIndex = 0; iIndex < 4; iIndex++)
@@ -302,7 +302,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
             // the "before" column and all gains are 0.
             if (bStarFull)
             {
-                pInfo.SetAttr((int)EBaseAttr.EBA_Quality, iQuality + 1);
+                pInfo.SetAttr((int)IPD.QUALITY, iQuality + 1);
             }
             pInfo.CountAttr();
             AJinJieName = string.Format("{0} +{1}", m_selRole.QualityName, pInfo.GetShowQuality());
@@ -403,7 +403,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
     {
         if (m_selRole == null)
             return;
-        int iNeedNum = m_selRole.GetAttr((int)EBaseAttr.EBA_Star) + 1;
+        int iNeedNum = m_selRole.GetAttr((int)IPD.POWER) + 1;
         for (int iIndex = 0; iIndex < MAX_STAR_NUM; iIndex++)
         {
             // Stars must be assigned in order, because the first empty slot ends the loop.
@@ -511,7 +511,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
             return -1;
         
         int iRoleTypeId = m_selRole.GetTypeId();
-        int iRoleQuality = m_selRole.GetAttr((int)EBaseAttr.EBA_Quality);
+        int iRoleQuality = m_selRole.GetAttr((int)IPD.QUALITY);
         if (iRoleQuality >= 50)
             return -1;
         m_pAdvanceInfo = CGameWorld.GetRoleManager().GetQualityLvl(iRoleQuality); 
@@ -560,14 +560,14 @@ public class IcAttributeJinjieUI : MonoBehaviour
             {
                 m_selRole.m_pHoster.AttachOrDetachServant(false, m_selRole);
 
-                m_selRole.SetAttr((int)EBaseAttr.EBA_Quality, pPacket.ReadSByte());
+                m_selRole.SetAttr((int)IPD.QUALITY, pPacket.ReadSByte());
                 m_selRole.CountAttr();
                 
                 m_selRole.m_pHoster.AttachOrDetachServant(true, m_selRole);
             }
             else
             {
-                m_selRole.SetAttr((int)EBaseAttr.EBA_Quality, pPacket.ReadSByte());
+                m_selRole.SetAttr((int)IPD.QUALITY, pPacket.ReadSByte());
                 m_selRole.CountAttr();
             }
 

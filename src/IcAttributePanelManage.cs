@@ -948,12 +948,12 @@ public class IcAttributePanelManage : MonoBehaviour
             RoleName = m_selRole.QualityName;
         }
 
-        RoleFlag = GetFlagToString(m_selRole.GetAttr((int)ERoleAttr.ERA_Flag));
-        int roleLvl = m_selRole.GetAttr((int)ERoleAttr.ERA_Level);
+        RoleFlag = GetFlagToString(m_selRole.GetAttr((int)IPD.FLAG));
+        int roleLvl = m_selRole.GetAttr((int)IPD.LEVEL);
         RoleLvl = string.Format("{0}: {1}", Language.Get("ROLE_ATTR_22"), roleLvl);
         RoleZhanLi = string.Format("{0}: {1}", Language.Get("ZhanLi"), m_selRole.GetZhanLi());
         int lvlExpFull = CGameWorld.GetRoleManager().GetLevelExe(roleLvl);
-        RoleExp = string.Format("{0}: {1}/{2}", Language.Get("ROLE_ATTR_23"), m_selRole.GetAttr((int)ERoleAttr.ERA_Exp), lvlExpFull);
+        RoleExp = string.Format("{0}: {1}/{2}", Language.Get("ROLE_ATTR_23"), m_selRole.GetAttr((int)IPD.LEVEL_EXP), lvlExpFull);
 
         SetRoleStar();
         if (IsExistRole)
@@ -997,10 +997,10 @@ public class IcAttributePanelManage : MonoBehaviour
             {
                 curMatNum = CGameWorld.MainRole().GetBackPack().Count(item.m_iItemID);
             }
-            int quality = m_selRole.GetAttr((int)ERoleAttr.ERA_Quality);
+            int quality = m_selRole.GetAttr((int)IPD.QUALITY);
             // Quality may only advance while it stays under (MaxStar + 1) * 10. For example,
             // MaxStar 2 caps quality below 30, and beyond that the label asks for a star-up first.
-            bool isCanOpen = quality < (m_selRole.GetAttr((int)ERoleAttr.ERA_MaxStar) + 1) * 10;
+            bool isCanOpen = quality < (m_selRole.GetAttr((int)IPD.POWER) + 1) * 10;
             bool isCanUp = true;
             // isCanUp is true only when quality has reached QualityType.Max. Either that or
             // hitting the star cap hides the material slider.
@@ -1034,7 +1034,7 @@ public class IcAttributePanelManage : MonoBehaviour
             {
                 AdvanceTip = false;
             }
-            int skillPoint = CGameWorld.MainRole().GetSaveAttr((int)EToSaveAttr.ESA_SkillPoint);
+            int skillPoint = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_SkillPoint);
             // The skill hint appears once the main role has 10 or more saved skill points.
             if (skillPoint >= 10)
             {
@@ -1062,7 +1062,7 @@ public class IcAttributePanelManage : MonoBehaviour
         // MaxStar below 4 means the hero is not at the top star, so the bar shows owned/needed
         // fragments. For example, 12/20 fills 0.6, and Clamp01 keeps 30/20 at 1. At the top star
         // the raw count is shown and fragments feed soul injection instead.
-        if (m_selRole.GetAttr((int)ERoleAttr.ERA_MaxStar) < 4)
+        if (m_selRole.GetAttr((int)IPD.POWER) < 4)
         {
             debrisSliderValue = Mathf.Clamp01((float)debrisNum / (float)needDebrisNum);
             showDebrisNum = string.Format("{0}/{1}", debrisNum, needDebrisNum);
@@ -1071,16 +1071,16 @@ public class IcAttributePanelManage : MonoBehaviour
         {
             debrisSliderValue = 1f;
             showDebrisNum = debrisNum.ToString();
-            int zhuhunLv = m_selRole.GetAttr((int)ERoleAttr.ERA_ZhuHun);
+            int zhuhunLv = m_selRole.GetAttr((int)IPD.ZHUHUN);
             // Soul injection is only hinted while its level is below the hero level. It also needs
             // strictly more fragments and strictly more money than the cost for the current
             // injection level.
-            if (zhuhunLv < m_selRole.GetAttr((int)ERoleAttr.ERA_Level))
+            if (zhuhunLv < m_selRole.GetAttr((int)IPD.LEVEL))
             {
                 long zhuhunNeedDebrisNum = CGameWorld.GetAffectManger().GetZhuHunNeedCount(zhuhunLv);
                 if (debrisNum > zhuhunNeedDebrisNum)
                 {
-                    int bingDouNum = CGameWorld.MainRole().GetSaveAttr((int)EToSaveAttr.ESA_Money);
+                    int bingDouNum = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban);
                     int zhuhunNeedBingDouNum = CGameWorld.GetAffectManger().GetZhuHunNeedMoney(zhuhunLv);
                     ZhuHunTip = bingDouNum > zhuhunNeedBingDouNum;
                 }
@@ -1106,7 +1106,7 @@ public class IcAttributePanelManage : MonoBehaviour
     {
         // Stored MaxStar is one less than the stars shown. MaxStar 2 lights three stars and leaves
         // two empty. The loop stops at the first unassigned sprite slot.
-        int maxRoleStar = m_selRole.GetAttr((int)ERoleAttr.ERA_MaxStar) + 1;
+        int maxRoleStar = m_selRole.GetAttr((int)IPD.POWER) + 1;
         for (int tool = 0; tool < MAX_STAR_NUM; tool++)
         {
             if (m_roleStars[tool] == null)
@@ -1132,7 +1132,7 @@ public class IcAttributePanelManage : MonoBehaviour
             return -1;
         }
         int iTypeId = m_selRole.GetTypeId();
-        int iQuality = m_selRole.GetAttr((int)ERoleAttr.ERA_Quality);
+        int iQuality = m_selRole.GetAttr((int)IPD.QUALITY);
         if (iQuality >= stQualityLvlInfo.Max)
         {
             return -1;
@@ -1156,7 +1156,7 @@ public class IcAttributePanelManage : MonoBehaviour
             item = pIsItem;
             return pQualityInfo.m_iItemNum[iTol];
         }
-        if (m_selRole.GetAttr((int)ERoleAttr.ERA_Level) < pQualityInfo.m_iOpenLvl)
+        if (m_selRole.GetAttr((int)IPD.LEVEL) < pQualityInfo.m_iOpenLvl)
         {
             return -1;
         }
@@ -1443,7 +1443,7 @@ public class IcAttributePanelManage : MonoBehaviour
         // (sbyte), unlocked skill id (short). Any non-null result stops reading, so the other
         // fields are only present on success.
         EToClientMsg result = (EToClientMsg)pPacket.ReadSByte();
-        if (result != EToClientMsg.ETCM_NullMsg)
+        if (result != EToClientMsg.Msg_Succes)
         {
             Language.ShowToClientMsg(result);
             return;

@@ -728,7 +728,7 @@ public class IcCityHandleUI : MonoBehaviour
 	/// </summary>
 	bool IsCanShengXing()
 	{
-		int iLvl = CGameWorld.MainRole().GetSaveAttr((int)ERoleAttr.ERA_Zhuangtai);
+		int iLvl = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Zhuangtai);
 		// A status attribute of 10 or more is enough on its own to show the role dot.
 		if (iLvl >= 10)
 		{

@@ -568,14 +568,14 @@ public class IcCityUIManager : MonoBehaviour
             return;
         }
 
-        if (m_fightRole.GetPlayerType() != ERoleType.ERT_MainPlayer)
+        if (m_fightRole.GetPlayerType() != ERoleType.EROLE_PLAYER)
         {
             return;
         }
 
         HeroNameText = m_fightRole.GetName();
 
-        int value = m_fightRole.GetAttr((int)ERoleAttr.ERA_Level);
+        int value = m_fightRole.GetAttr((int)IPD.LEVEL);
         // The icon is refreshed together with the level, so it only changes when the level
         // changes.
         if (value != m_info.level)
@@ -701,8 +701,8 @@ public class IcCityUIManager : MonoBehaviour
     private void UpdateExp()
     {
         m_fightRole = CGameWorld.FightRole();
-        int level = m_fightRole.GetAttr((int)ERoleAttr.ERA_Level);
-        int mainExp = m_fightRole.GetAttr((int)ERoleAttr.ERA_MainExp);
+        int level = m_fightRole.GetAttr((int)IPD.LEVEL);
+        int mainExp = m_fightRole.GetAttr((int)IPD.LEVEL_EXP);
         // Shows the fraction of the level's required experience, e.g. 300 of 1200 gives 0.25. It
         // is skipped when the requirement is 0, which avoids dividing by zero.
         if (CGameWorld.GetRoleManager().GetLevelExe(level) != 0)

@@ -589,7 +589,7 @@ public class IcCommonUIManager : MonoBehaviour
     /// </summary>
     public bool IsCanSkill()
     {
-        return CGameWorld.MainRole().GetSaveAttr((int)EToSaveAttr.ESA_SkillPoint) >= 10;
+        return CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_SkillPoint) >= 10;
     }
 
     /// <summary>

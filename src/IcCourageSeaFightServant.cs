@@ -45,7 +45,7 @@ public class IcCourageSeaFightServant : MonoBehaviour {
 
         m_haveObjs.SetActive(true);
         m_noHaveObjs.SetActive(false);
-        m_level.text = string.Format("Lv{0}", pRole.GetAttr((int)ROLE_ATTR.ROLE_ATT_LEVEL));
+        m_level.text = string.Format("Lv{0}", pRole.GetAttr((int)IPD.LEVEL));
 
         m_iFightingCapacity = pRole.CourageFightingCapacity;
         m_fightingCapacity.text = m_iFightingCapacity.ToString();

@@ -114,7 +114,7 @@ public class IcCourageSeaPanel : MonoBehaviour {
         // it shows the single free restart.
         if (CGameWorld.MainRole().IsSaveState(ESaveAttrStateType.ESaveAttrState_CourageSea)) { 
             int iBuyTimes = CGameWorld.MainRole().GetDoEven(
-                (int)DayCounter.DayCounterNUM.DAY_BUY_RESTART_COURAGE_SEA, 0);
+                (int)EPlayerDayEx.EPlayerDayEx_Challenge, 0);
             m_lableRestartNum.text = string.Format(Language.Get("TrialBuyChance"), iBuyTimes);
         } else {
             m_lableRestartNum.text = string.Format(Language.Get("TrialFreeChance"), 1);
@@ -197,7 +197,7 @@ public class IcCourageSeaPanel : MonoBehaviour {
 				}
 
                 if (CGameWorld.MainRole().IsSaveState(ESaveAttrStateType.ESaveAttrState_CourageSea)) {
-					if (CGameWorld.MainRole().GetDoEven((int)DayCounter.DayCounterNUM.DAY_BUY_RESTART_COURAGE_SEA, 0) < 1) {
+					if (CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Challenge, 0) < 1) {
 						IcMessageQueue.PushMessage(Language.Get("Msg_ToDayHasResutCourageSea"));
 						return;
 					}

@@ -97,7 +97,7 @@ public class IcCourageSeaServant : MonoBehaviour {
         // A fighter above the main role's level cannot be hired; the hire cost is only taken after
         // that check passes.
         if (null != m_pMecenary) {
-            if (m_pMecenary.m_pCre.GetAttr((int)ROLE_ATTR.ROLE_ATT_LEVEL) > CGameWorld.MainRole().GetLevel()) {
+            if (m_pMecenary.m_pCre.GetAttr((int)IPD.LEVEL) > CGameWorld.MainRole().GetLevel()) {
                 IcMessageQueue.PushMessage(Language.Get("TextMecenaryLvlError"));
                 return;
             }

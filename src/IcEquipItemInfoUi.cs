@@ -1383,7 +1383,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
             switch (cType)
             {
                 case CoinType.ECT_JingBi:
-                    int jingBi = CGameWorld.MainRole().GetSaveAttr((int)EChipRole.ECR_Gold);
+                    int jingBi = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban);
 
                     if (jingBi < m_yzShopData.m_iPrice)
                     {
@@ -1396,7 +1396,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
                     str = string.Format(Language.Get("UseMoney_ForHeiShi"), m_yzShopData.m_iPrice, Language.Get("FengMoShi"));
                     break;
                 case CoinType.ECT_FengMoShi:
-                    int fengmo = CGameWorld.MainRole().GetSaveAttr((int)EChipRole.ECR_DevilMoney);
+                    int fengmo = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_FengMoShi);
 
                     if (fengmo < m_yzShopData.m_iPrice)
                     {
@@ -1407,7 +1407,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
                     str = string.Format(Language.Get("UseMoney_ForHeiShi"), m_yzShopData.m_iPrice, Language.Get("FengMoShi"));
                     break;
                 case CoinType.ECT_YongQiZhi:
-                    int yongqizhi = CGameWorld.MainRole().GetSaveAttr((int)EChipRole.ECR_Courage);
+                    int yongqizhi = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Courage);
 
                     if (yongqizhi < m_yzShopData.m_iPrice)
                     {
@@ -1428,7 +1428,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
                     break;
 
                 default:
-                    int gongxian = CGameWorld.MainRole().GetSaveAttr((int)EChipRole.ECR_GongXian);
+                    int gongxian = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_GongXian);
 
                     if (gongxian < m_yzShopData.m_iPrice)
                     {

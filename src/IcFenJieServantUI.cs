@@ -66,7 +66,7 @@ public class IcFenJieServantUI : MonoBehaviour {
 
         if (null == pfenjie)
         {
-            ServantFight = string.Format("Lvl {0}", servant.GetAttr((int)AttributeTypes.ATTR_LVL));
+            ServantFight = string.Format("Lvl {0}", servant.GetAttr((int)IPD.LEVEL));
         }
         else
         {

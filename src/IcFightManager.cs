@@ -843,7 +843,7 @@ public class IcFightManager
                 role.ReadPlayerSeeInfo(pPacket);
 
             // 处理有关NPC的内容，例如任务
-            if (role.GetPlayerType() == ERoleType.ROLE_NPC) {
+            if (role.GetPlayerType() == ERoleType.EROLE_NPC) {
                 CGameWorld.GetUIManager().GetNpcTaskManage().InitRoleTask(role);
             } else if (role.IsMonster()) {
                 // boss
@@ -948,7 +948,7 @@ public class IcFightManager
             int iId = pPacket.ReadInt();
             IcRole role = CGameWorld.GetRoleManager().GetRole(iId);
             if (role != null) {
-                if (role.GetPlayerType() == ERoleType.ROLE_NPC) {
+                if (role.GetPlayerType() == ERoleType.EROLE_NPC) {
                     CGameWorld.GetUIManager().GetNpcTaskManage().RemoveRoleTask(role.m_iId);
                 }
                 // 强制等待10s

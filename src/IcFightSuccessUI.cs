@@ -225,7 +225,7 @@ public class IcFightSuccessUI : MonoBehaviour
             // template, looked up by the negated id.
             if (pData.m_iItems[i].m_iItemId > 0)
             {
-                if (pData.m_iItems[i].m_iItemId < (int)EAwardType.ET_HeroDebris)
+                if (pData.m_iItems[i].m_iItemId < (int)EAwardType.eAward_Max)
                 {
                     pObj = CUtil.AddChild(m_itemParent, m_itemSlot);
                     // Slots are centred in a row SPCING_X apart. With 3 items i-1 gives x = -160,
@@ -413,7 +413,7 @@ public class IcFightSuccessUI : MonoBehaviour
         {
             if (pList[i].m_iItemId > 0)
             {
-                if (pList[i].m_iItemId < (int)EAwardType.ET_HeroDebris)
+                if (pList[i].m_iItemId < (int)EAwardType.eAward_Max)
                 {
                     pObj = CUtil.AddChild(m_itemParent, m_itemSlot);
                     if (nCount % 2 != 0)

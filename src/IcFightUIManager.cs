@@ -116,7 +116,7 @@ public class IcFightUIManager : MonoBehaviour
     //发送聊天信息
 	void SendChat()
 	{
-        CGameWorld.GetGameHandler().SendChat((int)ChatType.CT_FightUI, _input.text, string.Empty);
+        CGameWorld.GetGameHandler().SendChat((int)ChatType.CT_World, _input.text, string.Empty);
 	}
 
     //初始化聊天内容

@@ -571,7 +571,7 @@ public class IcFightUIMessage : MonoBehaviour {
             BossRowCount = m_bossRole.getHpSliderNum();
             InitBoss(m_bossRole);
             m_bossHpSliderNum = GetBossCountValue(m_bossRole);
-            m_currectBossHp = m_bossRole.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP);
+            m_currectBossHp = m_bossRole.GetAttr((int)IPD.HP);
         }
     }
 
@@ -662,12 +662,12 @@ public class IcFightUIMessage : MonoBehaviour {
                 {
                     // Fill of the current row only. With max 1000 over 4 rows (250 each) and 600
                     // HP, the row is 3, so (600 - 2*250)/250 = 0.4.
-                    m_bossSlider.sliderValue = (m_bossRole.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP) - (GetBossCountValue(m_bossRole) - 1f) * BossRowHpValue) / BossRowHpValue;
+                    m_bossSlider.sliderValue = (m_bossRole.GetAttr((int)IPD.HP) - (GetBossCountValue(m_bossRole) - 1f) * BossRowHpValue) / BossRowHpValue;
 
                     // The damage trail reacts only to HP drops; healing just moves the main fill.
-                    if (m_bossRole.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP) < m_currectBossHp)
+                    if (m_bossRole.GetAttr((int)IPD.HP) < m_currectBossHp)
                     {
-                        m_currectBossHp = m_bossRole.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP);
+                        m_currectBossHp = m_bossRole.GetAttr((int)IPD.HP);
                         if (null != m_bossHpCompare && null != m_bossHpCompareEffect)
                         {
                             // When the damage stays in the same row, one 0.4 s tween carries the
@@ -700,7 +700,7 @@ public class IcFightUIMessage : MonoBehaviour {
                         else
                         {
                             m_bossHpSliderNum = GetBossCountValue(m_bossRole);
-                            m_currectBossHp = m_bossRole.GetAttr( (int)eCreatureAttr.CREATURE_ATTR_HP);
+                            m_currectBossHp = m_bossRole.GetAttr( (int)IPD.HP);
                         }
                     }
                 }
@@ -708,7 +708,7 @@ public class IcFightUIMessage : MonoBehaviour {
                 
                 // A boss at 0 HP hides the bar. Type 2039 also opens the resurrection panel at
                 // that point.
-                if (0 != m_bossRole.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP))
+                if (0 != m_bossRole.GetAttr((int)IPD.HP))
                 {
                     SetBossHpColor(m_bossRole, GetBossCountValue(m_bossRole));
                 }
@@ -816,7 +816,7 @@ public class IcFightUIMessage : MonoBehaviour {
     {
         // val and f1 are fields, so this overwrites their values on every call.
         val = 0;
-        f1 = role.GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP);
+        f1 = role.GetAttr((int)IPD.HP);
         for (int i = 1;i <= BossRowCount;i++)
         {
             if (Mathf.Ceil(i * BossRowHpValue) >= f1)
@@ -830,7 +830,7 @@ public class IcFightUIMessage : MonoBehaviour {
 
     private float GetBossRowValue(CBaseCreature role)
     {
-        int maxHp = role.GetAttr( (int)eCreatureAttr.CREATURE_ATTR_MAX_HP);
+        int maxHp = role.GetAttr( (int)IPD.MAX_HP);
         if (BossRowCount > 0)
             return (float)maxHp / (float)BossRowCount;
 
@@ -1139,7 +1139,7 @@ public class IcFightUIMessage : MonoBehaviour {
 
         UpdateMainSkillIcon(CurrentRole);
 
-        if (CurrentRole.GetPlayerType() == ERoleType.ROLE_MAINPLAYER)
+        if (CurrentRole.GetPlayerType() == ERoleType.EROLE_PLAYER)
             CGameWorld.GetSkillManager().SetMainSkill(CurrentRole.FindSkill(CurrentRole.GetActiveSkill(0)));
     }
 
@@ -1163,15 +1163,15 @@ public class IcFightUIMessage : MonoBehaviour {
         {
             return;
         }
-        switch (role.GetAttr((int)eCreatureAttr.CREATURE_ATTR_JOB))
+        switch (role.GetAttr((int)IPD.METIER))
         {
-            case (int)ERoleJob.ROLE_WARRIOR:
+            case (int)ECareer.ECareer_Warrior:
                 PuGongIcon = ZHANSHI_PUGONG_ICON;
                 break;
-            case (int)ERoleJob.ROLE_HUNTER:
+            case (int)ECareer.ECareer_Marksman:
                 PuGongIcon = GONGSHOU_PUGONG_ICON;
                 break;
-            case (int)ERoleJob.ROLE_MAGE:
+            case (int)ECareer.ECareer_Mage:
                 PuGongIcon = FASHI_PUGONG_ICON;
                 break;
             default:
@@ -1693,8 +1693,8 @@ public class IcFightUIMessage : MonoBehaviour {
                     continue;
                 }
             }
-            int hp = m_playerRoles[i].GetValidAttr((int)eCreatureAttr.CREATURE_ATTR_HP);
-            m_teamPlayers[i].UpdateHp((float)hp / (float)m_playerRoles[i].GetValidAttr((int)eCreatureAttr.CREATURE_ATTR_MAX_HP));
+            int hp = m_playerRoles[i].GetValidAttr((int)IPD.HP);
+            m_teamPlayers[i].UpdateHp((float)hp / (float)m_playerRoles[i].GetValidAttr((int)IPD.MAX_HP));
         }
     }
 
@@ -1708,7 +1708,7 @@ public class IcFightUIMessage : MonoBehaviour {
         CBaseMap map = CGameWorld.GetMap();
         // Pausing freezes the game clock except on common and login maps.
         // TriggerPauseContinueButton and ReturnToCityMap restore a scale of 1.
-        if (null != map && map.GetMapType() != eMapType.MAP_COMMON && map.GetMapType() != eMapType.MAP_LOGIN)
+        if (null != map && map.GetMapType() != eMapType.MAP_TYPE_CITY && map.GetMapType() != eMapType.MAP_LOGIN)
         {
             Time.timeScale = 0f;
         }
@@ -2092,7 +2092,7 @@ public class IcFightUIMessage : MonoBehaviour {
         {
             spriteName = PLAYER_ICON_NAME;
         }
-        else if(CGameWorld.FightRole().GetAttr((int)eCreatureAttr.CREATURE_ATTR_ARMY_CAMP) == role.GetAttr((int)eCreatureAttr.CREATURE_ATTR_ARMY_CAMP))
+        else if(CGameWorld.FightRole().GetAttr((int)IPD.CAMP) == role.GetAttr((int)IPD.CAMP))
         {
             spriteName = FRIEND_ICON_NAME;
         }

@@ -983,7 +983,7 @@ public class IcGameHandler : MonoBehaviour
             return false;
         }
 
-        if (channel == (sbyte)eTipChannel.TipChannel_Normal)
+        if (channel == (sbyte)ChatType.CT_World)
         {
             // The world channel has a 5 s cooldown, and the remaining time is rounded up. For
             // example, 1.2 s elapsed shows "4".
@@ -1013,7 +1013,7 @@ public class IcGameHandler : MonoBehaviour
             return false;
         }
 
-        if (string.IsNullOrEmpty(targetName) && channel == (sbyte)eTipChannel.TipChannel_Private)
+        if (string.IsNullOrEmpty(targetName) && channel == (sbyte)ChatType.CT_Private)
         {
             IcMessageQueue.PushMessage(Language.Get("Text_SiLiaoDuiXiang"));
             return false;
@@ -1026,7 +1026,7 @@ public class IcGameHandler : MonoBehaviour
         // Any slash text that reaches here goes out on the property channel.
         if (msg.StartsWith("/") == true)
         {
-            channel = (sbyte)eTipChannel.TipChannel_By_Property;
+            channel = (sbyte)ChatType.CT_System;
         }
 
         CNet net = CGameWorld.GetApp().MapNet;
@@ -1050,19 +1050,19 @@ public class IcGameHandler : MonoBehaviour
                     IcChatUIData chatDataUI = CGameWorld.GetUIManager().GetChatUIData();
                     switch (channel)
                     {
-                        case (sbyte)eTipChannel.TipChannel_Normal:// 世界
+                        case (sbyte)ChatType.CT_World:// 世界
                             chatDataUI.SendWorldChat(packet, msg);
                             break;
-                        case (sbyte)eTipChannel.TipChannel_Private:// 私聊
+                        case (sbyte)ChatType.CT_Private:// 私聊
                             chatDataUI.SendPrivateChat(packet, msg, targetName);
                             break;
-                        case (sbyte)eTipChannel.TipChannel_Guild: // 公会
+                        case (sbyte)ChatType.CT_Guild: // 公会
                             chatDataUI.SendGuildChat(packet, msg);
                             break;
-                        case (sbyte)eTipChannel.TipChannel_Party://team
+                        case (sbyte)ChatType.CT_Team://team
                             chatDataUI.SendTeamChat(packet, msg);
                             break;
-                        case (sbyte)eTipChannel.TipChannel_By_Property:// 属性
+                        case (sbyte)ChatType.CT_System:// 属性
                             chatDataUI.SendSystemChat(packet, msg);
                             break;
                         default:
@@ -1074,7 +1074,7 @@ public class IcGameHandler : MonoBehaviour
                 net.Send(packet);
 
                 // The cooldown starts only after a world message was actually sent.
-                if (channel == (sbyte)eTipChannel.TipChannel_Normal)
+                if (channel == (sbyte)ChatType.CT_World)
                 {
                     m_iWorldChannelSayTime = Time.time;
                 }

@@ -376,7 +376,7 @@ public class IcGodGiveSurprise : MonoBehaviour
     public void GetDiamond(CG_CmdPacket pPacket)
     {
         EToClientMsg state = (EToClientMsg)pPacket.ReadSByte();
-        if (state == EToClientMsg.ECCM_Success)
+        if (state == EToClientMsg.Msg_Succes)
         {
             IcGetAward mGetAward = IcGetAward.CreateInstance();
 			

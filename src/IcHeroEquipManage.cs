@@ -748,7 +748,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
             return;
         }
         List<CIsObject> iSelectItem = new List<CIsObject>();
-        for (int iPos = (int)EEquipPart.EEquipPart_Helmet; (int)iPos < (int)EEquipPart.EEquipPart_Max; iPos++)
+        for (int iPos = (int)EEquipPart.EEP_Weapon; (int)iPos < (int)EEquipPart.EEP_Max; iPos++)
         {
             List<CIsObject> tempItemList = GetObjectListByPart(backList, (EEquipPart)iPos);
             if (tempItemList == null || tempItemList.Count < 1)
@@ -764,7 +764,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
             if (Compare(tempItemList[0], m_NowRole.GetEquipBox().FindPetItemByPort((EEquipPart)iPos)) < 0)
             {
                 // A pet slot that is already filled is never replaced by one-click equip.
-                if (iPos == (int)EEquipPart.EEquipPart_Pet && m_NowRole.GetEquipBox().FindPetItemByPort((EEquipPart)iPos) != null)					//宠物特殊处理
+                if (iPos == (int)EEquipPart.EEP_Ride && m_NowRole.GetEquipBox().FindPetItemByPort((EEquipPart)iPos) != null)					//宠物特殊处理
                     continue;
                 iSelectItem.Add(tempItemList[0]);					//数据偏大视为变好
             }
@@ -817,7 +817,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
     /// <returns></returns>
     private List<CIsObject> GetObjectListByPart(List<CIsObject> list, EEquipPart iPart)
     {
-        if (list == null || iPart < EEquipPart.EEquipPart_Helmet || iPart >= EEquipPart.EEquipPart_Max)
+        if (list == null || iPart < EEquipPart.EEP_Weapon || iPart >= EEquipPart.EEP_Max)
         {
             return null;
         }
@@ -876,7 +876,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
     {
         for (int i = 0; i < list.Count; i++)
         {
-            if (list[i].QueryItem().m_iMetier == m_NowRole.GetAttr((int)ERoleAttr.RA_Metier))
+            if (list[i].QueryItem().m_iMetier == m_NowRole.GetAttr((int)IPD.METIER))
             {
                 return true;
             }
@@ -1120,7 +1120,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
             if (obj != null)
             {
                 int key = obj.m_pItem.m_iRoleAttr1;
-                if (obj.m_pItem.m_iRoleAttr1 == (int)ERoleAttr.RA_Ap && obj.m_pItem.m_iRoleAttr2 == (int)ERoleAttr.RA_Apee)
+                if (obj.m_pItem.m_iRoleAttr1 == (int)IPD.ATTACK && obj.m_pItem.m_iRoleAttr2 == (int)ERoleAttr.RA_Apee)
                 {
                     if (m_oldDict.ContainsKey(key))
                         m_oldDict[key] += obj.QueryData().GetAttrSum() / 2;
@@ -1184,7 +1184,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
                 // Items whose two stats are RA_Ap and RA_Apee count half of the attribute sum
                 // under RA_Ap only. With a sum of 101, for example, 50 is added, because integer
                 // division drops the remainder.
-                if (obj.m_pItem.m_iRoleAttr1 == (int)ERoleAttr.RA_Ap && obj.m_pItem.m_iRoleAttr2 == (int)ERoleAttr.RA_Apee)
+                if (obj.m_pItem.m_iRoleAttr1 == (int)IPD.ATTACK && obj.m_pItem.m_iRoleAttr2 == (int)ERoleAttr.RA_Apee)
                 {
                     if (m_newDict.ContainsKey(key))
                         m_newDict[key] += obj.QueryData().GetAttrSum() / 2;
@@ -1402,9 +1402,9 @@ public partial class IcHeroEquipManage: IcFightServantUI
                 m_oldFight = m_NowRole.GetZhanLi();
 
             RoleFight = m_oldFight.ToString();
-            RoleAtt = m_NowRole.GetValidAttr((int)ERoleAttr.RA_Ap).ToString();																					//攻击
-            RoleDef = (m_NowRole.GetValidAttr((int)ERoleAttr.RA_PND) + m_NowRole.GetValidAttr((int)ERoleAttr.RA_MND)).ToString();				//防御
-            RoleHp = m_NowRole.GetValidAttr((int)ERoleAttr.RA_MaxHp).ToString();
+            RoleAtt = m_NowRole.GetValidAttr((int)IPD.ATTACK).ToString();																					//攻击
+            RoleDef = (m_NowRole.GetValidAttr((int)IPD.DEFENCE) + m_NowRole.GetValidAttr((int)IPD.M_DEFENCE)).ToString();				//防御
+            RoleHp = m_NowRole.GetValidAttr((int)IPD.MAX_HP).ToString();
         }
     }
 
@@ -1548,7 +1548,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
     /// </summary>
     private int CompareByType(CIsObject objX, CIsObject objY)
     {
-        int xMetier = this.m_NowRole.GetAttr((int)ERoleAttr.RA_Metier);
+        int xMetier = this.m_NowRole.GetAttr((int)IPD.METIER);
 
         if (objX == null)
         {

@@ -37,10 +37,10 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	/// fire, 1 ice, 2 poison, 3 thunder resist.
 	/// </summary>
 	private int[] m_indexToAttr = new int[]{ //灵火、冰魄、天禀、灵雷，编辑器上的顺序不能改了~！
-		(int)EFIGHT_ATTR.EA_FIRE_RESIST_RATE,	// 灵火
-		(int)EFIGHT_ATTR.EA_ICE_RESIST_RATE,	// 冰魄
-		(int)EFIGHT_ATTR.EA_POISON_RESIST_RATE,	// 天禀
-		(int)EFIGHT_ATTR.EA_THUNDER_RESIST_RATE	// 灵雷
+		(int)IPD.FIRE_RESIST_RATE,	// 灵火
+		(int)IPD.ICE_RESIST_RATE,	// 冰魄
+		(int)IPD.POISON_RESIST_RATE,	// 天禀
+		(int)IPD.THUNDER_RESIST_RATE	// 灵雷
 	};
 
 	#region ENTITY_FIELD
@@ -75,10 +75,10 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	/// callers treat as "no element bonus".
 	/// </summary>
 	private int[] m_eleAttIndex = new int[]{
-		(int)EFIGHT_ATTR.EA_FIRE_ATK_MAX,
-		(int)EFIGHT_ATTR.EA_ICE_ATK_MAX,
-		(int)EFIGHT_ATTR.EA_POISON_ATK_MAX,
-		(int)EFIGHT_ATTR.EA_THUNDER_ATK_MAX
+		(int)IPD.FIRE_ATK_MAX,
+		(int)IPD.ICE_ATK_MAX,
+		(int)IPD.POISON_ATK_MAX,
+		(int)IPD.THUNDER_ATK_MAX
 	};
 
 	#endregion
@@ -194,8 +194,8 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			}
 			else
 			{
-				int metierType = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_METIER);
-				int faLvl = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
+				int metierType = pRole.GetAttr((int)IPD.METIER);
+				int faLvl = pRole.GetAttr((int)IPD.FAMILARITY_LVL);
 
 				for (int i=0; i<ATTR_COUNT; ++i)
 				{
@@ -207,16 +207,16 @@ public class IcHeroFriendlyUi : MonoBehaviour
 				}
 				SetHeroPic(pRole.IconSprite);
 				SetName(pRole.GetName());
-				SetLvl(pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_LVL));
+				SetLvl(pRole.GetAttr((int)IPD.LEVEL));
 
-				int exp = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY);
+				int exp = pRole.GetAttr((int)IPD.FAMILARITY);
 				SetFavor(faLvl);
 				SetNextAffect(metierType, faLvl);
 				SetFavorExp(exp, CGameWorld.GetRoleManager().GetFavorExe(faLvl));
 
 				if (pRole != null)
 				{
-					int ele = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_ELEMENT);
+					int ele = pRole.GetAttr((int)IPD.ELEMENT);
 
 					int eleIndex = GetEleAttIndex(ele);
 					if (eleIndex != 0)
@@ -244,8 +244,8 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	{
 		if (this.m_selectRole != null)
 		{
-			int metierType = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_METIER);
-			int faLvl = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
+			int metierType = m_selectRole.GetAttr((int)IPD.METIER);
+			int faLvl = m_selectRole.GetAttr((int)IPD.FAMILARITY_LVL);
 
 			for (int i=0; i<ATTR_COUNT; ++i)
 			{
@@ -263,9 +263,9 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	{
 		if (this.m_selectRole != null)
 		{
-			int metierType = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_METIER);
-			int faLvl = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
-			int ele = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_ELEMENT);
+			int metierType = m_selectRole.GetAttr((int)IPD.METIER);
+			int faLvl = m_selectRole.GetAttr((int)IPD.FAMILARITY_LVL);
+			int ele = m_selectRole.GetAttr((int)IPD.ELEMENT);
 
 			int eleIndex = GetEleAttIndex(ele);
 			if (eleIndex != 0)
@@ -452,7 +452,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			return;
 		}
 
-		int iLevel = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
+		int iLevel = m_selectRole.GetAttr((int)IPD.FAMILARITY_LVL);
 		
 		// 90 is the level cap, matching the 90 displays in UpdateAffect.
 		if (iLevel >= 90)
@@ -462,7 +462,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 		}
 		
 		// Intimacy level may not reach the hero's own level.
-		if (iLevel >= m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_LVL))
+		if (iLevel >= m_selectRole.GetAttr((int)IPD.LEVEL))
 		{
 			IcMessageQueue.PushMessage(Language.Get("Favor_Level_Limit"));
 			return;
@@ -495,11 +495,11 @@ public class IcHeroFriendlyUi : MonoBehaviour
 		if (this.m_selectRole != null)
 		{
 			// 更新好感度
-			int iLevel = m_selectRole.GetValidAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
-			int iExperience = m_selectRole.GetValidAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY);
+			int iLevel = m_selectRole.GetValidAttr((int)IPD.FAMILARITY_LVL);
+			int iExperience = m_selectRole.GetValidAttr((int)IPD.FAMILARITY);
 			
 			SetFavor(iLevel);
-			SetNextAffect(m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_METIER), iLevel);
+			SetNextAffect(m_selectRole.GetAttr((int)IPD.METIER), iLevel);
 			SetFavorExp(iExperience, CGameWorld.GetRoleManager().GetFavorExe(iLevel));
 			// Only marks newly reached levels; texts and scroll are left as built by UpdateAffect.
 			UpdateAffectTrigger();
@@ -632,8 +632,8 @@ public class IcHeroFriendlyUi : MonoBehaviour
 		//父容器transform
 		var t = m_affectPanel.transform;
 
-		int metier = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_METIER);
-		int curLevel = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
+		int metier = m_selectRole.GetAttr((int)IPD.METIER);
+		int curLevel = m_selectRole.GetAttr((int)IPD.FAMILARITY_LVL);
 
 		string word_active = Language.Get("Active");
 		// Level i+1 is triggered once the intimacy level passes i, e.g. level 3 lights rows 1 to
@@ -690,7 +690,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	private void UpdateAffectTrigger()
 	{
 		// Expects a selected role; curLevel above 90 would overrun m_affectDisplay.
-		int curLevel = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);
+		int curLevel = m_selectRole.GetAttr((int)IPD.FAMILARITY_LVL);
 		for (int i=0; i<curLevel; ++i)
 		{
 			if (m_affectDisplay[i] != null)
@@ -721,7 +721,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			if (m_selectRole != null)
 			{
 
-				int ele = m_selectRole.GetAttr((int)EFIGHT_ATTR.CREATURE_ELEMENT);
+				int ele = m_selectRole.GetAttr((int)IPD.ELEMENT);
 				
 				int eleIndex = GetEleAttIndex(ele);
 				if(eleIndex != 0 && iAddValue > 0)
@@ -735,7 +735,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			if (iAddValue > 0)
 			{
 				// 灵火
-				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)EFIGHT_ATTR.EA_FIRE_RESIST_RATE)).Append(plus).Append(iAddValue);
+				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)IPD.FIRE_RESIST_RATE)).Append(plus).Append(iAddValue);
 				return affectBuilder.ToString();
 			}
 
@@ -743,7 +743,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			if (iAddValue > 0)
 			{
 				// 冰魄
-				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)EFIGHT_ATTR.EA_ICE_RESIST_RATE)).Append(plus).Append(iAddValue);
+				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)IPD.ICE_RESIST_RATE)).Append(plus).Append(iAddValue);
 				return affectBuilder.ToString();
 			}
 
@@ -751,7 +751,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			if (iAddValue > 0)
 			{
 				// 天禀
-				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)EFIGHT_ATTR.EA_POISON_RESIST_RATE)).Append(plus).Append(iAddValue);
+				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)IPD.POISON_RESIST_RATE)).Append(plus).Append(iAddValue);
 				return affectBuilder.ToString();
 			}
 
@@ -759,7 +759,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 			if (iAddValue > 0)
 			{
 				// 灵雷
-				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)EFIGHT_ATTR.EA_THUNDER_RESIST_RATE)).Append(plus).Append(iAddValue);
+				affectBuilder.Append(CRoleDefine.GetRoleAttrString((int)IPD.THUNDER_RESIST_RATE)).Append(plus).Append(iAddValue);
 				return affectBuilder.ToString();
 			}
 

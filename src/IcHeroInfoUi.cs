@@ -102,11 +102,11 @@ public class IcHeroInfoUi : MonoBehaviour
 		}
 		
 		int star = pRole.GetShowQuality();
-		int lvl = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_LVL);		//英雄等级
+		int lvl = pRole.GetAttr((int)IPD.LEVEL);		//英雄等级
 		// Read but not used on this screen.
-		int del = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_DELIVERY);	//回天次数
+		int del = pRole.GetAttr((int)IPD.DELIVERY);	//回天次数
 		int sub = CGameWorld.GetRoleManager().GetLevelExe(lvl);		//升级需要的经验
-		int favorLvl = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_FAMILARITY_LVL);	//亲密度等级
+		int favorLvl = pRole.GetAttr((int)IPD.FAMILARITY_LVL);	//亲密度等级
 		
 		//更新属性
 		int attrindex = 0;
@@ -114,7 +114,7 @@ public class IcHeroInfoUi : MonoBehaviour
 		{
 			attrindex = CRoleDefine.g_iCountAttrIndex[i];
 			// This stat shows the average of itself and attribute 21, e.g. 100 and 60 show 80.
-			if(attrindex == (int)EFIGHT_ATTR.SPIRIT_MAX)
+			if(attrindex == (int)IPD.SPIRIT_MAX)
 			{
 				m_oAttrLabel[i].text = string.Format("{0}: {1}", CRoleDefine.GetRoleAttrString(attrindex) , (pRole.GetValidAttr(attrindex) + pRole.GetValidAttr(21))/2);
 			}
@@ -125,25 +125,25 @@ public class IcHeroInfoUi : MonoBehaviour
 		}
 		
 		//更新格挡属性
-		attrindex = (int)EFIGHT_ATTR.HERO_BLOCK;
+		attrindex = (int)IPD.BLOCK;
 		int iValue = pRole.GetValidAttr(attrindex);
 		// Block is held in tenths of a percent: 125 shows "12.5%".
 		float fValue = ((float)pRole.GetValidAttr(attrindex) / 10f);
 		GeDangAttr = string.Format("{0}:{1}%", CRoleDefine.GetRoleAttrString(attrindex), fValue);
 		
 		//更新灵火冰魄...
-		m_oIconLabel[ID_TXT_ICON_FIRE_ATT].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_FIRE_ATK_MAX).ToString();
-		m_oIconLabel[ID_TXT_ICON_FIRE_DEF].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_FIRE_RESIST_RATE).ToString();
-		m_oIconLabel[ID_TXT_ICON_ICE_ATT ].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_ICE_ATK_MAX ).ToString();
-		m_oIconLabel[ID_TXT_ICON_ICE_DEF ].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_ICE_RESIST_RATE ).ToString();
-		m_oIconLabel[ID_TXT_ICON_LIGHTNING_ATT].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_THUNDER_ATK_MAX).ToString();
-		m_oIconLabel[ID_TXT_ICON_LIGHTNING_DEF].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_THUNDER_RESIST_RATE).ToString();
-		m_oIconLabel[ID_TXT_ICON_POISON_ATT].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_POISON_ATK_MAX).ToString();
-		m_oIconLabel[ID_TXT_ICON_POISON_DEF].text = pRole.GetValidAttr((int)EFIGHT_ATTR.EA_POISON_RESIST_RATE).ToString();
+		m_oIconLabel[ID_TXT_ICON_FIRE_ATT].text = pRole.GetValidAttr((int)IPD.FIRE_ATK_MAX).ToString();
+		m_oIconLabel[ID_TXT_ICON_FIRE_DEF].text = pRole.GetValidAttr((int)IPD.FIRE_RESIST_RATE).ToString();
+		m_oIconLabel[ID_TXT_ICON_ICE_ATT ].text = pRole.GetValidAttr((int)IPD.ICE_ATK_MAX ).ToString();
+		m_oIconLabel[ID_TXT_ICON_ICE_DEF ].text = pRole.GetValidAttr((int)IPD.ICE_RESIST_RATE ).ToString();
+		m_oIconLabel[ID_TXT_ICON_LIGHTNING_ATT].text = pRole.GetValidAttr((int)IPD.THUNDER_ATK_MAX).ToString();
+		m_oIconLabel[ID_TXT_ICON_LIGHTNING_DEF].text = pRole.GetValidAttr((int)IPD.THUNDER_RESIST_RATE).ToString();
+		m_oIconLabel[ID_TXT_ICON_POISON_ATT].text = pRole.GetValidAttr((int)IPD.POISON_ATK_MAX).ToString();
+		m_oIconLabel[ID_TXT_ICON_POISON_DEF].text = pRole.GetValidAttr((int)IPD.POISON_RESIST_RATE).ToString();
 		
 		//更新物理、魔法和灵术
 		m_categoryLabel[0].text = pRole.GetMagicDamage() ? Language.Get("ATTACK_ATTR_MAG") : Language.Get("ATTACK_ATTR_PHY"); 
-		int nAttr = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_ELEMENT);
+		int nAttr = pRole.GetAttr((int)IPD.ELEMENT);
 		m_categoryLabel[1].text = IcColorDB.GetColorFormatStr(CRoleDefine.GetAttrColor(nAttr), Language.Get("ATTACK_ATTR_" + nAttr.ToString()));
 		
 		RoleDetail = string.Format("    {0}",  pRole.GetTopInfo());
@@ -172,7 +172,7 @@ public class IcHeroInfoUi : MonoBehaviour
 			return ;
 		}
 		
-		int iStar = m_role.GetAttr((int)EFIGHT_ATTR.CREATURE_STAR);	//英雄星级
+		int iStar = m_role.GetAttr((int)IPD.POWER);	//英雄星级
 		// Above 2 stars the player is sent to the formation window to confirm; this screen sends
 		// nothing in that case.
 		if (iStar > FENJIE_LIMIT_STAR)	//大于2星的英雄需要授权
@@ -210,7 +210,7 @@ public class IcHeroInfoUi : MonoBehaviour
 		m_money = 0;
 		m_fengMoShi = 0;
 		m_iItemInfo.Clear();
-		int roleStar = pRole.GetAttr((int)EFIGHT_ATTR.CREATURE_STAR);
+		int roleStar = pRole.GetAttr((int)IPD.POWER);
 		stDecomposeInfo newStInfo = CGameWorld.GetRoleManager().GetRoleDecompose(roleStar);
 		
 		m_money    += newStInfo.m_iMoney;

@@ -52,7 +52,7 @@ public class IcMeiRiDengLu : MonoBehaviour
                     iIndexSlot++;
                 }
             }
-            else if ((iType == (int)EAwardType.eAward_Partner) && iValue > 0)//jiangyu
+            else if ((iType == (int)EAwardType.eAward_Hero) && iValue > 0)//jiangyu
             {
                 // For partner rewards the value is the creature template id, not a count.
                 IcRoleInfo pPartnerInfo = CGameWorld.GetRoleManager().FindCreatureTP(iValue);

@@ -239,7 +239,7 @@ public class IcMiJingUI : MonoBehaviour {
                     // one is an item whose template id is the negated type.
                     if (m_pData.iAwardType[i] > 0)
                     {
-                        if (m_pData.iAwardType[i] == (int)EAwardType.eAward_Role)
+                        if (m_pData.iAwardType[i] == (int)EAwardType.eAward_Hero)
                         {
                             IcRoleInfo roleInfo = CGameWorld.GetRoleManager().FindCreatureTP(m_pData.iAwardVals[i]);
                             if (roleInfo != null)
@@ -353,7 +353,7 @@ public class IcMiJingUI : MonoBehaviour {
                 m_mijingEventDone[i].enabled = false;
             }
         }
-        int naiLiValue = CGameWorld.MainRole().GetSaveAttr((int)ECreatureAttr.ECA_Space4);
+        int naiLiValue = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili);
         // Stamina is shown against a fixed cap of 30, e.g. 15 gives a slider of 0.5 and the text
         // "15/30".
         NaiLiSlider = (float)(naiLiValue / 30.0f);
@@ -445,7 +445,7 @@ public class IcMiJingUI : MonoBehaviour {
     {
         if (m_regulator != null && m_regulator.IsReady())
         {
-            int naiLiValue = CGameWorld.MainRole().GetSaveAttr((int)ECreatureAttr.ECA_Space4);
+            int naiLiValue = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili);
             NaiLiSlider = (float)(naiLiValue / 30.0f);
             NaiLi = string.Format("{0}/{1}", naiLiValue, 30);
         }

@@ -11,14 +11,14 @@ public class IcMonster : IcRole
         float cur = 0, total = 0;
 
         //血量触发技能
-        if (GetTmpAttr(ATTR_ID.ATTR_CUR_HP) < GetAttr(ATTR_ID.ATTR_CUR_HP))
+        if (GetTmpAttr((int)IPD.HP) < GetAttr((int)IPD.HP))
         {
             for (int i = 0; i < m_pHpTriggerSkill.Count; ++i)
             {
                 stHpTriggerSkillInfo info = m_pHpTriggerSkill[i];
                 // Example: max HP 2000 and hpRate 30 make the skill eligible at HP 600 or less,
                 // then Range(0, 100) gives 0 to 99, so triggerRate is a percent chance.
-                if (info.skill != null && GetAttr(ATTR_ID.ATTR_HP) <= GetAttr(ATTR_ID.ATTR_MAX_HP) * info.hpRate / 100 && UnityEngine.Random.Range(0, 100) < info.triggerRate)
+                if (info.skill != null && GetAttr((int)IPD.HP) <= GetAttr((int)IPD.MAX_HP) * info.hpRate / 100 && UnityEngine.Random.Range(0, 100) < info.triggerRate)
                 {
                     bool isCooling = info.skill.GetCoolDownState(out cur, out total);
                     if (isCooling)
@@ -67,7 +67,7 @@ public class IcMonster : IcRole
     public override void OnPreDead()
     {
         // Doodads skip the base handling as well.
-        if(GetPlayerType() == ERoleType.ROLE_DOODAD) //不处理NPC
+        if(GetPlayerType() == ERoleType.EROLE_COLLECTION) //不处理NPC
             return ;
 
         base.OnPreDead();
@@ -130,7 +130,7 @@ public class IcMonster : IcRole
 
     public override void OnDead()
     {
-        if (GetPlayerType() == ERoleType.ROLE_DOODAD) //不处理NPC
+        if (GetPlayerType() == ERoleType.EROLE_COLLECTION) //不处理NPC
             return;
 
         base.OnDead();

@@ -675,7 +675,7 @@ public class IcNewStrengthUI : MonoBehaviour
 
         ItemName = m_selCobj.QualityName;
         // This is shown as the current enhance level over the fighting role's level.
-        ItemStrengthLvl = string.Format("{0}/{1}", m_selCobj.QueryData().GetAttr(1), CGameWorld.FightRole().GetAttr((int)ERoleAttr.ERA_Level));
+        ItemStrengthLvl = string.Format("{0}/{1}", m_selCobj.QueryData().GetAttr(1), CGameWorld.FightRole().GetAttr((int)IPD.LEVEL));
         int iRoleAttr = m_selCobj.QueryItem().m_iRoleAttr1;
 
 
@@ -683,7 +683,7 @@ public class IcNewStrengthUI : MonoBehaviour
         int iAttrA = 0;
         // Items that give two defense attributes show half of the combined sum, so the
         // before/after numbers are per attribute.
-        if (iRoleAttr == 20 && m_selCobj.QueryItem().m_iRoleAttr2 == (int)ERoleAttr.ERA_PhyDefense)
+        if (iRoleAttr == 20 && m_selCobj.QueryItem().m_iRoleAttr2 == (int)IPD.M_DEFENCE)
         {
             //物防和魔防特殊处理
             iAttrB = m_selCobj.QueryData().GetAttrSum() / 2;

@@ -495,7 +495,7 @@ public class IcNewTransferUI : MonoBehaviour
 
                 // Refreshes the item's shown effect level, which depends on the new engraving
                 // count.
-                if (m_selRole.IsCanShowItem(m_selCobj.QueryItem(), m_selRole.GetPlayerType() == ERoleType.ERT_Player))
+                if (m_selRole.IsCanShowItem(m_selCobj.QueryItem(), m_selRole.GetPlayerType() == ERoleType.EROLE_PLAYER))
                 {
                     m_selRole.SetShowItemType(m_selCobj.QueryItem(), m_selCobj.GetMingKeEffectLvl());
                 }

@@ -954,7 +954,7 @@ public class IcOpActivityManager : MonoBehaviour {
     }
 
     private int GetTodayAccumConsume() {
-        return CGameWorld.MainRole().GetPlayerVar((int) EPlayerAttData.EPA_DayConsumeAward);
+        return CGameWorld.MainRole().GetPlayerVar((int) EVarIndex.DayConsumeAwardVar);
     }
     #endregion
 
@@ -1369,13 +1369,13 @@ public class IcOpActivityManager : MonoBehaviour {
                 break;
             case ActivityDaliyType.OneAccumulative: {
                     m_ActivityDailyChargeAwards = m_ActivityDailyChargeAwards_5;
-                    int iDaliyCharge = CGameWorld.MainRole().GetPlayerVar((int)EPlayerAttData.EPA_DaliyCharge);
+                    int iDaliyCharge = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.DailyChargeVar);
                     m_ActivityOneAccumulativelabel.text = string.Format(Language.Get("TextOneAccumulative"), iDaliyCharge);
                 }
                 break;
             case ActivityDaliyType.ManyDaysCharge: {
                     m_ActivityDailyChargeAwards = m_ActivityDailyChargeAwards_6;
-                    int iManyDay = CGameWorld.MainRole().GetPlayerVar((int)EPlayerAttData.EPA_DaliyChargeDay);
+                    int iManyDay = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.DailyChargeDayVar);
                     m_ActivityManyDaysChargelabel.text = string.Format(Language.Get("TextManyDaysCharge"), iManyDay);
                 }
                 break;

@@ -223,7 +223,7 @@ public class IcPlayer : IcRole
                     {
                         if (i == null)
                             continue;
-                        if (i.GetPlayerType() == ERoleType.ERoleTypeServant && i.IsHaveItem())
+                        if (i.GetPlayerType() == ERoleType.EROLE_SERVANT && i.IsHaveItem())
                             return true;
                     }
                     return false;
@@ -643,7 +643,7 @@ public class IcPlayer : IcRole
     {
         // An out-of-range type returns 9, the largest digit, rather than 0. Callers comparing
         // against a limit therefore see it as used up.
-        if (iIndex < 0 || iIndex >= EUseNumType.EUseNumType_Max)
+        if (iIndex < 0 || iIndex >= EUseNumType.Max)
             return 9;
         int iData = GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_UseNum);
         int iTemp = 1;
@@ -837,7 +837,7 @@ public class IcPlayer : IcRole
         {
             foreach (var role in m_servants.Values)
             {
-                if (role != null && role.GetAttr((int)EThingAttr.EThingAttr_Type) == (int)ERoleTypeEvil.ERoleType_Hero812)
+                if (role != null && role.GetAttr((int)IPD.FLAG) == (int)ERoleTypeEvil.ERoleType_Hero812)
                     pList.Add(role);
             }
         }
@@ -936,7 +936,7 @@ public class IcPlayer : IcRole
                 if (m_zhenServants[i] != null)
                 {
                     if (hp > 0)
-                        m_zhenServants[i].SetAttr((int)EThingAttr.EThingAttr_Hp, hp);
+                        m_zhenServants[i].SetAttr((int)IPD.HP, hp);
                 }
             }
         }
@@ -1122,7 +1122,7 @@ public class IcPlayer : IcRole
         if (IcCommonUIManager.Instance.AssistantUpUIManage == null) return pList;
         foreach (KeyValuePair<long, IcRole> KeyValue in m_servants)
         {
-            if (KeyValue.Value.GetPlayerType() == ERoleType.ERoleTypeServant)
+            if (KeyValue.Value.GetPlayerType() == ERoleType.EROLE_SERVANT)
             {
                 if (bNoFight && KeyValue.Value.m_iZhenIndex >= 0)//check if zhen
                     continue;
@@ -1141,7 +1141,7 @@ public class IcPlayer : IcRole
         List<IcRole> pList = new List<IcRole>();
         foreach (KeyValuePair<long, IcRole> KeyValue in m_servants)
         {
-            if (KeyValue.Value.GetPlayerType() == ERoleType.ERoleTypeServant)
+            if (KeyValue.Value.GetPlayerType() == ERoleType.EROLE_SERVANT)
             {
                 if (bNoFight && KeyValue.Value.m_iZhenIndex >= 0)//check if zhen
                     continue;
@@ -1188,8 +1188,8 @@ public class IcPlayer : IcRole
             }
             else
             {
-                int num = x.GetAttr((int)EThingAttr.EThingAttr_Level);
-                int num2 = y.GetAttr((int)EThingAttr.EThingAttr_Level);
+                int num = x.GetAttr((int)IPD.LEVEL);
+                int num2 = y.GetAttr((int)IPD.LEVEL);
                 if (num > num2)
                 {
                     return -1;
@@ -1198,8 +1198,8 @@ public class IcPlayer : IcRole
                 {
                     return 1;
                 }
-                int num3 = x.GetAttr((int)EThingAttr.EThingAttr_Type);
-                int num4 = y.GetAttr((int)EThingAttr.EThingAttr_Type);
+                int num3 = x.GetAttr((int)IPD.FLAG);
+                int num4 = y.GetAttr((int)IPD.FLAG);
                 if (num3 > num4)
                 {
                     return -1;
@@ -1225,7 +1225,7 @@ public class IcPlayer : IcRole
         for (int i = 0; i < CRoleDefine.FIGHT_SERVANT_COUNT; i++)
         {
             IcRole pServant = CGameWorld.MainRole().GetZhenServant(i);
-            if (pServant != null && pServant.GetAttr((int)(EThingAttr.EThingAttr_Level)) > iLvl - 1)
+            if (pServant != null && pServant.GetAttr((int)(IPD.LEVEL)) > iLvl - 1)
             {
                 pArmySorts.Add(pServant);
                 fuzhu++;
@@ -1238,7 +1238,7 @@ public class IcPlayer : IcRole
         {
             if (CGameWorld.MainRole().IsZhenServant(pFriends[i]))
                 continue;
-            if (pFriends[i].GetAttr((int)EThingAttr.EThingAttr_Level) < iLvl)
+            if (pFriends[i].GetAttr((int)IPD.LEVEL) < iLvl)
                 continue;
             // For example, with two formation heroes, the support hero goes to index 2, ahead of
             // all other owned heroes.
@@ -1483,10 +1483,10 @@ public class IcPlayer : IcRole
                 servant.m_serverPositionZ = this.m_serverPositionZ;
             }
         }
-        int hp = GetAttr((int)EThingAttr.EThingAttr_Hp);
+        int hp = GetAttr((int)IPD.HP);
         // The player's server HP is copied onto the fighting role, so the displayed HP follows the
         // snapshot.
-        CGameWorld.FightRole().SetAttr((int)EThingAttr.EThingAttr_Hp, hp);
+        CGameWorld.FightRole().SetAttr((int)IPD.HP, hp);
     }
     //后续初始化工作
     public IcRole InitBornServant() // 副本初始化调用
@@ -1735,7 +1735,7 @@ public class IcPlayer : IcRole
         {
             if (m_fightServants[i] != null)
             {
-                int maxHp = m_fightServants[i].GetValidAttr((int)EThingAttr.EThingAttr_MaxHp);
+                int maxHp = m_fightServants[i].GetValidAttr((int)IPD.MAX_HP);
                 if (bYuanZheng)//远征
                 {
                     // On expedition maps, HP starts at the saved percentage of max HP. With a max
@@ -1744,7 +1744,7 @@ public class IcPlayer : IcRole
                     maxHp = maxHp * m_fightServants[i].m_iYzHpPercentage;
                     maxHp = maxHp / 100;
                 }
-                m_fightServants[i].SetAttr((int)EThingAttr.EThingAttr_Hp, maxHp);
+                m_fightServants[i].SetAttr((int)IPD.HP, maxHp);
             }
         }
     }
@@ -1807,7 +1807,7 @@ public class IcPlayer : IcRole
                 continue;
             if (rz.GetFightPosition() == efp)
             {
-                if (max == null || max.GetValidAttr((int)EThingAttr.EThingAttr_Hp) < rz.GetValidAttr((int)EThingAttr.EThingAttr_Hp))
+                if (max == null || max.GetValidAttr((int)IPD.HP) < rz.GetValidAttr((int)IPD.HP))
                     max = rz;
             }
         }
@@ -1980,7 +1980,7 @@ public class IcPlayer : IcRole
                         {
                             // The remaining HP is turned into a percentage clamped to 0 to 100.
                             // With 350 HP out of 1000, the result is 35.
-                            m_pYuanZhengHero[i].m_iYzHpPercentage = (sbyte)(Mathf.Clamp((m_pYuanZhengHero[i].GetAttr((int)EThingAttr.EThingAttr_Hp) * 100) / m_pYuanZhengHero[i].GetValidAttr((int)EThingAttr.EThingAttr_MaxHp), 0, 100));
+                            m_pYuanZhengHero[i].m_iYzHpPercentage = (sbyte)(Mathf.Clamp((m_pYuanZhengHero[i].GetAttr((int)IPD.HP) * 100) / m_pYuanZhengHero[i].GetValidAttr((int)IPD.MAX_HP), 0, 100));
                         }
 
                         IcLog.Log(string.Format("<color=yellow> 远征数据日志： {0} hp = {1} </color>", m_pYuanZhengHero[i].GetName(), m_pYuanZhengHero[i].m_iYzHpPercentage));
@@ -2250,11 +2250,11 @@ public class IcPlayer : IcRole
         // The level is taken from the fighting role when it is the born servant, otherwise from
         // the born servant, and otherwise from the player's own attribute.
         if (CGameWorld.FightRole() != null && CGameWorld.FightRole().m_iDataId == m_iBornServantDataId)
-            iLvl = CGameWorld.FightRole().GetAttr((int)EThingAttr.EThingAttr_Level);
+            iLvl = CGameWorld.FightRole().GetAttr((int)IPD.LEVEL);
         else if (GetBornServant() != null)
-            iLvl = GetBornServant().GetAttr((int)EThingAttr.EThingAttr_Level);
+            iLvl = GetBornServant().GetAttr((int)IPD.LEVEL);
         else
-            iLvl = GetAttr((int)EThingAttr.EThingAttr_Level);
+            iLvl = GetAttr((int)IPD.LEVEL);
         return iLvl;
     }
 
@@ -2442,7 +2442,7 @@ public class IcPlayer : IcRole
         switch (iIndex)
         {
             case 0:
-                retStr = CRoleDefine.GetRoleAttrString((int)EThingAttr.EThingAttr_MaxHp);
+                retStr = CRoleDefine.GetRoleAttrString((int)IPD.MAX_HP);
                 break;
             case 1:
                 retStr = Language.Get("TextDefense");
@@ -2477,11 +2477,11 @@ public class IcPlayer : IcRole
             case 0:
                 // The bonus is iEven percent of the stat. With a max HP of 5000 and iEven 4, the
                 // result is 200. Cases 1 and 2 average two stats first.
-                return (int)(GetValidAttr((int)EThingAttr.EThingAttr_MaxHp) * iEven * 0.01f);
+                return (int)(GetValidAttr((int)IPD.MAX_HP) * iEven * 0.01f);
             case 1:
-                return (int)(((GetValidAttr((int)EThingAttr.EThingAttr_Def) * iEven + GetValidAttr((int)EThingAttr.EThingAttr_Res) * iEven) / 2) * 0.01f);
+                return (int)(((GetValidAttr((int)IPD.DEFENCE) * iEven + GetValidAttr((int)IPD.M_DEFENCE) * iEven) / 2) * 0.01f);
             case 2:
-                return (int)(((GetValidAttr((int)EThingAttr.EThingAttr_ExtraAp) * iEven + GetValidAttr((int)EThingAttr.EThingAttr_ExtraSp) * iEven) / 2) * 0.01f);
+                return (int)(((GetValidAttr((int)IPD.ATTACK) * iEven + GetValidAttr((int)IPD.RANGE_ATTACK) * iEven) / 2) * 0.01f);
             default:
                 return -1;
         }
@@ -2573,8 +2573,8 @@ public class IcPlayer : IcRole
         if (pPacket == null)
             return false;
         int hp = pPacket.ReadInt();
-        int oldHp = GetAttr((int)EThingAttr.EThingAttr_Hp);
-        SetAttr((int)EThingAttr.EThingAttr_Hp, hp);
+        int oldHp = GetAttr((int)IPD.HP);
+        SetAttr((int)IPD.HP, hp);
         int maxhp = pPacket.ReadInt();
 
         //读取主角的位置数据
@@ -2613,7 +2613,7 @@ public class IcPlayer : IcRole
         int useless = cmd.ReadShort();
         this.m_initPosition = CGameWorld.GetSceneManager().GetPosition(mapId, useless);
         int level = (int)cmd.ReadShort();
-        SetAttr(ERoleAttr.ERA_Level, level);
+        SetAttr((int)IPD.LEVEL, level);
         this.m_name = cmd.ReadString();
         m_iVipLvl = (int)cmd.ReadSByte();
 
@@ -3229,7 +3229,7 @@ public class IcPlayer : IcRole
                     if (pRole != null)
                     {
                         // The stored star attribute is zero-based, hence the +1.
-                        int iStart = pRole.GetAttr((int)(EThingAttr.EThingAttr_Start)) + 1;
+                        int iStart = pRole.GetAttr((int)(IPD.POWER)) + 1;
                         if (iStart >= assistantProperties[i].assistantStart)
                         {
                             count++;

@@ -133,7 +133,7 @@ public class IcPropItemUI : MonoBehaviour
             {
                 needcount = role.GetNeedDebrisNumByStar(true);
                 // At four stars or more, strColor keeps the TextFullStar text.
-                if (role.GetAttr((int)enumATTRIBUTE.ATTR_INC) < (int)EServantStarLevel.ESS_STAR_FOUR)
+                if (role.GetAttr((int)IPD.POWER) < (int)EServantStarLevel.ESS_STAR_FOUR)
                 {
                     if (count >= needcount)
                     {

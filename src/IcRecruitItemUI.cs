@@ -142,7 +142,7 @@ public class IcRecruitItemUI : MonoBehaviour {
 		
 		RoleIcon = creature.IconSprite;
 		
-		RoleFlag = GetFlagToString(creature.GetAttr((int)enumATTRIBUTE.ATTR_PARTNER_TYPE));
+		RoleFlag = GetFlagToString(creature.GetAttr((int)IPD.FLAG));
 
 		string iconHorSprite = creature.IconHorSprite;
 		if(m_roleHorT != null)
@@ -197,7 +197,7 @@ public class IcRecruitItemUI : MonoBehaviour {
 	{
 		// Quality is zero-based, so quality 0 gives one star; at most MAX_STAR_NUM stars are
 		// drawn.
-		int starNum = m_creature.GetAttr((int)enumATTRIBUTE.ATTR_QUALITY) + 1;//得到具体这个艺人有几颗星
+		int starNum = m_creature.GetAttr((int)IPD.POWER) + 1;//得到具体这个艺人有几颗星
 		
 		for(int i = 0; i < MAX_STAR_NUM; i++)
 		{

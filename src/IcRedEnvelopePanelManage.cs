@@ -129,7 +129,7 @@ public class IcRedEnvelopePanelManage : MonoBehaviour {
                 LookHasAwardCdKey();
                 break;
             case Button_Type.BT_WithdrawCash:
-                int iMoney = CGameWorld.MainRole().GetPlayerVar((int)AttributeTypes.ATTR_RED_ENVELOPE_CASH);
+                int iMoney = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.RedEnvelopeCashVar);
                 if (iMoney > 0)
                 {
                     IcMessageBox.ShowMessage(Language.Get("TextRedEnvelopeDrawTip"), Language.Get("OK"), Language.Get("Cancel"), SureTiQuCash);
@@ -348,7 +348,7 @@ public class IcRedEnvelopePanelManage : MonoBehaviour {
         {
             confirm = string.Format(Language.Get("FormatRedEnvelopeAwardMoney"), ((float)iOpenMoney / 100).ToString("f2"));
             
-            int iMoney = CGameWorld.MainRole().GetPlayerVar((int)AttributeTypes.ATTR_RED_ENVELOPE_CASH);
+            int iMoney = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.RedEnvelopeCashVar);
             string data = ((float)iMoney / 100).ToString("F2");
             MyMoneyNum = string.Format(Language.Get("FormatMyCash"), data);
         }
@@ -369,7 +369,7 @@ public class IcRedEnvelopePanelManage : MonoBehaviour {
     
     void SureTiQuCash (params object[] args)
     {
-        m_oldCash = CGameWorld.MainRole().GetPlayerVar((int)AttributeTypes.ATTR_RED_ENVELOPE_CASH);
+        m_oldCash = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.RedEnvelopeCashVar);
 
         TiXianBaseCdKey();
 
@@ -404,7 +404,7 @@ public class IcRedEnvelopePanelManage : MonoBehaviour {
         m_selIndex = TIQU_CASH_UI;
         SetSelPanel();
         
-        int iMoney = CGameWorld.MainRole().GetPlayerVar((int)AttributeTypes.ATTR_RED_ENVELOPE_CASH);
+        int iMoney = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.RedEnvelopeCashVar);
         string data = ((float)iMoney / 100).ToString("F2");
         MyMoneyNum = string.Format(Language.Get("FormatMyCash"), data);
         

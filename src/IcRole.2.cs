@@ -233,12 +233,12 @@ public partial class IcRole : CBaseCreature
         {
             if (m_recoverHpRegulator.IsReady())
             {
-                if (GetPlayerType() > ERoleType.ERT_MainPlayer ||
+                if (GetPlayerType() > ERoleType.EROLE_PLAYER ||
                     (CGameWorld.MainRole().IsFightServant(this)))
                 {
                     if (IsAlive())
                     {
-                        int iRecoverHp = GetValidAttr((int)EAttributeIndex.ATTR_HP_AUTO_RECOVER);
+                        int iRecoverHp = GetValidAttr((int)IPD.HP_AUTO_RECOVER);
                         if (iRecoverHp > 0)
                         {
                             AddHp(iRecoverHp);
@@ -249,11 +249,11 @@ public partial class IcRole : CBaseCreature
 
             if (IsAlive())
             {
-                int addHpRate = GetAttr((int)EAttributeIndex.ATTR_HP_RATE_ADD);
+                int addHpRate = GetAttr((int)IPD.HP_RATE_ADD);
                 if (addHpRate > 0)
                 {
                     int hpRate = GetHpRate() * 10;
-                    int tmpHpRate = GetTmpAttr((int)EAttributeIndex.ATTR_HP_RATE_ADD);
+                    int tmpHpRate = GetTmpAttr((int)IPD.HP_RATE_ADD);
 
                     CBaseSkill skill = FindSkill(1502);
                     if (skill != null)
@@ -281,7 +281,7 @@ public partial class IcRole : CBaseCreature
 
     protected void UpdateRoleTaskIndictor()
     {
-        if (m_PlayerType == ERoleType.ERT_NPC)
+        if (m_PlayerType == ERoleType.EROLE_NPC)
         {
             CGameWorld.GetUIManager().GetNpcTaskManage().ShowFlag(this);
         }
@@ -540,7 +540,7 @@ public partial class IcRole : CBaseCreature
             ClearOnRoleLoadedEvent();
         }
 
-        if (GetPlayerType() == ERoleType.ERT_Player)
+        if (GetPlayerType() == ERoleType.EROLE_PLAYER)
         {
             int vipLv = (this == CGameWorld.FightRole())?CGameWorld.MainRole().GetVipLv() : GetVipLv();
             if (vipLv > 0)
@@ -1216,7 +1216,7 @@ public partial class IcRole : CBaseCreature
 
                 if (!bAdd)
                 {
-                    int nLvl = m_selRole.GetAttr((int)EAttributeIndex.ATTR_LVL); 
+                    int nLvl = m_selRole.GetAttr((int)IPD.LEVEL); 
                     if (nLvl >= nNeedRoleLvl && nNeedWuzeRole <= CGameWorld.MainRole().GetSaveAttr(0)
                         && nNeedRank <= CGameWorld.MainRole().GetSaveAttr(2))
                     {
@@ -1240,7 +1240,7 @@ public partial class IcRole : CBaseCreature
                     int nNeedWuzeRole = lvl * nNeedRoleLvl * reskill.m_pAttrInfo.GetLevelInfo(1, (int)ESkillAttrIndex.SKILL_ATTR_UPGRADE_COST);
                     if (!bAdd)
                     {
-                        int nLvl = m_selRole.GetAttr((int)EAttributeIndex.ATTR_LVL); 
+                        int nLvl = m_selRole.GetAttr((int)IPD.LEVEL); 
                         if (nLvl >= nNeedRoleLvl && nNeedWuzeRole <= CGameWorld.MainRole().GetSaveAttr(0) 
                             && nNeedRank <= CGameWorld.MainRole().GetSaveAttr(2))
                         {
@@ -1258,7 +1258,7 @@ public partial class IcRole : CBaseCreature
     //角色是否可以升阶
     public bool IsCanAdvance()
     {
-        int nRoleRank = GetAttr((int)EAttributeIndex.ATTR_RANK);
+        int nRoleRank = GetAttr((int)IPD.RANK);
         int nNum = 0;
         stQualityLvlInfo qualityInfo = CGameWorld.GetRoleManager().GetQualityLvl(nRoleRank);
         if (qualityInfo == null)
@@ -1267,7 +1267,7 @@ public partial class IcRole : CBaseCreature
         }
 
         // 玩家等级判断
-        if (GetAttr((int)EAttributeIndex.ATTR_LVL) < qualityInfo.m_iOpenLvl)
+        if (GetAttr((int)IPD.LEVEL) < qualityInfo.m_iOpenLvl)
         {
             return false;
         }

@@ -930,7 +930,7 @@ public partial class IcRole : CBaseCreature
         }
         else if (skill.m_eClassType == eClassType.CS_SUMMON)
         {
-            bool bClone = skill.IsOtherEven((int)ESkillOtherEven.SOEN_CLONE);
+            bool bClone = skill.IsOtherEven((int)eOtherEven.AddClone);
             // A clone summons a copy of the caster's own type. Any other summon reads the pet type
             // from the offset-x attribute.
             int typeId = bClone ? GetTypeId() : skill.GetAttr((int)ESkillAttr.SATTR_OFFSETX);
@@ -966,11 +966,11 @@ public partial class IcRole : CBaseCreature
                     OnLoaded cb = (IcRole r) => { r.SetFollowTarget(this); };
                     role.OnRoleLoaded += cb;
 
-                    if (skill.IsOtherEven((int)ESkillOtherEven.SOEN_CLONE))
+                    if (skill.IsOtherEven((int)eOtherEven.AddClone))
                     {
                         role.SetPlayerType(ERoleType.EROLE_CLONE);
-                        int mingKeEffect = GetAttr((int)EPlayerInfoAttribute.EPLAYER_ATTR_MINGKE_EFFECT);
-                        role.SetAttr((int)EPlayerInfoAttribute.EPLAYER_ATTR_MINGKE_EFFECT, mingKeEffect);
+                        int mingKeEffect = GetAttr((int)IPD.MINGKE_EFFECT);
+                        role.SetAttr((int)IPD.MINGKE_EFFECT, mingKeEffect);
 
                         int attrValue = skill.GetValidAttr((int)ESkillAttr.SATTR_FOLLOW_RANGE);
                         role.SetAttr((int)IcRoleAttr.ETRANSFER_OTHER_VALUE1, attrValue);
@@ -992,7 +992,7 @@ public partial class IcRole : CBaseCreature
                                     // The clone learns the caster's passive skills at their
                                     // current levels. Clone and extra-exp skills are skipped, so a
                                     // clone cannot summon further clones.
-                                    if (curSkill != null && !curSkill.IsOtherEven((int)ESkillOtherEven.SOEN_CLONE) && !curSkill.IsOtherEven((int)ESkillOtherEven.SOEN_EXP_MORE))
+                                    if (curSkill != null && !curSkill.IsOtherEven((int)eOtherEven.AddClone) && !curSkill.IsOtherEven((int)ESkillOtherEven.SOEN_EXP_MORE))
                                     {
                                         role.LearnSkill(curSkill.m_iTypeId, curSkill.m_iLevel);
                                     }

@@ -747,7 +747,7 @@ public partial class IcRole : CBaseCreature {
 	public bool CanAttackBy(IcRole enemy, bool bSamePhyle = false) {
 		// 冻结MainRole是因为有Client主动更改MainRole本身的操作产生(比如闯荡模式)
 		if (CGameWorld.GetApp().mFreeze) {
-			if (m_PlayerType == ERoleType.Master_Player) {
+			if (m_PlayerType == ERoleType.EROLE_PLAYER) {
 				return false;
 			}
 		}
@@ -974,7 +974,7 @@ public partial class IcRole : CBaseCreature {
 					}
 
 					// 点选NPC对话
-					if (role.GetPlayerType() == ERoleType.NPC) {
+					if (role.GetPlayerType() == ERoleType.EROLE_NPC) {
 						aiOnRole = true;
 						IcRole temp = CGameWorld.g_ScriptRole;
 						CGameWorld.g_ScriptRole = role;

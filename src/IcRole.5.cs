@@ -93,7 +93,7 @@ public partial class IcRole : CBaseCreature {
 		}
 		
 		// calc step - range: [1, 10]
-		int iMoveSpeed = GetValidAttr( (int)RoleAttr.ATTR_MOVE_SPEED );
+		int iMoveSpeed = GetValidAttr( (int)IPD.SPEED );
 		// Move speed is counted in hundredths of a path step; the remainder carries into the next
 		// tick. Example: speed 250 with accumulator 0 gives step 2 and keeps 50, so the next tick
 		// works on 300 and gives step 3 with 0 kept.
@@ -574,7 +574,7 @@ public partial class IcRole : CBaseCreature {
 		}
 		
 		// Reviving restores HP to the full valid maximum.
-		SetAttr( 14, GetValidAttr((int)RoleAttr.ATTR_HP_MAX) ); // 复活传入血量100%
+		SetAttr( 14, GetValidAttr((int)IPD.MAX_HP) ); // 复活传入血量100%
 		SetTmpAttr( 27, 0 );
 		
 		for( int i=0; i<5; ++i )
@@ -606,7 +606,7 @@ public partial class IcRole : CBaseCreature {
 			m_characterController.enabled = true;
 		}
 		
-		SetAttr( 14, GetValidAttr((int)RoleAttr.ATTR_HP_MAX) ); // 复活传入血量100%
+		SetAttr( 14, GetValidAttr((int)IPD.MAX_HP) ); // 复活传入血量100%
 		SetTmpAttr( 27, 0 );
 		
 		for( int i=0; i<5; ++i )
@@ -750,7 +750,7 @@ public partial class IcRole : CBaseCreature {
 		}
 		ClearSkillCoolDown();
 		
-		SetTmpAttr( (int)RoleAttr.ATTR_COMBO, 0 );
+		SetTmpAttr( (int)IPD.COMBO, 0 );
 		
 		for( int i = 0; i < 5; ++i ) {
 			m_bNewScriptValid[ i ] = false;
@@ -998,7 +998,7 @@ public partial class IcRole : CBaseCreature {
 		int mpCost = mpCost1 + mpCost2 * (skill.m_iLevel - 1);
 		
 		int eventType = (int)eHpEventType.main;
-		int mp = GetAttr( (int)RoleAttr.ATTR_MP );
+		int mp = GetAttr( (int)IPD.MP );
 		// With MP at 0 or below, MP is left alone and the full cost is reported at the original
 		// mpCost.
 		if ( mp > 0 ) {
@@ -1007,7 +1007,7 @@ public partial class IcRole : CBaseCreature {
 				// forward attack
 				CBaseSkill attackSkill = FindBufByTypeId( (int)BufID.BUFFER_ID_ATTACK_FORWARD );
 				if ( attackSkill != null ) {
-					int forwardDamage = GetTmpAttr( (int)RoleAttr.ATTR_FORWARD_DAMAGE );
+					int forwardDamage = GetTmpAttr( (int)IPD.FORWARD_DAMAGE );
 					int disformDelay = attackSkill.GetAttr( (int)SkillAttr.SKILL_LASTTIME ); // 变形时间
 					if ( disformDelay > 0 ) {
 						CGameWorld.GetEffectManager().AddEffectPosition( disformDelay, GetPosition() );
@@ -1053,7 +1053,7 @@ public partial class IcRole : CBaseCreature {
 				// cost of 15.
 				mpCost = -mp;
 				// change to hp cost
-				if ( GetAttr( (int)RoleAttr.ATTR_HP ) <= mpCost ) {
+				if ( GetAttr( (int)IPD.HP ) <= mpCost ) {
 					eventType = (int)eHpEventType.overkill;
 				}
 			} else {
@@ -1063,7 +1063,7 @@ public partial class IcRole : CBaseCreature {
 			}			
 			// MP is stored as the raw result, which can be zero or negative after the shortfall
 			// branch.
-			SetAttr( (int)RoleAttr.ATTR_MP, mp );
+			SetAttr( (int)IPD.MP, mp );
 		}
 		
 		AddHpEvent( eHpEventType.main, eventType, -mpCost, 0f,

@@ -180,8 +180,8 @@ public partial class IcRole : CBaseCreature
 
 		// HP is zeroed both in the real and the temporary attribute so nothing reading either one
 		// sees the role alive.
-		this.SetAttr((int)Attr.ATTR_HP, 0);
-		this.SetTmpAttr((int)Attr.ATTR_HP, 0);
+		this.SetAttr((int)IPD.HP, 0);
+		this.SetTmpAttr((int)IPD.HP, 0);
 
 		bool bDeleteNow = !bAni;
 
@@ -292,7 +292,7 @@ public partial class IcRole : CBaseCreature
 			// Only applies offline or in client dungeons, and never to PLAYER roles; m_iLiveTime
 			// is compared with Time.time, so it holds an absolute time in seconds, and 0 disables
 			// it.
-			if (m_iLiveTime > 0 && (GetPlayerType() != ERoleType.PLAYER) && Time.time >= m_iLiveTime)
+			if (m_iLiveTime > 0 && (GetPlayerType() != ERoleType.EROLE_PLAYER) && Time.time >= m_iLiveTime)
 			{
 				// Reset before Dead so the expiry fires once.
 				m_iLiveTime = 0;
@@ -888,7 +888,7 @@ public partial class IcRole : CBaseCreature
 		{
 			// Scan radius is stored as an integer in hundredths; for example, 350 becomes 3.5
 			// units before the target radius is added.
-			radius = GetValidAttr((int)Attr.ATTR_SCAN_RADIUS) / 100.0f + targetBRadius;
+			radius = GetValidAttr((int)IPD.SCAN_RADIUS) / 100.0f + targetBRadius;
 		}
 		else
 		{
@@ -1275,7 +1275,7 @@ public partial class IcRole : CBaseCreature
 	IEnumerator ShowTuanZhanMapTip()
 	{
 		yield return new WaitForSeconds(3.5f);
-		int phyle = GetAttr ((int)Attr.ATTR_PHYLE);
+		int phyle = GetAttr ((int)IPD.PHYLE);
 
 		string key = "Tuanzhan_Start_Tip_" + phyle.ToString ();
 
@@ -1402,10 +1402,10 @@ public partial class IcRole : CBaseCreature
 		}
 		m_iDataId = pPacket.ReadInt();
 		int len = pPacket.ReadShort();
-		SetAttr( (int)Attr.ATTR_LEVEL, len);
+		SetAttr( (int)IPD.LEVEL, len);
 		CountAttr();
 		int phyle = pPacket.ReadSByte();
-		SetAttr( (int)Attr.ATTR_PHYLE , phyle);
+		SetAttr( (int)IPD.PHYLE , phyle);
 		m_name = pPacket.ReadString();
 		this.ReadShow(pPacket);
 		// The extra string is present only when this state bit is set; packet fields must be read

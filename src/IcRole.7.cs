@@ -25,7 +25,7 @@ public partial class IcRole : CBaseCreature
         if (CGameWorld.IsGameOnline() && CGameWorld.GetMap() != null && CGameWorld.GetMap().IsClientDungeonMap() == false)
                 return false;
         /* 获得当前血量 */
-		int hp = GetAttr((int)eCreatureAttr.CREATURE_ATTR_HP);
+		int hp = GetAttr((int)IPD.HP);
 		// A dead role never triggers a line.
 		if (hp<=0)
 		{
@@ -37,7 +37,7 @@ public partial class IcRole : CBaseCreature
 		{
 			// Threshold is max HP times GetNewEvenNum(i+3) percent, rounded; e.g. max HP 1000 and
 			// a value of 50 gives 500.
-			int percent = Mathf.RoundToInt(GetAttr((int)eCreatureAttr.CREATURE_ATTR_MAX_HP)/100f*GetNewEvenNum(i+3));
+			int percent = Mathf.RoundToInt(GetAttr((int)IPD.MAX_HP)/100f*GetNewEvenNum(i+3));
 			
 			// Each stage fires once until m_bNewScriptValid is reset, and at most one stage fires
 			// per call; stage 0 is checked first.
@@ -181,7 +181,7 @@ public partial class IcRole : CBaseCreature
 		// Field order must match the server packet: name, five signed-byte attributes, then
 		// skills, equipment and gems.
 		SetName(pPacket.ReadString());
-		SetAttr((int)eCreatureAttr.CREATURE_ATTR_CURRSTAMINA, pPacket.ReadSByte());//元气
+		SetAttr((int)IPD.ENPERY, pPacket.ReadSByte());//元气
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_FREEATTR, pPacket.ReadSByte());
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_NATURE, pPacket.ReadSByte());//性格
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_LUCKY, pPacket.ReadSByte());
@@ -198,7 +198,7 @@ public partial class IcRole : CBaseCreature
         ReadServantGemByDB(pPacket);
 
         // HP starts full, from the valid max HP after everything above is applied.
-        SetAttr((int)eCreatureAttr.CREATURE_ATTR_HP, GetValidAttr((int)eCreatureAttr.CREATURE_ATTR_MAX_HP));
+        SetAttr((int)IPD.HP, GetValidAttr((int)IPD.MAX_HP));
     }
 
 	/*****
@@ -247,10 +247,10 @@ public partial class IcRole : CBaseCreature
 	public void ReadBaseFightData(CG_CmdPacket pPacket)
 	{
 		/* 基础属性 */
-		SetAttr((int)eCreatureAttr.CREATURE_ATTR_LEVEL, pPacket.ReadInt());				//等级
+		SetAttr((int)IPD.LEVEL, pPacket.ReadInt());				//等级
 		// Each stat is sent twice: first the base value, then the temporary one; the read order
 		// must match the packet.
-		SetTmpAttr((int)eCreatureAttr.CREATURE_ATTR_LEVEL, pPacket.ReadInt());		//等级
+		SetTmpAttr((int)IPD.LEVEL, pPacket.ReadInt());		//等级
 		
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_VIT, pPacket.ReadInt());					//体力
 		SetTmpAttr((int)eCreatureAttr.CREATURE_ATTR_VIT, pPacket.ReadInt());			//体力
@@ -261,8 +261,8 @@ public partial class IcRole : CBaseCreature
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_INTELLECT, pPacket.ReadInt());		//智力
 		SetTmpAttr((int)eCreatureAttr.CREATURE_ATTR_INTELLECT, pPacket.ReadInt());	//智力
 		
-		SetAttr((int)eCreatureAttr.CREATURE_ATTR_MAX_HP, pPacket.ReadInt());	//生命值上限
-		SetTmpAttr((int)eCreatureAttr.CREATURE_ATTR_MAX_HP, pPacket.ReadInt());//生命值上限
+		SetAttr((int)IPD.MAX_HP, pPacket.ReadInt());	//生命值上限
+		SetTmpAttr((int)IPD.MAX_HP, pPacket.ReadInt());//生命值上限
 		
 		SetAttr((int)eCreatureAttr.CREATURE_ATTR_MIN, pPacket.ReadInt());					//敏捷
 		SetTmpAttr((int)eCreatureAttr.CREATURE_ATTR_MIN, pPacket.ReadInt());			//敏捷

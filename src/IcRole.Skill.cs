@@ -303,7 +303,7 @@ public partial class IcRole : CBaseCreature
         // seconds.
         if (skillState == eAnimatorState.skl6)
         {
-            param.duration = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_DURATION) / 1000f;
+            param.duration = skill.GetAttr((int)SkillAttr.SKILL_LASTTIME) / 1000f;
         }
         param.mSkillEffectPosition = GetPosition();
         ChangeState(skillState, param);
@@ -314,7 +314,7 @@ public partial class IcRole : CBaseCreature
         }
         // For players, the gap between two uses of active skill slot 0 is reported in unscaled
         // time, so pauses and time scaling do not change it. The first use only records the time.
-        if (GetPlayerType() == ERoleType.ROLE_PLAYER)
+        if (GetPlayerType() == ERoleType.EROLE_PLAYER)
         {
             if (temp.m_iTypeId == this.GetActiveSkill(0))
             {
@@ -632,7 +632,7 @@ public partial class IcRole : CBaseCreature
         param.mSkill = skill;
         if (skillState == eAnimatorState.skl6)
         {
-            param.duration = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_DURATION) / 1000f;
+            param.duration = skill.GetAttr((int)SkillAttr.SKILL_LASTTIME) / 1000f;
         }
         ChangeState(skillState, param);
         DamageOnUseSkill();
@@ -703,7 +703,7 @@ public partial class IcRole : CBaseCreature
         if (skill.m_eClassType == eClassType.CS_MAGIC)
         {
             // 物理魔法流血效果
-            int blood = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_EFFECT_BLOOD);
+            int blood = skill.GetAttr((int)SkillAttr.SKILL_HITANI);
             if (blood > 0)
             {
                 CGameWorld.GetEffectManager().AddEffectFollow(blood, target.GetNode(eActorNode.blood), target, 0, true, true);
@@ -719,7 +719,7 @@ public partial class IcRole : CBaseCreature
             buf.mCasterId = GetId();
             target.AddBuf(buf);
 
-            int impact = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_EFFECT_BLOOD);
+            int impact = skill.GetAttr((int)SkillAttr.SKILL_HITANI);
             if (impact > 0)
             {
                 // Rescue-friends buffs put their effect at the blood node. All other buffs put it
@@ -773,7 +773,7 @@ public partial class IcRole : CBaseCreature
                 // attribute.
                 if (skill.m_eClassType == eClassType.CS_EFFECT && skill.GetEffectObject() == eEffectObject.EFFECT_CENTER)
                 {
-                    param.duration = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_DURATION) / 1000f;
+                    param.duration = skill.GetAttr((int)SkillAttr.SKILL_LASTTIME) / 1000f;
                 }
                 ChangeState(skillState, param);
                 return true;
@@ -829,7 +829,7 @@ public partial class IcRole : CBaseCreature
                 // skill. iEffectID stays 0 in that case, so the scale call below gets id 0.
                 if (skill.GetActionState() == eAnimatorState.skl6)
                 {
-                    float duration = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_DURATION) / 1000f;
+                    float duration = skill.GetAttr((int)SkillAttr.SKILL_LASTTIME) / 1000f;
                     skill.m_followOwnerEffectId = CGameWorld.GetEffectManager().AddEffectFollow(
                         effectId, parent, this, duration, true, false, aniSpeed);
                 }
@@ -901,7 +901,7 @@ public partial class IcRole : CBaseCreature
             return;
         }
 
-        float attackAngle = skill.GetAttr((int)ROLE_ATTR.ROLE_ATTR_DAMAGE_RANGE_ANGLE);
+        float attackAngle = skill.GetAttr((int)eSkillFunctionType.DamageAngle);
         float attackRange = skill.GetAttackRange(); ;
         bool bRect = false;
         bool bEffectTargetTarget = false;

@@ -93,8 +93,8 @@ public partial class IcRoleHud
             hud = go.AddComponent<IcHud>();
             if (hud != null)
             {
-                int nHp = m_owner.GetValidAttr((int) eAttributeType.MAX_HP);
-                int nHp2 = m_owner.GetValidAttr((int) eAttributeType.Hp);
+                int nHp = m_owner.GetValidAttr((int) IPD.MAX_HP);
+                int nHp2 = m_owner.GetValidAttr((int) IPD.HP);
                 // A role that is not at full HP always shows its bar and title, ignoring the
                 // show-data flags and the boss map rule.
                 if (nHp != nHp2)
@@ -116,7 +116,7 @@ public partial class IcRoleHud
 
                 hud.SetOwner(m_owner);
                 ERoleType eType = m_owner.GetPlayerType();
-                if (eType == ERoleType.MAINROLE)
+                if (eType == ERoleType.EROLE_PLAYER)
                 {
                     hud.showDiscription = false;
                 }
@@ -190,8 +190,8 @@ public partial class IcRoleHud
         {
             if (hud.healthBar != null)
             {
-                float fValue = (float) m_owner.GetValidAttr((int) eAttributeType.MAX_HP)/
-                               (float) m_owner.GetValidAttr((int) eAttributeType.Hp);
+                float fValue = (float) m_owner.GetValidAttr((int) IPD.MAX_HP)/
+                               (float) m_owner.GetValidAttr((int) IPD.HP);
                 hud.hpValue = fValue;
             }
 
@@ -241,7 +241,7 @@ public partial class IcRoleHud
         {
             bool bEnemyColor = IsEnemyColor();
             // Monster status matters only for the non-enemy colour choice.
-            bool bMonster = m_owner.GetPlayerType() == ERoleType.MONSTER;
+            bool bMonster = m_owner.GetPlayerType() == ERoleType.EROLE_MONSTER;
 
             if (bEnemyColor)
             {
@@ -251,7 +251,7 @@ public partial class IcRoleHud
                 }
                 else
                 {
-                    int nLevelDiff = m_owner.GetAttr((int) eAttributeType.Level) - CGameWorld.MainRole().GetLevel();
+                    int nLevelDiff = m_owner.GetAttr((int) IPD.LEVEL) - CGameWorld.MainRole().GetLevel();
                     // Non-player enemies more than 5 levels above the main role are shown red, all
                     // other non-player enemies orange.
                     nColor = nLevelDiff > 5 ? IcColorDB.RED : IcColorDB.ORANGE;
@@ -283,11 +283,11 @@ public partial class IcRoleHud
         // guild (id 0 or less) treats everyone except the fight role as an enemy.
         if (CGameWorld.GetMap().m_iId != 531)
         {
-            int nCamp = CGameWorld.FightRole().GetAttr((int) eAttributeType.Camp);
+            int nCamp = CGameWorld.FightRole().GetAttr((int) IPD.CAMP);
             bool bEnemyColor = false;
             if (m_owner != null)
             {
-                bEnemyColor = !(m_owner.GetAttr((int) eAttributeType.Camp) == nCamp);
+                bEnemyColor = !(m_owner.GetAttr((int) IPD.CAMP) == nCamp);
             }
             return bEnemyColor;
         }

@@ -199,25 +199,25 @@ public class IcRoleInfo : IcSlotObject
 
     public bool IsMonster(bool collectIncluded = true)
     {
-        if (collectIncluded && this.m_PlayerType == ERoleType.ERT_CollectNpc)
+        if (collectIncluded && this.m_PlayerType == ERoleType.EROLE_COLLECTION)
         {
             return true;
         }
 
-        return this.m_PlayerType == ERoleType.ERT_Monster
-               || this.m_PlayerType == ERoleType.ERT_Boss 
-               || this.m_PlayerType == ERoleType.ERT_Elite 
+        return this.m_PlayerType == ERoleType.EROLE_MONSTER
+               || this.m_PlayerType == ERoleType.EROLE_BOSS 
+               || this.m_PlayerType == ERoleType.EROLE_MONSTER_ELITE 
                || this.m_PlayerType == ERoleType.ERT_ActivityBoss;
     }
 
     public bool IsTrap()
     {
-        return this.m_PlayerType == ERoleType.ERT_Trap;
+        return this.m_PlayerType == ERoleType.EROLE_TRAP;
     }
 
     public bool IsPathNpc()
     {
-        if (this.m_PlayerType == ERoleType.ERT_Npc)
+        if (this.m_PlayerType == ERoleType.EROLE_NPC)
         {
             if (this.m_eAttackMode == EAttackModel.EAM_XUNLUO)
                 return true;
@@ -233,8 +233,8 @@ public class IcRoleInfo : IcSlotObject
 
     public bool IsPlayerType()
     {
-        return m_PlayerType == ERoleType.ERT_Player ||
-               m_PlayerType == ERoleType.ERT_NetPlayer;
+        return m_PlayerType == ERoleType.EROLE_PLAYER ||
+               m_PlayerType == ERoleType.EROLE_PLAYER;
     }
 
     public string GetName()
@@ -582,7 +582,7 @@ public class IcRoleInfo : IcSlotObject
         // This comparison depends on the declared order of ERoleType: every type at or after
         // ERT_Boss gets 3 in attribute 24 and all the others get 1. Reordering the enum changes
         // which roles count as boss-level.
-        if (this.m_PlayerType >= ERoleType.ERT_Boss)
+        if (this.m_PlayerType >= ERoleType.EROLE_BOSS)
         {
             this.SetAttr(24, 3);
         }
@@ -603,7 +603,7 @@ public class IcRoleInfo : IcSlotObject
         }
         // The range check on this column applies only to ERT_Player rows and accepts 1 to 3. Other
         // role types store any value unchecked.
-        if (this.m_PlayerType == ERoleType.ERT_Player)
+        if (this.m_PlayerType == ERoleType.EROLE_PLAYER)
         {
             if (num >= 4 || num <= 0)
             {
@@ -728,7 +728,7 @@ public class IcRoleInfo : IcSlotObject
         }
         // The value in this column is always consumed, but it is stored only for boss-level types;
         // for the others attribute 23 stays untouched.
-        if (this.m_PlayerType >= ERoleType.ERT_Boss)
+        if (this.m_PlayerType >= ERoleType.EROLE_BOSS)
         {
             this.SetAttr(23, num);
         }
@@ -1177,7 +1177,7 @@ public class IcRoleInfo : IcSlotObject
         }
         // m_PlayerType is never set by this loader, so this check sees whatever value the object
         // already held, which is the enum default on a fresh object.
-        if (this.m_PlayerType >= ERoleType.ERT_Boss)
+        if (this.m_PlayerType >= ERoleType.EROLE_BOSS)
         {
             this.SetAttr(23, num);
         }

@@ -198,7 +198,7 @@ public class IcRole_SensoryMemory
 			if (icThreatRecord != null && icThreatRecord.iThreatValue > num)
 			{
 				IcRole role = CGameWorld.GetRoleManager().GetRole(icThreatRecord.iRoleId);
-				if (role != null && role.CanAttackBy(this.m_owner, false) && role.GetPlayerType() != ERoleType.ERoleType_Pet)
+				if (role != null && role.CanAttackBy(this.m_owner, false) && role.GetPlayerType() != ERoleType.EROLE_COLLECTION)
 				{
 					// An owner that cannot move passes over targets out of attack range even when
 					// they hold the top threat.

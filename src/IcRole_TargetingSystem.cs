@@ -171,7 +171,7 @@ public class IcRole_TargetingSystem
 				{
 					if (icRole != this.m_owner)
 					{
-						if (icRole.GetPlayerType() != ERoleType.ERoleType_Pet)
+						if (icRole.GetPlayerType() != ERoleType.EROLE_COLLECTION)
 						{
 							if (icRole.CanAttackBy(this.m_owner, false))
 							{
@@ -199,7 +199,7 @@ public class IcRole_TargetingSystem
 											{
 												num2 -= 50f;
 											}
-											if (icRole.GetPlayerType() == ERoleType.ERoleType_Hero)
+											if (icRole.GetPlayerType() == ERoleType.EROLE_SERVANT)
 											{
 												num2 -= 100f;
 											}
@@ -364,7 +364,7 @@ public class IcRole_TargetingSystem
 				{
 					if (!(icRole == this.m_owner))
 					{
-						if (icRole.GetPlayerType() != ERoleType.ERoleType_Pet)
+						if (icRole.GetPlayerType() != ERoleType.EROLE_COLLECTION)
 						{
 							if (criterion == IcRole_TargetingSystem.eFindCriterion.hpRate)
 							{
@@ -406,7 +406,7 @@ public class IcRole_TargetingSystem
 				{
 					if (icRole != this.m_owner)
 					{
-						if (icRole.GetPlayerType() != ERoleType.ERoleType_Pet)
+						if (icRole.GetPlayerType() != ERoleType.EROLE_COLLECTION)
 						{
 							if (this.m_owner.IsInsideSightFOVRange(icRole.GetPosition(), icRole.GetBRadius()))
 							{
@@ -509,7 +509,7 @@ public class IcRole_TargetingSystem
 					{
 						if (!collectIncluded)
 						{
-							if (icRole.GetPlayerType() == ERoleType.ERoleType_Pet)
+							if (icRole.GetPlayerType() == ERoleType.EROLE_COLLECTION)
 							{
 								continue;
 							}

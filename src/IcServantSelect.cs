@@ -220,8 +220,8 @@ public class IcServantSelect : MonoBehaviour
         }
 
 
-        ix = x.GetAttr((int)(ECreatureAttr.ECA_Level));
-        iy = y.GetAttr((int)(ECreatureAttr.ECA_Level));
+        ix = x.GetAttr((int)(IPD.LEVEL));
+        iy = y.GetAttr((int)(IPD.LEVEL));
 
         if (ix > iy)
         {
@@ -301,7 +301,7 @@ public class IcServantSelect : MonoBehaviour
             return;
         }
         // A mercenary can only be hired if its level is no higher than the player's own level.
-        if (pMecenary.m_pCre.GetAttr((int)ECreatureAttr.ECA_Level) > CGameWorld.MainRole().GetLevel())
+        if (pMecenary.m_pCre.GetAttr((int)IPD.LEVEL) > CGameWorld.MainRole().GetLevel())
         {
             IcMessageQueue.PushMessage(Language.Get("TextMecenaryLvlError"));
             return;

@@ -136,7 +136,7 @@ public class IcServantSelectItem : MonoBehaviour
 		m_pSelect = pSelect;
 		m_pNowRole = pRole;
 
-		m_lableNameLvl.text = string.Format("{0} Lv.{1}", pRole.GetName(), pRole.GetAttr((int)EFighterAttr.EFA_LEVEL));
+		m_lableNameLvl.text = string.Format("{0} Lv.{1}", pRole.GetName(), pRole.GetAttr((int)IPD.LEVEL));
 		m_lableZhanLi.text = pRole.GetZhanLi().ToString();
 
 		CUtil.DeleteAllChildren(m_jiang);
@@ -164,14 +164,14 @@ public class IcServantSelectItem : MonoBehaviour
 		m_pSelect = pSelect;
 		m_pNowMecenary = pMecenary;
 
-		int lvl = pMecenary.m_pCre.GetAttr((int)EFighterAttr.EFA_LEVEL);
+		int lvl = pMecenary.m_pCre.GetAttr((int)IPD.LEVEL);
 		m_lableNameLvl.text = string.Format("{0} Lv.{1}", pMecenary.m_pCre.GetName(), lvl);
 		m_lableZhanLi.text = pMecenary.m_iZhanLi.ToString();
 
 		int needMoney = pMecenary.GetGuYongMoney();
 		// The cost shows red when the saved money is below the hire cost and green otherwise, so
 		// an equal amount counts as affordable.
-		if (CGameWorld.MainRole().GetSaveAttr((int)EFighterAttr.EFA_Money) < needMoney)
+		if (CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban) < needMoney)
 		{
 			m_lableHireMoney.text = string.Format(Language.Get("Text_NeedGlod") + "[ff0000]{0}[-]", needMoney);
 		}

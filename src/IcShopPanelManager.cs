@@ -128,7 +128,7 @@ public class IcShopPanelManager : MonoBehaviour {
 
     void Start()
     {
-        m_yuanzhengshopui = m_allShopUI[(int)EShopUiIndex.ESysUi_YuanZheng].GetComponent<IcActivityYuanZhengShopUI>();
+        m_yuanzhengshopui = m_allShopUI[(int)EShopUiIndex.ESysUi_FengMoShi].GetComponent<IcActivityYuanZhengShopUI>();
         EMaterialDefault gotoTarget = IcCommonUIManager.Instance.gotoTarget;
         switch (gotoTarget)
         {
@@ -218,7 +218,7 @@ public class IcShopPanelManager : MonoBehaviour {
     public void ShowShopUI(EShopUiIndex iIndex)
     {
         // Out-of-range indices are ignored, so an unknown jump target leaves no shop shown.
-        if (iIndex >= 0 && iIndex < (EShopUiIndex.ESysUi_max))
+        if (iIndex >= 0 && iIndex < (EShopUiIndex.ESysUi_Max))
         {
             TriggerPanelShopButton((int)iIndex);
         }
@@ -275,7 +275,7 @@ public class IcShopPanelManager : MonoBehaviour {
 
     void TriggerPanelShopButton(int iIndex)
     {
-        if (iIndex < 0 || iIndex >= (int)EShopUiIndex.ESysUi_max)
+        if (iIndex < 0 || iIndex >= (int)EShopUiIndex.ESysUi_Max)
         {
             return;
         }
@@ -295,7 +295,7 @@ public class IcShopPanelManager : MonoBehaviour {
                     m_pList = CGameWorld.GetItemManager().GetVipShopList(EShopMoneyType.EShopMoneyType_RongYu);
                 }
                 break;
-            case (int)EShopUiIndex.ESysUi_YuanZheng:
+            case (int)EShopUiIndex.ESysUi_FengMoShi:
                 {
                     CGameWorld.GetUIDataManager().HeiShiType = EHeiShiType.EHS_HeiShi_YuanZheng;
                 }
@@ -312,7 +312,7 @@ public class IcShopPanelManager : MonoBehaviour {
                 break;
         }
 
-        for (int i = 0; i < (int)EShopUiIndex.ESysUi_max; i++)
+        for (int i = 0; i < (int)EShopUiIndex.ESysUi_Max; i++)
         {
             if (null != m_allShopUI[i])
             {
@@ -522,7 +522,7 @@ public class IcShopPanelManager : MonoBehaviour {
                 {
                     // For servant awards, m_iNum holds the creature id rather than a count. That
                     // is why the slot's Num is not set for them below.
-                    if (m_pNowData.m_iItemId == (int)EAwardType.EA_Serve)
+                    if (m_pNowData.m_iItemId == (int)EAwardType.eAward_Hero)
                     {
                         IcRoleInfo pNpc = CGameWorld.GetRoleManager().FindCreatureTP(m_pNowData.m_iNum);
                         if (null != pNpc)
@@ -549,7 +549,7 @@ public class IcShopPanelManager : MonoBehaviour {
                         szName = pIs.QualityName;
                     }
                 }
-                if (m_pNowData.m_iItemId != (int)EAwardType.EA_Serve)
+                if (m_pNowData.m_iItemId != (int)EAwardType.eAward_Hero)
                 {
                     m_nowBuyItem.Num = m_pNowData.m_iNum;
                 }
@@ -801,7 +801,7 @@ public class IcShopPanelManager : MonoBehaviour {
 
                     // The career attribute is 1-based; subtracting 1 turns it into the index into
                     // the split description.
-                    int nJob = CGameWorld.MainRole().GetAttr((int)EAttribute.EA_Career) - 1;
+                    int nJob = CGameWorld.MainRole().GetAttr((int)IPD.METIER) - 1;
                     if (nJob < 0 || nJob > 3)
                         break;
                     
@@ -887,7 +887,7 @@ public class IcShopPanelManager : MonoBehaviour {
 
             // Both sides are scaled by 10, which changes the text but not the ratio. For example,
             // 30 of 50 shows "300/500" and a slider value of 0.6.
-            int curValue = CGameWorld.MainRole().GetPlayerVar((int)EActPlayerVarDef.EAPV_VipMoney) * 10;
+            int curValue = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.VipMoneyVar) * 10;
             int nextNeedValue = stPower.m_iMoney * 10;
             int lack = nextNeedValue - curValue;
 
@@ -905,7 +905,7 @@ public class IcShopPanelManager : MonoBehaviour {
         else // 满级VIP
         {
             // At max level the raw value is shown unscaled and the slider is full.
-            int curValue = CGameWorld.MainRole().GetPlayerVar((int)EActPlayerVarDef.EAPV_VipMoney);
+            int curValue = CGameWorld.MainRole().GetPlayerVar((int)EVarIndex.VipMoneyVar);
             if (m_myVip_fillRate != null)
             {
                 m_myVip_fillRate.text = string.Format(Language.Get("FormatVipReachMaxLvl"), curValue);

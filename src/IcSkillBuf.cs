@@ -48,15 +48,15 @@ public class IcSkillBuf : CBaseSkill
                     summonRole.OnRoleLoaded += onRoleLoaded;
 
                     summonRole.SetPlayerType(ERoleType.EROLE_CLONE);
-                    int casterLvl = pCaster.GetAttr((int)eAttrType.a_level);
-                    int casterHP = pCaster.GetAttr((int)eAttrType.a_health);
+                    int casterLvl = pCaster.GetAttr((int)IPD.LEVEL);
+                    int casterHP = pCaster.GetAttr((int)IPD.HP);
                     // Scale factor grows with caster level; level 10 gives coe = 50.
                     int coe = 10 + 4 * casterLvl;
                     // The clone gets coe per mille of the caster's health; 2000 HP at level 10
                     // gives 2000 * 50 / 1000 = 100.
                     int hp = (int)(casterHP * coe / 1000f);
-                    summonRole.SetAttr((int)eAttrType.a_health, hp);
-                    summonRole.SetAttr((int)eAttrType.a_maxHealth, hp);
+                    summonRole.SetAttr((int)IPD.HP, hp);
+                    summonRole.SetAttr((int)IPD.MAX_HP, hp);
 
                     // 克隆体会继承缩放比例
                     summonRole.SetAttr((int)eAttrType.CloneScale, coe);
@@ -66,7 +66,7 @@ public class IcSkillBuf : CBaseSkill
                     // Damage rate never drops below 1000, so a zero or low attribute still yields
                     // at least the base rate.
                     rate = Mathf.Max(1000, rate);
-                    summonRole.SetAttr((int)eAttrType.a_summonAp, rate);
+                    summonRole.SetAttr((int)IPD.ATTACK, rate);
 
                     // AI is initialised before skills are relearned and auto fight is switched on.
                     summonRole.InitAI();
@@ -82,7 +82,7 @@ public class IcSkillBuf : CBaseSkill
                     }
 
                     summonRole.SetAutoFight(true);
-                    float liveTime = this.GetAttr((int)eAttrType.mLiveTime);
+                    float liveTime = this.GetAttr((int)SkillAttr.SKILL_LASTTIME);
                     summonRole.SetLiveTime(liveTime);
                 }
             }
@@ -169,7 +169,7 @@ public class IcSkillBuf : CBaseSkill
         {
             // Chance rises 5 points per level the skill is above the target; Prob 50 with level 12
             // against a level 10 target gives 60.
-            int iProb = GetValidAttr((int)eSkillFunctionType.Prob) + (m_iLevel - pTagetPlayer.GetAttr((int)eAttrType.a_level)) * 5;
+            int iProb = GetValidAttr((int)eSkillFunctionType.Prob) + (m_iLevel - pTagetPlayer.GetAttr((int)IPD.LEVEL)) * 5;
             // At 100 or above no roll is made, so the state change always applies.
             if (iProb >= 100 || UnityEngine.Random.Range(0, 100) < iProb)
             {

@@ -109,8 +109,8 @@ public class IcSpecialItemChildUseUI : MonoBehaviour
         UseNum = string.Empty;
         m_useCount = 0;
 
-        m_oldLvl = m_creature.GetAttr((int)RoleDefine_Attr.LEVEL);
-        m_newExp = m_creature.GetAttr((int)RoleDefine_Attr.EXP);
+        m_oldLvl = m_creature.GetAttr((int)IPD.LEVEL);
+        m_newExp = m_creature.GetAttr((int)IPD.LEVEL_EXP);
         m_newLvl = m_oldLvl;
 
         RoleLvl = string.Format("LV.{0}", m_oldLvl);
@@ -162,9 +162,9 @@ public class IcSpecialItemChildUseUI : MonoBehaviour
         if (m_useCount < 1)
         {
             m_useSumExp = 0;
-            m_newExp = m_creature.GetAttr((int)RoleDefine_Attr.EXP);
-            m_iMainLvl = CGameWorld.FightRole().GetAttr((int)RoleDefine_Attr.LEVEL);
-            m_iMainExp = CGameWorld.FightRole().GetAttr((int)RoleDefine_Attr.EXP);
+            m_newExp = m_creature.GetAttr((int)IPD.LEVEL_EXP);
+            m_iMainLvl = CGameWorld.FightRole().GetAttr((int)IPD.LEVEL);
+            m_iMainExp = CGameWorld.FightRole().GetAttr((int)IPD.LEVEL_EXP);
 
         }
 

@@ -136,7 +136,7 @@ public class IcStarUpItemUI : MonoBehaviour
             m_lableRate.text = string.Format(Language.Get("FormatSuccessProbablity"), Language.Get(string.Format("SuccessProbablity_{0}",rateIndex)));
         }
 
-        int heroMoney = CGameWorld.MainRole().GetSaveAttr((short)EAttribute.EA_Gold);
+        int heroMoney = CGameWorld.MainRole().GetSaveAttr((short)ESaveAttrIndex.ESaveAttrIndex_Tongban);
         if (null != m_pNeedMoney)
         {
             m_lableMoneyNum.text = IcColorDB.GetColorFormatStr(Color.green, heroMoney.ToString("N0"));

@@ -110,7 +110,7 @@ public class IcStrengthUi : MonoBehaviour
         int matId = 0;
         int matNum = 0;
         int needMoney = CGameWorld.GetItemManager().GetStrengthNeed(m_pNowItem, ref matId, ref matNum, iNum);
-        if(needMoney > CGameWorld.MainRole().GetSaveAttr((short)EAttribute.EA_Gold))
+        if(needMoney > CGameWorld.MainRole().GetSaveAttr((short)ESaveAttrIndex.ESaveAttrIndex_Tongban))
         {
             Language.ShowToClientMsg(EToClientMsg.Msg_Err_Gold);
             return;
@@ -184,7 +184,7 @@ public class IcStrengthUi : MonoBehaviour
         int matNum = 0;
         int needMoney = 0;
         IcPlayer role = CGameWorld.MainRole();
-        int iHaveMoney = role.GetSaveAttr((short)EAttribute.EA_Gold);
+        int iHaveMoney = role.GetSaveAttr((short)ESaveAttrIndex.ESaveAttrIndex_Tongban);
         int maxLvl = CGameWorld.GetStrengthMaxlvl() - m_pNowItem.QueryData().GetAttr(1);
         int index = 0;
         for(index = 0; index < maxLvl; index++)
@@ -388,7 +388,7 @@ public class IcStrengthUi : MonoBehaviour
                     // Cost is (level + 1) × coefficient, e.g. level 4 with coefficient 200 gives
                     // 1000. The colour tags use the NGUI markup format.
                     int need = (iNowStrengthLvl + 1) * enhanceInfo.m_iCoef;
-                    if(need <= CGameWorld.MainRole().GetSaveAttr((short)EAttribute.EA_Gold))
+                    if(need <= CGameWorld.MainRole().GetSaveAttr((short)ESaveAttrIndex.ESaveAttrIndex_Tongban))
                     {
 					    m_NeedMoney.text = string.Format ("[00ff00]{0}[-]", need);
                     }

@@ -92,7 +92,7 @@ public class IcSurroundProcessor
         {
             return;
         }
-        if(pRole.GetPlayerType()== ERoleType.Npc)
+        if(pRole.GetPlayerType()== ERoleType.EROLE_NPC)
         {
             if (CUtil.IsBitSet(filterMask, FilterNpc))
             {
@@ -126,7 +126,7 @@ public class IcSurroundProcessor
                 pRole.Enable();
             }
         }
-        else if(pRole.GetPlayerType()== ERoleType.Hero)
+        else if(pRole.GetPlayerType()== ERoleType.EROLE_PLAYER)
         {
             // The fight role is never touched by the filter.
             if (pRole != CGameWorld.FightRole())
@@ -172,11 +172,11 @@ public class IcSurroundProcessor
         {
             return false;
         }
-        if (pRole.GetPlayerType() == ERoleType.Npc)
+        if (pRole.GetPlayerType() == ERoleType.EROLE_NPC)
         {
             return m_visibleNPC.ContainsKey(pRole.m_iHandleId);
         }
-        else if (pRole.GetPlayerType() == ERoleType.Hero)
+        else if (pRole.GetPlayerType() == ERoleType.EROLE_PLAYER)
         {
             // Players count as visible only while the game is online.
             return CGameWorld.IsGameOnline() && m_visiblePlayer.ContainsKey(pRole.m_iDataId);
@@ -194,11 +194,11 @@ public class IcSurroundProcessor
         {
             return;
         }
-        if (pRole.GetPlayerType() == ERoleType.Npc)
+        if (pRole.GetPlayerType() == ERoleType.EROLE_NPC)
         {
             m_visibleNPC.Remove(pRole.m_iHandleId);
         }
-        else if (pRole.GetPlayerType() == ERoleType.Hero)
+        else if (pRole.GetPlayerType() == ERoleType.EROLE_PLAYER)
         {
             m_visiblePlayer.Remove(pRole.m_iDataId);
         }

@@ -375,7 +375,7 @@ public class IcTrap : IcRole
                 hitFound = true;
 
                 // 展示机关攻击数的评分
-                if (ERoleType.PLAYER_SELF == role.GetPlayerType())
+                if (ERoleType.EROLE_PLAYER == role.GetPlayerType())
                 {
                     CGameWorld.GetMap().DoStarEvent(eStarEventType.EventJiGuanDamage, 0, 0);
                 }
@@ -468,7 +468,7 @@ public class IcTrap : IcRole
         }
 
         // NPCs never trigger or take trap hits; other roles, allies included, can.
-        if (role.GetPlayerType() == ERoleType.NPC)
+        if (role.GetPlayerType() == ERoleType.EROLE_NPC)
         {
             return false;
         }

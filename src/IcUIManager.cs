@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Sits on the UI root. Keeps the open windows by name (IcCommonUIManager opens and closes them),
 /// the waiting panel shown while a request is out, the loading screen, and the chat and NPC-task
-/// data shared by several screens.
+/// data shared by several screens. It opens the screen of each game status the game world moves
+/// to (login, role creation, play).
 /// </summary>
 public class IcUIManager : MonoBehaviour
 {
@@ -13,6 +14,12 @@ public class IcUIManager : MonoBehaviour
     /// </summary>
     public const string RECONNECT_PANEL = "reconnectpanel";
     public const string LOADING_PANEL = "loadingpanel";
+    /// <summary>
+    /// Window names of the start: the resource update panel, the login and the role creation screen.
+    /// </summary>
+    public const string UPDATE_PANEL = "resourceUpdatePanel";
+    public const string LOGIN_PANEL = "loginpanel";
+    public const string CREATE_ROLE_PANEL = "createrolepanel";
 
     private Dictionary<string, GameObject> m_windows = new Dictionary<string, GameObject>();
     private GameObject m_reconnectPanel = null;
@@ -44,10 +51,12 @@ public class IcUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Called once a frame by the game world: forgets windows that were destroyed directly.
+    /// Called once a frame by the game world: follows the game status, forgets windows that were
+    /// destroyed directly.
     /// </summary>
     public void OnUpdate()
     {
+        UpdateGameStatus();
         List<string> removed = null;
         foreach (KeyValuePair<string, GameObject> pair in m_windows)
         {
@@ -169,6 +178,49 @@ public class IcUIManager : MonoBehaviour
             }
         }
         m_loadingPanel.SetActive(true);
+    }
+
+    /// <summary>
+    /// The game world's next status became current: its screen opens. Entering play shows the
+    /// loading screen until the map and the fighting role are loaded.
+    /// </summary>
+    private void UpdateGameStatus()
+    {
+        CGameWorld app = CGameWorld.GetApp();
+        if (m_loadingPanel != null && m_loadingPanel.activeSelf && app.CurrentGameStatus == EGameStatusType.EGameStatusPlay
+            && CGameWorld.GetMap() != null && CGameWorld.GetMap().IsLoaded() && CGameWorld.FightRole().IsLoaded())
+        {
+            m_loadingPanel.SetActive(false);
+        }
+        EGameStatusType next = app.NextGameStatus;
+        if (next == app.CurrentGameStatus)
+        {
+            return;
+        }
+        app.CurrentGameStatus = next;
+        IcCommonUIManager common = IcCommonUIManager.Instance;
+        switch (next)
+        {
+            case EGameStatusType.EGameStatusAccountInput:
+                common.DeleteWindow(UPDATE_PANEL);
+                common.DeleteWindow(CREATE_ROLE_PANEL);
+                if (m_loadingPanel != null)
+                {
+                    m_loadingPanel.SetActive(false);
+                }
+                common.ShowWindow(LOGIN_PANEL, EWindowOpenType.EWT_None, false);
+                break;
+            case EGameStatusType.EGameStatusCreateRole:
+                common.SetWindow(LOGIN_PANEL, false);
+                common.ShowWindow(CREATE_ROLE_PANEL, EWindowOpenType.EWT_None, false);
+                break;
+            case EGameStatusType.EGameStatusPlay:
+                // The login screen stays (hidden): the server names are read from it in play.
+                common.SetWindow(LOGIN_PANEL, false);
+                common.DeleteWindow(CREATE_ROLE_PANEL);
+                ShowLoading();
+                break;
+        }
     }
 
     public IcChatUIData GetChatUIData()

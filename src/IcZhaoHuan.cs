@@ -118,7 +118,7 @@ public class IcZhaoHuanItem : MonoBehaviour
         string szFill = Language.Get("TextFullStar");
         // Below the top star the bar shows owned/needed, e.g. 30 of 80 shards gives 30/80 and a
         // fill of 0.375; at the top star the bar stays full and shows only the count.
-        if (m_pNowRole.GetAttr((int)(ECreatureAttr.ECA_Star)) < (int)ECreatureStar.ECS_SixMou)
+        if (m_pNowRole.GetAttr((int)(IPD.POWER)) < (int)ECreatureStar.ECS_SixMou)
         {
             // Clamp01 keeps the bar at full when shards exceed the cost, e.g. 120/80 still fills
             // to 1.
@@ -268,7 +268,7 @@ public class IcZhaoHuanItem : MonoBehaviour
             TipEnable = false;
             return;
         }
-        m_iHavePoint = CGameWorld.MainRole().GetSaveAttr((int)ECreatureAttr.ECA_Point);
+        m_iHavePoint = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_SummonPoint);
         if (m_iHavePoint >= 10)
         {
             TipEnable = true;
@@ -557,7 +557,7 @@ public class IcZhaoHuanPanel : MonoBehaviour
     public void AddStarReturn(CG_CmdPacket pPacket)
     {
         EToClientMsg emsg = (EToClientMsg)pPacket.ReadSByte();
-        if (emsg != EToClientMsg.Msg_OK)
+        if (emsg != EToClientMsg.Msg_Succes)
         {
             Language.ShowToClientMsg(emsg);
             return;
@@ -616,8 +616,8 @@ public class IcZhaoHuanPanel : MonoBehaviour
             }
         }
         
-        int ix = x.GetAttr((int)(ECreatureAttr.ECA_Level));
-        int iy = y.GetAttr((int)(ECreatureAttr.ECA_Level));
+        int ix = x.GetAttr((int)(IPD.LEVEL));
+        int iy = y.GetAttr((int)(IPD.LEVEL));
 
         if (ix > iy)
         {
@@ -627,8 +627,8 @@ public class IcZhaoHuanPanel : MonoBehaviour
         {
             return 1;
         }
-        ix = x.GetAttr((int)(ECreatureAttr.ECA_Star));
-        iy = y.GetAttr((int)(ECreatureAttr.ECA_Star));
+        ix = x.GetAttr((int)(IPD.POWER));
+        iy = y.GetAttr((int)(IPD.POWER));
         if (ix > iy)
         {
             return -1;
@@ -692,7 +692,7 @@ public class IcZhaoHuanPanel : MonoBehaviour
                 m_modeView.role = pRole;
                 m_modeView.RefreshView();
             }
-            SetStars(pRole.GetAttr((int)ECreatureAttr.ECA_Star));
+            SetStars(pRole.GetAttr((int)IPD.POWER));
             
             // This test is always true in this branch because the false case is handled in the if
             // branch above.
@@ -700,11 +700,11 @@ public class IcZhaoHuanPanel : MonoBehaviour
             {
                 m_zhaoHuanEffect.SetActive(true);
                 // Star values are shown as value+1, so a stored 0 reads as one star.
-                m_modeLable.text = string.Format(Language.Get("FormatZhaoHuanGet"), pRole.GetAttr((int)ECreatureAttr.ECA_Star) + 1, pRole.GetName());
+                m_modeLable.text = string.Format(Language.Get("FormatZhaoHuanGet"), pRole.GetAttr((int)IPD.POWER) + 1, pRole.GetName());
             }
             else
             {
-                m_modeLable.text = string.Format(Language.Get("FormatStarUp"), pRole.GetName(), pRole.GetAttr((int)ECreatureAttr.ECA_Star) + 1);
+                m_modeLable.text = string.Format(Language.Get("FormatStarUp"), pRole.GetName(), pRole.GetAttr((int)IPD.POWER) + 1);
                 SetAttrEffect();
             }
         }

@@ -23,10 +23,10 @@ public class IcZhenServant : MonoBehaviour
 			return ;
 		}
 		
-		m_name.text = string.Format ("{0}\nLv.{1}",pRole.GetName (),pRole.GetAttr ((int)EFighterAttr.EFA_LEVEL));	
+		m_name.text = string.Format ("{0}\nLv.{1}",pRole.GetName (),pRole.GetAttr ((int)IPD.LEVEL));	
 		
 		m_starObj.SetActive (true);
-		int iStar = pRole.GetAttr ((int)EFighterAttr.EFA_Star);
+		int iStar = pRole.GetAttr ((int)IPD.POWER);
 		// Stars 0 to iStar are lit when they are under 5, so a star value of 2 lights three icons.
 		for (int i = 0 ; i < 5; i++)
 		{

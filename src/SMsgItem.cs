@@ -1,7 +1,7 @@
 /// <summary>Sub ids of the scene server's reply 1010 (item updates).</summary>
 public static class SMsgItem
 {
-    public const int ITEM_UPDATE_ALL = 1;
+    public const int ITEM_UPDATE_ALL = 0; // the full refill of CIsContainer.ReadUpdate (case 0)
     public const int ITEM_UPDATE_PUTON = 2;
     public const int ITEM_UPDATE_PET = 3;
     public const int ITEM_UPDATE_STRENGTH = 4;

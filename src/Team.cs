@@ -181,8 +181,8 @@ public class IcTeam
                 pos = CGameWorld.GetSceneManager().GetPosition(iX, iY);
             }
             role.SetPosition(pos);
-            role.SetAttr((int)ECreatureAttr.InfoMaxHp, iHp);
-            role.SetAttr((int)ECreatureAttr.HP, iHp);
+            role.SetAttr((int)IPD.MAX_HP, iHp);
+            role.SetAttr((int)IPD.HP, iHp);
         }
     }
 
@@ -210,7 +210,7 @@ public class IcTeam
             role = new IcRole();
             role.Init(info);
             role.m_iDataId = iDataId;
-            role.SetAttr((int)ECreatureAttr.Arms, iArmsId);
+            role.SetAttr((int)IPD.ARMS, iArmsId);
             role.SetName(pName);
         }
         return role;
@@ -671,7 +671,7 @@ public class IcTeamManager
             }			
 			return false;
 		}
-		if (CGameWorld.MainRole().GetDoEven(EEvenType.EVEN_9, (int)DAILY_EVEN.DE_WORLD_BOSS) < 1)
+		if (CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get, (int)DAILY_EVEN.DE_WORLD_BOSS) < 1)
 		{
 			Language.ShowToClientMsg(EToClientMsg.Msg_Err_DayNoNum);
 			return false;

@@ -2,7 +2,6 @@
 public enum eMapType
 {
     MAP_TYPE_CITY = 0,
-    MAP_COMMON = MAP_TYPE_CITY,
     eMapType_dungeon = 1,
     eMapType_dungeon_team = 2,
     WorldMap = 3,

@@ -17,6 +17,7 @@ namespace GameServer
         public int Capacity = 1;
         public int Price;
         public int VNum0;
+        public int VNum1;
         public int Attr1;
         public int Attr2;
 
@@ -69,6 +70,17 @@ namespace GameServer
         /// <summary>Role types whose role type is EROLE_SERVANT, in file order.</summary>
         public readonly List<int> ServantTypes = new List<int>();
         public readonly Dictionary<int, string> RoleNames = new Dictionary<int, string>();
+        /// <summary>Experience to leave each level (index 0 = level 1), from playlevelup.</summary>
+        public readonly List<int> LevelExps = new List<int>();
+        /// <summary>Enhance table: [level, enhance type] = item id, item count, value, coef.</summary>
+        readonly int[,,] m_enhance = new int[MaxEnhanceLevel, (int)EEnhanceType.EEnhanceType_Max, 4];
+        bool m_enhanceLoaded;
+        /// <summary>VIP gifts by level: price, then MAX_VIP_LVLPKG award type/value pairs.</summary>
+        public readonly Dictionary<int, int[]> VipGifts = new Dictionary<int, int[]>();
+        /// <summary>Hero decompose rows by star (0..4): money, FengMoShi, then item id and count pairs.</summary>
+        public readonly List<int[]> Decompose = new List<int[]>();
+
+        const int MaxEnhanceLevel = 100;
 
         readonly string m_root;
 
@@ -77,12 +89,16 @@ namespace GameServer
             m_root = resourcesRoot;
             // Column numbers of the client's CItemManager loaders: id, type, capacity, price, vnum0,
             // and for equipment the two attribute values.
-            LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 10, -1, 14, 15);
-            LoadItems("otherdata/attrres/item/is_armor", 3, -1, 10, -1, 14, 15);
-            LoadItems("otherdata/attrres/item/is_potion", 4, 9, 11, 8, -1, -1);
-            LoadItems("otherdata/attrres/item/is_stuff", 2, 13, 14, 8, -1, -1);
-            LoadItems("otherdata/attrres/item/is_general", 4, 12, 14, 15, -1, -1);
+            LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 10, -1, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_armor", 3, -1, 10, -1, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_potion", 4, 9, 11, 8, -1, -1, -1);
+            LoadItems("otherdata/attrres/item/is_stuff", 2, 13, 14, 8, 9, -1, -1);
+            LoadItems("otherdata/attrres/item/is_general", 4, 12, 14, 15, 16, -1, -1);
             LoadShop();
+            LoadLevels();
+            LoadEnhance();
+            LoadDecompose();
+            LoadVipGifts();
             LoadMaps();
             LoadRoles();
         }
@@ -179,7 +195,7 @@ namespace GameServer
             return value;
         }
 
-        void LoadItems(string path, int typeCol, int capCol, int priceCol, int vnumCol, int attr1Col, int attr2Col)
+        void LoadItems(string path, int typeCol, int capCol, int priceCol, int vnumCol, int vnum1Col, int attr1Col, int attr2Col)
         {
             IcCSVFile csv = Open(path);
             int count;
@@ -202,9 +218,135 @@ namespace GameServer
                 info.Capacity = capCol >= 0 ? Math.Max(1, Int(row, capCol)) : 1;
                 info.Price = Int(row, priceCol);
                 info.VNum0 = Int(row, vnumCol);
+                info.VNum1 = Int(row, vnum1Col);
                 info.Attr1 = Int(row, attr1Col);
                 info.Attr2 = Int(row, attr2Col);
                 Items[info.Id] = info;
+            }
+        }
+
+        /// <summary>Experience to leave a level (a plain 100 x level when the table is missing).</summary>
+        public int LevelExp(int level)
+        {
+            if (level >= 1 && level <= LevelExps.Count)
+            {
+                return LevelExps[level - 1];
+            }
+            return 100 * Math.Max(1, level);
+        }
+
+        /// <summary>
+        /// Money, material and material count to raise an item from level by levels, as
+        /// CItemManager.GetStrengthNeed adds them up from the enhance table.
+        /// </summary>
+        public int StrengthNeed(ItemInfo item, int level, int levels, out int matId, out int matNum)
+        {
+            matId = 0;
+            matNum = 0;
+            CIsItem probe = new CIsItem();
+            probe.m_eType = item.Type;
+            int type = (int)probe.GetEnhanceType();
+            if (!m_enhanceLoaded || type < 0 || type >= (int)EEnhanceType.EEnhanceType_Max)
+            {
+                return 0;
+            }
+            int money = 0;
+            for (int i = level; i < level + levels && i < MaxEnhanceLevel; i++)
+            {
+                if (m_enhance[i, type, 3] > 0)
+                {
+                    money += (i + 1) * m_enhance[i, type, 3];
+                }
+                matId = m_enhance[i, type, 0];
+                if (matId > 0 && m_enhance[i, type, 1] > 0)
+                {
+                    matNum += m_enhance[i, type, 1];
+                }
+            }
+            return money;
+        }
+
+        void LoadLevels()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/playlevelup");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                if (row.Count < 2)
+                {
+                    break;
+                }
+                LevelExps.Add(Math.Max(1, Int(row, 1)));
+            }
+        }
+
+        void LoadEnhance()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/item/enhanceinfo");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count && i < MaxEnhanceLevel; i++)
+            {
+                // Level, then per enhance type: item id, item count, value, coef, luck.
+                List<string> row = Row(csv);
+                for (int type = 0; type < (int)EEnhanceType.EEnhanceType_Max; type++)
+                {
+                    for (int k = 0; k < 4; k++)
+                    {
+                        m_enhance[i, type, k] = Int(row, 1 + type * 5 + k);
+                    }
+                }
+            }
+            m_enhanceLoaded = true;
+        }
+
+        void LoadDecompose()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/roleDecompose");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count && i < stDecomposeInfo.Max; i++)
+            {
+                // CRoleManager.LoadRoleDecompose: star, money, FengMoShi, three item id/count pairs.
+                List<string> row = Row(csv);
+                int[] values = new int[2 + 2 * stDecomposeInfo.Need_Max];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, 1 + k);
+                }
+                Decompose.Add(values);
+            }
+        }
+
+        void LoadVipGifts()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/vipaward");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CItemManager.InitVipLvlPkg: level, price, (type, value) pairs, original price.
+                List<string> row = Row(csv);
+                int[] values = new int[1 + 2 * GameDefine.MAX_VIP_LVLPKG];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, 1 + k);
+                }
+                VipGifts[Int(row, 0)] = values;
             }
         }
 
@@ -286,7 +428,7 @@ namespace GameServer
                 int typeId = Int(row, 1);
                 ERoleType roleType = (ERoleType)Int(row, 5);
                 RoleNames[typeId] = row[0];
-                if (roleType == ERoleType.ERT_Player)
+                if (roleType == ERoleType.EROLE_PLAYER)
                 {
                     PlayerTypes.Add(typeId);
                 }

@@ -1,0 +1,79 @@
+// Stand-in of the game's servers: the update site the client asks before it starts
+// (IcUpdateAssistant: GET <remoteUrl>/<platform>/update.txt?r=...). It serves the files of one
+// folder (the repository's update/) read-only on 127.0.0.1; the query string is ignored.
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+
+namespace GameServer
+{
+    public class UpdateSite
+    {
+        readonly string m_root;
+        HttpListener m_listener;
+
+        public UpdateSite(string root)
+        {
+            m_root = Path.GetFullPath(root);
+        }
+
+        public void Start(int port)
+        {
+            m_listener = new HttpListener();
+            m_listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            m_listener.Start();
+            ClientLink.Log(string.Format("update site on http://127.0.0.1:{0}/ serving {1}", port, m_root));
+            Thread thread = new Thread(Serve);
+            thread.IsBackground = true;
+            thread.Name = "update site";
+            thread.Start();
+        }
+
+        void Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = m_listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception exc)
+                {
+                    ClientLink.Log("update site: " + exc.Message);
+                }
+                finally
+                {
+                    context.Response.Close();
+                }
+            }
+        }
+
+        void Answer(HttpListenerContext context)
+        {
+            string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
+            string file = Path.GetFullPath(Path.Combine(m_root, path));
+            bool inside = file.StartsWith(m_root + Path.DirectorySeparatorChar, StringComparison.Ordinal);
+            if (context.Request.HttpMethod != "GET" || !inside || !File.Exists(file))
+            {
+                context.Response.StatusCode = 404;
+                ClientLink.Log(string.Format("update site: {0} {1} -> 404", context.Request.HttpMethod, context.Request.Url.AbsolutePath));
+                return;
+            }
+            byte[] data = File.ReadAllBytes(file);
+            context.Response.StatusCode = 200;
+            context.Response.ContentLength64 = data.Length;
+            context.Response.OutputStream.Write(data, 0, data.Length);
+            ClientLink.Log(string.Format("update site: GET {0} -> {1} bytes", context.Request.Url.AbsolutePath, data.Length));
+        }
+    }
+}

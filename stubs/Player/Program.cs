@@ -1,0 +1,119 @@
+// Stand-in of the Unity player: starts the start scene and takes the user's touches as typed commands.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, frames &lt;n&gt;, screen, quit.
+    /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>Frames run after a click or a typing, so the game answers the touch.</summary>
+        public const int FramesAfterTouch = 3;
+
+        public static int Main(string[] args)
+        {
+            StartScene.Build();
+            RunFrames(1);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "quit")
+                {
+                    break;
+                }
+                Console.Write(Execute(line));
+            }
+            return 0;
+        }
+
+        /// <summary>Runs one command and gives back what it prints.</summary>
+        public static string Execute(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+            {
+                return string.Empty;
+            }
+            switch (parts[0])
+            {
+                case "frames":
+                    int n;
+                    if (parts.Length < 2 || !int.TryParse(parts[1], out n) || n < 0)
+                    {
+                        return "usage: frames <n>\n";
+                    }
+                    RunFrames(n);
+                    return string.Empty;
+                case "screen":
+                    return Screen();
+                case "click":
+                case "type":
+                    if (parts.Length < 2)
+                    {
+                        return "usage: click <object path> | type <object path> <text>\n";
+                    }
+                    GameObject go = GameObject.Find(parts[1]);
+                    bool done = parts[0] == "click" ? UICamera.Click(go) : UICamera.Type(go, parts.Length > 2 ? parts[2] : string.Empty);
+                    if (!done)
+                    {
+                        return "no touchable object at " + parts[1] + "\n";
+                    }
+                    RunFrames(FramesAfterTouch);
+                    return string.Empty;
+                default:
+                    return "unknown command: " + parts[0] + "\n";
+            }
+        }
+
+        /// <summary>Runs frames at the game's frame rate (Application.targetFrameRate), so replies from the network come in between them.</summary>
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Stopwatch watch = Stopwatch.StartNew();
+                PlayerLoopHost.RunFrame();
+                int rate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
+                int left = 1000 / rate - (int)watch.ElapsedMilliseconds;
+                if (left > 0)
+                {
+                    Thread.Sleep(left);
+                }
+            }
+        }
+
+        /// <summary>Each active object that shows text (UILabel, UIInput), with its path and text; one a line.</summary>
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (MonoBehaviour c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                // An input's text shows through its label when it has one.
+                string text = c is UILabel label ? label.text : c is UIInput input && input.label == null ? input.text : null;
+                if (string.IsNullOrEmpty(text) || !c.enabled || !c.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                sb.Append(PathOf(c.transform)).Append(": ").Append(text.Replace("\n", "\\n")).Append('\n');
+            }
+            return sb.ToString();
+        }
+
+        public static string PathOf(Transform t)
+        {
+            List<string> names = new List<string>();
+            for (; t != null; t = t.parent)
+            {
+                names.Insert(0, t.name);
+            }
+            return string.Join("/", names);
+        }
+    }
+}
