@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// skills and timed effects, containers, gem slots and pets. Most Read methods take a server packet
 /// field by field, so their read order must match the server's write order exactly.
 /// </summary>
-public class CBaseCreature : IcBaseEntity, IcSlotObject
+public partial class CBaseCreature : IcBaseEntity, IcSlotObject
 {
     public long m_iId;
     protected int m_iTypeId;

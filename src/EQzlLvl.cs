@@ -1,5 +1,5 @@
-/// <summary>Number of combat score rows per quality step.</summary>
+/// <summary>Number of combat score weights: one per attribute index (IPD.ATTR_MAX).</summary>
 public enum EQzlLvl
 {
-    Max = 5,
+    Max = 52,
 }

@@ -43,14 +43,14 @@ public class IcLoginPanelManager : MonoBehaviour
         m_manager = this;
         IcCommonUIManager.Instance.LoginPanelManage = this;
         LoadServers();
-    }
-
-    void Start()
-    {
         if (m_account != null)
         {
             m_account.text = PlayerPrefs.GetString("username");
         }
+    }
+
+    void Start()
+    {
         if (m_serverItem != null)
         {
             for (int i = 0; i < m_servers.Count; i++)
@@ -148,6 +148,8 @@ public class IcLoginPanelManager : MonoBehaviour
             IcMessageBox.ShowMessage(Language.Get("error_login_server_notstart"));
             return;
         }
+        // From here on the game is played through the server.
+        CGameWorld.SetGameOnline();
         app.WaitStart(EWaitType.EWaitTypeLogin, OnLoginTimeout);
     }
 

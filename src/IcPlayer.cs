@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-public class IcPlayer : IcRole
+public partial class IcPlayer : IcRole
 {
     public static bool b_IsReadNoticeBoard = false;
 

@@ -649,6 +649,8 @@ public class IcSceneManager : MonoBehaviour
         }
         if (fightRole != null)
         {
+            // The fighting role shows on the new map (the main role starts disabled).
+            fightRole.Enable();
             fightRole.TelePort(fightRole.m_initPosition);
         }
 

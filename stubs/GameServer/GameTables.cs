@@ -75,6 +75,8 @@ namespace GameServer
         /// <summary>Enhance table: [level, enhance type] = item id, item count, value, coef.</summary>
         readonly int[,,] m_enhance = new int[MaxEnhanceLevel, (int)EEnhanceType.EEnhanceType_Max, 4];
         bool m_enhanceLoaded;
+        /// <summary>Item star-up rows by [kind, level-1]: add %, three item/count pairs, money, rate.</summary>
+        public readonly Dictionary<int, int[]> StarUp = new Dictionary<int, int[]>();
         /// <summary>VIP gifts by level: price, then MAX_VIP_LVLPKG award type/value pairs.</summary>
         public readonly Dictionary<int, int[]> VipGifts = new Dictionary<int, int[]>();
         /// <summary>Hero decompose rows by star (0..4): money, FengMoShi, then item id and count pairs.</summary>
@@ -99,6 +101,7 @@ namespace GameServer
             LoadEnhance();
             LoadDecompose();
             LoadVipGifts();
+            LoadStarUp();
             LoadMaps();
             LoadRoles();
         }
@@ -347,6 +350,36 @@ namespace GameServer
                     values[k] = Int(row, 1 + k);
                 }
                 VipGifts[Int(row, 0)] = values;
+            }
+        }
+
+        /// <summary>The star-up row of an item kind and the star level reached (1-based), or null.</summary>
+        public int[] FindStarUp(EStarUpType kind, int level)
+        {
+            int[] row;
+            StarUp.TryGetValue((int)kind * 1000 + level, out row);
+            return row;
+        }
+
+        void LoadStarUp()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/item/starupitem");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CItemManager's star-up loader: kind, level, add %, three item/count pairs,
+                // money, success rate.
+                List<string> row = Row(csv);
+                int[] values = new int[3 + 2 * GameDefine.MAX_STAR_NEED];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, 2 + k);
+                }
+                StarUp[Int(row, 0) * 1000 + Int(row, 1)] = values;
             }
         }
 

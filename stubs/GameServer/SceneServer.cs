@@ -16,9 +16,9 @@ namespace GameServer
         const int StartDiamonds = 100;
         const int FreeTiLi = 60;
         const int MaxItemLevel = 100;
-        const int MaxHeroLevel = 90;
 
         public LoginServer Login;
+        readonly Random m_random = new Random();
 
         public SceneServer(AccountStore store, GameTables tables) : base("scene", store, tables)
         {
@@ -69,15 +69,19 @@ namespace GameServer
             hero.ZhenIndex = (int)eFormationPos.FRIEND_FIRST;
             role.BornHeroDataId = hero.DataId;
 
-            ItemInfo weapon = FirstItem(p => p.Type == EIsType.EIS_Weapon);
-            if (weapon != null)
+            // A starting bag: the first weapon and armour of the tables, five of the first potion
+            // and one of the first item that is used for a value (stamina, money, experience...).
+            StartItem(role, FirstItem(p => p.Part == EEquipPart.EEP_Weapon), 1);
+            StartItem(role, FirstItem(p => p.Part == EEquipPart.EEP_Armor), 1);
+            StartItem(role, FirstItem(p => p.Type >= EIsType.EIS_Potion && p.Type <= EIsType.EIS_PET_ONE_HP_PER), 5);
+            StartItem(role, FirstItem(p => p.Type >= EIsType.EIS_USE_EXP && p.Type <= EIsType.EIS_USE_FENGMOSHI), 1);
+        }
+
+        void StartItem(RoleData role, ItemInfo info, int count)
+        {
+            if (info != null)
             {
-                AddItem(role, weapon.Id, 1, null);
-            }
-            ItemInfo potion = FirstItem(p => p.Type == EIsType.EIS_USE_TILI || p.Type == EIsType.EIS_USE_EXP);
-            if (potion != null)
-            {
-                AddItem(role, potion.Id, 5, null);
+                AddItem(role, info.Id, count, null);
             }
         }
 
@@ -369,10 +373,6 @@ namespace GameServer
             link.Send(attr);
         }
 
-        protected override void OnClosed(ClientLink link)
-        {
-        }
-
         // ------------------------------------------------------------------ items
 
         /// <summary>
@@ -620,19 +620,34 @@ namespace GameServer
             SendSaveAttr(link, role, index);
         }
 
-        /// <summary>Hero experience: PLAYER_UPDATE_SERVANT_EXP, and the level when it goes up.</summary>
+        /// <summary>
+        /// Hero experience: the levels gained go first (1019: role id, levels; the client's
+        /// LevelUp clears the experience), then PLAYER_UPDATE_SERVANT_EXP (data id, experience,
+        /// gain). The first hero's level is the player's level.
+        /// </summary>
         bool AddHeroExp(ClientLink link, RoleData role, HeroData hero, int value)
         {
-            if (hero.Level >= Math.Min(MaxHeroLevel, Math.Max(role.Level, 1) + MaxHeroLevel))
+            if (hero.Level >= CRoleManager.MAX_PLAYER_LEVEL || value <= 0)
             {
                 return false;
             }
             hero.Exp += value;
             int oldLevel = hero.Level;
-            while (hero.Level < MaxHeroLevel && hero.Exp >= m_tables.LevelExp(hero.Level))
+            while (hero.Level < CRoleManager.MAX_PLAYER_LEVEL && hero.Exp >= m_tables.LevelExp(hero.Level))
             {
                 hero.Exp -= m_tables.LevelExp(hero.Level);
                 hero.Level++;
+            }
+            if (hero.DataId == role.BornHeroDataId)
+            {
+                role.Level = hero.Level;
+            }
+            if (hero.Level != oldLevel)
+            {
+                CG_CmdPacket up = ClientLink.Reply(1019);
+                up.WriteInt(hero.EntityId);
+                up.WriteByte(hero.Level - oldLevel);
+                link.Send(up);
             }
             CG_CmdPacket exp = ClientLink.Reply(1014);
             exp.WriteByte(SMsgPlayer.PLAYER_UPDATE_SERVANT_EXP);
@@ -640,10 +655,6 @@ namespace GameServer
             exp.WriteInt(hero.Exp);
             exp.WriteInt(value);
             link.Send(exp);
-            if (hero.Level != oldLevel)
-            {
-                SendHeroAttr(link, hero, (int)IPD.LEVEL, hero.Level);
-            }
             return true;
         }
 
@@ -764,7 +775,78 @@ namespace GameServer
                 Strengthen(link, req);
                 return;
             }
+            if (sub == 91)
+            {
+                StarUpItem(link, req);
+                return;
+            }
             ClientLink.Log(string.Format("scene: item work 1006/{0} not handled", sub));
+        }
+
+        /// <summary>
+        /// 1006 / 91 (object id, hero data id): one more star for an item (attribute 7), for the
+        /// star-up table's money and materials, succeeding at its rate; the two attribute values
+        /// grow by its percent. Answered by PLAYER_UPDATE_PACK_STARUP (result, hero data id,
+        /// object id, star, attributes 2 to 5).
+        /// </summary>
+        void StarUpItem(ClientLink link, CG_CmdPacket req)
+        {
+            RoleData role = link.Role;
+            if (role == null)
+            {
+                return;
+            }
+            int objectId = req.ReadInt();
+            int heroId = req.ReadInt();
+            ItemData item = role.FindItem(objectId);
+            ItemInfo info = item != null ? m_tables.FindItem(item.ItemId) : null;
+            CG_CmdPacket ret = ClientLink.Reply(1014);
+            ret.WriteByte(SMsgPlayer.PLAYER_UPDATE_PACK_STARUP);
+            int[] row = info != null ? m_tables.FindStarUp(CItemDefine.GetStarUpTypeByType(info.Type), item.Attr[7] + 1) : null;
+            EToClientMsg err = EToClientMsg.Msg_Succes;
+            if (row == null || item.HeroDataId != (heroId > 0 ? heroId : 0))
+            {
+                err = row == null && info != null ? EToClientMsg.Msg_Err_FullStar : EToClientMsg.Msg_Err_NoObject;
+            }
+            else if (role.Money < row[7])
+            {
+                err = EToClientMsg.Msg_Err_Gold;
+            }
+            else
+            {
+                for (int i = 0; i < GameDefine.MAX_STAR_NEED; i++)
+                {
+                    if (row[1 + i * 2] > 0 && row[2 + i * 2] > 0 && role.CountItem(row[1 + i * 2]) < row[2 + i * 2])
+                    {
+                        err = EToClientMsg.Msg_Err_Item;
+                    }
+                }
+            }
+            ret.WriteByte((int)err);
+            if (err != EToClientMsg.Msg_Succes)
+            {
+                link.Send(ret);
+                return;
+            }
+            AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, -row[7]);
+            for (int i = 0; i < GameDefine.MAX_STAR_NEED; i++)
+            {
+                TakeItem(link, role, row[1 + i * 2], row[2 + i * 2]);
+            }
+            if (m_random.Next(100) < row[8])
+            {
+                item.Attr[7]++;
+                item.Attr[2] = info.Attr1 * row[0] / 100;
+                item.Attr[3] = info.Attr2 * row[0] / 100;
+            }
+            ret.WriteInt(heroId);
+            ret.WriteInt(item.ObjectId);
+            ret.WriteByte(item.Attr[7]);
+            for (int i = 2; i <= 5; i++)
+            {
+                ret.WriteInt(item.Attr[i]);
+            }
+            link.Send(ret);
         }
 
         /// <summary>CMDT_ProUI_Message: PUIM_NewStrength has the strengthen layout.</summary>
@@ -1676,28 +1758,22 @@ namespace GameServer
         }
 
         /// <summary>
-        /// CG_GAME_INFO: CG_LEAVE_GAME (LEAVE_GAME_CHANGE_WORLD_OK) or a reconnect in place
-        /// (LOGIN_RESET_DATA: the role's map, type 0 = not in a dungeon).
+        /// CG_GAME_INFO: CG_LEAVE_GAME, or back to the account or role choice (the two
+        /// *_REQ_CHANGE_RECONNECT): the role leaves the scene (LEAVE_GAME_CHANGE_WORLD_OK); the
+        /// client closes or replaces the connection itself when it logs in again.
         /// </summary>
         void OnGameInfo(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             int sub = req.ReadSByte();
-            if (sub == (int)CG_GameInfoSubID.CG_LEAVE_GAME)
+            if (sub != (int)CG_GameInfoSubID.CG_LEAVE_GAME && sub != (int)CG_GameInfoSubID.CG_GAME_INFO_REQ_CHANGE_RECONNECT
+                && sub != (int)CG_GameInfoSubID.CG_GAME_INFO_SELECT_REQ_CHANGE_RECONNECT)
             {
-                CG_CmdPacket bye = ClientLink.Reply(1025);
-                bye.WriteByte(SMsgLeaveGame.LEAVE_GAME_CHANGE_WORLD_OK);
-                link.Send(bye);
+                ClientLink.Log(string.Format("scene: game info request {0} not handled", sub));
                 return;
             }
-            if (link.Role == null)
-            {
-                return;
-            }
-            CG_CmdPacket reset = ClientLink.Reply(1001);
-            reset.WriteByte(SMsgLogin.LOGIN_RESET_DATA);
-            reset.WriteShort(link.Role.MapId);
-            reset.WriteShort(0);
-            link.Send(reset);
+            CG_CmdPacket bye = ClientLink.Reply(1025);
+            bye.WriteByte(SMsgLeaveGame.LEAVE_GAME_CHANGE_WORLD_OK);
+            link.Send(bye);
         }
 
         /// <summary>1003: the fighting role walks to a server position (kept, nothing to answer).</summary>

@@ -23,7 +23,7 @@ namespace Player
             StartScene.Build();
             RunFrames(1);
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!Application.quitRequested && (line = Console.ReadLine()) != null)
             {
                 if (line.Trim() == "quit")
                 {
