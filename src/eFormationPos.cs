@@ -1,5 +1,5 @@
 /// <summary>First formation position of a friend's hero.</summary>
 public enum eFormationPos
 {
-    FRIEND_FIRST = 10,
+    FRIEND_FIRST = 0,
 }

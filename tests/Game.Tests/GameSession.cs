@@ -1,0 +1,96 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game as a user starts it: the server stand-in in this process on ports of its own, the
+/// player's start scene over a copy of the shipped Resources whose settings name those ports.
+/// </summary>
+public sealed class GameSession
+{
+    public const int LoginPort = 17001;
+    public const int ScenePort = 17002;
+    public const int HttpPort = 17080;
+
+    public readonly string ResourcesRoot;
+    public readonly string StartOutput;
+
+    public GameSession()
+    {
+        string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
+        ResourcesRoot = CopyResources(shipped, "game");
+        string config = Path.Combine(ResourcesRoot, "config", "config.txt");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("port=7001", "port=" + LoginPort).Replace("127.0.0.1:8080", "127.0.0.1:" + HttpPort));
+
+        GameServer.AccountStore store = new GameServer.AccountStore();
+        GameServer.GameTables tables = new GameServer.GameTables(shipped);
+        GameServer.LoginServer login = new GameServer.LoginServer(store, tables);
+        GameServer.SceneServer scene = new GameServer.SceneServer(store, tables);
+        login.Scene = scene;
+        scene.Login = login;
+        scene.Start(ScenePort);
+        login.Start(LoginPort);
+        new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")).Start(HttpPort);
+
+        PlayerLoopHost.ResourcesRoot = ResourcesRoot;
+        StringWriter output = new StringWriter();
+        Console.SetError(output);
+        Player.StartScene.Build();
+        Assert.True(WaitFor("loginpanel/login"), "the login screen did not open:\n" + output);
+        StartOutput = output.ToString();
+    }
+
+    /// <summary>Runs frames until the screen shows the text, for about ten seconds at most.</summary>
+    public static bool WaitFor(string text)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (watch.ElapsedMilliseconds < 10000)
+        {
+            Player.Program.RunFrames(1);
+            if (Player.Program.Screen().Contains(text))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static string Do(params string[] commands)
+    {
+        string printed = string.Empty;
+        foreach (string command in commands)
+        {
+            printed += Player.Program.Execute(command);
+        }
+        return printed;
+    }
+
+    public static string CopyResources(string from, string name)
+    {
+        string to = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId, name);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target, true);
+        }
+        return to;
+    }
+
+    static string RepoRoot()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "update")))
+        {
+            dir = Path.GetDirectoryName(dir);
+        }
+        return dir;
+    }
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<GameSession>
+{
+}
