@@ -1,10 +1,10 @@
-/// <summary>Chat channels.</summary>
+/// <summary>Chat channels, numbered as on the wire (IcChatUIData.SetChatInfo, Send*Chat).</summary>
 public enum ChatType
 {
-    CT_Normal = 0,
-    CT_World = 1,
-    CT_Private = 2,
-    CT_Guild = 3,
-    CT_Team = 4,
+    CT_World = 0,
+    CT_Guild = 1,
+    CT_Team = 2,
+    CT_Private = 3,
+    CT_Normal = 4,
     CT_System = 5,
 }
