@@ -471,6 +471,14 @@ public class CBaseMap
         return null;
     }
 
+    /// <summary>
+    /// Places an entity's data on the map (the fight's enemies as the server names them).
+    /// </summary>
+    public void AddEntityData(IcEntityData data)
+    {
+        m_entityDatas[data.handleId] = data;
+    }
+
     public IcEntityData GetEntityData(int handleId)
     {
         IcEntityData data = null;

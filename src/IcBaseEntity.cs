@@ -14,6 +14,11 @@ public class IcBaseEntity
         return m_extraData;
     }
 
+    public void SetExtraData(IcEntityData data)
+    {
+        m_extraData = data;
+    }
+
     public virtual bool HandleMessage(IcTelegram msg)
     {
         return false;

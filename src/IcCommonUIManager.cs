@@ -134,7 +134,13 @@ public class IcCommonUIManager : MonoBehaviour
     public List<CIsObject> m_newItemList = new List<CIsObject>();
     #endregion
 
+    /// <summary>
+    /// Child of the map window showing the task state icon.
+    /// </summary>
+    public const string TASK_STATE_ICON = "taskstate";
+
     private IcRole m_npcRole = null;
+    private IcRole m_musicRole = null;
     private int m_npcRoleId = 0;
     private AudioSource m_singleSource = null;
     private List<AudioSource> m_audioSources = new List<AudioSource>();
@@ -150,6 +156,35 @@ public class IcCommonUIManager : MonoBehaviour
                 TextEffectUIManage = gameObject.AddComponent<IcTextEffectUI>();
             }
         }
+    }
+
+    /// <summary>
+    /// A panel closes with DeleteWindow only: once no panel is left over a hidden map window,
+    /// the background goes and the map window shows again.
+    /// </summary>
+    void LateUpdate()
+    {
+        IcUIManager pUIManager = CGameWorld.GetUIManager();
+        if (pUIManager == null)
+        {
+            return;
+        }
+        string strMap = GetMapType();
+        GameObject map = pUIManager.GetWindow(strMap);
+        if (map == null || map.activeSelf)
+        {
+            return;
+        }
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            GameObject child = transform.GetChild(i).gameObject;
+            if (child != map && child.activeSelf && child.name != BACKGROUND_UI && pUIManager.GetWindow(child.name) == child)
+            {
+                return;
+            }
+        }
+        SetGameBackground(0f, false);
+        map.SetActive(true);
     }
 
     void OnDestroy()
@@ -486,9 +521,37 @@ public class IcCommonUIManager : MonoBehaviour
         return text;
     }
 
+    /// <summary>
+    /// A number text on the screen from the "ScreenText" pool (the view ui/ScreenText), placed at
+    /// fX, fY as parts of the screen's width and height from its bottom left corner.
+    /// </summary>
     public IcScreenText AddScreenText(eScreenText eType, int iNum, UIWidget.Pivot pivot, float fX, float fY)
     {
-        throw new System.NotImplementedException();
+        if (!PoolManager.Pools.ContainsKey(SCREEN_TEXT_POOL))
+        {
+            return null;
+        }
+        GameObject prefab = Resources.Load(UI_PATH + SCREEN_TEXT_POOL) as GameObject;
+        if (prefab == null)
+        {
+            return null;
+        }
+        Transform trans = PoolManager.Pools[SCREEN_TEXT_POOL].Spawn(prefab.transform);
+        if (trans == null)
+        {
+            return null;
+        }
+        trans.parent = transform;
+        trans.localScale = Vector3.one;
+        trans.localPosition = new Vector3((fX - 0.5f) * Screen.width, (fY - 0.5f) * Screen.height, 0f);
+        IcScreenText text = trans.GetComponent<IcScreenText>();
+        if (text != null)
+        {
+            text.pivot = pivot;
+            // The number font's display string, as the hit counter writes it: "1_0_-25_" + number.
+            text.content = "1_0_-25_" + iNum;
+        }
+        return text;
     }
 
     /// <summary>
@@ -540,9 +603,16 @@ public class IcCommonUIManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A hero gained experience: floating text "name +exp".
+    /// </summary>
     public void ShowExpAdd(int iExp, string strName)
     {
-        throw new System.NotImplementedException();
+        if (iExp <= 0)
+        {
+            return;
+        }
+        IcMessageQueue.PushMessage(string.Format("{0} +{1} {2}", strName, iExp, Language.Get("Exp")));
     }
 
     /// <summary>
@@ -557,31 +627,102 @@ public class IcCommonUIManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The award of a finished task: its experience floats up and the money bars are refreshed.
+    /// </summary>
     public void SetAwardEffect(int iExp)
     {
-        throw new System.NotImplementedException();
+        if (iExp > 0)
+        {
+            IcMessageQueue.PushMessage(string.Format("+{0} {1}", iExp, Language.Get("Exp")));
+        }
+        ShowSaveAttrAdd(0, iExp);
     }
 
+    /// <summary>
+    /// Sprite of the task state icon (taken, finished) on the map window: its child
+    /// TASK_STATE_ICON.
+    /// </summary>
     public void SetTaskStateUIIconState(string strSprite)
     {
-        throw new System.NotImplementedException();
+        IcUIManager pUIManager = CGameWorld.GetUIManager();
+        GameObject win = pUIManager != null ? pUIManager.GetWindow(GetMapType()) : null;
+        Transform trans = win != null ? win.transform.Find(TASK_STATE_ICON) : null;
+        UISprite sprite = trans != null ? trans.GetComponent<UISprite>() : null;
+        if (sprite != null)
+        {
+            sprite.spriteName = strSprite;
+            sprite.gameObject.SetActive(!string.IsNullOrEmpty(strSprite));
+        }
     }
     #endregion
 
     #region Fights
+    /// <summary>
+    /// The player's (iOldId, the main role) fighting hero becomes the role iNewId: the floating
+    /// texts of the old hero go and the fight screen shows the new hero's skills.
+    /// </summary>
     public void ChangeHero(long iOldId, long iNewId)
     {
-        throw new System.NotImplementedException();
+        IcRole pRole = CGameWorld.GetRoleManager().GetRole(iNewId);
+        if (pRole == null)
+        {
+            return;
+        }
+        ShowUIText(false);
+        if (FightUIMessageManage != null && FightUIMessageManage.CurrentRole != pRole)
+        {
+            FightUIMessageManage.CurrentRole = pRole;
+            FightUIMessageManage.InitCurrentState();
+        }
     }
 
+    /// <summary>
+    /// A fight is asked for from a panel: the values of the last fight kept here (won, time,
+    /// count-down) are cleared; with bSave the panel open now is remembered as the window to
+    /// open again in the city after the fight.
+    /// </summary>
     public void SaveOldFightData(bool bSave = true)
     {
-        throw new System.NotImplementedException();
+        IsWin = false;
+        FightAllTime = 0;
+        CountDown = 0;
+        RemainCountDown = 0;
+        if (!bSave)
+        {
+            return;
+        }
+        IcUIManager pUIManager = CGameWorld.GetUIManager();
+        if (pUIManager == null)
+        {
+            return;
+        }
+        List<string> names = pUIManager.GetWindowNames();
+        for (int i = names.Count - 1; i >= 0; i--)
+        {
+            GameObject win = pUIManager.GetWindow(names[i]);
+            if (win != null && win.activeSelf && names[i] != CITY_UI && names[i] != FIGHT_UI && names[i] != BACKGROUND_UI)
+            {
+                FightDeadChoose = names[i];
+                FightDeadChooseEnable = true;
+                return;
+            }
+        }
     }
 
+    /// <summary>
+    /// The fighting hero is loaded on a map: back in the main city after a task was finished,
+    /// it walks on to the task's NPC to hand it in.
+    /// </summary>
     public void GoToNpcFromDungeon()
     {
-        throw new System.NotImplementedException();
+        CBaseMap map = CGameWorld.GetMap();
+        if (map == null || !map.IsMainCityMap() || !TaskFinished)
+        {
+            return;
+        }
+        TaskFinished = false;
+        CGameWorld.GetTaskManager().GoToNpc();
     }
 
     /// <summary>
@@ -665,9 +806,21 @@ public class IcCommonUIManager : MonoBehaviour
         Play(m_singleSource, clip, fVolume, bLoop, eType);
     }
 
+    /// <summary>
+    /// An NPC was clicked and will talk: the voice of the NPC clicked before stops, so two never
+    /// speak at once.
+    /// </summary>
     public void SetMusic(IcRole pRole)
     {
-        throw new System.NotImplementedException();
+        if (m_musicRole != null && m_musicRole != pRole)
+        {
+            IcAudioSource source = m_musicRole.GetAudioSource(eRoleAudio.Talk);
+            if (source != null)
+            {
+                source.Stop();
+            }
+        }
+        m_musicRole = pRole;
     }
 
     private void Play(AudioSource source, AudioClip clip, float fVolume, bool bLoop, eAudioType eType)

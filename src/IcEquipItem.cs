@@ -23,6 +23,8 @@ public class IcEquipItem : MonoBehaviour
         if (m_slot != null)
         {
             m_slot.ServedObj = pObject;
+            // A cell of the bag names its object.
+            m_slot.Name = pObject != null ? pObject.QualityName : null;
         }
         if (m_select != null)
         {

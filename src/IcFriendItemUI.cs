@@ -95,7 +95,8 @@ public class IcFriendItemUI : MonoBehaviour
                 break;
             default:
                 // 送体力
-                throw new System.NotImplementedException();
+                pSociality.SendAddTiLi(m_pData.m_iDataId);
+                break;
         }
     }
 

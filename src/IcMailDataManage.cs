@@ -14,20 +14,72 @@ public class IcMailDataManage
         m_iLeftNum = 0;
     }
 
-    /// <summary>
-    /// Asks the server how many mails wait.
-    /// </summary>
-    public void SendCheckHaveMail()
+    public List<stMailInfo> GetAllMail()
     {
-        throw new System.NotImplementedException();
+        return m_oMails;
     }
 
     /// <summary>
-    /// Takes the gift of one mail.
+    /// A new mail request on the scene connection, its sub id written; null when there is no
+    /// connection.
+    /// </summary>
+    static CNet BeginSend(EM_MailSubType eType, out CG_CmdPacket pPacket)
+    {
+        pPacket = null;
+        CNet pNet = CGameWorld.GetApp().MapNet;
+        if (pNet == null)
+        {
+            return null;
+        }
+        pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return null;
+        }
+        pPacket.WriteShort((short)ENetModule.ENetModule_Main_Mail);
+        pPacket.WriteByte((sbyte)eType);
+        return pNet;
+    }
+
+    /// <summary>
+    /// Asks the server how many mails wait (answered by UpLiPin).
+    /// </summary>
+    public void SendCheckHaveMail()
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_MailSubType.EM_MailSubType_Check, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Asks for the mails themselves (answered by ReceLiPin).
+    /// </summary>
+    public void SendLookMail()
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_MailSubType.EM_MailSubType_Look, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Takes the gift of one mail (a mail without one is just read and goes); answered by
+    /// ReceGetLiPin.
     /// </summary>
     public void ClickOneMail(int iId)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_MailSubType.EM_MailSubType_Take, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iId);
+            pNet.Send(pPacket);
+        }
     }
 
     public void ShowMail()
@@ -72,6 +124,7 @@ public class IcMailDataManage
         }
         m_iLeftNum = m_oMails.Count;
         UpdateMailButton();
+        UpdateMailPanel();
     }
 
     /// <summary>
@@ -83,5 +136,14 @@ public class IcMailDataManage
         m_oMails.RemoveAll(p => p.m_iId == iId);
         m_iLeftNum = System.Math.Max(0, m_iLeftNum - 1);
         UpdateMailButton();
+        UpdateMailPanel();
+    }
+
+    void UpdateMailPanel()
+    {
+        if (IcCommonUIManager.Instance.MailPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MailPanelManage.UpdateAllMail();
+        }
     }
 }

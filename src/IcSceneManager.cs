@@ -18,6 +18,11 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     private const int STAR_EVENT_NUM = 3;
 
+    /// <summary>
+    /// The window that shows a settled dungeon.
+    /// </summary>
+    public const string COMBAT_SETTLEMENT_UI = "combatsettlement";
+
     private Dictionary<int, IcMapSetting> m_oMapSettings = new Dictionary<int, IcMapSetting>();
     private Dictionary<int, IcDungeonInfo> m_oDungeons = new Dictionary<int, IcDungeonInfo>();
     private Dictionary<int, CBigBossBaseInfo> m_oBigBoss = new Dictionary<int, CBigBossBaseInfo>();
@@ -540,7 +545,8 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     public void ChangeToMapServer(int mapId)
     {
-        throw new System.NotImplementedException();
+        CBaseMap map = GetCurrentMap();
+        ChangeToMapServer(map != null ? map.m_iId : 0, mapId, 0);
     }
 
     /// <summary>
@@ -549,7 +555,18 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     public void ChangeToMapServer(int fromMapId, int toMapId, int entranceId)
     {
-        throw new System.NotImplementedException();
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return;
+        }
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort((short)MsgDefine.CG_SCENE_OPERATER);
+        packet.WriteByte((sbyte)cg_scene_opcode.Code_ChangeSceneReq);
+        packet.WriteShort((short)fromMapId);
+        packet.WriteShort((short)toMapId);
+        packet.WriteShort((short)entranceId);
+        net.Send(packet);
     }
 
     /// <summary>
@@ -557,7 +574,17 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     public void SendDungeonLeave()
     {
-        throw new System.NotImplementedException();
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return;
+        }
+        CBaseMap map = GetCurrentMap();
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort((short)MsgDefine.CG_DUNGEON_OPERATION);
+        packet.WriteByte((sbyte)cg_dungeon_opcode.Code_LeaveReq);
+        packet.WriteShort((short)(map != null ? map.m_iId : 0));
+        net.Send(packet);
     }
 
     /// <summary>
@@ -577,19 +604,85 @@ public class IcSceneManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The enemies of the fight on the map just entered: count, then for each its placement
+    /// (handle id, creature type, server x and z) and whether the fight ends with its death. Each
+    /// is placed on the map with that data and counted as one of the monsters to beat.
+    /// </summary>
     public void ReadFightBaseInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        CBaseMap map = GetCurrentMap();
+        int count = pPacket.ReadSByte();
+        for (int i = 0; i < count; i++)
+        {
+            IcEntityData data = new IcEntityData();
+            data.handleId = pPacket.ReadShort();
+            data.entityType = eEntityType.role;
+            data.roleTypeId = pPacket.ReadShort();
+            int x = pPacket.ReadShort();
+            int z = pPacket.ReadShort();
+            if (pPacket.ReadSByte() != 0)
+            {
+                data.SetData("slowMotion", "1");
+            }
+            if (map == null)
+            {
+                continue;
+            }
+            map.AddEntityData(data);
+            IcRole monster = CGameWorld.GetRoleManager().CreateRole(data.roleTypeId, GetPosition(x, z), Quaternion.identity, data.handleId);
+            if (monster == null)
+            {
+                continue;
+            }
+            monster.SetExtraData(data);
+            map.AddRole(monster);
+            map.AddMonster(monster.GetId());
+        }
     }
 
+    /// <summary>
+    /// The server settled the dungeon: map id, stars, experience and money won. The fight is
+    /// over; the settlement window shows the result.
+    /// </summary>
     public void RecvDungeonClear(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        int mapId = pPacket.ReadShort();
+        int stars = pPacket.ReadSByte();
+        int exp = pPacket.ReadInt();
+        int money = pPacket.ReadInt();
+
+        IcCommonUIManager.Instance.IsWin = true;
+        if (IcCommonUIManager.Instance.FightUIMessageManage != null)
+        {
+            IcCommonUIManager.Instance.FightUIMessageManage.CancleAutoFight();
+        }
+        IcCommonUIManager.Instance.ShowWindow(COMBAT_SETTLEMENT_UI, EWindowOpenType.EWT_None, false);
+        if (IcCommonUIManager.Instance.CombatSettlementManage != null)
+        {
+            IcCommonUIManager.Instance.CombatSettlementManage.SetResult(mapId, stars, exp, money);
+        }
     }
 
+    /// <summary>
+    /// A team fight is over: map id and whether it was won. The player is told and goes back to
+    /// the city.
+    /// </summary>
     public void TeamFightEnd(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        pPacket.ReadShort();
+        bool bWin = pPacket.ReadSByte() != 0;
+        IcCommonUIManager.Instance.IsWin = bWin;
+        if (IcCommonUIManager.Instance.FightUIMessageManage != null)
+        {
+            IcCommonUIManager.Instance.FightUIMessageManage.CancleAutoFight();
+        }
+        IcMessageBox.ShowMessage(Language.Get(bWin ? "TextFightWin" : "TextFightLose"), Language.Get("OK"), string.Empty, OnTeamFightEndOk);
+    }
+
+    private void OnTeamFightEndOk(object[] args)
+    {
+        ReturnToCity();
     }
 
     private void LoadMap(int mapId, bool bKeepPosition, bool bClientFight)

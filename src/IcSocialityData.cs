@@ -91,8 +91,9 @@ public class IcSocialityData
     }
 
     /// <summary>
-    /// Friend module replies: a sub-command byte, then its data. Search and recommend results go
-    /// to the friend panel.
+    /// Friend module replies (1104): a sub-command byte, then its data. Search and recommend
+    /// results go to the friend panel; the list, messages and stamina changes update this data and
+    /// the screens that show it.
     /// </summary>
     public bool ReceFriendData(CG_CmdPacket pPacket)
     {
@@ -110,18 +111,145 @@ public class IcSocialityData
                     IcCommonUIManager.Instance.SocialityPanelManage.ReadFriendSelect(pPacket, eType == EM_FriendSubType.EM_FriendSubType_SelectFriend);
                 }
                 return true;
+            case EM_FriendSubType.EM_FriendSubType_FriendList:
+                ReadFriendList(pPacket);
+                return true;
+            case EM_FriendSubType.EM_FriendSubType_FriendMsg:
+                ReadFriendMsg(pPacket);
+                return true;
+            case EM_FriendSubType.EM_FriendSubType_AddTiLi:
+                {
+                    // A friend was given stamina: the friend's data id and today's count.
+                    int iDataId = pPacket.ReadInt();
+                    m_iAddTiLiNum = pPacket.ReadSByte();
+                    IcSocialityPanelManage pPanel = IcCommonUIManager.Instance.SocialityPanelManage;
+                    if (pPanel != null)
+                    {
+                        pPanel.AddTiLiSucces(FindFriend(iDataId), m_iAddTiLiNum);
+                    }
+                }
+                return true;
+            case EM_FriendSubType.EM_FriendSubType_GetTiLi:
+                {
+                    // Stamina taken: today's count, then the senders whose gifts were taken.
+                    m_iGetTiLiNum = pPacket.ReadSByte();
+                    int iCount = pPacket.ReadByte();
+                    for (int i = 0; i < iCount; ++i)
+                    {
+                        int iDataId = pPacket.ReadInt();
+                        m_oFriendMsg.RemoveAll(p => p.m_iType == (int)EFriendMsgType.FriendMsg_SomeOneAddTiLi && p.m_iTarId == iDataId);
+                    }
+                    if (IcCommonUIManager.Instance.SocialityPanelManage != null)
+                    {
+                        IcCommonUIManager.Instance.SocialityPanelManage.ReadGetTiLi();
+                    }
+                }
+                return true;
+            case EM_FriendSubType.EM_FriendSubType_Result:
+                Language.ShowToClientMsg((EToClientMsg)pPacket.ReadSByte());
+                return true;
         }
-        throw new System.NotImplementedException();
+        IcLog.LogError(string.Format("unhandled friend command = {0}", (int)eType));
+        return false;
     }
 
+    /// <summary>
+    /// The whole list: stamina given and taken today (bytes), then friend records with their
+    /// relation (IcFriendData.ReadCmd) up to a data id of 0.
+    /// </summary>
+    void ReadFriendList(CG_CmdPacket pPacket)
+    {
+        m_iAddTiLiNum = pPacket.ReadSByte();
+        m_iGetTiLiNum = pPacket.ReadSByte();
+        m_oFriends.Clear();
+        while (true)
+        {
+            IcFriendData pData = new IcFriendData();
+            if (!pData.ReadCmd(pPacket, true))
+            {
+                break;
+            }
+            m_oFriends.Add(pData);
+        }
+        if (IcCommonUIManager.Instance.SocialityPanelManage != null)
+        {
+            IcCommonUIManager.Instance.SocialityPanelManage.Refresh();
+        }
+    }
+
+    /// <summary>
+    /// A message from another player: kind (byte), sender's data id (int), text and time (int).
+    /// </summary>
+    void ReadFriendMsg(CG_CmdPacket pPacket)
+    {
+        strFriendMsg pMsg = new strFriendMsg();
+        pMsg.m_iType = pPacket.ReadSByte();
+        pMsg.m_iTarId = pPacket.ReadInt();
+        pMsg.m_strInfo = pPacket.ReadString();
+        pMsg.m_iDoTime = pPacket.ReadInt();
+        m_oFriendMsg.RemoveAll(p => p.m_iType == pMsg.m_iType && p.m_iTarId == pMsg.m_iTarId);
+        m_oFriendMsg.Add(pMsg);
+        if (IcCommonUIManager.Instance.CityHandUIManage != null)
+        {
+            IcCommonUIManager.Instance.CityHandUIManage.UpdateFriendButton();
+        }
+        if (IcCommonUIManager.Instance.MailPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MailPanelManage.UpdateAllFriendMail();
+        }
+        if (IcCommonUIManager.Instance.SocialityPanelManage != null && pMsg.m_iType == (int)EFriendMsgType.FriendMsg_SomeOneAddTiLi)
+        {
+            IcCommonUIManager.Instance.SocialityPanelManage.ReadGetTiLi();
+        }
+    }
+
+    /// <summary>
+    /// A new friend module request on the login connection, its sub id written; null when there
+    /// is no connection.
+    /// </summary>
+    static CNet BeginSend(EM_FriendSubType eType, out CG_CmdPacket pPacket)
+    {
+        pPacket = null;
+        CNet pNet = CGameWorld.GetApp().LoginNet;
+        if (pNet == null)
+        {
+            return null;
+        }
+        pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return null;
+        }
+        pPacket.WriteShort((short)ENetModule.ENetModule_Main_Friend);
+        pPacket.WriteByte((sbyte)eType);
+        return pNet;
+    }
+
+    /// <summary>
+    /// Puts a player on the black list (bAdd) or takes him off it.
+    /// </summary>
     public void SendBlackFriend(string strName, int iDataId, bool bAdd)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_BlackFriend, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pPacket.WriteString(strName ?? string.Empty);
+            pPacket.WriteByte((sbyte)(bAdd ? 1 : 0));
+            pNet.Send(pPacket);
+        }
     }
 
     public void SendDeleteFriend(int iDataId)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_DeleteFriend, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pNet.Send(pPacket);
+        }
     }
 
     /// <summary>
@@ -129,12 +257,47 @@ public class IcSocialityData
     /// </summary>
     public void SendGetTiLi(int iDataId)
     {
-        throw new System.NotImplementedException();
+        if (GetFriendMsgList((int)EFriendMsgType.FriendMsg_SomeOneAddTiLi).Count == 0)
+        {
+            Language.ShowToClientMsg(EToClientMsg.Msg_Err_NoGiveTiLi);
+            return;
+        }
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_GetTiLi, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pNet.Send(pPacket);
+        }
     }
 
+    /// <summary>
+    /// Gives a friend stamina.
+    /// </summary>
+    public void SendAddTiLi(int iDataId)
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_AddTiLi, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Asks a player to be friends, by data id (or by name when the id is not known).
+    /// </summary>
     public void SendQingQiuAdd(int iDataId, string strName)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_QingQiuAdd, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pPacket.WriteString(strName ?? string.Empty);
+            pNet.Send(pPacket);
+        }
     }
 
     /// <summary>
@@ -142,6 +305,14 @@ public class IcSocialityData
     /// </summary>
     public bool SendQingQiuReplay(int iDataId, bool bAgree)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_FriendSubType.EM_FriendSubType_QingQiuReplay, out pPacket);
+        if (pNet == null)
+        {
+            return false;
+        }
+        pPacket.WriteInt(iDataId);
+        pPacket.WriteByte((sbyte)(bAgree ? 1 : 0));
+        return pNet.Send(pPacket);
     }
 }

@@ -2,17 +2,38 @@ using UnityEngine;
 
 /// <summary>
 /// The team page of a team boss: its members, the start cool-down. Registered with
-/// IcCommonUIManager while open.
+/// IcCommonUIManager while open. The members come from the team manager's current boss group
+/// (Team.GetNowBigBoss); the owner starts the fight, anyone leaves the team.
 /// </summary>
 public class IcTeamSelectedUI : MonoBehaviour
 {
+    private const int MAX_PLAYER = 3;
+
+    [SerializeField] private UILabel m_bossName;
+    /// <summary>
+    /// One label per team slot.
+    /// </summary>
+    [SerializeField] private UILabel[] m_playerLabels = new UILabel[MAX_PLAYER];
+    [SerializeField] private UILabel m_coolDown;
+    [SerializeField] private GameObject m_startButton;
+    [SerializeField] private GameObject m_leaveButton;
+
     private int m_iIndex = 0;
     private CBigBossBaseInfo m_pBossInfo;
     private bool m_bOwner = false;
+    private float m_fCoolDownEnd = 0f;
 
     void Awake()
     {
         IcCommonUIManager.Instance.TeamSelectedUIManage = this;
+        if (m_startButton != null)
+        {
+            UIEventListener.Get(m_startButton).onClick = TriggerStartButton;
+        }
+        if (m_leaveButton != null)
+        {
+            UIEventListener.Get(m_leaveButton).onClick = TriggerLeaveButton;
+        }
     }
 
     void OnDestroy()
@@ -21,6 +42,22 @@ public class IcTeamSelectedUI : MonoBehaviour
         {
             IcCommonUIManager.Instance.TeamSelectedUIManage = null;
         }
+    }
+
+    void Update()
+    {
+        if (m_coolDown == null || m_fCoolDownEnd <= 0f)
+        {
+            return;
+        }
+        int iLeft = Mathf.CeilToInt(m_fCoolDownEnd - Time.time);
+        if (iLeft <= 0)
+        {
+            m_fCoolDownEnd = 0f;
+            m_coolDown.text = string.Empty;
+            return;
+        }
+        m_coolDown.text = CUtil.GetFromTimeNum(iLeft);
     }
 
     /// <summary>
@@ -35,9 +72,33 @@ public class IcTeamSelectedUI : MonoBehaviour
         UpdateTeamPlayer();
     }
 
+    /// <summary>
+    /// Shows the boss and the members of the current group, one slot a label ("name Lv.n"; an
+    /// empty slot stays blank). The start button is for the owner only.
+    /// </summary>
     public void UpdateTeamPlayer()
     {
-        throw new System.NotImplementedException();
+        CBigBossBaoMing pTeam = CGameWorld.GetTeamManager().GetNowBigBoss();
+        CBigBossBaseInfo pInfo = pTeam != null && pTeam.m_pInfo != null ? pTeam.m_pInfo : m_pBossInfo;
+        if (m_bossName != null)
+        {
+            m_bossName.text = pInfo != null ? pInfo.m_name : string.Empty;
+        }
+        for (int i = 0; i < MAX_PLAYER && m_playerLabels != null && i < m_playerLabels.Length; i++)
+        {
+            if (m_playerLabels[i] == null)
+            {
+                continue;
+            }
+            CBigBossPlayer pPlayer = pTeam != null ? pTeam.m_pPlayer[i] : null;
+            m_playerLabels[i].text = pPlayer != null
+                ? string.Format("{0} {1}", pPlayer.m_szName, string.Format(Language.Get("LvlFormat"), pPlayer.m_iLvl))
+                : string.Empty;
+        }
+        if (m_startButton != null)
+        {
+            m_startButton.SetActive(m_bOwner && pTeam != null);
+        }
     }
 
     /// <summary>
@@ -45,6 +106,26 @@ public class IcTeamSelectedUI : MonoBehaviour
     /// </summary>
     public void UpdateCoolDown(int iSeconds)
     {
-        throw new System.NotImplementedException();
+        m_fCoolDownEnd = iSeconds > 0 ? Time.time + iSeconds : 0f;
+        if (m_coolDown != null)
+        {
+            m_coolDown.text = iSeconds > 0 ? CUtil.GetFromTimeNum(iSeconds) : string.Empty;
+        }
+    }
+
+    private void TriggerStartButton(GameObject go)
+    {
+        CGameWorld.GetTeamManager().SendBeginFriendBigBoss();
+    }
+
+    /// <summary>
+    /// Leaves the team; the page closes once the request could go out.
+    /// </summary>
+    private void TriggerLeaveButton(GameObject go)
+    {
+        if (CGameWorld.GetTeamManager().SendLeaveBigBoss())
+        {
+            Destroy(gameObject);
+        }
     }
 }

@@ -2,4 +2,5 @@
 public enum cg_scene_opcode
 {
     Code_ObjectPickReq = 1,
+    Code_ChangeSceneReq = 2,
 }

@@ -913,6 +913,25 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
+/// <summary>
+/// Set on a button of a view: a click sends functionName to target (this object when empty), with
+/// the button as the argument, as the game's views name the screen methods their buttons call.
+/// </summary>
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        GameObject go = target != null ? target : gameObject;
+        if (!string.IsNullOrEmpty(functionName))
+        {
+            go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
+
 /// <summary>A progress bar: the foreground fills (a filled sprite) or stretches to the value.</summary>
 public class UISlider : MonoBehaviour
 {

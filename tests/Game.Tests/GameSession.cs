@@ -4,6 +4,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[assembly: TestCaseOrderer("RunLastOrderer", "Game.Tests")]
+
 /// <summary>
 /// The game as a user starts it: the server stand-in in this process on ports of its own, the
 /// player's start scene over a copy of the shipped Resources whose settings name those ports.
