@@ -1,7 +1,7 @@
 /// <summary>
 /// Index of a role attribute (CBaseCreature.GetAttr, SetAttr, GetTmpAttr, GetValidAttr), 0 to
 /// ATTR_MAX - 1. The numbers the code names are kept: 1 max HP, 14 HP, 20 and 21 the defence
-/// pair, 22 level, 23 experience, 24 rank, 26 metier, 43 star, 46 soul level. The other
+/// pair, 22 level, 23 experience, 24 camp (CanAttackBy), 26 metier, 43 star, 46 soul level. The other
 /// attribute enums of the panels alias these values. GUILD_ID and EMENY_ID double as the
 /// flag bits of the guild block in a role's see data, so they are powers of two.
 /// </summary>
@@ -30,10 +30,10 @@ public enum IPD
     M_DEFENCE = 21,
     LEVEL = 22,
     LEVEL_EXP = 23,
-    RANK = 24,
+    CAMP = 24,
     FLAG = 25,
     METIER = 26,
-    CAMP = 27,
+    RANK = 27,
     ELEMENT = 28,
     FAMILARITY = 29,
     FAMILARITY_LVL = 30,

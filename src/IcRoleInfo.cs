@@ -580,9 +580,9 @@ public class IcRoleInfo : IcSlotObject
         this.m_PlayerType = (ERoleType)num;
 
         // This comparison depends on the declared order of ERoleType: every type at or after
-        // ERT_Boss gets 3 in attribute 24 and all the others get 1. Reordering the enum changes
-        // which roles count as boss-level.
-        if (this.m_PlayerType >= ERoleType.EROLE_BOSS)
+        // EROLE_MONSTER gets camp 3 in attribute 24 and all the others get 1, so the player's side
+        // can attack monsters. Reordering the enum changes which roles are hostile.
+        if (this.m_PlayerType >= ERoleType.EROLE_MONSTER)
         {
             this.SetAttr(24, 3);
         }
