@@ -140,10 +140,19 @@ public abstract class CG_TCPSession
         }
     }
 
-    /// <summary>Hands what the background threads received to the handlers, on this thread.</summary>
+    /// <summary>
+    /// Hands what the background threads received before this call to the handlers, on this
+    /// thread; what arrives meanwhile (say the reply to a request a handler just sent) waits for
+    /// the next frame, as it would from a distant server.
+    /// </summary>
     public void Process()
     {
-        while (true)
+        int count;
+        lock (m_lock)
+        {
+            count = m_events.Count;
+        }
+        for (; count > 0; count--)
         {
             stEvent ev;
             lock (m_lock)

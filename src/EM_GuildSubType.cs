@@ -15,8 +15,6 @@ public enum EM_GuildSubType
     EM_GuildSubType_Refuse = 9,
     EM_GuildSubType_Mecenary = 10,
     EM_GuildSubType_AddMecenary = 11,
-    EM_GuildSubType_GetMecenary = 12,
-    EM_GuildSubType_HireMecenary = 13,
-    EM_GuildSubType_CityInfo = 14,
-    EM_GuildSubType_CityInvite = 15,
+    EM_GuildSubType_CityInfo = 12,
+    EM_GuildSubType_CityInvite = 13,
 }

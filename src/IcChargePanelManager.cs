@@ -6,9 +6,17 @@ using UnityEngine;
 /// </summary>
 public class IcChargePanelManager : MonoBehaviour
 {
+    [SerializeField] private GameObject m_chargeItems;
+    [SerializeField] private GameObject m_chargeTemplate;
+
     void Awake()
     {
         IcCommonUIManager.Instance.ChargeManage = this;
+    }
+
+    void Start()
+    {
+        UpdateCharge();
     }
 
     void OnDestroy()
@@ -19,14 +27,34 @@ public class IcChargePanelManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The month card changed: the rows show it again.
+    /// </summary>
     public void UpdateMonthCardButton()
     {
-        throw new System.NotImplementedException();
+        UpdateCharge();
     }
 
+    /// <summary>
+    /// A charge went through on the platform: the charge rows (IcChongZhiItem, one per product
+    /// of the charge table, made from m_chargeTemplate under m_chargeItems) are shown again.
+    /// </summary>
     public void UpdateCharge()
     {
-        throw new System.NotImplementedException();
+        if (m_chargeItems == null || m_chargeTemplate == null)
+        {
+            return;
+        }
+        CUtil.DeleteAllChildren(m_chargeItems);
+        foreach (stVipChargeData pInfo in CGameWorld.GetItemManager().m_pVipChargeDict.Values)
+        {
+            GameObject go = CUtil.AddChild(m_chargeItems, m_chargeTemplate);
+            IcChongZhiItem pItem = go != null ? go.GetComponent<IcChongZhiItem>() : null;
+            if (pItem != null)
+            {
+                pItem.UpdateInfo(pInfo);
+            }
+        }
     }
 
     /// <summary>

@@ -165,7 +165,7 @@ public class IcCommonUIManager : MonoBehaviour
     void LateUpdate()
     {
         IcUIManager pUIManager = CGameWorld.GetUIManager();
-        if (pUIManager == null)
+        if (pUIManager == null || CGameWorld.GetSceneManager() == null)
         {
             return;
         }

@@ -176,7 +176,7 @@ public class IcDynamicMenu : MonoBehaviour
         InvokeRepeating("TickHeroGift", 0, 1.0f);
 
         if (null != m_faceBook) { UIEventListener.Get(m_faceBook).onClick = FaceBookBtn; }
-        _IcDynamic = this; UnityEngine.Debug.Log("DBG dyn start");
+        _IcDynamic = this;
     }
 
     void CallBack(object[] args)
@@ -838,7 +838,6 @@ public class IcDynamicMenu : MonoBehaviour
 
     void OnEnable()
     {
- UnityEngine.Debug.Log("DBG dyn enable");
         if (CGameWorld.MainRole() != null)
         {
             if (!IcNewGuideManagerUI.Instance.IsInNewGuild)
@@ -1453,7 +1452,7 @@ public class IcDynamicMenu : MonoBehaviour
     {
         // The fields must be read in packet order. The two trailing ints are consumed only to keep
         // the read position in step.
-        UnityEngine.Debug.Log("DBG read"); overdueTime = pPacket.ReadInt();
+        overdueTime = pPacket.ReadInt();
         godSurpriseState = pPacket.ReadByte();
         int sendBuyTimes = pPacket.ReadInt();
         int sendRoom = pPacket.ReadInt();

@@ -13,6 +13,9 @@ public class IcEquipManager
     Dictionary<int, string> m_oEquipNames = new Dictionary<int, string>();
     Dictionary<int, int> m_oEffects = new Dictionary<int, int>();
     string m_strSword;
+    Vector3 m_swordOffset = Vector3.zero;
+    long m_launchCount = 0;
+    List<Vector3> m_lastTargets = new List<Vector3>();
 
     public void SetOwner(IcRole owner)
     {
@@ -100,28 +103,63 @@ public class IcEquipManager
         return 0;
     }
 
+    /// <summary>
+    /// Shifts the swords' resting place by offset (added up until ReverseSwordOffset).
+    /// </summary>
     public void ApplySwordOffset(Vector3 offset)
     {
-        throw new System.NotImplementedException();
+        m_swordOffset += offset;
     }
 
     public void ReverseSwordOffset()
     {
-        throw new System.NotImplementedException();
+        m_swordOffset = Vector3.zero;
     }
 
+    /// <summary>
+    /// Sends the swords at the points: a new attack id. No sword model flies here, so the
+    /// attack is over at once, on the points aimed at.
+    /// </summary>
     public long LaunchAttack(IcEquipSwordController.AttackStyle style, Vector3[] targetPositions, float[] args)
     {
-        throw new System.NotImplementedException();
+        m_launchCount++;
+        m_lastTargets.Clear();
+        if (targetPositions != null)
+        {
+            m_lastTargets.AddRange(targetPositions);
+        }
+        return m_launchCount;
     }
 
+    /// <summary>
+    /// Sends the swords at the targets (their positions now).
+    /// </summary>
     public long LaunchAttack(IcEquipSwordController.AttackStyle style, Transform[] targets, float[] args)
     {
-        throw new System.NotImplementedException();
+        List<Vector3> positions = new List<Vector3>();
+        if (targets != null)
+        {
+            for (int i = 0; i < targets.Length; i++)
+            {
+                if (targets[i] != null)
+                {
+                    positions.Add(targets[i].position);
+                }
+            }
+        }
+        return LaunchAttack(style, positions.ToArray(), args);
     }
 
+    /// <summary>
+    /// The last attack's id, whether it is over, and the points it hits (added to position).
+    /// </summary>
     public void GetSwordStatus(out long launchCount, out bool finish, List<Vector3> position)
     {
-        throw new System.NotImplementedException();
+        launchCount = m_launchCount;
+        finish = true;
+        if (position != null)
+        {
+            position.AddRange(m_lastTargets);
+        }
     }
 }

@@ -9,6 +9,9 @@ public class IcGuildDataManage
 {
     List<stGuildData> m_oGuildList = new List<stGuildData>();
     List<stGuildMemberData> m_oMembers = new List<stGuildMemberData>();
+    List<stGuildMemberData> m_oRequests = new List<stGuildMemberData>();
+    /// <summary>The main role's guild as GUILD_RESULT_DETAIL last told it.</summary>
+    stGuildData m_pMyGuild = new stGuildData();
     List<stGuildMecenary> m_oMecenary = new List<stGuildMecenary>();
     List<stItemInfo> m_oFuBenAward = new List<stItemInfo>();
     /// <summary>Hero hired for the expedition.</summary>
@@ -26,6 +29,8 @@ public class IcGuildDataManage
     {
         m_oGuildList.Clear();
         m_oMembers.Clear();
+        m_oRequests.Clear();
+        m_pMyGuild = new stGuildData();
         m_oMecenary.Clear();
         m_oFuBenAward.Clear();
         m_pYuanZhengMecenary = null;
@@ -60,11 +65,32 @@ public class IcGuildDataManage
         {
             IcCommonUIManager.Instance.RankingPanelManage.SetGuildInfo();
         }
+        IcGuildPanel pPanel = IcCommonUIManager.Instance.GetGuildPanel();
+        if (pPanel != null)
+        {
+            pPanel.UpdateGuildList();
+        }
     }
 
     /// <summary>
-    /// Members: a short count, then per member its data id (int), name, level and hero type
-    /// (shorts) and combat score (int).
+    /// One member (or one player asking to join): data id (int), name, level and hero type
+    /// (shorts), combat score (int), position (byte, EGuildPowerType) and online flag (byte).
+    /// </summary>
+    static stGuildMemberData ReadMember(CG_CmdPacket pPacket)
+    {
+        stGuildMemberData pData = new stGuildMemberData();
+        pData.m_iDataId = pPacket.ReadInt();
+        pData.m_iName = pPacket.ReadString();
+        pData.m_iLevel = pPacket.ReadShort();
+        pData.m_iType = pPacket.ReadShort();
+        pData.m_iZhanLi = pPacket.ReadInt();
+        pData.m_iZhiWei = pPacket.ReadSByte();
+        pData.m_iLine = pPacket.ReadSByte();
+        return pData;
+    }
+
+    /// <summary>
+    /// Members: a short count of member records.
     /// </summary>
     public void ReadAllGuildMemberList(CG_CmdPacket pPacket)
     {
@@ -72,14 +98,27 @@ public class IcGuildDataManage
         short iCount = pPacket.ReadShort();
         for (int i = 0; i < iCount; ++i)
         {
-            stGuildMemberData pData = new stGuildMemberData();
-            pData.m_iDataId = pPacket.ReadInt();
-            pData.m_iName = pPacket.ReadString();
-            pData.m_iLevel = pPacket.ReadShort();
-            pData.m_iType = pPacket.ReadShort();
-            pData.m_iZhanLi = pPacket.ReadInt();
-            m_oMembers.Add(pData);
+            m_oMembers.Add(ReadMember(pPacket));
         }
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.UpdateMemberList();
+        }
+    }
+
+    public List<stGuildMemberData> GetAllGuildMember()
+    {
+        return m_oMembers;
+    }
+
+    public List<stGuildMemberData> GetAllGuildRequest()
+    {
+        return m_oRequests;
+    }
+
+    public stGuildData GetMyGuild()
+    {
+        return m_pMyGuild;
     }
 
     /// <summary>
@@ -91,14 +130,63 @@ public class IcGuildDataManage
         return m_oMembers.FindAll(p => p.m_iDataId != iMyId);
     }
 
+    /// <summary>
+    /// The main role's guild: id (int), name, level (short), banner (byte), leader's name, member
+    /// count and most members (shorts), declaration, notice, then the main role's position (byte)
+    /// and contribution (int).
+    /// </summary>
     public void ReadMyGuild(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        stGuildData pData = new stGuildData();
+        pData.m_iDataId = pPacket.ReadInt();
+        pData.m_iStrName = pPacket.ReadString();
+        pData.m_iLvl = pPacket.ReadShort();
+        pData.m_iFlag = pPacket.ReadSByte();
+        pData.m_strHuiZhang = pPacket.ReadString();
+        pData.m_iMemberNum = pPacket.ReadShort();
+        pData.m_iMaxMemberNum = pPacket.ReadShort();
+        pData.m_strXuanYan = pPacket.ReadString();
+        pData.m_strGongGao = pPacket.ReadString();
+        int iZhiWei = pPacket.ReadSByte();
+        pData.m_iJuanXian = pPacket.ReadInt();
+        m_pMyGuild = pData;
+
+        IcPlayer pMainRole = CGameWorld.MainRole();
+        pMainRole.m_iGuildId = pData.m_iDataId;
+        pMainRole.guildName = pData.m_iStrName;
+        pMainRole.m_iGuildQiZhi = pData.m_iFlag;
+        pMainRole.m_iGuildZhiWei = iZhiWei;
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.SetInfo();
+        }
     }
 
+    /// <summary>
+    /// The players asking to join: a short count of member records.
+    /// </summary>
     public void ReadRequistList(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        m_oRequests.Clear();
+        short iCount = pPacket.ReadShort();
+        for (int i = 0; i < iCount; ++i)
+        {
+            m_oRequests.Add(ReadMember(pPacket));
+        }
+        CGameWorld.GetUIDataManager().IsHasGuildRequestMsg = m_oRequests.Count > 0;
+        if (IcCommonUIManager.Instance.MyGuildPanelManage != null)
+        {
+            IcCommonUIManager.Instance.MyGuildPanelManage.UpdateRequestList();
+        }
+    }
+
+    /// <summary>
+    /// A request answered (GUILD_RESULT_ALLOW_SUCC or GUILD_RESULT_JUJUE_SUCC): no longer waiting.
+    /// </summary>
+    public void RemoveRequest(int iDataId)
+    {
+        m_oRequests.RemoveAll(p => p.m_iDataId == iDataId);
+        CGameWorld.GetUIDataManager().IsHasGuildRequestMsg = m_oRequests.Count > 0;
     }
 
     // ------------------------------------------------------------------
@@ -197,9 +285,31 @@ public class IcGuildDataManage
         return retList;
     }
 
+    /// <summary>
+    /// Asks for the heroes put up for hire in the guild (answered by ReadAllMecenary).
+    /// </summary>
     public void SendShowAllMecenary()
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_Mecenary, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Puts one of the main role's heroes up for hire (answered by ReadAddMecenary).
+    /// </summary>
+    public void SendAddMecenary(int iHeroDataId)
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_AddMecenary, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iHeroDataId);
+            pNet.Send(pPacket);
+        }
     }
 
     public void SendGetMecenaryInfo(int iDataId, ESelectMecenaryType eType)
@@ -263,34 +373,160 @@ public class IcGuildDataManage
     // ------------------------------------------------------------------
     //  请求
     // ------------------------------------------------------------------
-    public void CreateGuild(string strName, string strXuanYan, int iQiZhi)
+    /// <summary>
+    /// A new guild request on the login connection, its sub id written; null when there is no
+    /// connection.
+    /// </summary>
+    static CNet BeginSend(EM_GuildSubType eType, out CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        pPacket = null;
+        CNet pNet = CGameWorld.GetApp().LoginNet;
+        if (pNet == null)
+        {
+            return null;
+        }
+        pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return null;
+        }
+        pPacket.WriteShort((short)ENetModule.ENetModule_Main_Guild);
+        pPacket.WriteByte((sbyte)eType);
+        return pNet;
     }
 
+    /// <summary>
+    /// First step of founding a guild: is the name free? The details are kept in
+    /// IcUIDataManager.GuildCreateInfo; GUILD_OPERATOR_CREATE_OK answers and, when the name is
+    /// free, calls CreateGuild with them.
+    /// </summary>
+    public void CheckGuildName(string strName, string strXuanYan, int iQiZhi)
+    {
+        stGuildCreateInfo pInfo = CGameWorld.GetUIDataManager().GuildCreateInfo;
+        pInfo.strName = strName;
+        pInfo.strXuanYan = strXuanYan;
+        pInfo.iQiZhi = iQiZhi;
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_CheckName, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteString(strName);
+            pNet.SendNew(pPacket, EWaitType.EWaitTypeDuoCheng);
+        }
+    }
+
+    /// <summary>
+    /// Founds the guild (answered by GUILD_RESULT_CREATE_OK, or GUILD_RESULT_CREATE_SAME).
+    /// </summary>
+    public void CreateGuild(string strName, string strXuanYan, int iQiZhi)
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_Create, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteString(strName);
+            pPacket.WriteString(strXuanYan);
+            pPacket.WriteByte((sbyte)iQiZhi);
+            pNet.SendNew(pPacket, EWaitType.EWaitTypeDuoCheng);
+        }
+    }
+
+    /// <summary>
+    /// The guilds, strongest first, whose names hold strName (all when empty), iNum from iStart.
+    /// </summary>
     public void LookAllGuilds(string strName, int iStart, int iNum)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_List, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteString(strName ?? string.Empty);
+            pPacket.WriteShort((short)iStart);
+            pPacket.WriteShort((short)iNum);
+            pNet.Send(pPacket);
+        }
     }
 
     public void LookMyGuild()
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_MyGuild, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
     }
 
     public void LookAllMember()
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_Members, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Asks to join a guild; its leaders answer (GUILD_RESULT_JOIN_OK when one allows).
+    /// </summary>
+    public void SendJoinGuild(int iGuildId)
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_Join, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iGuildId);
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// The players asking to join the main role's guild (answered by ReadRequistList).
+    /// </summary>
+    public void LookRequestList()
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_RequestList, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// Lets a player in (bAllow) or turns him away.
+    /// </summary>
+    public void SendAnswerRequest(int iDataId, bool bAllow)
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(bAllow ? EM_GuildSubType.EM_GuildSubType_Allow : EM_GuildSubType.EM_GuildSubType_Refuse, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pNet.Send(pPacket);
+        }
     }
 
     public void LookXinYangCityInfo()
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_CityInfo, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
     }
 
     public void LookXinYangCityInvite(int iDataId)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_CityInvite, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pNet.Send(pPacket);
+        }
     }
 
     // ------------------------------------------------------------------
@@ -304,28 +540,45 @@ public class IcGuildDataManage
         return GetmyAllMecenary().Count == 0;
     }
 
+    /// <summary>
+    /// An award of the guild dungeon waits to be seen.
+    /// </summary>
     public bool IsContainGuildFuBenActivity()
     {
-        throw new System.NotImplementedException();
+        return m_oFuBenAward.Count > 0;
     }
 
+    /// <summary>
+    /// The main role has not given anything to the guild yet.
+    /// </summary>
     public bool IsGuildJuanXianTip()
     {
-        throw new System.NotImplementedException();
+        return CGameWorld.MainRole().m_iGuildId > 0 && m_pMyGuild.m_iDataId > 0 && m_pMyGuild.m_iJuanXian == 0;
     }
 
+    /// <summary>
+    /// The guild war (the melee) is open in this game's settings.
+    /// </summary>
     public bool IsGuildLuanZhanTip()
     {
-        throw new System.NotImplementedException();
+        return CGameWorld.MainRole().m_iGuildId > 0 && IcOpActivityManager.IsOpenUI(EActivityUIType.EGuildFight);
     }
 
+    /// <summary>
+    /// Players wait to join and the main role may let them in (leader or vice leader).
+    /// </summary>
     public bool IsGuildChengYuanTip()
     {
-        throw new System.NotImplementedException();
+        return m_oRequests.Count > 0 && CGameWorld.MainRole().m_iGuildZhiWei >= (int)EGuildPowerType.EPT_FuHuiZhang;
     }
 
+    /// <summary>
+    /// The guild war (the city war) is open in this game's settings and the main role leads his
+    /// guild, who takes part in it.
+    /// </summary>
     public bool IsGuildDuoChengTip()
     {
-        throw new System.NotImplementedException();
+        return IcOpActivityManager.IsOpenUI(EActivityUIType.EGuildFight)
+            && CGameWorld.MainRole().m_iGuildZhiWei == (int)EGuildPowerType.EPT_HuiZhang;
     }
 }

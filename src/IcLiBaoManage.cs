@@ -1,13 +1,28 @@
 using UnityEngine;
 
 /// <summary>
-/// The gift window (level gifts and daily login awards); registered with IcCommonUIManager while open.
+/// The gift window (level gifts and daily login awards); registered with IcCommonUIManager while
+/// open. One IcMeiRiDengLuItem row per day of the daily award table, made from m_dayItem under
+/// m_dayItems; a level award taken or an achievement award shows a tip.
 /// </summary>
 public class IcLiBaoManage : MonoBehaviour
 {
+    [SerializeField] private GameObject m_dayItems;
+    [SerializeField] private GameObject m_dayItem;
+    [SerializeField] private GameObject m_closeButton;
+
     void Awake()
     {
         IcCommonUIManager.Instance.LiBaoManage = this;
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
+    }
+
+    void Start()
+    {
+        UpdateDayItems();
     }
 
     void OnDestroy()
@@ -18,23 +33,83 @@ public class IcLiBaoManage : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// An award of the achievements was received: the rows show what is taken now.
+    /// </summary>
     public void TriggerFromServer()
     {
-        throw new System.NotImplementedException();
+        UpdateDayItems();
     }
 
+    /// <summary>
+    /// Asks for the daily login award of day iDay (1009 / OPT_ACTIVITY_TYPE_DAY_AWARD, day).
+    /// </summary>
     public void SendGetDayAward(sbyte iDay)
     {
-        throw new System.NotImplementedException();
+        CNet pNet = CGameWorld.GetApp().MapNet;
+        if (pNet == null)
+        {
+            return;
+        }
+        CG_CmdPacket pkt = pNet.BeginWrite();
+        if (pkt == null)
+        {
+            return;
+        }
+        pkt.WriteShort(1009);
+        pkt.WriteByte((sbyte)OptActivityType2.OPT_ACTIVITY_TYPE_DAY_AWARD);
+        pkt.WriteByte(iDay);
+        if (pNet.Send(pkt))
+        {
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeDailyAward);
+        }
     }
 
+    /// <summary>
+    /// The level award iAwardId was taken.
+    /// </summary>
     public void UpdateAwardItem(int iAwardId)
     {
-        throw new System.NotImplementedException();
+        IcMessageQueue.PushMessage(Language.Get("Award_Already"));
     }
 
+    /// <summary>
+    /// The daily award of row iIndex (day iIndex + 1) was taken: its row shows it.
+    /// </summary>
     public void UpdateMeiRiItem(int iIndex)
     {
-        throw new System.NotImplementedException();
+        if (m_dayItems == null || iIndex < 0 || iIndex >= m_dayItems.transform.childCount)
+        {
+            return;
+        }
+        IcMeiRiDengLuItem pItem = m_dayItems.transform.GetChild(iIndex).GetComponent<IcMeiRiDengLuItem>();
+        if (pItem != null)
+        {
+            pItem.UpdateOnReceive();
+        }
+    }
+
+    private void UpdateDayItems()
+    {
+        if (m_dayItems == null || m_dayItem == null)
+        {
+            return;
+        }
+        CUtil.DeleteAllChildren(m_dayItems);
+        int iCount = CGameWorld.GetItemManager().GetDayAwardCount();
+        for (int i = 0; i < iCount; i++)
+        {
+            GameObject go = CUtil.AddChild(m_dayItems, m_dayItem);
+            IcMeiRiDengLuItem pItem = go != null ? go.GetComponent<IcMeiRiDengLuItem>() : null;
+            if (pItem != null)
+            {
+                pItem.UpdateInfo(i + 1, CGameWorld.GetItemManager().GetDayAward(i + 1));
+            }
+        }
+    }
+
+    private void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow("libaopanel");
     }
 }

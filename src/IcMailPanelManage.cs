@@ -98,6 +98,11 @@ public class IcMailPanelManage : MonoBehaviour
         }
         Reposition(m_friendGrid);
         UpdateTip();
+        // An answered request leaves the city's friend button too.
+        if (IcCommonUIManager.Instance.CityHandUIManage != null)
+        {
+            IcCommonUIManager.Instance.CityHandUIManage.UpdateFriendButton();
+        }
     }
 
     void UpdateTip()

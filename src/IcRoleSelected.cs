@@ -42,11 +42,19 @@ public class IcRoleSelected : MonoBehaviour
     }
 
     /// <summary>
-    /// Asks the login server to delete the role in slot index.
+    /// Asks the login server to delete the role in slot index (CG_LOGON / Code_DeleteReq).
     /// </summary>
     public static void DeleteRole(int index)
     {
-        // The login protocol has no delete request yet (cg_logon_protocol).
-        throw new System.NotImplementedException();
+        CNet net = CGameWorld.GetApp().LoginNet;
+        CG_CmdPacket packet = net != null ? net.BeginWrite() : null;
+        if (packet == null)
+        {
+            return;
+        }
+        packet.WriteShort((short)MsgDefine.CG_LOGON);
+        packet.WriteByte((sbyte)cg_logon_protocol.Code_DeleteReq);
+        packet.WriteByte((sbyte)index);
+        net.Send(packet);
     }
 }

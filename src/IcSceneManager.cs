@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -722,6 +723,7 @@ public class IcSceneManager : MonoBehaviour
             m_iCityMapId = mapId;
         }
 
+        SetUpFightRoles(map);
         IcRole fightRole = CGameWorld.FightRole();
         if (fightRole != null && !bKeepPosition)
         {
@@ -745,6 +747,12 @@ public class IcSceneManager : MonoBehaviour
             // The fighting role shows on the new map (the main role starts disabled).
             fightRole.Enable();
             fightRole.TelePort(fightRole.m_initPosition);
+            if (map.IsDungeonMap() && CGameWorld.MainRole() != null)
+            {
+                // The other heroes of the formation come beside it.
+                CGameWorld.MainRole().EnableAssistFightServant(null, null);
+                CGameWorld.MainRole().AddFightServantEnterMap();
+            }
         }
 
         string newWindow = IcCommonUIManager.Instance.GetMapType();
@@ -752,14 +760,64 @@ public class IcSceneManager : MonoBehaviour
         {
             IcCommonUIManager.Instance.DeleteWindow(oldWindow);
         }
-        IcCommonUIManager.Instance.ShowWindow(newWindow, EWindowOpenType.EWT_None, false);
+        StartCoroutine(ShowMapWindow(newWindow, map));
+        if (!string.IsNullOrEmpty(setting.sceneMusic))
+        {
+            IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
+        }
+    }
+
+    /// <summary>
+    /// The level loads in the background, so its view shows from the next frame on: by then the
+    /// replies to what was asked on entering (say the daily charge lists after LOGIN_IN_OK, which
+    /// the city's tips read) are in. A map left meanwhile shows nothing.
+    /// </summary>
+    private IEnumerator ShowMapWindow(string window, CBaseMap map)
+    {
+        yield return null;
+        if (m_currentMap != map)
+        {
+            yield break;
+        }
+        IcCommonUIManager.Instance.ShowWindow(window, EWindowOpenType.EWT_None, false);
         if (IcCommonUIManager.Instance.FightUIMessageManage != null)
         {
             IcCommonUIManager.Instance.FightUIMessageManage.UpdateInfo(map);
         }
-        if (!string.IsNullOrEmpty(setting.sceneMusic))
+    }
+
+    /// <summary>
+    /// Who fights on the new map: in the main city the player walks himself and his heroes wait;
+    /// on a story dungeon the heroes of the formation fight, led by the first of them. Other maps
+    /// (arena, expedition, ...) set their fighters up before they are loaded.
+    /// </summary>
+    private void SetUpFightRoles(CBaseMap map)
+    {
+        IcPlayer player = CGameWorld.MainRole();
+        if (player == null)
         {
-            IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
+            return;
+        }
+        if (map.IsMainCityMap())
+        {
+            foreach (IcRole servant in player.m_fightServants)
+            {
+                if (servant != null && servant != (IcRole)player)
+                {
+                    servant.Disable();
+                }
+            }
+            CGameWorld.SetFightRole(player, false);
+        }
+        else if (map.IsDungeonMap())
+        {
+            player.InitZhenFigthServants();
+            IcRole first = player.GetFightServant(0);
+            if (first != null)
+            {
+                CGameWorld.SetFightRole(first, true);
+                player.InitAllFightServantHp(map);
+            }
         }
     }
 

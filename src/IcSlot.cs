@@ -73,7 +73,11 @@ public class IcSlot : MonoBehaviour
     void UpdateServedObj()
     {
         SetIcon(m_servedObj != null ? m_servedObj.IconSprite : null);
-        SetLabel(m_staticLabel, null);
+        if (m_servedObj != null)
+        {
+            // An empty slot keeps its text.
+            SetLabel(m_staticLabel, null);
+        }
         SetLabel(m_num, null);
         SetLabel(m_lvl, null);
         SetStars(0);

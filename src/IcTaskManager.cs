@@ -37,6 +37,11 @@ public class IcTaskManager
     /// </summary>
     private int m_iFinishNum = 0;
 
+    /// <summary>
+    /// Ids of the tasks handed in.
+    /// </summary>
+    private List<int> m_doneTasks = new List<int>();
+
     public bool Initialize()
     {
         m_allTasks = new IcTask[Const.MaxTaskDataCount + 1];
@@ -156,19 +161,74 @@ public class IcTaskManager
         }
     }
 
+    /// <summary>
+    /// The tasks already handed in: count, then their ids.
+    /// </summary>
     public void ReadTaskMask(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        m_doneTasks.Clear();
+        int count = pPacket.ReadShort();
+        for (int i = 0; i < count; i++)
+        {
+            m_doneTasks.Add(pPacket.ReadShort());
+        }
     }
 
+    /// <summary>
+    /// The task each line is at: count, then for each the line's slot, the task id, whether it is
+    /// taken and finished, and the counts of its goals.
+    /// </summary>
     public void UpdateTaskFromServer(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        int count = pPacket.ReadSByte();
+        for (int i = 0; i < count; i++)
+        {
+            int slot = pPacket.ReadSByte();
+            int taskId = pPacket.ReadShort();
+            bool bTaken = pPacket.ReadSByte() != 0;
+            bool bFinished = pPacket.ReadSByte() != 0;
+            int[] counts = new int[IcTask.MAX_KILL_TASK];
+            for (int j = 0; j < counts.Length; j++)
+            {
+                counts[j] = pPacket.ReadShort();
+            }
+            IcTask task = GetTask(taskId);
+            if (task == null || slot < 0 || slot >= m_pNowDoTask.Length)
+            {
+                continue;
+            }
+            task.ResetState();
+            for (int j = 0; j < counts.Length; j++)
+            {
+                task.m_killTasks[j].m_nowNum = counts[j];
+            }
+            if (bFinished)
+            {
+                task.ChangeState();
+            }
+            m_pNowDoTask[slot] = task;
+            if (bTaken && !m_takenTasks.Contains(taskId))
+            {
+                m_takenTasks.Add(taskId);
+            }
+        }
+        UpdateRemainTasks();
     }
 
+    /// <summary>
+    /// The daily tasks offered: count, then a task id per slot (0 for none).
+    /// </summary>
     public void ReadDailyTask(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        int count = pPacket.ReadSByte();
+        for (int i = 0; i < count; i++)
+        {
+            IcTask task = GetTask(pPacket.ReadShort());
+            if (i < m_nowTasks.Length)
+            {
+                m_nowTasks[i] = task != null ? task : new IcTask();
+            }
+        }
     }
 
     public void UpdateTaskNum(int taskNum)
@@ -201,7 +261,7 @@ public class IcTaskManager
             return false;
         }
         task.ResetState();
-        int slot = bDaily ? (int)ETaskIndex.TaskDaily : (int)task.GetTaskIndex();
+        int slot = bDaily ? (int)ETaskType.ETT_Daily : (int)task.GetTaskIndex();
         m_pNowDoTask[slot] = task;
         if (!m_takenTasks.Contains(taskId))
         {
@@ -313,7 +373,8 @@ public class IcTaskManager
     {
         if (CGameWorld.IsGameOnline())
         {
-            throw new System.NotImplementedException();
+            SendTaskRequest(cg_task_opcode.Code_AcceptReq, taskId);
+            return;
         }
         if (StartTask(taskId, false))
         {
@@ -334,7 +395,7 @@ public class IcTaskManager
         }
         if (CGameWorld.IsGameOnline())
         {
-            throw new System.NotImplementedException();
+            return SendTaskRequest(cg_task_opcode.Code_AwardReq, taskId);
         }
         OnTaskAward(taskId, null);
         return true;
@@ -351,9 +412,26 @@ public class IcTaskManager
         }
         if (CGameWorld.IsGameOnline())
         {
-            throw new System.NotImplementedException();
+            return SendTaskRequest(cg_task_opcode.Code_FuMoAcceptReq, taskId);
         }
         return StartTask(taskId, true);
+    }
+
+    /// <summary>
+    /// A task request to the server (the task id); the answer comes as a task result.
+    /// </summary>
+    private bool SendTaskRequest(cg_task_opcode eCode, int taskId)
+    {
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return false;
+        }
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort((short)MsgDefine.CG_TASK_OPERATION);
+        packet.WriteByte((sbyte)eCode);
+        packet.WriteShort((short)taskId);
+        return net.Send(packet);
     }
 
     /// <summary>

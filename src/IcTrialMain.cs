@@ -7,6 +7,11 @@ public class IcTrialMain : MonoBehaviour
 {
     public static IcTrialMain instance = null;
 
+    [SerializeField]
+    private UILabel m_remainChance;
+    [SerializeField]
+    private UILabel m_quickResult;
+
     void Awake()
     {
         instance = this;
@@ -25,7 +30,17 @@ public class IcTrialMain : MonoBehaviour
     /// </summary>
     public void UpdateRemainChance(bool bReset)
     {
-        throw new System.NotImplementedException();
+        if (m_remainChance == null)
+        {
+            return;
+        }
+        // The tower's resets left today (the day value the activity panel shows as well).
+        int num = CGameWorld.MainRole().GetDoEven(8, 6);
+        m_remainChance.text = num > 0 ? string.Format(Language.Get("FormatDayResetMap"), num) : Language.Get("TextDayDoResetMap");
+        if (bReset && m_quickResult != null)
+        {
+            m_quickResult.text = string.Empty;
+        }
     }
 
     /// <summary>
@@ -33,6 +48,17 @@ public class IcTrialMain : MonoBehaviour
     /// </summary>
     public void SetQuickShiLianEffect(int low)
     {
-        throw new System.NotImplementedException();
+        if (m_quickResult == null)
+        {
+            return;
+        }
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        sb.Append(string.Format(Language.Get("FormatQuickShiLian"), low));
+        foreach (string line in CGameWorld.GetTrialManager().GetDisplays())
+        {
+            sb.Append('\n').Append(line);
+        }
+        m_quickResult.text = sb.ToString();
+        UpdateRemainChance(false);
     }
 }

@@ -171,6 +171,14 @@ public class IcTrialManager
         m_displays.Add(str);
     }
 
+    /// <summary>
+    /// The text lines of the last quick trial.
+    /// </summary>
+    public List<string> GetDisplays()
+    {
+        return m_displays;
+    }
+
     public void ClearAwardList()
     {
         m_awards.Clear();

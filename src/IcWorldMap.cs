@@ -60,6 +60,12 @@ public class IcWorldMap
     private bool m_bOpen = false;
 
     /// <summary>
+    /// The chest asked for last, until the server answers.
+    /// </summary>
+    private int m_iAwardLandId = 0;
+    private int m_iAwardBoxIndex = -1;
+
+    /// <summary>
     /// The stage the main task leads to, or 0.
     /// </summary>
     public int TaskMapId
@@ -335,13 +341,59 @@ public class IcWorldMap
         return (mask & (1 << index)) != 0;
     }
 
+    /// <summary>
+    /// Sweeps the stage dungeonId count times (a stage already cleared with three stars); the
+    /// server answers DUNGEON_QUICK_FIGHT.
+    /// </summary>
     public void SendSaoDangDungeon(int dungeonId, int count)
     {
-        throw new System.NotImplementedException();
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return;
+        }
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort((short)MsgDefine.CG_DUNGEON_OPERATION);
+        packet.WriteByte((sbyte)cg_dungeon_opcode.Code_SaoDangReq);
+        packet.WriteShort((short)dungeonId);
+        packet.WriteByte((sbyte)count);
+        net.SendNew(packet, EWaitType.EWaitTypeWorldMap);
     }
 
+    /// <summary>
+    /// Opens chest boxIndex of chapter landId; the server answers DUNGEON_RAND_SHOW, on whose
+    /// success the chest counts as taken (ChapterAwardTaken).
+    /// </summary>
     public void SendGetChapterAward(short landId, sbyte boxIndex)
     {
-        throw new System.NotImplementedException();
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return;
+        }
+        m_iAwardLandId = landId;
+        m_iAwardBoxIndex = boxIndex;
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort((short)MsgDefine.CG_DUNGEON_OPERATION);
+        packet.WriteByte((sbyte)cg_dungeon_opcode.Code_ChapterAwardReq);
+        packet.WriteShort(landId);
+        packet.WriteByte(boxIndex);
+        net.SendNew(packet, EWaitType.EWaitTypeWorldMap);
+    }
+
+    /// <summary>
+    /// The server gave the chest last asked for.
+    /// </summary>
+    public void ChapterAwardTaken()
+    {
+        if (m_iAwardLandId <= 0 || m_iAwardBoxIndex < 0)
+        {
+            return;
+        }
+        int mask = 0;
+        m_oTakenBox.TryGetValue(m_iAwardLandId, out mask);
+        m_oTakenBox[m_iAwardLandId] = mask | (1 << m_iAwardBoxIndex);
+        m_iAwardLandId = 0;
+        m_iAwardBoxIndex = -1;
     }
 }

@@ -6,4 +6,5 @@ public enum cg_dungeon_opcode
     Code_LeaveReq = 3,
     Code_SaoDangReq = 4,
     Code_ChapterAwardReq = 5,
+    Code_ChallengeSelectReq = 6,
 }

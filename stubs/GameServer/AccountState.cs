@@ -81,8 +81,13 @@ namespace GameServer
         public List<int> FriendRequests = new List<int>();
         /// <summary>Cleared dungeons: map id -> stars.</summary>
         public Dictionary<int, int> Dungeons = new Dictionary<int, int>();
+        /// <summary>Server time (seconds) of the role's first entry: the seven-day activity runs
+        /// for seven days from it.</summary>
+        public int FirstEntry;
         /// <summary>Seven-day gifts, sign-ins and other once-only claims already taken.</summary>
         public HashSet<string> Claimed = new HashSet<string>();
+        /// <summary>Dungeon, chapter chest, task and trial state.</summary>
+        public DungeonState Dungeon = new DungeonState();
 
         /// <summary>The id the scene uses for the main role's object.</summary>
         public int EntityId

@@ -79,16 +79,22 @@ namespace GameServer
         public readonly Dictionary<int, int[]> StarUp = new Dictionary<int, int[]>();
         /// <summary>VIP gifts by level: price, then MAX_VIP_LVLPKG award type/value pairs.</summary>
         public readonly Dictionary<int, int[]> VipGifts = new Dictionary<int, int[]>();
+        /// <summary>Daily login awards by day (1-based): award type/value pairs.</summary>
+        public readonly Dictionary<int, int[]> DayAwards = new Dictionary<int, int[]>();
         /// <summary>Hero decompose rows by star (0..4): money, FengMoShi, then item id and count pairs.</summary>
         public readonly List<int[]> Decompose = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
+
+        /// <summary>The dungeon, chapter, task and trial tables.</summary>
+        public readonly DungeonTables Dungeons;
 
         readonly string m_root;
 
         public GameTables(string resourcesRoot)
         {
             m_root = resourcesRoot;
+            Dungeons = new DungeonTables(resourcesRoot);
             // Column numbers of the client's CItemManager loaders: id, type, capacity, price, vnum0,
             // and for equipment the two attribute values.
             LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 10, -1, -1, 14, 15);
@@ -101,6 +107,7 @@ namespace GameServer
             LoadEnhance();
             LoadDecompose();
             LoadVipGifts();
+            LoadDayAwards();
             LoadStarUp();
             LoadMaps();
             LoadRoles();
@@ -350,6 +357,27 @@ namespace GameServer
                     values[k] = Int(row, 1 + k);
                 }
                 VipGifts[Int(row, 0)] = values;
+            }
+        }
+
+        void LoadDayAwards()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/dayaward");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CItemManager's daily award loader: day, then (type, value) pairs.
+                List<string> row = Row(csv);
+                int[] values = new int[2 * (int)AWARD_NUM.MAX_AWARD_NUM];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, 1 + k);
+                }
+                DayAwards[Int(row, 0)] = values;
             }
         }
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-    public class LoginServer : ServerBase
+    public partial class LoginServer : ServerBase
     {
         /// <summary>The byte the client writes after the password (CLoginNet.Login).</summary>
         public const int ClientVersion = 38;
@@ -42,6 +42,7 @@ namespace GameServer
             On(1001, OnLogin);
             On((int)MsgDefine.CG_LOGON, OnLogon);
             On((int)ENetModule.ENetModule_Main_Friend, OnFriend);
+            On((int)ENetModule.ENetModule_Main_Guild, OnGuild);
             On(_PacketInfo.SERVERCHAT, OnTeam);
             On(1102, OnArena);
             On(1091, OnLuanZhan);
@@ -176,10 +177,36 @@ namespace GameServer
                 case cg_logon_protocol.Code_QuitReq:
                     link.Close();
                     break;
+                case cg_logon_protocol.Code_DeleteReq:
+                    DeleteRole(link, req.ReadSByte());
+                    break;
                 default:
                     ClientLink.Log(string.Format("login: unknown logon code {0}", code));
                     break;
             }
+        }
+
+        /// <summary>
+        /// Code_DeleteReq (slot): the account's role in that slot is gone; answered by
+        /// LOGIN_DELETE_ROLE and the slot.
+        /// </summary>
+        void DeleteRole(ClientLink link, int index)
+        {
+            Account account = link.Account;
+            if (account == null || index < 0 || index >= Account.MaxRoles || account.Roles[index] == null)
+            {
+                RoleError(link, (int)LOGINERROR.LERR_ERROR_SELECT);
+                return;
+            }
+            lock (m_store.Sync)
+            {
+                ClientLink.Log(string.Format("login: role {0} of {1} deleted", account.Roles[index].Name, account.Name));
+                account.Roles[index] = null;
+            }
+            CG_CmdPacket done = ClientLink.Reply(1100);
+            done.WriteByte(SMsgLogin_Server.LOGIN_DELETE_ROLE);
+            done.WriteByte(index);
+            link.Send(done);
         }
 
         void RoleError(ClientLink link, int code)
@@ -328,6 +355,11 @@ namespace GameServer
                 return;
             }
             EM_FriendSubType sub = (EM_FriendSubType)req.ReadSByte();
+            if (sub > EM_FriendSubType.EM_FriendSubType_SelectFriend)
+            {
+                OnFriendChange(link, req, sub);
+                return;
+            }
             CG_CmdPacket reply = ClientLink.Reply(1104);
             reply.WriteByte((int)sub);
             switch (sub)

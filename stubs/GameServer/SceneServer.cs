@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-    public class SceneServer : ServerBase
+    public partial class SceneServer : ServerBase
     {
         /// <summary>Slots of the bag: CBaseCreature.InitContainer makes it 5 pages of 20.</summary>
         const int BagSlots = 5 * 20;
@@ -16,6 +16,7 @@ namespace GameServer
         const int StartDiamonds = 100;
         const int FreeTiLi = 60;
         const int MaxItemLevel = 100;
+        const int SevenDaySeconds = 7 * 24 * 3600;
 
         public LoginServer Login;
         readonly Random m_random = new Random();
@@ -35,6 +36,7 @@ namespace GameServer
             On((int)ECmdGroup.ECmdGroup_Backpack, OnBackpack);
             On((int)MsgDefine.CG_SAY, OnSay);
             On((int)MsgDefine.CG_DUNGEON_OPERATION, OnDungeon);
+            On((int)MsgDefine.CG_TASK_OPERATION, OnTask);
             On((int)MsgDefine.CG_SCENE_OPERATER, OnScenePick);
             On((int)GameCmdType.CMD_PLAYER, OnPlayer);
             On(1114, OnSevenDay);
@@ -51,6 +53,7 @@ namespace GameServer
             On((int)ENetModule.ENetModule_Main_Look, OnLookPlayer);
             On((int)GameCmd.C_GENERAL_CMD, OnFavor);
             On((int)GameCmd.C_COMPOSE_CMD, OnDecomposeHero);
+            On((int)ENetModule.ENetModule_Main_Mail, OnMail);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -75,6 +78,7 @@ namespace GameServer
             StartItem(role, FirstItem(p => p.Part == EEquipPart.EEP_Armor), 1);
             StartItem(role, FirstItem(p => p.Type >= EIsType.EIS_Potion && p.Type <= EIsType.EIS_PET_ONE_HP_PER), 5);
             StartItem(role, FirstItem(p => p.Type >= EIsType.EIS_USE_EXP && p.Type <= EIsType.EIS_USE_FENGMOSHI), 1);
+            AddWelcomeMails(role);
         }
 
         void StartItem(RoleData role, ItemInfo info, int count)
@@ -134,6 +138,24 @@ namespace GameServer
             }
             link.Account = account;
             link.Role = role;
+            if (role.FirstEntry == 0)
+            {
+                role.FirstEntry = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            }
+            // One seven-day sign-in a day: today's is done while the days signed outnumber the
+            // days gone since the first entry.
+            int signed = 0;
+            for (int d = 0; d < 7; d++)
+            {
+                signed += role.Claimed.Contains("7day/2/" + d) ? 1 : 0;
+            }
+            int daysGone = ((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - role.FirstEntry) / (24 * 3600);
+            // The daily login awards reached: one more each day since the first entry.
+            role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_SignDay] = Math.Min(30, daysGone + 1);
+            if (signed <= daysGone)
+            {
+                role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Huodong_State] &= ~(int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can;
+            }
             MapInfo map = m_tables.FindMap(role.MapId);
 
             // LOGIN_IN_OK: map 0 (the map kept on the role), then ReadMainRoleInitInfo.
@@ -156,7 +178,8 @@ namespace GameServer
             ok.WriteString(string.Empty);
             ok.WriteByte(0);
             ok.WriteInt(0);
-            ok.WriteInt(0);
+            // The end of the seven-day activity.
+            ok.WriteInt(role.FirstEntry + SevenDaySeconds);
             for (int i = 0; i < 8; i++)
             {
                 ok.WriteInt(0);
@@ -189,17 +212,21 @@ namespace GameServer
                 SendHero(link, role, hero);
             }
             SendCards(link, role);
+            SendTaskList(link, role);
 
             CG_CmdPacket time = ClientLink.Reply(1050);
             time.WriteByte(SMsgEvent.EVENT_SYNCH_CLIENT_TIME);
             time.WriteInt((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             link.Send(time);
 
+            // The guild id goes first: the end of the data asks for the guild when there is one.
+            Login.SendGuildId(role);
             CG_CmdPacket over = ClientLink.Reply(1050);
             over.WriteByte(SMsgEvent.EVENT_INIT_DATA_OVER);
             link.Send(over);
 
             SendMailCount(role);
+            Login.SendFriendData(role);
         }
 
         void SendSaveAttrs(ClientLink link, RoleData role)
@@ -1404,6 +1431,11 @@ namespace GameServer
             RoleData role = link.Role;
             int sub = req.ReadSByte();
             int level = req.ReadSByte();
+            if (role != null && sub == (int)OptActivityType2.OPT_ACTIVITY_TYPE_DAY_AWARD)
+            {
+                OnDayAward(link, role, level);
+                return;
+            }
             if (role == null || sub != (int)OptActivityType2.OPT_ACTIVITY_TYPE_VIP_LIAOBAO)
             {
                 ClientLink.Log(string.Format("scene: activity 1009/{0} not handled", sub));
@@ -1442,6 +1474,45 @@ namespace GameServer
                     GiveAward(link, role, gift[1 + i * 2], gift[2 + i * 2]);
                 }
                 ret.WriteByte(level);
+            }
+            link.Send(ret);
+        }
+
+        /// <summary>
+        /// 1009 / OPT_ACTIVITY_TYPE_DAY_AWARD (day): the daily login award of a day reached
+        /// (SignDay) and not yet taken (bit day of GetDayAward); answered by 1039 / 4 with
+        /// TOCLIENTMSG_COMMINPUT_DAILYAWARD and the day, or with the error.
+        /// </summary>
+        void OnDayAward(ClientLink link, RoleData role, int day)
+        {
+            int[] award;
+            m_tables.DayAwards.TryGetValue(day, out award);
+            int bit = 1 << (day % 32);
+            EToClientMsg err = EToClientMsg.TOCLIENTMSG_COMMINPUT_DAILYAWARD;
+            if (award == null)
+            {
+                err = EToClientMsg.Msg_Err_NoAward;
+            }
+            else if (day > role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_SignDay] % 100)
+            {
+                err = EToClientMsg.Msg_Err_Time;
+            }
+            else if ((role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetDayAward] & bit) != 0)
+            {
+                err = EToClientMsg.Msg_Err_IsAlreadyGet;
+            }
+            CG_CmdPacket ret = ClientLink.Reply((int)MsgDefine.CG_RUNSCRIPT);
+            ret.WriteByte(4);
+            ret.WriteByte((int)err);
+            if (err == EToClientMsg.TOCLIENTMSG_COMMINPUT_DAILYAWARD)
+            {
+                role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetDayAward] |= bit;
+                SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_GetDayAward);
+                for (int i = 0; i + 1 < award.Length; i += 2)
+                {
+                    GiveAward(link, role, award[i], award[i + 1]);
+                }
+                ret.WriteByte(day);
             }
             link.Send(ret);
         }
@@ -1615,6 +1686,7 @@ namespace GameServer
             {
                 role.Claimed.Add(key);
                 AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, 1000 * Math.Max(1, day + 1));
+                SetSevenDayState(link, role, sub, day);
                 ret.WriteByte((int)EToClientMsg.Msg_Succes);
                 if (sub != 1)
                 {
@@ -1622,6 +1694,39 @@ namespace GameServer
                 }
             }
             link.Send(ret);
+        }
+
+        /// <summary>
+        /// The activity state bits (EHuoDongStateType in the Huodong_State save value) of a
+        /// seven-day claim: the gift of day 0-2, the activity award, the sign-in of a day (with
+        /// today's sign-in done) and the sign-in box of a day.
+        /// </summary>
+        void SetSevenDayState(ClientLink link, RoleData role, int sub, int day)
+        {
+            int bits = 0;
+            switch (sub)
+            {
+                case 0:
+                    int[] gifts = { (int)EHuoDongStateType.EHuoDongState_7_LiBao_0, (int)EHuoDongStateType.EHuoDongState_7_LiBao_1,
+                        (int)EHuoDongStateType.EHuoDongState_7_LiBao_2 };
+                    bits = day >= 0 && day < gifts.Length ? gifts[day] | (int)EHuoDongStateType.EHuoDongState_7_LiBao_JiHuo : 0;
+                    break;
+                case 1:
+                    bits = (int)EHuoDongStateType.EHuoDongState_7_HuoYue_Get;
+                    break;
+                case 2:
+                    bits = day >= 0 && day < 7 ? (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_0 << day | (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can : 0;
+                    break;
+                case 3:
+                    bits = day >= 0 && day < 3 ? (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Get_0 << day : 0;
+                    break;
+            }
+            if (bits == 0)
+            {
+                return;
+            }
+            role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Huodong_State] |= bits;
+            SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_Huodong_State);
         }
 
         // ------------------------------------------------------------------ chat, dungeons, the rest
@@ -1639,9 +1744,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// CG_DUNGEON_OPERATION: Code_FinishTask (map id, stars, ...) records the stars, pays the
-        /// map's experience and money and answers DUNGEON_RESULT_OK (map id, stars, exp, money)
-        /// with the new stars (PLAYER_UPDATE_CARD_ONE); Code_ObjectGroundPickReq picks a drop.
+        /// CG_DUNGEON_OPERATION: Code_ObjectGroundPickReq picks a drop; the dungeon's own requests
+        /// (kills and clear, leave, sweep, chapter chest) are answered in SceneServer.Dungeon.cs.
         /// </summary>
         void OnDungeon(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1656,60 +1760,19 @@ namespace GameServer
                 PickDrop(link, req.ReadInt());
                 return;
             }
-            if (sub != (int)cg_dungeon_opcode.Code_FinishTask)
-            {
-                ClientLink.Log(string.Format("scene: dungeon request {0} not handled", sub));
-                return;
-            }
-            int mapId = req.ReadShort();
-            int stars = Math.Max(0, Math.Min(3, (int)req.ReadSByte()));
-            MapInfo map = m_tables.FindMap(mapId);
-            int oldStars;
-            role.Dungeons.TryGetValue(mapId, out oldStars);
-            role.Dungeons[mapId] = Math.Max(oldStars, stars);
-            int exp = map != null ? map.AwardExp : 0;
-            int money = map != null ? map.AwardMoney : 0;
-            if (map != null && map.Exhaustion > 0)
-            {
-                int tili = role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili];
-                role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = Math.Max(0, tili - map.Exhaustion);
-                SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_Tili);
-            }
-            if (money > 0)
-            {
-                AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, money);
-            }
-            if (exp > 0)
-            {
-                foreach (HeroData hero in role.Heroes)
-                {
-                    if (hero.ZhenIndex >= 0)
-                    {
-                        AddHeroExp(link, role, hero, exp);
-                    }
-                }
-            }
-            CG_CmdPacket card = ClientLink.Reply(1014);
-            card.WriteByte(SMsgPlayer.PLAYER_UPDATE_CARD_ONE);
-            card.WriteShort(mapId);
-            card.WriteByte(1);
-            card.WriteByte(role.Dungeons[mapId]);
-            link.Send(card);
-
-            CG_CmdPacket result = ClientLink.Reply(1115);
-            result.WriteByte(SMsgDungeon.DUNGEON_RESULT_OK);
-            result.WriteShort(mapId);
-            result.WriteByte(stars);
-            result.WriteInt(exp);
-            result.WriteInt(money);
-            link.Send(result);
+            OnDungeonRequest(link, role, sub, req);
         }
 
         void OnScenePick(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
-            if (req.ReadSByte() == (int)cg_scene_opcode.Code_ObjectPickReq)
+            int sub = req.ReadSByte();
+            if (sub == (int)cg_scene_opcode.Code_ObjectPickReq)
             {
                 PickDrop(link, req.ReadInt());
+            }
+            else if (sub == (int)cg_scene_opcode.Code_ChangeSceneReq && link.Role != null)
+            {
+                OnChangeScene(link, link.Role, req);
             }
         }
 
@@ -1900,7 +1963,7 @@ namespace GameServer
 
         public string GuildName(RoleData role)
         {
-            return string.Empty;
+            return Login.GuildNameOf(role);
         }
 
         /// <summary>

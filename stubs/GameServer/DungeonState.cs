@@ -1,0 +1,31 @@
+// Stand-in of the game's servers: what a role's dungeons, chapters, tasks and trial keep between
+// requests (in memory, like the rest of AccountState).
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    /// <summary>One taken task: the counts of its goals, and whether they are all reached.</summary>
+    public class TakenTask
+    {
+        public int Id;
+        public bool Daily;
+        public bool Finished;
+        public int[] Count = new int[TaskInfo.MaxGoals];
+    }
+
+    public class DungeonState
+    {
+        /// <summary>The dungeon the role entered and has not settled or left (0 = none).</summary>
+        public int MapId;
+        /// <summary>The dungeon was settled (its award paid) since it was entered.</summary>
+        public bool Settled;
+        /// <summary>Chapter chests taken: chapter id -> bits (1 &lt;&lt; chest).</summary>
+        public Dictionary<int, int> Chests = new Dictionary<int, int>();
+        public Dictionary<int, TakenTask> Tasks = new Dictionary<int, TakenTask>();
+        /// <summary>Tasks handed in.</summary>
+        public HashSet<int> TasksDone = new HashSet<int>();
+        /// <summary>Trial tower: the highest floor cleared and the tries used today.</summary>
+        public int TrialFloor;
+        public int TrialTries;
+    }
+}
