@@ -11,7 +11,8 @@ namespace Player
 {
     /// <summary>
     /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, frames &lt;n&gt;, screen, quit.
-    /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login.
+    /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login; "name#2" is the
+    /// second child of that name (list rows and bag cells share their names).
     /// </summary>
     public static class Program
     {
@@ -60,7 +61,7 @@ namespace Player
                     {
                         return "usage: click <object path> | type <object path> <text>\n";
                     }
-                    GameObject go = GameObject.Find(parts[1]);
+                    GameObject go = Find(parts[1]);
                     bool done = parts[0] == "click" ? UICamera.Click(go) : UICamera.Type(go, parts.Length > 2 ? parts[2] : string.Empty);
                     if (!done)
                     {
@@ -71,6 +72,32 @@ namespace Player
                 default:
                     return "unknown command: " + parts[0] + "\n";
             }
+        }
+
+        static GameObject Find(string path)
+        {
+            if (!path.Contains("#"))
+            {
+                return GameObject.Find(path);
+            }
+            string[] names = path.Split('/');
+            GameObject go = GameObject.Find(names[0]);
+            for (int i = 1; i < names.Length && go != null; i++)
+            {
+                string[] nameAndIndex = names[i].Split('#');
+                int wanted = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+                Transform found = null;
+                foreach (Transform child in go.transform)
+                {
+                    if (child.name == nameAndIndex[0] && --wanted == 0)
+                    {
+                        found = child;
+                        break;
+                    }
+                }
+                go = found != null ? found.gameObject : null;
+            }
+            return go;
         }
 
         /// <summary>Runs frames at the game's frame rate (Application.targetFrameRate), so replies from the network come in between them.</summary>
