@@ -3,15 +3,15 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("game"), RunLast]
+[Collection("4 data")]
 public class DataTests
 {
     readonly GameSession m_game;
     static int s_copies;
 
-    public DataTests(GameSession game)
+    public DataTests()
     {
-        m_game = game;
+        m_game = GameSession.Start();
     }
 
     /// <summary>CGameWorld.Init over a copy of the shipped data with one table changed; what it logged.</summary>

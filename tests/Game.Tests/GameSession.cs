@@ -4,14 +4,20 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[assembly: TestCaseOrderer("RunLastOrderer", "Game.Tests")]
-
 /// <summary>
 /// The game as a user starts it: the server stand-in in this process on ports of its own, the
 /// player's start scene over a copy of the shipped Resources whose settings name those ports.
+/// One for all tests: the first that asks starts it.
 /// </summary>
 public sealed class GameSession
 {
+    static GameSession s_game;
+
+    public static GameSession Start()
+    {
+        return s_game ??= new GameSession();
+    }
+
     public const int LoginPort = 17001;
     public const int ScenePort = 17002;
     public const int HttpPort = 17080;
@@ -19,7 +25,7 @@ public sealed class GameSession
     public readonly string ResourcesRoot;
     public readonly string StartOutput;
 
-    public GameSession()
+    GameSession()
     {
         string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
         ResourcesRoot = CopyResources(shipped, "game");
@@ -59,6 +65,24 @@ public sealed class GameSession
         return false;
     }
 
+    static int s_accounts;
+
+    /// <summary>Logs a new account in and creates its role, unless the city is already open.</summary>
+    public static void EnterCity()
+    {
+        if (CGameWorld.GetApp().CurrentGameStatus == EGameStatusType.EGameStatusPlay)
+        {
+            return;
+        }
+        string name = "Tester" + ++s_accounts;
+        Do("type UIRoot/CommonUI/loginpanel/account " + name.ToLower(),
+            "type UIRoot/CommonUI/loginpanel/password pw",
+            "click UIRoot/CommonUI/loginpanel/login");
+        Assert.True(WaitFor("createrolepanel/create"), Player.Program.Screen());
+        Do("type UIRoot/CommonUI/createrolepanel/name " + name, "click UIRoot/CommonUI/createrolepanel/create");
+        Assert.True(WaitFor("cityui/name: " + name), Player.Program.Screen());
+    }
+
     public static string Do(params string[] commands)
     {
         string printed = string.Empty;
@@ -92,7 +116,3 @@ public sealed class GameSession
     }
 }
 
-[CollectionDefinition("game")]
-public class GameCollection : ICollectionFixture<GameSession>
-{
-}

@@ -5,11 +5,12 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-[Collection("game")]
+[Collection("3 net")]
 public class NetTests
 {
-    public NetTests(GameSession game)
+    public NetTests()
     {
+        GameSession.Start();
     }
 
     static bool ProcessUntil(CG_TCPSession net, Func<bool> done)

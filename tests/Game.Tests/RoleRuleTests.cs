@@ -1,10 +1,11 @@
 using Xunit;
 
-[Collection("game")]
+[Collection("2 jobs")]
 public class RoleRuleTests
 {
-    public RoleRuleTests(GameSession game)
+    public RoleRuleTests()
     {
+        GameSession.Start();
     }
 
     [Fact]

@@ -1,23 +1,20 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using Xunit.Abstractions;
-using Xunit.Sdk;
+
+[assembly: TestCollectionOrderer("RunOrderer", "Game.Tests")]
 
 /// <summary>
-/// The game's world is one for all tests; a class marked [RunLast] (it breaks the world's data on
-/// purpose) runs after the others.
+/// The game's world is one for all tests, so the collections run one after another in the order
+/// of their names: the start logs in, the jobs go on from the city, and the last ones break the
+/// login connection and the data on purpose.
 /// </summary>
-public class RunLastOrderer : ITestCaseOrderer
+public class RunOrderer : ITestCollectionOrderer
 {
-    public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+    public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
     {
-        return testCases.OrderBy(tc => tc.TestMethod.TestClass.Class.GetCustomAttributes(typeof(RunLastAttribute).AssemblyQualifiedName).Any() ? 1 : 0)
-            .ThenBy(tc => tc.TestMethod.TestClass.Class.Name).ThenBy(tc => tc.TestMethod.Method.Name);
+        return testCollections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
     }
-}
-
-[System.AttributeUsage(System.AttributeTargets.Class)]
-public class RunLastAttribute : System.Attribute
-{
 }

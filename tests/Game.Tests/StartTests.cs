@@ -1,13 +1,11 @@
 using Xunit;
 
-[Collection("game")]
+[Collection("1 start")]
 public class StartTests
 {
-    readonly GameSession m_game;
-
-    public StartTests(GameSession game)
+    public StartTests()
     {
-        m_game = game;
+        GameSession.Start();
     }
 
     [Fact]
