@@ -154,11 +154,12 @@ public class CItemDefine
     }
 
     /// <summary>
-    /// True for props: types outside NoPropType.
+    /// True for the types in NoPropType (not props). The backpack opens a prop, which is outside
+    /// it, in the equipment info popup that carries the Use button.
     /// </summary>
     public static bool IsNoPropType(EIsType eType)
     {
-        return System.Array.IndexOf(NoPropType, eType) < 0;
+        return System.Array.IndexOf(NoPropType, eType) >= 0;
     }
 
     public static Color GetColorByQuality(EIsQuality eQuality)

@@ -17,4 +17,6 @@ public enum EM_GuildSubType
     EM_GuildSubType_AddMecenary = 11,
     EM_GuildSubType_CityInfo = 12,
     EM_GuildSubType_CityInvite = 13,
+    EM_GuildSubType_HireMecenary = 14,
+    EM_GuildSubType_GetMecenary = 15,
 }

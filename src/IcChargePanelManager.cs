@@ -8,6 +8,7 @@ public class IcChargePanelManager : MonoBehaviour
 {
     [SerializeField] private GameObject m_chargeItems;
     [SerializeField] private GameObject m_chargeTemplate;
+    [SerializeField] private GameObject m_closeButton;
 
     void Awake()
     {
@@ -16,7 +17,21 @@ public class IcChargePanelManager : MonoBehaviour
 
     void Start()
     {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
         UpdateCharge();
+    }
+
+    /// <summary>
+    /// Leaves the charge screen for the window it was opened over (the map window by default).
+    /// </summary>
+    private void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow("chargepanel");
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), true);
+        CGameWorld.GetUIDataManager().CloseShowPanel("chargepanel");
     }
 
     void OnDestroy()

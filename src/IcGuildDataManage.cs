@@ -18,6 +18,20 @@ public class IcGuildDataManage
     public IcRole m_pYuanZhengMecenary;
     /// <summary>Hero hired for the trial.</summary>
     public IcRole m_pShiLianMecenary;
+    /// <summary>The guilds in the city war: id, name, level, banner, leader and members sent.</summary>
+    List<stGuildData> m_oCityGuilds = new List<stGuildData>();
+    /// <summary>City war: guild id -> combat score of its declared members.</summary>
+    Dictionary<int, int> m_oCityZhanLi = new Dictionary<int, int>();
+    /// <summary>The members of the main role's guild sent to the city war.</summary>
+    List<stGuildMemberData> m_oCityMembers = new List<stGuildMemberData>();
+    /// <summary>The guild the main role supports in the city war (0 none).</summary>
+    int m_iCitySupportGuildId;
+    /// <summary>The melee ranking: guilds with their score (m_iJuanXian).</summary>
+    List<stGuildData> m_oLuanZhanPaiHang = new List<stGuildData>();
+    /// <summary>The melee target of the main role's guild, its score in m_iJuanXian.</summary>
+    stGuildData m_pLuanZhanTar = new stGuildData();
+    /// <summary>The crystal holders' ranking: guilds with their score (m_iJuanXian).</summary>
+    List<stGuildData> m_oCrystalRank = new List<stGuildData>();
 
     public bool Load()
     {
@@ -35,6 +49,13 @@ public class IcGuildDataManage
         m_oFuBenAward.Clear();
         m_pYuanZhengMecenary = null;
         m_pShiLianMecenary = null;
+        m_oCityGuilds.Clear();
+        m_oCityZhanLi.Clear();
+        m_oCityMembers.Clear();
+        m_iCitySupportGuildId = 0;
+        m_oLuanZhanPaiHang.Clear();
+        m_pLuanZhanTar = new stGuildData();
+        m_oCrystalRank.Clear();
     }
 
     // ------------------------------------------------------------------
@@ -246,14 +267,58 @@ public class IcGuildDataManage
         }
     }
 
+    /// <summary>
+    /// A hero hired (or the one hired before, asked again): the use (sbyte, ESelectMecenaryType),
+    /// a hero record, the owner's name and the hero's hit points left in percent (sbyte). It
+    /// joins the fight list of that use.
+    /// </summary>
     public void ReadGetMecenary(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeMecenary);
+        ESelectMecenaryType eType = (ESelectMecenaryType)pPacket.ReadSByte();
+        int iDataId = pPacket.ReadInt();
+        pPacket.ReadInt();
+        pPacket.ReadInt();
+        pPacket.ReadInt();
+        int iTypeId = pPacket.ReadShort();
+        int iLevel = pPacket.ReadShort();
+        string strName = pPacket.ReadString();
+        int iHpPercentage = pPacket.ReadSByte();
+        IcRoleInfo info = CGameWorld.GetRoleManager().FindCreatureTP(iTypeId);
+        if (info == null)
+        {
+            return;
+        }
+        IcRole pRole = new IcRole();
+        pRole.Init(info);
+        pRole.m_iDataId = iDataId;
+        pRole.SetAttr((int)IPD.LEVEL, iLevel);
+        pRole.SetName(strName);
+        pRole.m_iYzHpPercentage = (sbyte)iHpPercentage;
+        if (eType == ESelectMecenaryType.Type_YuanZheng)
+        {
+            m_pYuanZhengMecenary = pRole;
+        }
+        else if (eType == ESelectMecenaryType.Type_ShiLian)
+        {
+            m_pShiLianMecenary = pRole;
+        }
+        if (IcCommonUIManager.Instance.ActivityManage != null)
+        {
+            IcCommonUIManager.Instance.ActivityManage.AddRoleToFightList(pRole, eType);
+        }
     }
 
+    /// <summary>
+    /// One of the main role's heroes was hired: the hirer's name, the hero's data id and the pay
+    /// (ints).
+    /// </summary>
     public void ReadMecenaryFightInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        string strName = pPacket.ReadString();
+        pPacket.ReadInt();
+        int iMoney = pPacket.ReadInt();
+        IcMessageQueue.PushMessage(string.Format(Language.Get("GuildMecenaryHired"), strName, iMoney));
     }
 
     public List<stGuildMecenary> GetAllMecenary()
@@ -312,14 +377,41 @@ public class IcGuildDataManage
         }
     }
 
+    /// <summary>
+    /// Asks for the hero hired before for this use (answered by ReadGetMecenary).
+    /// </summary>
     public void SendGetMecenaryInfo(int iDataId, ESelectMecenaryType eType)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_GetMecenary, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iDataId);
+            pPacket.WriteByte((sbyte)eType);
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeMecenary);
+        }
     }
 
+    /// <summary>
+    /// Hires a hero for this use at its price (answered by ReadGetMecenary, or
+    /// GUILD_RESULT_MECENARY_LE_FIGHT with the reason it failed).
+    /// </summary>
     public void SendHireMecenary(stGuildMecenary pMecenary, ESelectMecenaryType eType)
     {
-        throw new System.NotImplementedException();
+        if (pMecenary == null)
+        {
+            return;
+        }
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_HireMecenary, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(pMecenary.m_iDataId);
+            pPacket.WriteByte((sbyte)eType);
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeMecenary);
+        }
     }
 
     // ------------------------------------------------------------------
@@ -330,44 +422,124 @@ public class IcGuildDataManage
         return m_oFuBenAward;
     }
 
+    /// <summary>
+    /// A league fight against another guild: the rivals as the arena sends them, fought on the
+    /// melee map.
+    /// </summary>
     public void ReadGuildFightInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        CGameWorld.GetUIDataManager().VSMapType = EPvpFightType.LuanZhan;
+        CGameWorld.GetArenaDataManage().ReadFightInfo(pPacket);
     }
 
+    /// <summary>
+    /// The melee ranking: guild scores.
+    /// </summary>
     public void ReadLuanZhanPaiHang(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        ReadGuildScores(pPacket, m_oLuanZhanPaiHang);
     }
 
+    /// <summary>
+    /// The melee target of the main role's guild: id (int), name, level (short), banner (sbyte)
+    /// and score (int).
+    /// </summary>
     public void ReadGuildLuanZhanTarInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        stGuildData pData = new stGuildData();
+        pData.m_iDataId = pPacket.ReadInt();
+        pData.m_iStrName = pPacket.ReadString();
+        pData.m_iLvl = pPacket.ReadShort();
+        pData.m_iFlag = pPacket.ReadSByte();
+        pData.m_iJuanXian = pPacket.ReadInt();
+        m_pLuanZhanTar = pData;
     }
 
+    /// <summary>
+    /// The crystal holders' ranking: guild scores.
+    /// </summary>
     public void ReadCrystalRank(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        ReadGuildScores(pPacket, m_oCrystalRank);
     }
 
+    /// <summary>
+    /// The guilds in the city war: a short count, per guild its id (int), name, level (short),
+    /// banner (sbyte), leader's name and members sent (short); then the guild the main role
+    /// supports (int, 0 none).
+    /// </summary>
     public void ReadXinYangCityInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        m_oCityGuilds.Clear();
+        short iCount = pPacket.ReadShort();
+        for (int i = 0; i < iCount; ++i)
+        {
+            stGuildData pData = new stGuildData();
+            pData.m_iDataId = pPacket.ReadInt();
+            pData.m_iStrName = pPacket.ReadString();
+            pData.m_iLvl = pPacket.ReadShort();
+            pData.m_iFlag = pPacket.ReadSByte();
+            pData.m_strHuiZhang = pPacket.ReadString();
+            pData.m_iMemberNum = pPacket.ReadShort();
+            m_oCityGuilds.Add(pData);
+        }
+        m_iCitySupportGuildId = pPacket.ReadInt();
     }
 
+    /// <summary>
+    /// The combat scores of the city war: a short count, per guild its id and score (ints).
+    /// </summary>
     public void ReadXinYangCityXuanZhanInfo(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        m_oCityZhanLi.Clear();
+        short iCount = pPacket.ReadShort();
+        for (int i = 0; i < iCount; ++i)
+        {
+            int iGuildId = pPacket.ReadInt();
+            m_oCityZhanLi[iGuildId] = pPacket.ReadInt();
+        }
     }
 
+    /// <summary>
+    /// The main role now supports this guild in the city war.
+    /// </summary>
     public void ReadXinYangCitySupport(int iGuildId)
     {
-        throw new System.NotImplementedException();
+        m_iCitySupportGuildId = iGuildId;
     }
 
+    /// <summary>
+    /// The members sent to the city war: a short count of member records.
+    /// </summary>
     public void ReadXinYangCityMember(CG_CmdPacket pPacket)
     {
-        throw new System.NotImplementedException();
+        m_oCityMembers.Clear();
+        short iCount = pPacket.ReadShort();
+        for (int i = 0; i < iCount; ++i)
+        {
+            m_oCityMembers.Add(ReadMember(pPacket));
+        }
+        CGameWorld.GetUIDataManager().IsRefreshDuoChengMember = true;
+    }
+
+    /// <summary>
+    /// A guild ranking: a short count, per guild its id (int), name, level (short), banner (sbyte)
+    /// and score (int, kept in m_iJuanXian).
+    /// </summary>
+    static void ReadGuildScores(CG_CmdPacket pPacket, List<stGuildData> pList)
+    {
+        pList.Clear();
+        short iCount = pPacket.ReadShort();
+        for (int i = 0; i < iCount; ++i)
+        {
+            stGuildData pData = new stGuildData();
+            pData.m_iDataId = pPacket.ReadInt();
+            pData.m_iStrName = pPacket.ReadString();
+            pData.m_iLvl = pPacket.ReadShort();
+            pData.m_iFlag = pPacket.ReadSByte();
+            pData.m_iJuanXian = pPacket.ReadInt();
+            pList.Add(pData);
+        }
     }
 
     // ------------------------------------------------------------------

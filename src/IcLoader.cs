@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Loads one asset for the object it sits on and hands it to the callback: at once when loadAsync
-/// is off, else through the resource manager, a frame later. The callback gets null when the
-/// asset does not exist.
+/// Loads one asset for the object it sits on and hands it to the callback: loaded at once when
+/// loadAsync is off and handed over in Start, else through the resource manager, a frame later.
+/// The callback gets null when the asset does not exist.
 /// </summary>
 public class IcLoader : MonoBehaviour
 {
@@ -14,6 +14,8 @@ public class IcLoader : MonoBehaviour
     string m_strPath;
     LoadedCallback m_callback;
     IcAssetRequest m_request;
+    Object m_syncAsset;
+    bool m_bSyncLoaded;
 
     public void SetAssetPath(string strPath)
     {
@@ -27,12 +29,24 @@ public class IcLoader : MonoBehaviour
         IcResourceManager manager = CGameWorld.GetResourceManager();
         if (!loadAsync || manager == null)
         {
-            Object asset = manager != null ? manager.Load(m_strPath) : Resources.Load(m_strPath);
-            Finish(asset);
+            // Loaded at once, handed over in Start: the owner finishes placing the object first.
+            m_syncAsset = manager != null ? manager.Load(m_strPath) : Resources.Load(m_strPath);
+            m_bSyncLoaded = true;
             return;
         }
 
         m_request = manager.LoadAsync(m_strPath);
+    }
+
+    void Start()
+    {
+        if (m_bSyncLoaded)
+        {
+            m_bSyncLoaded = false;
+            Object asset = m_syncAsset;
+            m_syncAsset = null;
+            Finish(asset);
+        }
     }
 
     void Update()

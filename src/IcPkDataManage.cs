@@ -15,7 +15,21 @@ public class IcPkDataManage
     /// </summary>
     public void SendUpdateCanPKPlayer(int iBoard, int iType)
     {
-        throw new System.NotImplementedException();
+        CNet pNet = CGameWorld.GetApp().LoginNet;
+        if (pNet == null)
+        {
+            return;
+        }
+        CG_CmdPacket pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return;
+        }
+        // 1102 with the request type as its sub id (like 106 for the normal boards), then the board.
+        pPacket.WriteShort(1102);
+        pPacket.WriteByte((sbyte)iType);
+        pPacket.WriteByte((sbyte)iBoard);
+        pNet.Send(pPacket);
     }
 
     /// <summary>

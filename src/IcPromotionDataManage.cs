@@ -128,17 +128,43 @@ public class IcPromotionDataManage
     /// </summary>
     public void LookCanTakeAwardB()
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EOutSvrCmd.EOutSvrCmd_Promote_B_List, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypePromotion);
+        }
     }
 
+    /// <summary>
+    /// Takes an A award (answered on the scene connection by EVEN_PROMOTE_A_AWARD).
+    /// </summary>
     public void TakeInviteAwardA(int iId)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EOutSvrCmd.EOutSvrCmd_Promote_A_Award, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteInt(iId);
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypePromotion);
+        }
     }
 
+    /// <summary>
+    /// Takes the B award of this level (answered on the scene connection by EVEN_PROMOTE_B_AWARD).
+    /// </summary>
     public void TakeInviteAwardB(int iLvl)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EOutSvrCmd.EOutSvrCmd_Promote_B_Award, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteShort((short)iLvl);
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypePromotion);
+        }
     }
 
     /// <summary>
@@ -146,6 +172,35 @@ public class IcPromotionDataManage
     /// </summary>
     public void AddBindingPromotion(string strCode)
     {
-        throw new System.NotImplementedException();
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EOutSvrCmd.EOutSvrCmd_Promote_Set, out pPacket);
+        if (pNet != null)
+        {
+            pPacket.WriteString(strCode ?? string.Empty);
+            pNet.Send(pPacket);
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypePromotion);
+        }
+    }
+
+    /// <summary>
+    /// A new promotion request on the login connection, its sub id written; null when there is
+    /// no connection.
+    /// </summary>
+    static CNet BeginSend(EOutSvrCmd eCmd, out CG_CmdPacket pPacket)
+    {
+        pPacket = null;
+        CNet pNet = CGameWorld.GetApp().LoginNet;
+        if (pNet == null)
+        {
+            return null;
+        }
+        pPacket = pNet.BeginWrite();
+        if (pPacket == null)
+        {
+            return null;
+        }
+        pPacket.WriteShort((short)ECmdGroup.ECmdGroup_OutMsg);
+        pPacket.WriteByte((sbyte)eCmd);
+        return pNet;
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -760,29 +759,17 @@ public class IcSceneManager : MonoBehaviour
         {
             IcCommonUIManager.Instance.DeleteWindow(oldWindow);
         }
-        StartCoroutine(ShowMapWindow(newWindow, map));
+        IcCommonUIManager.Instance.ShowWindow(newWindow, EWindowOpenType.EWT_None, false);
+        // A fight window just built registers itself only when it starts: it is told the map here.
+        GameObject win = CGameWorld.GetUIManager() != null ? CGameWorld.GetUIManager().GetWindow(newWindow) : null;
+        IcFightUIMessage fightUI = win != null ? win.GetComponent<IcFightUIMessage>() : null;
+        if (fightUI != null)
+        {
+            fightUI.UpdateInfo(map);
+        }
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
             IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
-        }
-    }
-
-    /// <summary>
-    /// The level loads in the background, so its view shows from the next frame on: by then the
-    /// replies to what was asked on entering (say the daily charge lists after LOGIN_IN_OK, which
-    /// the city's tips read) are in. A map left meanwhile shows nothing.
-    /// </summary>
-    private IEnumerator ShowMapWindow(string window, CBaseMap map)
-    {
-        yield return null;
-        if (m_currentMap != map)
-        {
-            yield break;
-        }
-        IcCommonUIManager.Instance.ShowWindow(window, EWindowOpenType.EWT_None, false);
-        if (IcCommonUIManager.Instance.FightUIMessageManage != null)
-        {
-            IcCommonUIManager.Instance.FightUIMessageManage.UpdateInfo(map);
         }
     }
 

@@ -198,7 +198,81 @@ public class IcUIDataManager
     /// </summary>
     public void HandleGradeGuide(GameObject go, int iPanel)
     {
-        throw new NotImplementedException();
+        // iPanel is the EMaterialDefault of the grade_guild row: the window that holds the feature
+        // opens over the hidden map window, told which page to show through gotoTarget.
+        EMaterialDefault eTarget = (EMaterialDefault)iPanel;
+        string strWindow = null;
+        switch (eTarget)
+        {
+            case EMaterialDefault.EMD_Back:
+                strWindow = "equippanel";
+                break;
+            case EMaterialDefault.EMD_Mall:
+            case EMaterialDefault.EMD_Shop:
+            case EMaterialDefault.EMD_ShopRongYu:
+            case EMaterialDefault.EMD_ShopZaHuo:
+                strWindow = "shoppanel";
+                break;
+            case EMaterialDefault.EMD_WorldMap:
+            case EMaterialDefault.EMD_MapDIffMode:
+                strWindow = "worldmapui";
+                break;
+            case EMaterialDefault.EMD_HuoYue:
+                strWindow = "libaopanel";
+                break;
+            case EMaterialDefault.EMD_ChouJiang:
+                strWindow = "lotterypanel";
+                break;
+            case EMaterialDefault.EMD_RoleSkill:
+            case EMaterialDefault.EMD_RoleJinJie:
+            case EMaterialDefault.EMD_RoleZhuHun:
+                strWindow = "attributepanel";
+                break;
+            case EMaterialDefault.EMD_RoleMeiLi:
+                strWindow = "peiyangpanel";
+                break;
+            case EMaterialDefault.EMD_Sociality:
+                strWindow = "socialitypanel";
+                break;
+            case EMaterialDefault.EMD_GongHui:
+                strWindow = CGameWorld.MainRole().m_iGuildId < 1 ? "guildpanel" : "myguildpanel";
+                break;
+            case EMaterialDefault.EMD_PrepareRecruit:
+            case EMaterialDefault.EMD_PrepareFenJie:
+                strWindow = "zhenpanel";
+                break;
+            case EMaterialDefault.EMD_MakeXiLian:
+            case EMaterialDefault.EMD_MakeMingKe:
+            case EMaterialDefault.EMD_MakeJinjie:
+            case EMaterialDefault.EMD_MakeShengWu:
+                strWindow = "makenewpanel";
+                break;
+            case EMaterialDefault.EMD_ActivityTiLi:
+            case EMaterialDefault.EMD_ActivityHuSong:
+            case EMaterialDefault.EMD_ActivityBaoBox:
+            case EMaterialDefault.EMD_ActivityShiLian:
+            case EMaterialDefault.EMD_ActivityTiaoZhan:
+            case EMaterialDefault.EMD_JinjiChang:
+            case EMaterialDefault.EMD_Task:
+            case EMaterialDefault.EMD_Team:
+            case EMaterialDefault.EMD_HeroShiLian:
+            case EMaterialDefault.EMD_WorldBoss:
+            case EMaterialDefault.EMD_YongChuangLianYu:
+            case EMaterialDefault.EMD_ShouHuNvShen:
+            case EMaterialDefault.EMD_HeroQiYuan:
+            case EMaterialDefault.EMD_Challenge:
+            case EMaterialDefault.EMD_CourageSea:
+            case EMaterialDefault.EMD_ArenaTower:
+                strWindow = "activitypanel";
+                break;
+        }
+        if (strWindow == null)
+        {
+            return;
+        }
+        IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), false);
+        IcCommonUIManager.Instance.ShowWindow(strWindow, EWindowOpenType.EWT_None, false);
+        IcCommonUIManager.Instance.gotoTarget = eTarget;
     }
 
     /// <summary>

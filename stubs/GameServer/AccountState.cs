@@ -71,6 +71,8 @@ namespace GameServer
         public int BornHeroDataId;
         public int GuildId;
         public int ArenaRank;
+        /// <summary>The promoter this role is bound to (data id, 0 none).</summary>
+        public int PromoterId;
         public int NextObjectId = 1;
         public List<ItemData> Items = new List<ItemData>();
         public Dictionary<int, int> Debris = new Dictionary<int, int>();

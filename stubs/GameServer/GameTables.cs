@@ -70,6 +70,8 @@ namespace GameServer
         /// <summary>Role types whose role type is EROLE_SERVANT, in file order.</summary>
         public readonly List<int> ServantTypes = new List<int>();
         public readonly Dictionary<int, string> RoleNames = new Dictionary<int, string>();
+        /// <summary>The ordinary and active skills of each role type (roleinfo ord1..3, act1..3).</summary>
+        public readonly Dictionary<int, List<int>> RoleSkills = new Dictionary<int, List<int>>();
         /// <summary>Experience to leave each level (index 0 = level 1), from playlevelup.</summary>
         public readonly List<int> LevelExps = new List<int>();
         /// <summary>Enhance table: [level, enhance type] = item id, item count, value, coef.</summary>
@@ -165,7 +167,7 @@ namespace GameServer
             return FindMap(dungeonId);
         }
 
-        IcCSVFile Open(string path)
+        public IcCSVFile Open(string path)
         {
             string file = Path.Combine(m_root, path + ".txt");
             if (!File.Exists(file))
@@ -489,6 +491,15 @@ namespace GameServer
                 int typeId = Int(row, 1);
                 ERoleType roleType = (ERoleType)Int(row, 5);
                 RoleNames[typeId] = row[0];
+                List<int> skills = new List<int>();
+                for (int col = 38; col < 44; col++)
+                {
+                    if (Int(row, col) > 0)
+                    {
+                        skills.Add(Int(row, col));
+                    }
+                }
+                RoleSkills[typeId] = skills;
                 if (roleType == ERoleType.EROLE_PLAYER)
                 {
                     PlayerTypes.Add(typeId);

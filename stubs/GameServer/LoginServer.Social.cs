@@ -777,8 +777,11 @@ namespace GameServer
                     }
                     break;
                 default:
-                    // The city war (CityInfo, CityInvite) and the hire for the expedition are
-                    // not held by this stand-in.
+                    // The hire for the expedition and the trial, and the city war: LoginServer.Ranks.cs.
+                    if (OnGuildRanks(link, req, sub, me, mine))
+                    {
+                        break;
+                    }
                     ClientLink.Log(string.Format("login: guild request {0} not handled", (int)sub));
                     break;
             }

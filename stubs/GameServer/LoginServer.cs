@@ -652,6 +652,11 @@ namespace GameServer
                 SendRanking(link, req.ReadSByte());
                 return;
             }
+            if (sub == -74 || sub == -73)
+            {
+                SendPkBoard(link, sub, req.ReadSByte());
+                return;
+            }
             switch ((EDBMsgID)sub)
             {
                 case EDBMsgID.DB_GET_PVP_LIST_INFO:
@@ -817,6 +822,10 @@ namespace GameServer
                 roles.ForEach(p => ArenaRank(p));
                 roles.Sort((a, b) => a.ArenaRank.CompareTo(b.ArenaRank));
             }
+            else if (type == (int)IcRankingPanelManage.Button_Type.BT_ZhanLiRank)
+            {
+                roles.Sort((a, b) => Scene.FightPower(b).CompareTo(Scene.FightPower(a)));
+            }
             else
             {
                 roles.Sort((a, b) => b.Level != a.Level ? b.Level.CompareTo(a.Level) : b.Exp.CompareTo(a.Exp));
@@ -825,7 +834,8 @@ namespace GameServer
             CG_CmdPacket rank = ClientLink.Reply(2004);
             rank.WriteByte(SMsgEvent.EVEN_RANK_PIC);
             rank.WriteByte(type);
-            rank.WriteInt(0);
+            // The role's own place on the board.
+            rank.WriteInt(roles.FindIndex(p => p.DataId == link.Role.DataId) + 1);
             rank.WriteShort(n);
             for (int i = 0; i < n; i++)
             {
@@ -886,6 +896,10 @@ namespace GameServer
             int sub = req.ReadSByte();
             if (sub != (int)EOutSvrCmd.EOutSvrCmd_Arena_Look)
             {
+                if (link.Role != null && OnPromotion(link, sub, req))
+                {
+                    return;
+                }
                 ClientLink.Log(string.Format("login: out-message request {0} not handled", sub));
                 return;
             }

@@ -83,6 +83,20 @@ namespace GameServer
             link.Send(change);
         }
 
+        /// <summary>A hero that knows no skill yet knows those of its type (level 1): it fights with them.</summary>
+        void GiveTypeSkills(HeroData hero)
+        {
+            List<int> skills;
+            if (hero.Skills.Count > 0 || !m_tables.RoleSkills.TryGetValue(hero.TypeId, out skills))
+            {
+                return;
+            }
+            foreach (int skill in skills)
+            {
+                hero.Skills.Add(new int[] { skill, 1 });
+            }
+        }
+
         /// <summary>DUNGEON_C_ROB: a result code the client shows as a tip.</summary>
         void DungeonMessage(ClientLink link, EToClientMsg msg)
         {

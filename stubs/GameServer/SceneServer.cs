@@ -158,6 +158,13 @@ namespace GameServer
             }
             MapInfo map = m_tables.FindMap(role.MapId);
 
+            // The charge activity lists the client asks for on LOGIN_IN_OK (types 4 to 6) go
+            // ahead of it: the city view it opens reads them (IcCityHandleUI's tips) at once.
+            for (int type = 4; type <= 6; type++)
+            {
+                SendChargeActivities(link, type);
+            }
+
             // LOGIN_IN_OK: map 0 (the map kept on the role), then ReadMainRoleInitInfo.
             CG_CmdPacket ok = ClientLink.Reply(1001);
             ok.WriteByte(SMsgLogin.LOGIN_IN_OK);
@@ -175,8 +182,8 @@ namespace GameServer
             ok.WriteShort(role.MapId);
             ok.WriteInt(0);
             ok.WriteByte(0);
-            ok.WriteString(string.Empty);
-            ok.WriteByte(0);
+            ok.WriteString(LoginServer.PromotionCode(role));
+            ok.WriteByte(role.PromoterId > 0 ? 1 : 0);
             ok.WriteInt(0);
             // The end of the seven-day activity.
             ok.WriteInt(role.FirstEntry + SevenDaySeconds);
@@ -346,6 +353,7 @@ namespace GameServer
             see.WriteInt(0);
             see.WriteByte(100);
             see.WriteByte(0);
+            GiveTypeSkills(hero);
             see.WriteByte(hero.Skills.Count);
             foreach (int[] skill in hero.Skills)
             {
@@ -592,6 +600,11 @@ namespace GameServer
                     break;
                 case EIsType.EIS_USE_MONEY:
                     AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, value);
+                    break;
+                case EIsType.EIS_ONE_HP:
+                case EIsType.EIS_ONE_HP_PER:
+                    // A healing potion: the server keeps no hit points between fights (heroes
+                    // come back whole), so the heal is taken at once and only the potion goes.
                     break;
                 case EIsType.EIS_USE_SKILL_POINT:
                     AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_SkillPoint, value);
@@ -1574,17 +1587,22 @@ namespace GameServer
         /// none, as nothing is ever charged) and REQ_OTHERACTIVITY_GET_JIAONA (the surprise event:
         /// none running).
         /// </summary>
+        /// <summary>The charge activities of a type (1050 / -79): none, as nothing is ever charged.</summary>
+        void SendChargeActivities(ClientLink link, int type)
+        {
+            CG_CmdPacket list = ClientLink.Reply(1050);
+            list.WriteByte(-79);
+            list.WriteByte(type);
+            list.WriteShort(-1);
+            link.Send(list);
+        }
+
         void OnActivityPlatform(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             int sub = req.ReadSByte();
             if (sub == (int)ReqOtherManagerActivity.REQ_OTHERACTIVITY_1)
             {
-                int type = req.ReadSByte();
-                CG_CmdPacket list = ClientLink.Reply(1050);
-                list.WriteByte(-79);
-                list.WriteByte(type);
-                list.WriteShort(-1);
-                link.Send(list);
+                SendChargeActivities(link, req.ReadSByte());
             }
             else if (sub == (int)ReqOtherManagerActivity.REQ_OTHERACTIVITY_GET_JIAONA)
             {
