@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>The jobs a user starts from the city, each through the screens and the server stand-in.</summary>
@@ -32,5 +33,45 @@ public class JobTests
         Assert.True(GameSession.WaitFor("myguildpanel/info/name: Knights"), Player.Program.Screen());
         Assert.Contains("Leader", Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/myguildpanel/close");
+    }
+
+    /// <summary>The number a label on the screen shows after "key: ".</summary>
+    static int Shown(string key)
+    {
+        Match match = Regex.Match(Player.Program.Screen(), Regex.Escape(key) + @": (\d+)");
+        Assert.True(match.Success, key + " is not on the screen:\n" + Player.Program.Screen());
+        return int.Parse(match.Groups[1].Value);
+    }
+
+    [Fact]
+    public void Bag_EquippingTheSword_RaisesAttackAndTakesItFromTheBag()
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/beibao");
+        Assert.True(GameSession.WaitFor("Iron Sword"), Player.Program.Screen());
+        int attack = Shown("equippanel/attr/attack");
+
+        GameSession.Do("click UIRoot/CommonUI/equippanel/bag/items/bagcell", "click UIRoot/CommonUI/equippanel/detail/iteminfo/equip", "frames 10");
+        Assert.Equal(attack + 20, Shown("equippanel/attr/attack"));
+        Assert.DoesNotContain("bagcell/name: [00ff00]Iron Sword", Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
+    }
+
+    [Fact]
+    public void Shop_BuyingPotions_CostsTheirDiamonds_AndAChargeIsNeverPaid()
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/shop");
+        Assert.True(GameSession.WaitFor("shopitem(Clone)/price: 20"), Player.Program.Screen());
+        int diamonds = Shown("shoppanel/money/diamonds");
+
+        GameSession.Do("click UIRoot/CommonUI/shoppanel/pages/diamond/items/shopitem(Clone)", "click UIRoot/CommonUI/shoppanel/buy/ok", "frames 10");
+        Assert.Equal(diamonds - 20, Shown("shoppanel/money/diamonds"));
+        GameSession.Do("click UIRoot/CommonUI/shoppanel/close");
+
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/chongzhi");
+        Assert.True(GameSession.WaitFor("chargepanel/items/chongzhiitem"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/chargepanel/items/chongzhiitem", "frames 15", "click UIRoot/CommonUI/chargepanel/close");
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/shop");
+        Assert.Equal(diamonds - 20, Shown("shoppanel/money/diamonds"));
+        GameSession.Do("click UIRoot/CommonUI/shoppanel/close");
     }
 }
