@@ -74,4 +74,13 @@ public class JobTests
         Assert.Equal(diamonds - 20, Shown("shoppanel/money/diamonds"));
         GameSession.Do("click UIRoot/CommonUI/shoppanel/close");
     }
+
+    [Fact]
+    public void Rankings_ListThePlayer()
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/paiming");
+        Assert.True(GameSession.WaitFor("rankitem(Clone)/name: " + CGameWorld.MainRole().GetName()), Player.Program.Screen());
+        Assert.Contains("rankingpanel/title: Level ranking", Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/rankingpanel/close");
+    }
 }
