@@ -1,2 +1,0 @@
-// The main role as the charge award items name it.
-global using CRole = IcPlayer;
