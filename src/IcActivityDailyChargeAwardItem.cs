@@ -45,14 +45,14 @@ public class IcActivityDailyChargeAwardItem : MonoBehaviour
 	
 	int GetTodayAccumCharge()
 	{
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		return mainRole.GetDailyChargeNum();
 	}
 
 	//是否领取过该档位奖励
 	bool HasGotAward()
 	{
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		int state = mainRole.GetDailyChargeState();
 		// Each tier owns one bit of the state word: tier 2 is claimed when bit value 4 is set.
 		return ((state & (1 << awardIndex)) != 0);

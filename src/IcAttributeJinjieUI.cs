@@ -190,7 +190,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
         if (!bCanJinjie)
         {
             int itemId = m_matItem.m_iItemID;
-            MaterialInfoDefault materialInfoDefault = CGameWorld.GetItemManager().GetMaterialDefault(itemId);
+            stMaterialDefault materialInfoDefault = CGameWorld.GetItemManager().GetMaterialDefault(itemId);
             // An id above 0 means a material source entry exists, so its acquisition panel opens
             // instead of just showing an error.
             if (materialInfoDefault.m_iId > 0)

@@ -45,14 +45,14 @@ public class IcDailyChargeAwardItem : MonoBehaviour
 	
 	int GetTodayAccumCharge()
 	{
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		return mainRole.GetDailyChargeNum();
 	}
 
 	//是否领取过该档位奖励
 	bool HasGotAward()
 	{
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		int state = mainRole.GetDailyChargeState();
 		return ((state & (1 << awardIndex)) != 0);
 	}
@@ -61,7 +61,7 @@ public class IcDailyChargeAwardItem : MonoBehaviour
     {
 		int accum, charge, state;
 
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		mainRole.GetDailyChargeVars(out accum, out charge, out state);
 
 		// Bit awardIndex of the state word is set once this tier has been claimed.
@@ -280,7 +280,7 @@ public class IcDailyChargeAwardItem : MonoBehaviour
     {
 		int accum, charge, state;
 		
-		CRole mainRole = CGameWorld.MainRole();
+		IcPlayer mainRole = CGameWorld.MainRole();
 		mainRole.GetDailyChargeVars(out accum, out charge, out state);
 
 		// A claimed tier shows only the finished mark, whatever the current amounts are.
