@@ -94,7 +94,7 @@ public class IcCourageSeaItem : MonoBehaviour {
             }
 
             Icon = pSet.display;
-            IcMainRole pRole = (IcMainRole)CGameWorld.MainRole();
+            IcPlayer pRole = CGameWorld.MainRole();
             SetStar(pRole.GetGuanStar((short)mapId));
         } else {
             SetStar(0);
