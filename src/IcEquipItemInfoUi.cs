@@ -1250,8 +1250,9 @@ public class IcEquipItemInfoUi : MonoBehaviour
 
         if (m_pNowObject != null)
         {
-            // Parts from EIP_WUQI upward open the make panel on the ShengWu tab.
-            if (m_pNowObject.QueryItem().m_ePart >= EEquipPart.EEP_Weapon)
+            // Parts from EEP_Wing upward (the holy items, slots 6 to 8) open the make panel on the
+            // ShengWu tab.
+            if (m_pNowObject.QueryItem().m_ePart >= EEquipPart.EEP_Wing)
             {
                 IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_MakeShengWu;
             }
