@@ -693,7 +693,18 @@ public class CBaseSkill
         int attack = caster.GetValidAttr((int)IPD.ATTACK);
         int defence = target.GetValidAttr((int)IPD.DEFENCE);
         int damage = Mathf.Max(1, (int)((attack * rate / 1000f - defence) * m_skillDamageFactor));
-        target.AddHpEvent(eHpEventType.main, GetHitState(), -damage, 0f, caster, this);
+        int hitState = GetHitState();
+        if (target.TryShowDamage() - damage <= 0)
+        {
+            // The hit that takes the last of the life kills, as the server's eKilled does
+            // (IcFightManager.RecvUseSkill): the target dies on its next update.
+            hitState = (int)eSkillHitState.eKilled;
+            target.m_bDeadAni = true;
+            target.m_bHitStateDead = true;
+            target.m_hitStateDeadForceDeleteTime = Time.time;
+            target.m_killedBy = caster;
+        }
+        target.AddHpEvent(eHpEventType.main, hitState, -damage, 0f, caster, this);
         return 1;
     }
 

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class IcAchievementPanelManage : MonoBehaviour
 {
+    /// <summary>
+    /// Mark shown while finished achievements wait for their award.
+    /// </summary>
+    [SerializeField] private GameObject m_finishedTip;
+
     void Awake()
     {
         IcCommonUIManager.Instance.AchievementPanelManage = this;
@@ -18,8 +23,15 @@ public class IcAchievementPanelManage : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// An achievement award was received: the mark shows whether others still wait.
+    /// </summary>
     public void TriggerFromServer()
     {
-        throw new System.NotImplementedException();
+        IcChengJiuDataManage pManage = CGameWorld.GetChengJiuData();
+        if (m_finishedTip != null)
+        {
+            m_finishedTip.SetActive(pManage != null && pManage.IsHasFinishedChengJiu());
+        }
     }
 }

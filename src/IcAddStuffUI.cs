@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class IcAddStuffUI : MonoBehaviour
 {
+    [SerializeField]
+    private UILabel m_tili = null;
+
+    [SerializeField]
+    private UILabel m_naili = null;
+
     void Awake()
     {
         IcCommonUIManager.Instance.AddStuffUIManage = this;
@@ -18,8 +24,19 @@ public class IcAddStuffUI : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Shows the stamina and endurance the main role has after a purchase.
+    /// </summary>
     public void UpdateInfo()
     {
-        throw new System.NotImplementedException();
+        IcPlayer pPlayer = CGameWorld.MainRole();
+        if (m_tili != null)
+        {
+            m_tili.text = pPlayer.GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tili).ToString();
+        }
+        if (m_naili != null)
+        {
+            m_naili.text = pPlayer.GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili).ToString();
+        }
     }
 }

@@ -9,6 +9,7 @@ public class IcArenaFightUI : MonoBehaviour
 {
     [SerializeField] private UILabel m_countdown;
     [SerializeField] private GameObject m_autoButton;
+    [SerializeField] private UILabel m_roleName;
 
     private System.Action<bool> m_setAutoFight;
     private System.Action m_timeOut;
@@ -31,9 +32,17 @@ public class IcArenaFightUI : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Shows the hero now fighting; auto fight starts switched off.
+    /// </summary>
     public void SetFigntRole()
     {
-        throw new System.NotImplementedException();
+        m_bAutoFight = false;
+        IcRole pRole = CGameWorld.FightRole();
+        if (m_roleName != null)
+        {
+            m_roleName.text = pRole != null ? pRole.GetName() : string.Empty;
+        }
     }
 
     /// <summary>

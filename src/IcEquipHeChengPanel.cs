@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class IcEquipHeChengPanel : MonoBehaviour
 {
+    [SerializeField]
+    private UILabel m_itemName = null;
+
+    [SerializeField]
+    private UILabel m_itemNum = null;
+
     void Awake()
     {
         IcCommonUIManager.Instance.EquipHeChengPanel = this;
@@ -18,8 +24,19 @@ public class IcEquipHeChengPanel : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// An item of that id was made: shows it and how many the bag now holds.
+    /// </summary>
     public void UpdateEquipHeCheng(int iItemId)
     {
-        throw new System.NotImplementedException();
+        CIsItem pItem = CGameWorld.GetItemManager().Search(iItemId);
+        if (m_itemName != null)
+        {
+            m_itemName.text = pItem != null ? pItem.QualityName : string.Empty;
+        }
+        if (m_itemNum != null)
+        {
+            m_itemNum.text = ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(iItemId).ToString();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// One hero head of the fight screen; clicking it switches the fighting hero.
@@ -6,6 +7,11 @@ using UnityEngine;
 public class IcFightUIServant : MonoBehaviour
 {
     [SerializeField] private UILabel m_name;
+    [SerializeField] private UILabel m_cdLabel;
+    /// <summary>
+    /// Seconds of the switch cool-down.
+    /// </summary>
+    [SerializeField] private int m_iCdTime = 3;
 
     private int m_iIndex = 0;
     private IcRole m_pServant;
@@ -46,6 +52,29 @@ public class IcFightUIServant : MonoBehaviour
     /// </summary>
     public void IsShowcD()
     {
-        throw new System.NotImplementedException();
+        StopAllCoroutines();
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(CoolDown(m_iCdTime));
+        }
+    }
+
+    private IEnumerator CoolDown(int iSeconds)
+    {
+        while (iSeconds > 0)
+        {
+            ShowCd(iSeconds.ToString());
+            yield return new WaitForSeconds(1f);
+            iSeconds--;
+        }
+        ShowCd(string.Empty);
+    }
+
+    private void ShowCd(string strText)
+    {
+        if (m_cdLabel != null)
+        {
+            m_cdLabel.text = strText;
+        }
     }
 }

@@ -12,12 +12,18 @@ public static class IcNavigationSystem
     private static int s_targetX = 0;
     private static int s_targetZ = 0;
 
+    /// <summary>
+    /// The task NPC walked to (its type id), or 0: its task dialog opens on arrival.
+    /// </summary>
+    private static int s_targetNpcId = 0;
+
     public static void Initialize()
     {
         s_bNavigating = false;
         s_targetMapId = 0;
         s_targetX = 0;
         s_targetZ = 0;
+        s_targetNpcId = 0;
     }
 
     public static bool IsInNavgation()
@@ -32,6 +38,7 @@ public static class IcNavigationSystem
             return;
         }
         SetTarget(info.mapId, info.x, info.z);
+        s_targetNpcId = info.id;
     }
 
     /// <summary>
@@ -39,6 +46,7 @@ public static class IcNavigationSystem
     /// </summary>
     public static void SetTarget(int mapId, int x, int z)
     {
+        s_targetNpcId = 0;
         s_targetMapId = mapId;
         s_targetX = x;
         s_targetZ = z;
@@ -102,6 +110,15 @@ public static class IcNavigationSystem
         if (role.TargetReached(GetTargetPosition()))
         {
             Stop();
+            if (s_targetNpcId > 0 && CGameWorld.GetTaskManager().IsNowTaskNpc(s_targetNpcId))
+            {
+                // At the NPC: its task dialog opens.
+                IcCommonUIManager.Instance.ShowWindow(IcTaskDialogUI.WINDOW_NAME, EWindowOpenType.EWT_None, false);
+                if (IcCommonUIManager.Instance.TaskDialogUIManage != null)
+                {
+                    IcCommonUIManager.Instance.TaskDialogUIManage.SetNpc(s_targetNpcId);
+                }
+            }
         }
     }
 

@@ -11,6 +11,8 @@ public static class IcOpActivityData
     public static int onlineGiftGetTime;
     /// <summary>The online gift being waited for.</summary>
     public static int onlineGiftIndex;
+    /// <summary>The store review award was taken (kept for the session).</summary>
+    public static bool starReviewTaken;
 
     static List<eOperatingActivity> s_oActivities = new List<eOperatingActivity>();
 
@@ -71,6 +73,6 @@ public static class IcOpActivityData
     /// </summary>
     public static bool IsStarReviewTaken()
     {
-        throw new NotImplementedException();
+        return starReviewTaken;
     }
 }

@@ -6,9 +6,23 @@ using UnityEngine;
 /// </summary>
 public class IcPreparingPanelmanager : MonoBehaviour
 {
+    [SerializeField]
+    private GameObject m_fenJiePage = null;
+
+    [SerializeField]
+    private GameObject m_fenJieButton = null;
+
     void Awake()
     {
         IcCommonUIManager.Instance.PreparingPanelManager = this;
+    }
+
+    void Start()
+    {
+        if (m_fenJieButton != null)
+        {
+            UIEventListener.Get(m_fenJieButton, -1).onClick = OnClickFenJie;
+        }
     }
 
     void OnDestroy()
@@ -19,16 +33,39 @@ public class IcPreparingPanelmanager : MonoBehaviour
         }
     }
 
+    private void OnClickFenJie(GameObject go)
+    {
+        if (m_fenJiePage != null && m_fenJiePage.activeSelf)
+        {
+            m_fenJiePage.SetActive(false);
+            return;
+        }
+        TriggerFenJieEvent();
+    }
+
     /// <summary>
     /// Opens the decomposition page (from the grade guide).
     /// </summary>
     public void TriggerFenJieEvent()
     {
-        throw new System.NotImplementedException();
+        if (m_fenJiePage == null)
+        {
+            return;
+        }
+        m_fenJiePage.SetActive(true);
+        UpdateFenJiePanel();
     }
 
     public void UpdateFenJiePanel()
     {
-        throw new System.NotImplementedException();
+        if (m_fenJiePage == null || !m_fenJiePage.activeSelf)
+        {
+            return;
+        }
+        IcGetPreParManager list = m_fenJiePage.GetComponent<IcGetPreParManager>();
+        if (list != null)
+        {
+            list.UpdateAllServant();
+        }
     }
 }

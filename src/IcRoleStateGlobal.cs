@@ -12,4 +12,12 @@ public class IcRoleStateGlobal : IcRoleState
     {
         m_fEnterTime = UnityEngine.Time.time;
     }
+
+    /// <summary>
+    /// The hits taken since the last frame are shown (and, where the client runs the fight, dealt).
+    /// </summary>
+    public override void Execute()
+    {
+        m_owner.ShowDamage();
+    }
 }

@@ -2,12 +2,28 @@ using UnityEngine;
 
 /// <summary>
 /// The task dialog window of an NPC; registered with IcCommonUIManager while open. It shows the
-/// main task (name and state: to take, under way with its progress, or done).
+/// task the NPC has a part in (the main line's task it starts or ends) and takes it or hands it
+/// in.
 /// </summary>
 public class IcTaskDialogUI : MonoBehaviour
 {
-    [SerializeField] private UILabel m_taskName;
-    [SerializeField] private UILabel m_taskState;
+    public const string WINDOW_NAME = "taskdialogpanel";
+
+    [SerializeField]
+    private UILabel m_npcName;
+    [SerializeField]
+    private UILabel m_taskName;
+    [SerializeField]
+    private UILabel m_taskState;
+    [SerializeField]
+    private GameObject m_okButton;
+    [SerializeField]
+    private UILabel m_okLabel;
+    [SerializeField]
+    private GameObject m_closeButton;
+
+    private int m_iNpcTypeId = 0;
+    private IcTask m_pTask = null;
 
     void Awake()
     {
@@ -16,7 +32,14 @@ public class IcTaskDialogUI : MonoBehaviour
 
     void Start()
     {
-        SetTaskPanelState();
+        if (m_okButton != null)
+        {
+            UIEventListener.Get(m_okButton).onClick = OnTriggerOkButton;
+        }
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = OnTriggerCloseButton;
+        }
     }
 
     void OnDestroy()
@@ -28,34 +51,68 @@ public class IcTaskDialogUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the main task again after it was taken or finished.
+    /// The NPC (creature type) the player talks to.
+    /// </summary>
+    public void SetNpc(int iNpcTypeId)
+    {
+        m_iNpcTypeId = iNpcTypeId;
+        SetTaskPanelState();
+    }
+
+    /// <summary>
+    /// Draws the NPC's task as it stands: to take, under way (its goals), or to hand in.
     /// </summary>
     public void SetTaskPanelState()
     {
-        IcTask pTask = CGameWorld.GetTaskManager().m_pNowDoTask[(int)IcTask.TaskIdentity.SecondTask];
-        if (m_taskName != null)
+        IcTaskManager taskManager = CGameWorld.GetTaskManager();
+        IcRoleInfo npc = taskManager.GetNpcRole(m_iNpcTypeId);
+        SetText(m_npcName, npc != null ? npc.GetName() : string.Empty);
+
+        IcTask task = taskManager.GetNPCTask(m_iNpcTypeId);
+        if (task == null && m_pTask != null && taskManager.IsNowTask(m_pTask.m_id))
         {
-            m_taskName.text = pTask != null ? pTask.m_name : string.Empty;
+            // The task is under way: its end NPC is another one, the dialog keeps showing it.
+            task = m_pTask;
         }
-        if (m_taskState == null)
+        m_pTask = task;
+        SetText(m_taskName, task != null ? task.m_name : string.Empty);
+        bool bTaken = task != null && taskManager.IsNowTask(task.m_id);
+        bool bFinished = bTaken && task.CheckFinished();
+        SetText(m_taskState, task != null ? task.GetTaskState() : string.Empty);
+        if (m_okButton != null)
+        {
+            m_okButton.SetActive(task != null && (!bTaken || bFinished));
+        }
+        SetText(m_okLabel, Language.Get(bFinished ? "TextTaskAward" : "TextTaskAccept"));
+    }
+
+    private static void SetText(UILabel label, string text)
+    {
+        if (label != null)
+        {
+            label.text = text;
+        }
+    }
+
+    private void OnTriggerOkButton(GameObject go)
+    {
+        if (m_pTask == null)
         {
             return;
         }
-        if (pTask == null)
+        IcTaskManager taskManager = CGameWorld.GetTaskManager();
+        if (!taskManager.IsNowTask(m_pTask.m_id))
         {
-            m_taskState.text = string.Empty;
-        }
-        else if (!CGameWorld.GetTaskManager().IsNowTask(pTask.m_id))
-        {
-            m_taskState.text = Language.Get("TaskState_Take");
-        }
-        else if (pTask.CheckFinished())
-        {
-            m_taskState.text = Language.Get("TaskState_Finish");
+            taskManager.AddTask(m_pTask.m_id, 0);
         }
         else
         {
-            m_taskState.text = pTask.GetTaskState();
+            taskManager.AwardTask(m_pTask.m_id, 0);
         }
+    }
+
+    private void OnTriggerCloseButton(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(WINDOW_NAME);
     }
 }

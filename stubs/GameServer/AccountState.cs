@@ -35,6 +35,8 @@ namespace GameServer
         /// <summary>Helper slot 0..2 or -1.</summary>
         public int HelpIndex = -1;
         public List<int[]> Skills = new List<int[]>();
+        /// <summary>Gem sockets, four per worn part (part * 4 + socket): the gem's item id, or 0 (open).</summary>
+        public int[] Gems = new int[(int)EEquipPart.EEP_Max * 4];
 
         /// <summary>The id the scene uses for the hero's role object.</summary>
         public int EntityId
@@ -88,6 +90,9 @@ namespace GameServer
         public int FirstEntry;
         /// <summary>Seven-day gifts, sign-ins and other once-only claims already taken.</summary>
         public HashSet<string> Claimed = new HashSet<string>();
+        /// <summary>Server time the online gift waited for started counting, and its index.</summary>
+        public int OnlineGiftTime;
+        public int OnlineGiftIndex;
         /// <summary>Dungeon, chapter chest, task and trial state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

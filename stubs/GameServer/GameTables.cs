@@ -85,6 +85,10 @@ namespace GameServer
         public readonly Dictionary<int, int[]> DayAwards = new Dictionary<int, int[]>();
         /// <summary>Hero decompose rows by star (0..4): money, FengMoShi, then item id and count pairs.</summary>
         public readonly List<int[]> Decompose = new List<int[]>();
+        /// <summary>Continuous-buy floors in order (con_buy): floor, old price, price in diamonds, four item/count pairs.</summary>
+        public readonly List<int[]> ConBuy = new List<int[]>();
+        /// <summary>The fragment item of each hero type that is got by fragments (role/zhaomu).</summary>
+        public readonly Dictionary<int, int> HeroDebris = new Dictionary<int, int>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -113,6 +117,47 @@ namespace GameServer
             LoadStarUp();
             LoadMaps();
             LoadRoles();
+            LoadConBuy();
+            LoadZhaoMu();
+        }
+
+        void LoadConBuy()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/con_buy");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                int[] values = new int[11];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, k);
+                }
+                ConBuy.Add(values);
+            }
+        }
+
+        void LoadZhaoMu()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/role/zhaomu");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CRoleManager: role type, by fragments, fragment item.
+                List<string> row = Row(csv);
+                if (Int(row, 1) > 0)
+                {
+                    HeroDebris[Int(row, 0)] = Int(row, 2);
+                }
+            }
         }
 
         public ItemInfo FindItem(int id)

@@ -29,6 +29,9 @@ namespace GameServer
         }
 
         readonly List<TeamData> m_teams = new List<TeamData>();
+
+        /// <summary>Accounts logged in with game-master power 1 (--gm).</summary>
+        public readonly List<string> GameMasters = new List<string>();
         int m_nextTeamId = 1;
         /// <summary>Arena ranks: index 0 holds rank 1.</summary>
         readonly List<int> m_arena = new List<int>();
@@ -119,7 +122,7 @@ namespace GameServer
             ok.WriteByte(SMsgLogin_Chat.LOGIN_IN_OK);
             ok.WriteInt(account.LoginKey);
             ok.WriteByte(first != null && first.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_MonthCardAward] > 0 ? 1 : 0);
-            ok.WriteByte(0);
+            ok.WriteByte(GameMasters.Contains(account.Name) ? 1 : 0);
             ok.WriteInt(first != null ? first.DataId : 0);
             link.Send(ok);
         }
@@ -661,6 +664,9 @@ namespace GameServer
             {
                 case EDBMsgID.DB_GET_PVP_LIST_INFO:
                     SendPvpList(link);
+                    break;
+                case EDBMsgID.DB_GET_PLUNDER_LIST:
+                    SendPlunderList(link);
                     break;
                 case EDBMsgID.DB_CHALLEGE_PLAYER:
                     {

@@ -23,6 +23,7 @@ namespace GameServer
             int loginPort = 0;
             int scenePort = 0;
             string updateDir = null;
+            List<string> gms = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 string next = i + 1 < args.Length ? args[i + 1] : null;
@@ -44,8 +45,13 @@ namespace GameServer
                         updateDir = next;
                         i++;
                         break;
+                    case "--gm":
+                        // An account with game-master power (sent at login: it may chat below level 18).
+                        gms.Add(next);
+                        i++;
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR]");
+                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR] [--gm ACCOUNT]");
                         return 2;
                 }
             }
@@ -72,6 +78,7 @@ namespace GameServer
                 tables.Items.Count, tables.Shop.Count, tables.Maps.Count, tables.PlayerTypes.Count, tables.ServantTypes.Count));
 
             LoginServer login = new LoginServer(store, tables);
+            login.GameMasters.AddRange(gms);
             SceneServer scene = new SceneServer(store, tables);
             login.Scene = scene;
             scene.Login = login;

@@ -34,6 +34,7 @@ namespace GameServer
             On((int)ECGmdType.CMDT_ProUI_Message, OnProUI);
             On((int)ECmdGroup.ECmdGroup_Role, OnRoleGroup);
             On((int)ECmdGroup.ECmdGroup_Backpack, OnBackpack);
+            On((int)ECmdGroup.ECmdGroup_Act, OnAct);
             On((int)MsgDefine.CG_SAY, OnSay);
             On((int)MsgDefine.CG_DUNGEON_OPERATION, OnDungeon);
             On((int)MsgDefine.CG_TASK_OPERATION, OnTask);
@@ -54,6 +55,8 @@ namespace GameServer
             On((int)GameCmd.C_GENERAL_CMD, OnFavor);
             On((int)GameCmd.C_COMPOSE_CMD, OnDecomposeHero);
             On((int)ENetModule.ENetModule_Main_Mail, OnMail);
+            On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
+            On(IcGemEquipPanel.GEM_CMD, OnGem);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -142,6 +145,10 @@ namespace GameServer
             {
                 role.FirstEntry = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             }
+            if (role.OnlineGiftTime == 0)
+            {
+                role.OnlineGiftTime = role.FirstEntry;
+            }
             // One seven-day sign-in a day: today's is done while the days signed outnumber the
             // days gone since the first entry.
             int signed = 0;
@@ -180,8 +187,9 @@ namespace GameServer
             ok.WriteInt(role.BornHeroDataId);
             ok.WriteByte(0);
             ok.WriteShort(role.MapId);
-            ok.WriteInt(0);
-            ok.WriteByte(0);
+            // The online gift waited for: the time it started counting and its index.
+            ok.WriteInt(role.OnlineGiftTime);
+            ok.WriteByte(role.OnlineGiftIndex);
             ok.WriteString(LoginServer.PromotionCode(role));
             ok.WriteByte(role.PromoterId > 0 ? 1 : 0);
             ok.WriteInt(0);
@@ -220,6 +228,7 @@ namespace GameServer
             }
             SendCards(link, role);
             SendTaskList(link, role);
+            SendHeroHuoYue(link, role);
 
             CG_CmdPacket time = ClientLink.Reply(1050);
             time.WriteByte(SMsgEvent.EVENT_SYNCH_CLIENT_TIME);
@@ -363,7 +372,7 @@ namespace GameServer
             WriteWorn(see, role, hero);
             for (int i = 0; i < (int)EEquipPart.EEP_Max * 4; i++)
             {
-                see.WriteShort(0);
+                see.WriteShort(hero.Gems[i]);
                 see.WriteByte(0);
             }
             link.Send(see);
@@ -1640,6 +1649,18 @@ namespace GameServer
                 case SelfOperatCmdType.SOT_ActivityDailyCharge:
                     no.WriteByte(-80);
                     break;
+                case SelfOperatCmdType.SOT_OnlineGift:
+                    if (link.Role != null)
+                    {
+                        OnOnlineGift(link, link.Role, req);
+                    }
+                    return;
+                case SelfOperatCmdType.SOT_GrowthPlan:
+                    if (link.Role != null)
+                    {
+                        OnGrowthPlan(link, link.Role, req);
+                    }
+                    return;
                 default:
                     ClientLink.Log(string.Format("scene: operation activity {0} not handled", sub));
                     return;
@@ -1685,20 +1706,7 @@ namespace GameServer
             }
             else if (sub == 4)
             {
-                // The bundle is bought with diamonds: 100 a day's bundle.
-                if (role.VipMoney < 100)
-                {
-                    ret.WriteByte((int)EToClientMsg.Msg_Err_Gem);
-                }
-                else
-                {
-                    role.Claimed.Add(key);
-                    role.VipMoney -= 100;
-                    SendVipMoney(link, role);
-                    AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tili, FreeTiLi * 2);
-                    ret.WriteByte((int)EToClientMsg.Msg_Succes);
-                    ret.WriteByte(day);
-                }
+                BuyConFloor(link, role, day, ret);
             }
             else
             {

@@ -1,0 +1,85 @@
+// Stand-in of the game's scene server: the gem sockets of a hero's worn parts.
+namespace GameServer
+{
+    public partial class SceneServer
+    {
+        /// <summary>
+        /// 1025 (servant data id, part, socket): 91 opens the socket (every socket is open here),
+        /// 92 (gem object id) puts one gem of the bag into it, 93 takes it back to the bag.
+        /// Answered on 1040 by LIFE_SKILL_RESULT_OPEN_GEM_SLOT / EQUIP_GEM / UNEQUIP_GEM (result,
+        /// hero data id, part, socket[, gem item id]).
+        /// </summary>
+        void OnGem(ClientLink link, CG_CmdPacket req, byte[] raw)
+        {
+            RoleData role = link.Role;
+            int sub = req.ReadSByte();
+            int reply;
+            switch (sub)
+            {
+                case 91: reply = SMsgLifeSkill.LIFE_SKILL_RESULT_OPEN_GEM_SLOT; break;
+                case IcGemEquipPanel.GEM_SUB_EQUIP: reply = SMsgLifeSkill.LIFE_SKILL_RESULT_EQUIP_GEM; break;
+                case IcGemEquipPanel.GEM_SUB_UNEQUIP: reply = SMsgLifeSkill.LIFE_SKILL_RESULT_UNEQUIP_GEM; break;
+                default:
+                    ClientLink.Log(string.Format("scene: gem request {0} not handled", sub));
+                    return;
+            }
+            HeroData hero = role != null ? role.FindHero(req.ReadInt()) : null;
+            int part = req.ReadSByte();
+            int socket = req.ReadSByte();
+            int slot = part * 4 + socket;
+            CG_CmdPacket ret = ClientLink.Reply(1040);
+            ret.WriteByte(reply);
+            if (hero == null || part < 0 || part >= (int)EEquipPart.EEP_Max || socket < 0 || socket >= 4)
+            {
+                ret.WriteByte((int)EToClientMsg.Msg_Err_Servant);
+                link.Send(ret);
+                return;
+            }
+            int gemId = 0;
+            EToClientMsg err = EToClientMsg.Msg_Succes;
+            if (sub == IcGemEquipPanel.GEM_SUB_EQUIP)
+            {
+                ItemData gem = role.FindItem(req.ReadInt());
+                gemId = gem != null ? gem.ItemId : 0;
+                if (gem == null || gem.HeroDataId != 0)
+                {
+                    err = EToClientMsg.Msg_Err_Item;
+                }
+                else
+                {
+                    // A gem already there goes back to the bag first.
+                    if (hero.Gems[slot] > 0)
+                    {
+                        AddItem(role, hero.Gems[slot], 1, link);
+                    }
+                    TakeItem(link, role, gemId, 1);
+                    hero.Gems[slot] = gemId;
+                }
+            }
+            else if (sub == IcGemEquipPanel.GEM_SUB_UNEQUIP)
+            {
+                if (hero.Gems[slot] <= 0)
+                {
+                    err = EToClientMsg.Msg_Err_Item;
+                }
+                else
+                {
+                    AddItem(role, hero.Gems[slot], 1, link);
+                    hero.Gems[slot] = 0;
+                }
+            }
+            ret.WriteByte((int)err);
+            if (err == EToClientMsg.Msg_Succes)
+            {
+                ret.WriteInt(hero.DataId);
+                ret.WriteByte(part);
+                ret.WriteByte(socket);
+                if (sub == IcGemEquipPanel.GEM_SUB_EQUIP)
+                {
+                    ret.WriteShort(gemId);
+                }
+            }
+            link.Send(ret);
+        }
+    }
+}
