@@ -1,16 +1,21 @@
 /// <summary>
-/// Dying: plays the death animation and stays; the role is removed by its dead handling.
+/// Dying: plays the death animation and stays; once it has played, the role's dead handling runs
+/// (OnPreDead, OnDead) and the role is marked for removal, as IcRole.Dead does at once for a role
+/// without the animation.
 /// </summary>
 public class IcRoleStateDie : IcRoleState
 {
+    private bool m_bDeadHandled = false;
+
     public IcRoleStateDie(IcRole owner)
-        : base(owner, eAnimatorState.die)
+        : base(owner, eAnimatorState.die, true)
     {
     }
 
     public override void Enter()
     {
         base.Enter();
+        m_bDeadHandled = false;
         m_owner.SetAnimatorParam_dead(true);
     }
 
@@ -18,5 +23,17 @@ public class IcRoleStateDie : IcRoleState
     {
         base.Exit();
         m_owner.SetAnimatorParam_dead(false);
+    }
+
+    protected override void OnTimeUp()
+    {
+        if (m_bDeadHandled)
+        {
+            return;
+        }
+        m_bDeadHandled = true;
+        m_owner.OnPreDead();
+        m_owner.OnDead();
+        m_owner.Delete();
     }
 }

@@ -78,10 +78,12 @@ public class IcTaskDialogUI : MonoBehaviour
         SetText(m_taskName, task != null ? task.m_name : string.Empty);
         bool bTaken = task != null && taskManager.IsNowTask(task.m_id);
         bool bFinished = bTaken && task.CheckFinished();
-        SetText(m_taskState, task != null ? task.GetTaskState() : string.Empty);
+        // A task above the player's level is only announced, as the city's task line does.
+        bool bTooLow = task != null && !bTaken && CGameWorld.MainRole().GetLevel() < task.m_level;
+        SetText(m_taskState, task == null ? string.Empty : bTooLow ? string.Format(Language.Get("FormatNewMainTask"), task.m_level) : task.GetTaskState());
         if (m_okButton != null)
         {
-            m_okButton.SetActive(task != null && (!bTaken || bFinished));
+            m_okButton.SetActive(task != null && !bTooLow && (!bTaken || bFinished));
         }
         SetText(m_okLabel, Language.Get(bFinished ? "TextTaskAward" : "TextTaskAccept"));
     }

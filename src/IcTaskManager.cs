@@ -213,6 +213,10 @@ public class IcTaskManager
             }
         }
         UpdateRemainTasks();
+        if (IcCommonUIManager.Instance != null && IcCommonUIManager.Instance.TaskDialogUIManage != null)
+        {
+            IcCommonUIManager.Instance.TaskDialogUIManage.SetTaskPanelState();
+        }
     }
 
     /// <summary>
@@ -309,6 +313,18 @@ public class IcTaskManager
     public void OnTaskAward(int taskId, CG_CmdPacket pPacket)
     {
         m_takenTasks.Remove(taskId);
+        if (!m_doneTasks.Contains(taskId))
+        {
+            m_doneTasks.Add(taskId);
+        }
+        // The line waits for its next task (the server sends the list again).
+        for (int i = 0; i < m_pNowDoTask.Length; i++)
+        {
+            if (m_pNowDoTask[i] != null && m_pNowDoTask[i].m_id == taskId)
+            {
+                m_pNowDoTask[i] = null;
+            }
+        }
         CGameWorld.GetUIManager().GetNpcTaskManage().UpdateTaskFinishState(taskId);
     }
 

@@ -93,6 +93,8 @@ namespace GameServer
         /// <summary>Server time the online gift waited for started counting, and its index.</summary>
         public int OnlineGiftTime;
         public int OnlineGiftIndex;
+        /// <summary>Courage sea restarts bought (each costs double the one before).</summary>
+        public int CourageBuyRestarts;
         /// <summary>Dungeon, chapter chest, task and trial state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -152,7 +152,7 @@ namespace GameServer
 
         /// <summary>
         /// Code_FinishTask (map id, stars, creature type, x, z): no stars is one kill; stars is the
-        /// clear, which records the stars, takes the stamina, pays the map's experience and money
+        /// clear (the last enemy's kill), which records the stars, takes the stamina, pays the map's experience and money
         /// and answers DUNGEON_RESULT_OK (map id, stars, exp, money) after the new stars
         /// (PLAYER_UPDATE_CARD_ONE). A clear sent again (the client repeats it until answered) gets
         /// the same answer without a second pay.
@@ -170,16 +170,15 @@ namespace GameServer
             MapInfo map = m_tables.FindMap(mapId);
             int exp = map != null ? map.AwardExp : 0;
             int money = map != null ? map.AwardMoney : 0;
-            if (!role.Dungeon.Settled)
-            {
-                CountKill(link, role, typeId, 1);
-            }
             if (stars == 0)
             {
+                // Those that fall with the last one are reported after the clear: they count too.
+                CountKill(link, role, typeId, 1);
                 return;
             }
             if (!role.Dungeon.Settled)
             {
+                CountKill(link, role, typeId, 1);
                 role.Dungeon.Settled = true;
                 int oldStars;
                 role.Dungeons.TryGetValue(mapId, out oldStars);

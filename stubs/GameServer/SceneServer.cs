@@ -35,6 +35,7 @@ namespace GameServer
             On((int)ECmdGroup.ECmdGroup_Role, OnRoleGroup);
             On((int)ECmdGroup.ECmdGroup_Backpack, OnBackpack);
             On((int)ECmdGroup.ECmdGroup_Act, OnAct);
+            On((int)CG_CmdID.CG_SHENGYUAN_ACTION, OnShengYuan);
             On((int)MsgDefine.CG_SAY, OnSay);
             On((int)MsgDefine.CG_DUNGEON_OPERATION, OnDungeon);
             On((int)MsgDefine.CG_TASK_OPERATION, OnTask);
