@@ -378,7 +378,7 @@ public class IcWorldMap
         packet.WriteByte((sbyte)cg_dungeon_opcode.Code_ChapterAwardReq);
         packet.WriteShort(landId);
         packet.WriteByte(boxIndex);
-        net.SendNew(packet, EWaitType.EWaitTypeWorldMap);
+        net.Send(packet);
     }
 
     /// <summary>

@@ -152,10 +152,10 @@ namespace GameServer
 
         /// <summary>
         /// Code_FinishTask (map id, stars, creature type, x, z): no stars is one kill; stars is the
-        /// clear (the last enemy's kill), which records the stars, takes the stamina, pays the map's experience and money
-        /// and answers DUNGEON_RESULT_OK (map id, stars, exp, money) after the new stars
-        /// (PLAYER_UPDATE_CARD_ONE). A clear sent again (the client repeats it until answered) gets
-        /// the same answer without a second pay.
+        /// clear (the last enemy's kill), which records the stars, takes the stamina, pays the
+        /// map's experience and money and answers DUNGEON_RESULT_OK (map id, stars, exp, money)
+        /// after the new stars (PLAYER_UPDATE_CARD_ONE: gate, stars, wins). A clear sent again
+        /// (the client repeats it until answered) gets the same answer without a second pay.
         /// </summary>
         void OnKillOrClear(ClientLink link, RoleData role, CG_CmdPacket req)
         {
@@ -195,8 +195,8 @@ namespace GameServer
             CG_CmdPacket card = ClientLink.Reply(1014);
             card.WriteByte(SMsgPlayer.PLAYER_UPDATE_CARD_ONE);
             card.WriteShort(mapId);
-            card.WriteByte(1);
             card.WriteByte(role.Dungeons[mapId]);
+            card.WriteByte(1);
             link.Send(card);
 
             CG_CmdPacket result = ClientLink.Reply(1115);

@@ -305,7 +305,7 @@ namespace GameServer
             link.Send(all);
         }
 
-        /// <summary>Dungeon stars: PLAYER_UPDATE_CARD, count, then gate, state and stars.</summary>
+        /// <summary>Dungeon stars: PLAYER_UPDATE_CARD, count, then gate, stars and wins (AddGuanKaStar).</summary>
         void SendCards(ClientLink link, RoleData role)
         {
             CG_CmdPacket cards = ClientLink.Reply(1014);
@@ -314,8 +314,8 @@ namespace GameServer
             foreach (KeyValuePair<int, int> pair in role.Dungeons)
             {
                 cards.WriteShort(pair.Key);
-                cards.WriteByte(1);
                 cards.WriteByte(pair.Value);
+                cards.WriteByte(1);
             }
             link.Send(cards);
         }
