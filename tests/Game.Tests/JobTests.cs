@@ -83,4 +83,16 @@ public class JobTests
         Assert.Contains("rankingpanel/title: Level ranking", Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/rankingpanel/close");
     }
+
+    [Fact]
+    public void Bag_UsingAPotion_TakesOneFromTheBag()
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/beibao", "click UIRoot/CommonUI/equippanel/tabs/props");
+        Assert.True(GameSession.WaitFor("Small Healing Potion"), Player.Program.Screen());
+        int potions = ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001);
+
+        GameSession.Do("click UIRoot/CommonUI/equippanel/bag/items/bagcell", "click UIRoot/CommonUI/equippanel/detail/iteminfo/equip", "frames 10");
+        Assert.Equal(potions - 1, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001));
+        GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
+    }
 }
