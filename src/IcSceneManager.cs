@@ -746,7 +746,7 @@ public class IcSceneManager : MonoBehaviour
             // The fighting role shows on the new map (the main role starts disabled).
             fightRole.Enable();
             fightRole.TelePort(fightRole.m_initPosition);
-            if (map.IsDungeonMap() && CGameWorld.MainRole() != null)
+            if (IsFormationMap(map) && CGameWorld.MainRole() != null)
             {
                 // The other heroes of the formation come beside it.
                 CGameWorld.MainRole().EnableAssistFightServant(null, null);
@@ -774,9 +774,18 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
+    /// A dungeon the server settles (the story stages): the heroes of the formation fight it. The
+    /// maps whose fight the client settles (arena, expedition, trial, ...) set their fighters up
+    /// before they are loaded.
+    /// </summary>
+    private static bool IsFormationMap(CBaseMap map)
+    {
+        return map.IsClientDungeonMap() && !map.ClientFight;
+    }
+
+    /// <summary>
     /// Who fights on the new map: in the main city the player walks himself and his heroes wait;
-    /// on a story dungeon the heroes of the formation fight, led by the first of them. Other maps
-    /// (arena, expedition, ...) set their fighters up before they are loaded.
+    /// on a story dungeon the heroes of the formation fight, led by the first of them.
     /// </summary>
     private void SetUpFightRoles(CBaseMap map)
     {
@@ -796,7 +805,7 @@ public class IcSceneManager : MonoBehaviour
             }
             CGameWorld.SetFightRole(player, false);
         }
-        else if (map.IsDungeonMap())
+        else if (IsFormationMap(map))
         {
             player.InitZhenFigthServants();
             IcRole first = player.GetFightServant(0);

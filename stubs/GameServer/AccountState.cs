@@ -95,7 +95,7 @@ namespace GameServer
         public int OnlineGiftIndex;
         /// <summary>Courage sea restarts bought (each costs double the one before).</summary>
         public int CourageBuyRestarts;
-        /// <summary>Dungeon, chapter chest, task and trial state.</summary>
+        /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 
         /// <summary>The id the scene uses for the main role's object.</summary>

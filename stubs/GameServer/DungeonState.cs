@@ -1,5 +1,5 @@
-// Stand-in of the game's servers: what a role's dungeons, chapters, tasks and trial keep between
-// requests (in memory, like the rest of AccountState).
+// Stand-in of the game's servers: what a role's dungeons, chapters and tasks keep between requests
+// (in memory, like the rest of AccountState).
 using System.Collections.Generic;
 
 namespace GameServer
@@ -24,8 +24,5 @@ namespace GameServer
         public Dictionary<int, TakenTask> Tasks = new Dictionary<int, TakenTask>();
         /// <summary>Tasks handed in.</summary>
         public HashSet<int> TasksDone = new HashSet<int>();
-        /// <summary>Trial tower: the highest floor cleared and the tries used today.</summary>
-        public int TrialFloor;
-        public int TrialTries;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in of the game's servers: the columns of the game's tables that the dungeon, world map and
-// task answers need (maps, the monsters placed on each dungeon, chapters and their chests, tasks,
-// the trial floors), read with the client's IcCSVFile in the client loaders' column order.
+// task answers need (maps, the monsters placed on each dungeon, chapters and their chests, tasks),
+// read with the client's IcCSVFile in the client loaders' column order.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,9 +25,7 @@ namespace GameServer
 
         public int Id;
         public int Category;
-        public int Line;
         public int Level;
-        public int MapId;
         public int AwardExp;
         public int[] Target = new int[MaxGoals];
         public int[] Num = new int[MaxGoals];
@@ -41,36 +39,26 @@ namespace GameServer
         public List<int[]> Items = new List<int[]>();
     }
 
-    /// <summary>One floor of the trial tower (otherdata/attrres/trial): level asked and awards.</summary>
-    public class TrialFloor
-    {
-        public int Floor;
-        public int MinLevel;
-        public List<int[]> Items = new List<int[]>();
-    }
-
     public class DungeonTables
     {
-        /// <summary>Map id -> sub type, level asked.</summary>
-        public readonly Dictionary<int, int[]> MapLimits = new Dictionary<int, int[]>();
+        /// <summary>Map id -> the level a player needs to enter it.</summary>
+        public readonly Dictionary<int, int> IntoLevels = new Dictionary<int, int>();
         public readonly Dictionary<int, List<MapMonster>> Monsters = new Dictionary<int, List<MapMonster>>();
         /// <summary>Chapter id -> its stage map ids (normal stages first, then hard).</summary>
         public readonly Dictionary<int, List<int>> Chapters = new Dictionary<int, List<int>>();
         public readonly Dictionary<int, ChapterChest[]> Chests = new Dictionary<int, ChapterChest[]>();
         public readonly SortedDictionary<int, TaskInfo> Tasks = new SortedDictionary<int, TaskInfo>();
-        public readonly SortedDictionary<int, TrialFloor> Trial = new SortedDictionary<int, TrialFloor>();
 
         readonly string m_root;
 
         public DungeonTables(string resourcesRoot)
         {
             m_root = resourcesRoot;
-            LoadMapLimits();
+            LoadIntoLevels();
             LoadMonsters();
             LoadChapters();
             LoadChests();
             LoadTasks();
-            LoadTrial();
         }
 
         public List<MapMonster> FindMonsters(int mapId)
@@ -86,16 +74,10 @@ namespace GameServer
             return task;
         }
 
-        public int SubType(int mapId)
-        {
-            int[] limits;
-            return MapLimits.TryGetValue(mapId, out limits) ? limits[0] : 0;
-        }
-
         public int IntoLevel(int mapId)
         {
-            int[] limits;
-            return MapLimits.TryGetValue(mapId, out limits) ? limits[1] : 0;
+            int level;
+            return IntoLevels.TryGetValue(mapId, out level) ? level : 0;
         }
 
         List<List<string>> Rows(string path)
@@ -137,12 +119,12 @@ namespace GameServer
             return col >= 0 && col < row.Count && int.TryParse(row[col], out value) ? value : 0;
         }
 
-        /// <summary>IcSceneManager.LoadMapSettings: sub type is column 3, the level column 17.</summary>
-        void LoadMapLimits()
+        /// <summary>IcSceneManager.LoadMapSettings: the level is column 17 (after the four awards).</summary>
+        void LoadIntoLevels()
         {
             foreach (List<string> row in Rows("otherdata/attrres/mapsetting"))
             {
-                MapLimits[Int(row, 0)] = new int[] { Int(row, 3), Int(row, 17) };
+                IntoLevels[Int(row, 0)] = Int(row, 17);
             }
         }
 
@@ -214,9 +196,7 @@ namespace GameServer
                 TaskInfo task = new TaskInfo();
                 task.Id = Int(row, 0);
                 task.Category = Int(row, 2);
-                task.Line = Int(row, 4);
                 task.Level = Int(row, 5);
-                task.MapId = Int(row, 8);
                 task.AwardExp = Int(row, 11);
                 for (int i = 0; i < TaskInfo.MaxGoals; i++)
                 {
@@ -224,27 +204,6 @@ namespace GameServer
                     task.Num[i] = Int(row, 13 + i * 2);
                 }
                 Tasks[task.Id] = task;
-            }
-        }
-
-        /// <summary>The trial floors: floor, level asked, four item pairs.</summary>
-        void LoadTrial()
-        {
-            foreach (List<string> row in Rows("otherdata/attrres/trial"))
-            {
-                TrialFloor floor = new TrialFloor();
-                floor.Floor = Int(row, 0);
-                floor.MinLevel = Int(row, 1);
-                for (int k = 0; k < 4; k++)
-                {
-                    int item = Int(row, 2 + k * 2);
-                    int num = Int(row, 3 + k * 2);
-                    if (item > 0 && num > 0)
-                    {
-                        floor.Items.Add(new int[] { item, num });
-                    }
-                }
-                Trial[floor.Floor] = floor;
             }
         }
     }

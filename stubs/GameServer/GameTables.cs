@@ -92,7 +92,7 @@ namespace GameServer
 
         const int MaxEnhanceLevel = 100;
 
-        /// <summary>The dungeon, chapter, task and trial tables.</summary>
+        /// <summary>The dungeon, chapter and task tables.</summary>
         public readonly DungeonTables Dungeons;
 
         readonly string m_root;
