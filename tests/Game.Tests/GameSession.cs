@@ -50,11 +50,11 @@ public sealed class GameSession
         StartOutput = output.ToString();
     }
 
-    /// <summary>Runs frames until the screen shows the text, for about ten seconds at most.</summary>
-    public static bool WaitFor(string text)
+    /// <summary>Runs frames until the screen shows the text, for ten seconds (or the seconds given) at most.</summary>
+    public static bool WaitFor(string text, int seconds = 10)
     {
         Stopwatch watch = Stopwatch.StartNew();
-        while (watch.ElapsedMilliseconds < 10000)
+        while (watch.ElapsedMilliseconds < seconds * 1000)
         {
             Player.Program.RunFrames(1);
             if (Player.Program.Screen().Contains(text))

@@ -95,4 +95,18 @@ public class JobTests
         Assert.Equal(potions - 1, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001));
         GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
     }
+
+    [Fact]
+    public void Dungeon_EnteredFromTheWorldMap_IsWonByAutoFight_AndPaysItsStamina()
+    {
+        int stamina = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tili);
+        GameSession.Do("click UIRoot/CommonUI/cityui/worldmap", "click UIRoot/CommonUI/worldmapui/land/level0");
+        Assert.True(GameSession.WaitFor("worldmapui/info/cost: Stamina 5"), Player.Program.Screen());
+
+        GameSession.Do("click UIRoot/CommonUI/worldmapui/info/fight", "frames 20", "click UIRoot/CommonUI/fightui/auto");
+        Assert.True(GameSession.WaitFor("combatsettlement/title: Victory", 60), Player.Program.Screen());
+        GameSession.Do("frames 60", "click UIRoot/CommonUI/combatsettlement/return");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+        Assert.Equal(stamina - 5, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tili));
+    }
 }
