@@ -2891,7 +2891,7 @@ public partial class CBaseCreature : IcBaseEntity, IcSlotObject
     {
         get
         {
-            // Built on first access, with one entry per part from 0 to EEP_MAX - 1. Entries take
+            // Built on first access, with one entry per part from 0 to EEP_Max - 1. Entries take
             // m_iDataId at that moment, and a later change to it is not reflected.
             if (m_gemInfo == null)
             {

@@ -601,7 +601,7 @@ public class IcRoleInfo : IcSlotObject
         {
             return false;
         }
-        // The range check on this column applies only to ERT_Player rows and accepts 1 to 3. Other
+        // The range check on this column applies only to EROLE_PLAYER rows and accepts 1 to 3. Other
         // role types store any value unchecked.
         if (this.m_PlayerType == ERoleType.EROLE_PLAYER)
         {
