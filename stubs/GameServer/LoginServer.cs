@@ -97,12 +97,16 @@ namespace GameServer
                 DropOtherLogins(link, account);
                 link.Account = account;
 
-                // LOGIN_CREATE_IN_OK carries no key, month card or GM bytes: only the role id.
-                CG_CmdPacket created = ClientLink.Reply(1001);
-                created.WriteByte(SMsgLogin_Chat.LOGIN_CREATE_IN_OK);
-                created.WriteInt(0);
-                link.Send(created);
-                return;
+                // LOGIN_CREATE_IN_OK carries no key, month card or GM bytes: only the role id. A
+                // game master's new account gets LOGIN_IN_OK below, which carries its power.
+                if (!GameMasters.Contains(user))
+                {
+                    CG_CmdPacket created = ClientLink.Reply(1001);
+                    created.WriteByte(SMsgLogin_Chat.LOGIN_CREATE_IN_OK);
+                    created.WriteInt(0);
+                    link.Send(created);
+                    return;
+                }
             }
 
             if (account.Password != password)

@@ -1761,7 +1761,7 @@ namespace GameServer
         /// <summary>CG_SAY: the body is already in the reader's layout; the login server passes it on.</summary>
         void OnSay(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
-            if (link.Role == null || raw.Length <= 2)
+            if (link.Role == null || raw.Length <= 2 || RunGameMasterCommand(link, req))
             {
                 return;
             }
