@@ -39,6 +39,7 @@ public class IcDynamicMenu : MonoBehaviour
         OBT_GongGao,
         OBT_RedEnvelope,
         OBT_Surprise,
+        OBT_Recruit,
         OBT_MAX_NUM
     }
     
@@ -606,6 +607,12 @@ public class IcDynamicMenu : MonoBehaviour
 				    IcCommonUIManager.Instance.ShowWindow("godgivesurprise");
 				}
 				break;
+            case Other_Button_Type.OBT_Recruit:
+                {
+                    IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), false);
+                    IcCommonUIManager.Instance.ShowWindow("recruitpanel");
+                }
+                break;
         }
     }
     void TriggerThridButton(GameObject go, int iIndex)

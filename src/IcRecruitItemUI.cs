@@ -137,6 +137,8 @@ public class IcRecruitItemUI : MonoBehaviour {
 		m_grayAtlas = atlas;
 		
 		m_creature = creature;
+		m_isCanRecruit = CGameWorld.GetRoleManager().IsCanRecruit(creature);
+		Effect = m_isCanRecruit;
 		
 		RoleName = creature.GetName();
 		

@@ -965,7 +965,7 @@ namespace GameServer
         // ------------------------------------------------------------------ heroes
 
         /// <summary>
-        /// CG_ENTITY_CMD: ECD_ADD_SERVANT (the hero of a type becomes the fighting one),
+        /// CG_ENTITY_CMD: ECD_ADD_SERVANT (the hero of a type becomes the fighting one, or is recruited),
         /// ECD_GET_FREE_TILI (the two free stamina gifts of a day), ECD_HERO_UPSTAR (star up, for
         /// the hero's debris) and ECD_HERO_UPQZL (quality up, for its debris).
         /// </summary>
@@ -985,6 +985,7 @@ namespace GameServer
                         HeroData hero = role.Heroes.Find(p => p.TypeId == typeId);
                         if (hero == null)
                         {
+                            RecruitHero(link, role, typeId);
                             return;
                         }
                         CG_CmdPacket change = ClientLink.Reply(1006);

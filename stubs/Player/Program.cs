@@ -61,11 +61,13 @@ namespace Player
                     {
                         return "usage: click <object path> | type <object path> <text>\n";
                     }
-                    GameObject go = Find(parts[1]);
+                    // A click's path is the rest of the line: object names may hold spaces.
+                    string path = parts[0] == "click" ? line.Trim().Substring(5).Trim() : parts[1];
+                    GameObject go = Find(path);
                     bool done = parts[0] == "click" ? UICamera.Click(go) : UICamera.Type(go, parts.Length > 2 ? parts[2] : string.Empty);
                     if (!done)
                     {
-                        return "no touchable object at " + parts[1] + "\n";
+                        return "no touchable object at " + path + "\n";
                     }
                     RunFrames(FramesAfterTouch);
                     return string.Empty;
