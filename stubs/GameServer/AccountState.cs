@@ -70,6 +70,9 @@ namespace GameServer
         public int VipMoney;
         public int[] SaveAttr = new int[ECreature.Saveend];
         public int MapId;
+        /// <summary>The last server position on the map (both 0: its born point).</summary>
+        public int PosX;
+        public int PosZ;
         public int BornHeroDataId;
         public int GuildId;
         public int ArenaRank;

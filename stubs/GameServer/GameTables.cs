@@ -74,6 +74,8 @@ namespace GameServer
         public readonly Dictionary<int, List<int>> RoleSkills = new Dictionary<int, List<int>>();
         /// <summary>Experience to leave each level (index 0 = level 1), from playlevelup.</summary>
         public readonly List<int> LevelExps = new List<int>();
+        /// <summary>The task NPCs of the task table (otherdata/attrres/task/tasknpc): type id, map, x, z.</summary>
+        public readonly List<int[]> Npcs = new List<int[]>();
         /// <summary>Enhance table: [level, enhance type] = item id, item count, value, coef.</summary>
         readonly int[,,] m_enhance = new int[MaxEnhanceLevel, (int)EEnhanceType.EEnhanceType_Max, 4];
         bool m_enhanceLoaded;
@@ -119,6 +121,23 @@ namespace GameServer
             LoadRoles();
             LoadConBuy();
             LoadZhaoMu();
+            LoadNpcs();
+        }
+
+        void LoadNpcs()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/task/tasknpc");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CRoleManager's NPC positions: type id, map, x, z.
+                List<string> row = Row(csv);
+                Npcs.Add(new int[] { Int(row, 0), Int(row, 1), Int(row, 2), Int(row, 3) });
+            }
         }
 
         void LoadConBuy()

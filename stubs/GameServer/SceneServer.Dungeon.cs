@@ -51,6 +51,7 @@ namespace GameServer
                 DungeonMessage(link, EToClientMsg.Msg_Err_TiLi);
                 return;
             }
+            SendSeeLeave(link, role);
             role.Dungeon.MapId = map.Id;
             role.Dungeon.Settled = false;
             List<MapMonster> monsters = tables.FindMonsters(map.Id);
@@ -81,6 +82,7 @@ namespace GameServer
             change.WriteShort(city.BornX);
             change.WriteShort(city.BornY);
             link.Send(change);
+            SendSeeOnEntry(link, role);
         }
 
         /// <summary>A hero that knows no skill yet knows those of its type (level 1): it fights with them.</summary>

@@ -244,6 +244,7 @@ namespace GameServer
 
             SendMailCount(role);
             Login.SendFriendData(role);
+            SendSeeOnEntry(link, role);
         }
 
         void SendSaveAttrs(ClientLink link, RoleData role)

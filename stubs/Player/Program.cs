@@ -10,7 +10,7 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, frames &lt;n&gt;, screen, quit.
+    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, tap &lt;object path&gt;, frames &lt;n&gt;, screen, quit.
     /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login; "name#2" is the
     /// second child of that name (list rows and bag cells share their names).
     /// </summary>
@@ -71,9 +71,35 @@ namespace Player
                     }
                     RunFrames(FramesAfterTouch);
                     return string.Empty;
+                case "tap":
+                    // A role's object bears its name, which may hold spaces.
+                    return parts.Length < 2 ? "usage: tap <object path>\n" : Tap(parts.Length > 2 ? parts[1] + " " + parts[2] : parts[1]);
                 default:
                     return "unknown command: " + parts[0] + "\n";
             }
+        }
+
+        /// <summary>A finger on a scene object: the mouse button goes down for one frame at the screen point of its collider (else its position) seen by the main camera.</summary>
+        static string Tap(string path)
+        {
+            GameObject go = Find(path);
+            Camera camera = Camera.main;
+            if (go == null || camera == null)
+            {
+                return "no scene object at " + path + "\n";
+            }
+            Collider collider = go.GetComponentInChildren<Collider>();
+            Vector3 point = camera.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            if (point.z <= 0f)
+            {
+                return "not in view: " + path + "\n";
+            }
+            Input.SetMousePosition(point);
+            Input.SetMouseButton(0, true);
+            RunFrames(1);
+            Input.SetMouseButton(0, false);
+            RunFrames(FramesAfterTouch);
+            return string.Empty;
         }
 
         static GameObject Find(string path)

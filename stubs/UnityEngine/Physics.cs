@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: colliders, rigid bodies and physics queries (no shapes here: queries hit nothing).
+// Stand-in of the Unity engine: colliders, rigid bodies and physics queries (a ray hits the colliders' world boxes).
 using System;
 
 namespace UnityEngine
@@ -128,21 +128,56 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Physics queries: there are no physical shapes here, so nothing is hit.</summary>
+    /// <summary>Physics queries: a ray hits the nearest world box (Collider.bounds) of an enabled, active collider on a layer of the mask.</summary>
     public sealed class Physics
     {
         public const int DefaultRaycastLayers = -5;
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
-            return false;
+            bool found = false;
+            foreach (Object o in Scene.FindObjects(typeof(Collider)))
+            {
+                Collider c = (Collider)o;
+                float distance;
+                if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0
+                    && HitBox(ray, c.bounds, out distance) && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = -ray.direction, distance = distance, collider = c };
+                    found = true;
+                }
+            }
+            return found;
+        }
+
+        /// <summary>Slab test: the distance along the ray at which it enters the box (0 from inside).</summary>
+        private static bool HitBox(Ray ray, Bounds box, out float distance)
+        {
+            float enter = 0f, exit = float.PositiveInfinity;
+            Vector3 o = ray.origin, d = ray.direction, lo = box.min, hi = box.max;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Math.Abs(d[axis]) < 1e-8f)
+                {
+                    if (o[axis] < lo[axis] || o[axis] > hi[axis])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[axis] - o[axis]) / d[axis], t2 = (hi[axis] - o[axis]) / d[axis];
+                enter = Math.Max(enter, Math.Min(t1, t2));
+                exit = Math.Min(exit, Math.Max(t1, t2));
+            }
+            distance = enter;
+            return enter <= exit;
         }
     }
 }

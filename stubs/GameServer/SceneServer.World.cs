@@ -1,0 +1,111 @@
+// Stand-in of the game's scene server: who sees whom on a map. A role in a city sees the task
+// NPCs of that map (their table position) and the other players on it (their last position);
+// the others see it come (SEE_PLAYER, 1003) and go (1004), as IcFightManager.RecvBeginSee and
+// RecvEndSee read them.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class SceneServer
+    {
+        /// <summary>The id the scene uses for an NPC: this plus its type id.</summary>
+        const int NpcEntityBase = 3000000;
+
+        /// <summary>The roles of the role's map for it, and it for the other players there.</summary>
+        void SendSeeOnEntry(ClientLink link, RoleData role)
+        {
+            foreach (int[] npc in m_tables.Npcs)
+            {
+                if (npc[1] == role.MapId)
+                {
+                    link.Send(SeeRole(NpcEntityBase + npc[0], npc[0], npc[2], npc[3], null));
+                }
+            }
+            foreach (ClientLink other in OthersOnMap(link, role))
+            {
+                link.Send(SeeRole(other.Role.EntityId, other.Role.TypeId, PosX(other.Role), PosZ(other.Role), other.Role));
+                other.Send(SeeRole(role.EntityId, role.TypeId, PosX(role), PosZ(role), role));
+            }
+        }
+
+        /// <summary>The other players of the map no longer see the role (1004 SEE_PLAYER, its id).</summary>
+        void SendSeeLeave(ClientLink link, RoleData role)
+        {
+            foreach (ClientLink other in OthersOnMap(link, role))
+            {
+                CG_CmdPacket end = ClientLink.Reply(1004);
+                end.WriteByte((int)eViewCmd.SEE_PLAYER);
+                end.WriteInt(role.EntityId);
+                other.Send(end);
+            }
+        }
+
+        /// <summary>The links whose role stands on the same city map (not in a dungeon).</summary>
+        List<ClientLink> OthersOnMap(ClientLink link, RoleData role)
+        {
+            return Links().FindAll(p => p != link && p.Role != role && p.Role.MapId == role.MapId
+                && p.Role.Dungeon.MapId == 0 && role.Dungeon.MapId == 0);
+        }
+
+        int PosX(RoleData role)
+        {
+            MapInfo map = m_tables.FindMap(role.MapId);
+            return role.PosX != 0 || role.PosZ != 0 || map == null ? role.PosX : map.BornX;
+        }
+
+        int PosZ(RoleData role)
+        {
+            MapInfo map = m_tables.FindMap(role.MapId);
+            return role.PosX != 0 || role.PosZ != 0 || map == null ? role.PosZ : map.BornY;
+        }
+
+        /// <summary>
+        /// SEE_PLAYER: id, type, then ReadSeeInfo (position, image, force, no optional fields, an
+        /// NPC's mask and heading, state, no buffs) and, for a player, ReadPlayerSeeInfo (data id,
+        /// level, race, name, seven show slots, no optional blocks).
+        /// </summary>
+        CG_CmdPacket SeeRole(int id, int typeId, int x, int z, RoleData player)
+        {
+            CG_CmdPacket see = ClientLink.Reply(1003);
+            see.WriteByte((int)eViewCmd.SEE_PLAYER);
+            see.WriteInt(id);
+            see.WriteShort(typeId);
+            see.WriteShort(x);
+            see.WriteShort(z);
+            see.WriteByte(0);
+            see.WriteInt(0);
+            see.WriteByte(0);
+            if (player == null)
+            {
+                see.WriteByte(0);
+                see.WriteShort(0);
+            }
+            see.WriteInt(0);
+            see.WriteByte(0);
+            see.WriteByte(0);
+            see.WriteByte(player != null ? 1 : 0);
+            if (player != null)
+            {
+                see.WriteInt(player.DataId);
+                see.WriteShort(player.Level);
+                see.WriteByte(0);
+                see.WriteString(player.Name);
+                for (int i = 0; i < 7; i++)
+                {
+                    see.WriteShort(0);
+                    see.WriteByte(0);
+                }
+                see.WriteByte(0);
+            }
+            return see;
+        }
+
+        protected override void OnClosed(ClientLink link)
+        {
+            if (link.Role != null)
+            {
+                SendSeeLeave(link, link.Role);
+            }
+        }
+    }
+}
