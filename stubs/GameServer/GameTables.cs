@@ -248,6 +248,29 @@ namespace GameServer
             return csv;
         }
 
+        /// <summary>The rows of a table as numbers past the key in column 0, by that key (none when the table is missing).</summary>
+        public Dictionary<int, int[]> IntRows(string path)
+        {
+            Dictionary<int, int[]> rows = new Dictionary<int, int[]>();
+            IcCSVFile csv = Open(path);
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return rows;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                int[] values = new int[Math.Max(0, row.Count - 1)];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, 1 + k);
+                }
+                rows[Int(row, 0)] = values;
+            }
+            return rows;
+        }
+
         /// <summary>Reads the words of the current row (the cursor moves to the next row).</summary>
         static List<string> Row(IcCSVFile csv)
         {

@@ -1,4 +1,6 @@
-// Stand-in of the game's scene server: recruiting a hero for its soul stones.
+// Stand-in of the game's scene server: recruiting a hero for its soul stones, advancing its quality.
+using System.Collections.Generic;
+
 namespace GameServer
 {
     public partial class SceneServer
@@ -32,6 +34,63 @@ namespace GameServer
                 show.WriteInt(hero.DataId);
             }
             link.Send(show);
+        }
+
+        Dictionary<int, int[]> m_qualityRows;
+
+        /// <summary>
+        /// ECD_HERO_UPQZL: the rolequality row of the hero's quality (open level, two item/count
+        /// pairs, money), the same checks as IcAttributeJinjieUI (the level, ten qualities a star);
+        /// the items and money are taken. Answered by 1006 / PET_CMD_UPGRADE: Msg_None, data id,
+        /// new quality, opened skill (0); or the error.
+        /// </summary>
+        void AdvanceHero(ClientLink link, RoleData role, HeroData hero)
+        {
+            m_qualityRows = m_qualityRows ?? m_tables.IntRows("otherdata/attrres/rolequality");
+            int[] row = null;
+            if (hero != null)
+            {
+                m_qualityRows.TryGetValue(hero.Quality, out row);
+            }
+            CG_CmdPacket up = ClientLink.Reply(1006);
+            up.WriteByte(SMsgPet.PET_CMD_UPGRADE);
+            EToClientMsg err = EToClientMsg.Msg_None;
+            if (hero == null)
+            {
+                err = EToClientMsg.Msg_Err_Servant;
+            }
+            else if (row == null || row.Length < 6)
+            {
+                err = EToClientMsg.Msg_Err_MaxLvl;
+            }
+            else if (hero.Level < row[0])
+            {
+                err = EToClientMsg.Msg_Err_Lvl;
+            }
+            else if (hero.Quality >= (hero.Star + 1) * 10)
+            {
+                err = EToClientMsg.Msg_Err_Star;
+            }
+            else if (role.CountItem(row[1]) < row[2] || role.CountItem(row[3]) < row[4])
+            {
+                err = EToClientMsg.Msg_Err_Item;
+            }
+            else if (role.Money < row[5])
+            {
+                err = EToClientMsg.Msg_Err_Gold;
+            }
+            up.WriteByte((int)err);
+            if (err == EToClientMsg.Msg_None)
+            {
+                TakeItem(link, role, row[1], row[2]);
+                TakeItem(link, role, row[3], row[4]);
+                AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, -row[5]);
+                hero.Quality++;
+                up.WriteInt(hero.DataId);
+                up.WriteByte(hero.Quality);
+                up.WriteShort(0);
+            }
+            link.Send(up);
         }
     }
 }

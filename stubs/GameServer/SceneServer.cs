@@ -968,7 +968,7 @@ namespace GameServer
         /// <summary>
         /// CG_ENTITY_CMD: ECD_ADD_SERVANT (the hero of a type becomes the fighting one, or is recruited),
         /// ECD_GET_FREE_TILI (the two free stamina gifts of a day), ECD_HERO_UPSTAR (star up, for
-        /// the hero's debris) and ECD_HERO_UPQZL (quality up, for its debris).
+        /// the hero's debris) and ECD_HERO_UPQZL (quality up, SceneServer.Heroes.cs).
         /// </summary>
         void OnEntity(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1042,34 +1042,7 @@ namespace GameServer
                     }
                     break;
                 case ECD_Sub.ECD_HERO_UPQZL:
-                    {
-                        HeroData hero = role.FindHero(req.ReadInt());
-                        CG_CmdPacket up = ClientLink.Reply(1006);
-                        up.WriteByte(SMsgPet.PET_CMD_UPGRADE);
-                        int need = hero != null ? (hero.Quality + 1) * 5 : 0;
-                        if (hero == null)
-                        {
-                            up.WriteByte((int)EToClientMsg.Msg_Err_Servant);
-                        }
-                        else if (hero.Quality >= sbyte.MaxValue)
-                        {
-                            up.WriteByte((int)EToClientMsg.Msg_Err_MaxLvl);
-                        }
-                        else if (!TakeItem(link, role, HeroDebris(hero), need))
-                        {
-                            up.WriteByte((int)EToClientMsg.Msg_Err_Item);
-                        }
-                        else
-                        {
-                            // IcAttributeJinjieUI.JinJieReturn takes Msg_None as the success.
-                            hero.Quality++;
-                            up.WriteByte((int)EToClientMsg.Msg_None);
-                            up.WriteInt(hero.DataId);
-                            up.WriteByte(hero.Quality);
-                            up.WriteShort(0);
-                        }
-                        link.Send(up);
-                    }
+                    AdvanceHero(link, role, role.FindHero(req.ReadInt()));
                     break;
                 default:
                     ClientLink.Log(string.Format("scene: entity request {0} not handled", sub));

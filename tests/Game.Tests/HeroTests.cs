@@ -1,6 +1,7 @@
+using System.Linq;
 using Xunit;
 
-/// <summary>The hero jobs: recruiting a second hero for its soul stones, advancing a hero.</summary>
+/// <summary>Recruiting a second hero for its soul stones.</summary>
 [Collection("2 jobs heroes")]
 public class HeroTests
 {
@@ -11,6 +12,22 @@ public class HeroTests
     {
         GameSession.Start();
         GameSession.EnterCity();
+    }
+
+    /// <summary>The first day's login award (2000 gold, 10 Archer soul stones, one Strengthening Stone), once.</summary>
+    public static void TakeDayOneAward()
+    {
+        if ((CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_GetDayAward) & 2) == 0)
+        {
+            GameSession.Do("click UIRoot/CommonUI/cityui/menu/huoyue", "click UIRoot/CommonUI/libaopanel/days/dayaward/take", "frames 10", "click UIRoot/CommonUI/libaopanel/close");
+        }
+    }
+
+    /// <summary>The place (1, 2...) of a hero's card among the owned ones of the roster on the screen.</summary>
+    public static int Card(string name)
+    {
+        string[] names = System.Text.RegularExpressions.Regex.Matches(Player.Program.Screen(), @"have/heroitem/name: (.*)").Select(m => m.Groups[1].Value.Trim()).ToArray();
+        return System.Array.IndexOf(names, name) + 1;
     }
 
     static int Stones()
@@ -26,12 +43,47 @@ public class HeroTests
         GameSession.Do("frames 10");
         Assert.Null(CGameWorld.MainRole().FindServantByTypeId(Archer));
 
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/huoyue", "click UIRoot/CommonUI/libaopanel/days/dayaward/take", "frames 10", "click UIRoot/CommonUI/libaopanel/close");
+        TakeDayOneAward();
         Assert.Equal(10, Stones());
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/recruit", "click UIRoot/CommonUI/recruitpanel/servants/Archer Girl", "frames 10");
         Assert.NotNull(CGameWorld.MainRole().FindServantByTypeId(Archer));
         Assert.Equal(0, Stones());
         GameSession.Do("click UIRoot/CommonUI/recruitpanel/close");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
+}
+
+/// <summary>Advancing a hero's quality for the rolequality row's stone and gold.</summary>
+[Collection("2 jobs heroes advance")]
+public class HeroAdvanceTests
+{
+    public HeroAdvanceTests()
+    {
+        GameSession.Start();
+        GameSession.EnterCity();
+    }
+
+    [Fact]
+    public void Advance_TakesTheStoneAndGold_AndTheNextNeedsAHigherLevel()
+    {
+        HeroTests.TakeDayOneAward();
+        IcRole squire = CGameWorld.MainRole().GetBornServant();
+        int gold = CGameWorld.MainRole().GetSaveAttr(0);
+        Assert.Equal(0, squire.GetAttr((int)IPD.QUALITY));
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/juese");
+        Assert.True(GameSession.WaitFor("have/heroitem/name: Squire"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/zhaohuanpanel/list/have/heroitem#" + HeroTests.Card("Squire"), "click UIRoot/CommonUI/attributepanel/buttons/jinjie");
+        Assert.Contains("jinjie/down/matnum: 1/1", Player.Program.Screen());
+
+        GameSession.Do("click UIRoot/CommonUI/attributepanel/lvltwo/jinjie/buttons/jinjie", "frames 10");
+        Assert.Equal(1, squire.GetAttr((int)IPD.QUALITY));
+        Assert.Equal(gold - 500, CGameWorld.MainRole().GetSaveAttr(0));
+        Assert.Equal(0, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(4001));
+
+        GameSession.Do("click UIRoot/CommonUI/attributepanel/lvltwo/jinjie/buttons/jinjie", "frames 10");
+        Assert.Equal(1, squire.GetAttr((int)IPD.QUALITY));
+        GameSession.Do("click UIRoot/CommonUI/attributepanel/lvltwo/jinjie/buttons/close", "click UIRoot/CommonUI/attributepanel/buttons/close",
+            "click UIRoot/CommonUI/zhaohuanpanel/close");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 }
