@@ -26,6 +26,8 @@ public class IcCommonUIManager : MonoBehaviour
     public const string FIGHT_UI = "fightui";
     public const string BACKGROUND_UI = "gamebackground";
     private const string SCREEN_TEXT_POOL = "ScreenText";
+    private const string TIPS_UI = "tips";
+    private const float TIP_TIME = 3f;
 
     private static IcCommonUIManager mInstance = null;
     public static IcCommonUIManager Instance
@@ -71,6 +73,8 @@ public class IcCommonUIManager : MonoBehaviour
     public IcTaskDialogUI TaskDialogUIManage;
     public IcTeamSelectedUI TeamSelectedUIManage;
     public IcTextEffectUI TextEffectUIManage;
+    /// <summary>The floating tips (IcMessageQueue.PushMessage): the "tips" label of this layer.</summary>
+    public IcMessageQueue TipQueue;
     public IcWorldMapUI WorldMapUIManage;
     public IcZhaoHuanPanel ZhaoHuanPanelManage;
     public IcZhenPanel ZhenPanelManage;
@@ -155,6 +159,15 @@ public class IcCommonUIManager : MonoBehaviour
             {
                 TextEffectUIManage = gameObject.AddComponent<IcTextEffectUI>();
             }
+        }
+        if (TipQueue == null)
+        {
+            GameObject tips = new GameObject(TIPS_UI);
+            tips.transform.parent = transform;
+            tips.layer = gameObject.layer;
+            TipQueue = tips.AddComponent<IcMessageQueue>();
+            TipQueue.m_label = tips.AddComponent<UILabel>();
+            TipQueue.m_fShowTime = TIP_TIME;
         }
     }
 

@@ -577,6 +577,8 @@ public class IcGameHandler : MonoBehaviour
 
     public void ClearData()
     {
+        // The old roles go first, so that the main role made anew below stays.
+        CGameWorld.GetRoleManager().ClearAllRole();
         // The main role's own data is cleared only when InitMainRole fails for the current id.
         if (!CGameWorld.GetApp().InitMainRole(CGameWorld.MainRole().m_iId))
         {
@@ -585,7 +587,6 @@ public class IcGameHandler : MonoBehaviour
         CGameWorld.GetSceneManager().ClearMap();
         CGameWorld.GetSocialityData().ClearAllData();
         CGameWorld.GetChengJiuData().ClearAllData();
-        CGameWorld.GetRoleManager().ClearAllRole();
         CGameWorld.GetMailDataManage().ClearAll();
         CGameWorld.GetApp().ClearData();
         CGameWorld.GetDebugGizmos().ClearAll();

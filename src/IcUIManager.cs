@@ -202,8 +202,15 @@ public class IcUIManager : MonoBehaviour
         switch (next)
         {
             case EGameStatusType.EGameStatusAccountInput:
-                common.DeleteWindow(UPDATE_PANEL);
-                common.DeleteWindow(CREATE_ROLE_PANEL);
+                // Back to the login screen: the game's windows close, but for the message that
+                // tells why (a kick by another login).
+                foreach (string strName in GetWindowNames())
+                {
+                    if (strName != LOGIN_PANEL && strName != IcMessageBox.WINDOW_NAME)
+                    {
+                        common.DeleteWindow(strName);
+                    }
+                }
                 if (m_loadingPanel != null)
                 {
                     m_loadingPanel.SetActive(false);
