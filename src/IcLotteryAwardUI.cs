@@ -5,6 +5,7 @@ using UnityEngine;
 /// again. Each award is a slot made from m_templateSlot under m_awards; m_name names the last
 /// one. A draw's reply holds the count of awards (byte), then for each its type id and count
 /// (shorts): a count of 0 is a hero of that type, else an item whose id is the negated type id.
+/// Back returns to the tab of the draw; again draws the same again.
 /// </summary>
 public class IcLotteryAwardUI : MonoBehaviour
 {
@@ -13,6 +14,53 @@ public class IcLotteryAwardUI : MonoBehaviour
     [SerializeField] private GameObject m_awards;
     [SerializeField] private GameObject m_templateSlot;
     [SerializeField] private UILabel m_name;
+    private IcLotteryUI m_pLottery;
+    private bool m_bJiang;
+    private bool m_bTen;
+
+    void Awake()
+    {
+        if (m_backButton != null)
+        {
+            UIEventListener.Get(m_backButton).onClick = OnBack;
+        }
+        if (m_againButton != null)
+        {
+            UIEventListener.Get(m_againButton).onClick = OnAgain;
+        }
+    }
+
+    void OnBack(GameObject go)
+    {
+        if (m_pLottery == null)
+        {
+            return;
+        }
+        if (m_bJiang)
+        {
+            m_pLottery.ShowJiangUI();
+        }
+        else
+        {
+            m_pLottery.ShowItemUI();
+        }
+    }
+
+    void OnAgain(GameObject go)
+    {
+        if (m_pLottery == null)
+        {
+            return;
+        }
+        if (m_bJiang)
+        {
+            m_pLottery.CheckRandJiang(m_bTen ? eRandJiangType.ERandJiangType_Ten : eRandJiangType.ERandJiangType_One);
+        }
+        else
+        {
+            m_pLottery.CheckRandItem(m_bTen ? eRandItemType.ERandItemType_Ten : eRandItemType.ERandItemType_One);
+        }
+    }
 
     /// <summary>
     /// Shows a hero drawn (type id) and its count.
@@ -47,11 +95,13 @@ public class IcLotteryAwardUI : MonoBehaviour
 
     public void ReadRandJiang(IcLotteryUI pLottery, CG_CmdPacket pPacket)
     {
+        m_bJiang = true;
         ReadAwards(pLottery, pPacket);
     }
 
     public void ReadRandItem(IcLotteryUI pLottery, CG_CmdPacket pPacket)
     {
+        m_bJiang = false;
         ReadAwards(pLottery, pPacket);
     }
 
@@ -77,7 +127,9 @@ public class IcLotteryAwardUI : MonoBehaviour
         {
             CUtil.DeleteAllChildren(m_awards);
         }
+        m_pLottery = pLottery;
         int iCount = pPacket.ReadSByte();
+        m_bTen = iCount > 1;
         for (int i = 0; i < iCount; i++)
         {
             short iTypeId = pPacket.ReadShort();

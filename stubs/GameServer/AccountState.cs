@@ -98,6 +98,8 @@ namespace GameServer
         public int OnlineGiftIndex;
         /// <summary>Courage sea restarts bought (each costs double the one before).</summary>
         public int CourageBuyRestarts;
+        /// <summary>Server time each cooldown (EPlayerTime) ends at.</summary>
+        public int[] DownTime = new int[(int)EPlayerTime.EPlayerTime_Max];
         /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -58,6 +58,7 @@ namespace GameServer
             On((int)ENetModule.ENetModule_Main_Mail, OnMail);
             On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
             On(IcGemEquipPanel.GEM_CMD, OnGem);
+            On(c_protocol.MAINTYPE_MAP, OnLottery);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -70,6 +71,7 @@ namespace GameServer
             role.Money = StartMoney;
             role.VipMoney = StartDiamonds;
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = 100;
+            role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges;
 
             int heroType = LoginServer.Pick(m_tables.ServantTypes, typeIndex, role.TypeId);
             HeroData hero = m_store.AddHero(role, heroType, HeroName(heroType));
@@ -212,6 +214,7 @@ namespace GameServer
             one.WriteShort(0);
             link.Send(one);
             SendVipMoney(link, role);
+            SendDownTimes(link, role);
 
             CG_CmdPacket vars = ClientLink.Reply(1050);
             vars.WriteByte(SMsgEvent.EVENT_SYNCH_VALUE);
