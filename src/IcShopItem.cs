@@ -27,10 +27,11 @@ public class IcShopItem : MonoBehaviour
         {
             return;
         }
-        CIsItem item = CGameWorld.GetItemManager().Search(pInfo.m_iItemId);
+        // As OnClickShopItem reads the row: a negative id is an item, a positive one an award type.
+        CIsItem item = pInfo.m_iItemId < 0 ? CGameWorld.GetItemManager().Search(-pInfo.m_iItemId) : null;
         if (m_name != null)
         {
-            m_name.text = item != null ? item.QualityName : string.Empty;
+            m_name.text = item != null ? item.QualityName : IcSlot.GetAwardName((EAwardType)pInfo.m_iItemId);
         }
         if (m_price != null)
         {

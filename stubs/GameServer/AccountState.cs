@@ -100,6 +100,8 @@ namespace GameServer
         public int CourageBuyRestarts;
         /// <summary>Server time each cooldown (EPlayerTime) ends at.</summary>
         public int[] DownTime = new int[(int)EPlayerTime.EPlayerTime_Max];
+        /// <summary>The black markets' goods by market type (EHeiShiType).</summary>
+        public Dictionary<int, MarketState> Markets = new Dictionary<int, MarketState>();
         /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -41,6 +41,9 @@ namespace GameServer
         public int NeedLevel;
         public EShopMoneyType MoneyType;
         public int NeedMoney;
+        /// <summary>Purchases allowed (at VIP level 0) and the black market (EHeiShiType) that sells the row.</summary>
+        public int Limit;
+        public int Page;
     }
 
     /// <summary>One map of otherdata/attrres/mapsetting.</summary>
@@ -91,6 +94,8 @@ namespace GameServer
         public readonly List<int[]> ConBuy = new List<int[]>();
         /// <summary>The fragment item of each hero type that is got by fragments (role/zhaomu).</summary>
         public readonly Dictionary<int, int> HeroDebris = new Dictionary<int, int>();
+        /// <summary>Black markets by type (hs_set): refresh seconds, gold and diamond price of a refresh, goods shown, currency (CoinType).</summary>
+        public readonly Dictionary<int, int[]> Markets = new Dictionary<int, int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -122,6 +127,7 @@ namespace GameServer
             LoadConBuy();
             LoadZhaoMu();
             LoadNpcs();
+            LoadMarkets();
         }
 
         void LoadNpcs()
@@ -137,6 +143,22 @@ namespace GameServer
                 // CRoleManager's NPC positions: type id, map, x, z.
                 List<string> row = Row(csv);
                 Npcs.Add(new int[] { Int(row, 0), Int(row, 1), Int(row, 2), Int(row, 3) });
+            }
+        }
+
+        void LoadMarkets()
+        {
+            IcCSVFile csv = Open("otherdata/attrres/hs_set");
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                // CItemManager.InitHeiShi: id, name, path, then these five.
+                List<string> row = Row(csv);
+                Markets[Int(row, 0)] = new int[] { Int(row, 3), Int(row, 4), Int(row, 5), Int(row, 6), Int(row, 7) };
             }
         }
 
@@ -190,7 +212,7 @@ namespace GameServer
         {
             foreach (ShopEntry entry in Shop)
             {
-                if (entry.ItemId == itemId)
+                if (entry.ItemId == itemId && entry.Page == 0)
                 {
                     return entry;
                 }
@@ -522,6 +544,8 @@ namespace GameServer
                 entry.NeedLevel = Int(row, 5);
                 entry.MoneyType = (EShopMoneyType)Int(row, 6);
                 entry.NeedMoney = Int(row, 7);
+                entry.Limit = Int(row, 9);
+                entry.Page = Int(row, 28);
                 Shop.Add(entry);
             }
         }

@@ -59,6 +59,7 @@ namespace GameServer
             On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
             On(IcGemEquipPanel.GEM_CMD, OnGem);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
+            On((int)ENetPacketType.ENet_Feature, OnFeature);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -1314,7 +1315,7 @@ namespace GameServer
 
         /// <summary>
         /// CTOZS_REQUEST_VIPSHOP: 0, then REQ_OTHERACTIVITY_MAXTIME (the limited offers: none) or
-        /// REQ_OTHERACTIVITY_TAKEITEM (item id, purchases, version): a purchase from the shop table
+        /// REQ_OTHERACTIVITY_TAKEITEM (row id: an award type or a negated item id, purchases, version): a purchase from the shop table
         /// paid in the row's in-game money; answered by SHOP_BUY_ITEM_DONE (row index, 1 = bought).
         /// </summary>
         void OnVipShop(ClientLink link, CG_CmdPacket req, byte[] raw)
@@ -1354,12 +1355,13 @@ namespace GameServer
             }
             long cost = (long)entry.NeedMoney * times;
             int count = Math.Max(1, entry.Num) * times;
+            // A row's id is an award type, or an item as its negated id.
             bool ok = role.VipLevel >= entry.NeedLevel && cost <= Balance(role, entry.MoneyType)
-                && FreeSlots(role, itemId, count);
+                && (itemId > 0 || FreeSlots(role, -itemId, count));
             if (ok)
             {
                 Pay(link, role, entry.MoneyType, (int)cost);
-                AddItem(role, itemId, count, link);
+                GiveAward(link, role, itemId, count);
             }
             done.WriteShort(entry.Index);
             done.WriteByte(ok ? 1 : 0);
@@ -1854,12 +1856,17 @@ namespace GameServer
         {
         }
 
-        /// <summary>_PacketInfo.ASKROLE: the guide step (kept), skill timing (nothing to answer).</summary>
+        /// <summary>_PacketInfo.ASKROLE: the guide step (kept), skill timing (nothing to answer), the black markets.</summary>
         void OnAskRole(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             int sub = req.ReadSByte();
             if (sub == _PacketInfo.REQ_NEW_USER_GUIDE || sub == (int)ERoleTypeEx.ERoleTypeSub_ReleaseActiveSkill)
             {
+                return;
+            }
+            if (sub == -70 || sub == -71 || sub == -72 || sub == (int)Net_GM_Cmd.GM_DBF_DIY)
+            {
+                OnMarket(link, sub, req);
                 return;
             }
             ClientLink.Log(string.Format("scene: ask-role request {0} not handled", sub));
