@@ -96,6 +96,11 @@ namespace GameServer
         public readonly Dictionary<int, int> HeroDebris = new Dictionary<int, int>();
         /// <summary>Black markets by type (hs_set): refresh seconds, gold and diamond price of a refresh, goods shown, currency (CoinType).</summary>
         public readonly Dictionary<int, int[]> Markets = new Dictionary<int, int[]>();
+        /// <summary>Seven-day rows as read (qiri_libao: day, four award type/value pairs, price in
+        /// diamonds; qiri_qiandao: day, four pairs), and qiri_huoyue's award types and values.</summary>
+        public readonly List<int[]> SevenGifts = new List<int[]>();
+        public readonly List<int[]> SevenSignIns = new List<int[]>();
+        public readonly List<int[]> SevenActivity = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -128,6 +133,30 @@ namespace GameServer
             LoadZhaoMu();
             LoadNpcs();
             LoadMarkets();
+            LoadRows("otherdata/attrres/qiri_libao", SevenGifts);
+            LoadRows("otherdata/attrres/qiri_qiandao", SevenSignIns);
+            LoadRows("otherdata/attrres/qiri_huoyue", SevenActivity);
+        }
+
+        /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>
+        void LoadRows(string path, List<int[]> rows)
+        {
+            IcCSVFile csv = Open(path);
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                return;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                List<string> row = Row(csv);
+                int[] values = new int[row.Count];
+                for (int k = 0; k < values.Length; k++)
+                {
+                    values[k] = Int(row, k);
+                }
+                rows.Add(values);
+            }
         }
 
         void LoadNpcs()

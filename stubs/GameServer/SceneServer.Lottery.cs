@@ -103,6 +103,9 @@ namespace GameServer
                 if (hero && role.Heroes.Find(p => p.TypeId == drawn) == null)
                 {
                     GiveAward(link, role, (int)EAwardType.eAward_Hero, drawn);
+                    // The seven-day activity's mark of a hero got.
+                    role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Huodong_State] |= (int)EHuoDongStateType.EHuoDongState_7_HuoYue_Hero;
+                    SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_Huodong_State);
                     ret.WriteShort(drawn);
                     ret.WriteShort(0);
                     continue;

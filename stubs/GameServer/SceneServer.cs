@@ -1654,8 +1654,8 @@ namespace GameServer
 
         /// <summary>
         /// 1114: 0 = the gift of a day, 1 = the activity award, 2 = the sign-in of a day, 3 = the
-        /// sign-in box of a day, 4 = the bundle of a day. Each is taken once, on or after its day
-        /// since the role's first entry; answered on 1117 (net_r2c_libao).
+        /// sign-in box of a day, 4 = the bundle of a day. Each is taken once, when SevenDayAwards
+        /// allows it, for its price; answered on 1117 (net_r2c_libao).
         /// </summary>
         void OnSevenDay(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1691,22 +1691,91 @@ namespace GameServer
             }
             else
             {
-                role.Claimed.Add(key);
-                AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, 1000 * Math.Max(1, day + 1));
-                SetSevenDayState(link, role, sub, day);
-                ret.WriteByte((int)EToClientMsg.Msg_Succes);
-                if (sub != 1)
+                int price;
+                int[] awards = SevenDayAwards(role, sub, day, out price);
+                EToClientMsg err = awards == null ? EToClientMsg.Msg_Err_Time
+                    : role.VipMoney < price ? EToClientMsg.Msg_Err_Gem : EToClientMsg.Msg_Succes;
+                ret.WriteByte((int)err);
+                if (err == EToClientMsg.Msg_Succes)
                 {
-                    ret.WriteByte(day);
+                    role.Claimed.Add(key);
+                    if (price > 0)
+                    {
+                        role.VipMoney -= price;
+                        SendVipMoney(link, role);
+                    }
+                    for (int i = 0; i + 1 < awards.Length; i += 2)
+                    {
+                        if (awards[i] != 0)
+                        {
+                            GiveAward(link, role, awards[i], awards[i + 1]);
+                        }
+                    }
+                    SetSevenDayState(link, role, sub, day);
+                    if (sub != 1)
+                    {
+                        ret.WriteByte(day);
+                    }
                 }
             }
             link.Send(ret);
         }
 
         /// <summary>
+        /// The award type/value pairs of a seven-day claim and its price in diamonds, or null when
+        /// it can't be taken yet: the gift of a day (qiri_libao) from that day on; the activity
+        /// award (qiri_huoyue) with three activity marks; the sign-in (qiri_qiandao's first row)
+        /// once a day, the days in order; the sign-in box of a day once its row's days are signed.
+        /// </summary>
+        int[] SevenDayAwards(RoleData role, int sub, int day, out int price)
+        {
+            price = 0;
+            int state = role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Huodong_State];
+            int signed = 0;
+            int marks = 0;
+            for (int i = 0; i < 7; i++)
+            {
+                signed += (state & ((int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_0 << i)) != 0 ? 1 : 0;
+                marks += (state & ((int)EHuoDongStateType.EHuoDongState_7_HuoYue_Hero << i)) != 0 ? 1 : 0;
+            }
+            int daysGone = ((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - role.FirstEntry) / (24 * 3600);
+            List<int[]> gifts = m_tables.SevenGifts;
+            List<int[]> signIns = m_tables.SevenSignIns;
+            switch (sub)
+            {
+                case 0:
+                    if (day < 0 || day >= gifts.Count || day > daysGone)
+                    {
+                        return null;
+                    }
+                    price = gifts[day][gifts[day].Length - 1];
+                    return gifts[day][1..^1];
+                case 1:
+                    List<int[]> activity = m_tables.SevenActivity;
+                    if (marks < 3 || activity.Count < 2)
+                    {
+                        return null;
+                    }
+                    int[] pairs = new int[activity[0].Length * 2];
+                    for (int i = 0; i < activity[0].Length; i++)
+                    {
+                        pairs[i * 2] = activity[0][i];
+                        pairs[i * 2 + 1] = activity[1][i];
+                    }
+                    return pairs;
+                case 2:
+                    bool today = (state & (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can) != 0;
+                    return today || day != signed || signIns.Count == 0 ? null : signIns[0][1..];
+                default:
+                    return day < 0 || day + 1 >= signIns.Count || signed < signIns[day + 1][0] ? null : signIns[day + 1][1..];
+            }
+        }
+
+        /// <summary>
         /// The activity state bits (EHuoDongStateType in the Huodong_State save value) of a
-        /// seven-day claim: the gift of day 0-2, the activity award, the sign-in of a day (with
-        /// today's sign-in done) and the sign-in box of a day.
+        /// seven-day claim: the gift of day 0-2 (and the activity mark of a gift bought), the
+        /// activity award, the sign-in of a day (with today's sign-in done and its activity mark)
+        /// and the sign-in box of a day.
         /// </summary>
         void SetSevenDayState(ClientLink link, RoleData role, int sub, int day)
         {
@@ -1716,13 +1785,15 @@ namespace GameServer
                 case 0:
                     int[] gifts = { (int)EHuoDongStateType.EHuoDongState_7_LiBao_0, (int)EHuoDongStateType.EHuoDongState_7_LiBao_1,
                         (int)EHuoDongStateType.EHuoDongState_7_LiBao_2 };
-                    bits = day >= 0 && day < gifts.Length ? gifts[day] | (int)EHuoDongStateType.EHuoDongState_7_LiBao_JiHuo : 0;
+                    bits = day >= 0 && day < gifts.Length ? gifts[day] | (int)EHuoDongStateType.EHuoDongState_7_LiBao_JiHuo
+                        | (int)EHuoDongStateType.EHuoDongState_7_HuoYue_BuyLiBao : 0;
                     break;
                 case 1:
                     bits = (int)EHuoDongStateType.EHuoDongState_7_HuoYue_Get;
                     break;
                 case 2:
-                    bits = day >= 0 && day < 7 ? (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_0 << day | (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can : 0;
+                    bits = day >= 0 && day < 7 ? (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_0 << day | (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can
+                        | (int)EHuoDongStateType.EHuoDongState_7_HuoYue_QianDao : 0;
                     break;
                 case 3:
                     bits = day >= 0 && day < 3 ? (int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Get_0 << day : 0;
