@@ -1,4 +1,4 @@
-// Stand-in of the game's scene server: recruiting a hero for its soul stones, advancing its quality.
+// Stand-in of the game's scene server: recruiting a hero for its soul stones, its star and quality.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -34,6 +34,46 @@ namespace GameServer
                 show.WriteInt(hero.DataId);
             }
             link.Send(show);
+        }
+
+        /// <summary>Soul stones of each star-up by the star held: IcRoleInfo.GetNeedDebrisNumByStar(star).</summary>
+        static readonly int[] StarStones = { 50, 150, 450, 800 };
+
+        /// <summary>
+        /// ECD_HERO_UPSTAR: the checks of CRoleManager.SendHeroLvlStar (stones, the top star, ten
+        /// qualities a star); the stones are taken. Answered by 1006 / PET_CMD_UPSTAR: Msg_Succes,
+        /// data id, new star, opened skill (0); or the error.
+        /// </summary>
+        void UpStarHero(ClientLink link, RoleData role, HeroData hero)
+        {
+            CG_CmdPacket star = ClientLink.Reply(1006);
+            star.WriteByte(SMsgPet.PET_CMD_UPSTAR);
+            EToClientMsg err = EToClientMsg.Msg_Succes;
+            if (hero == null)
+            {
+                err = EToClientMsg.Msg_Err_Servant;
+            }
+            else if (hero.Star >= (int)EStarLvl.ESTAR_MAX - 1 || hero.Star >= StarStones.Length)
+            {
+                err = EToClientMsg.Msg_Err_FullStar;
+            }
+            else if (hero.Quality < (hero.Star + 1) * (int)EStarLvl.ESTAR_STEP)
+            {
+                err = EToClientMsg.Msg_Err_Quality;
+            }
+            else if (!TakeItem(link, role, HeroDebris(hero), StarStones[hero.Star]))
+            {
+                err = EToClientMsg.Msg_Err_NoDebris;
+            }
+            star.WriteByte((int)err);
+            if (err == EToClientMsg.Msg_Succes)
+            {
+                hero.Star++;
+                star.WriteInt(hero.DataId);
+                star.WriteByte(hero.Star);
+                star.WriteShort(0);
+            }
+            link.Send(star);
         }
 
         Dictionary<int, int[]> m_qualityRows;

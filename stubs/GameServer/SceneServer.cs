@@ -971,8 +971,8 @@ namespace GameServer
 
         /// <summary>
         /// CG_ENTITY_CMD: ECD_ADD_SERVANT (the hero of a type becomes the fighting one, or is recruited),
-        /// ECD_GET_FREE_TILI (the two free stamina gifts of a day), ECD_HERO_UPSTAR (star up, for
-        /// the hero's debris) and ECD_HERO_UPQZL (quality up, SceneServer.Heroes.cs).
+        /// ECD_GET_FREE_TILI (the two free stamina gifts of a day), ECD_HERO_UPSTAR (star up) and
+        /// ECD_HERO_UPQZL (quality up), both in SceneServer.Heroes.cs.
         /// </summary>
         void OnEntity(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1016,34 +1016,7 @@ namespace GameServer
                     }
                     break;
                 case ECD_Sub.ECD_HERO_UPSTAR:
-                    {
-                        HeroData hero = role.FindHero(req.ReadInt());
-                        CG_CmdPacket star = ClientLink.Reply(1006);
-                        star.WriteByte(SMsgPet.PET_CMD_UPSTAR);
-                        int debrisId = HeroDebris(hero);
-                        int need = hero != null ? (hero.Star + 1) * 10 : 0;
-                        if (hero == null)
-                        {
-                            star.WriteByte((int)EToClientMsg.Msg_Err_Servant);
-                        }
-                        else if (hero.Star >= (int)EStarLvl.ESTAR_MAX - 1)
-                        {
-                            star.WriteByte((int)EToClientMsg.Msg_Err_FullStar);
-                        }
-                        else if (!TakeItem(link, role, debrisId, need))
-                        {
-                            star.WriteByte((int)EToClientMsg.Msg_Err_NoDebris);
-                        }
-                        else
-                        {
-                            hero.Star++;
-                            star.WriteByte((int)EToClientMsg.Msg_Succes);
-                            star.WriteInt(hero.DataId);
-                            star.WriteByte(hero.Star);
-                            star.WriteShort(0);
-                        }
-                        link.Send(star);
-                    }
+                    UpStarHero(link, role, role.FindHero(req.ReadInt()));
                     break;
                 case ECD_Sub.ECD_HERO_UPQZL:
                     AdvanceHero(link, role, role.FindHero(req.ReadInt()));
