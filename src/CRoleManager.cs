@@ -2823,6 +2823,8 @@ public partial class CRoleManager
             
             if (role.m_iDataId == CGameWorld.MainRole().m_iBornServantDataId)
             {
+                // The born servant's level is the main role's (the city shows it at once).
+                CGameWorld.MainRole().SetAttr((int)IPD.LEVEL, role.GetAttr((int)IPD.LEVEL));
                 // 如果是自己的出生战将，提交数据平台
                 CGameWorld.GetApp().GatherUserDataEnterGame();
             }
