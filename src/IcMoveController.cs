@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Walks a role to a point: along a grid path found by IcAstarPath, or straight. It drives the
 /// role's IcSimpleController at the role's speed, turns the role along the way, and calls the
-/// path's reach callback on arrival.
+/// path's reach callback on arrival. A walk sent to the server is handed to the role as its
+/// server path.
 /// </summary>
 public class IcMoveController : MonoBehaviour
 {
@@ -58,6 +59,16 @@ public class IcMoveController : MonoBehaviour
         SetPath(new List<Vector3> { worldPos });
         int request = ++m_pathRequest;
         IcGridGraph graph = m_owner != null ? m_owner.GetPathFinder() : null;
+        if (bSendToServer && m_owner != null)
+        {
+            // The walk goes to the server as server cells, stepped by IcRole.LoopServerWalk:
+            // straight from here to the point until the grid path is found.
+            int fromX, fromZ, toX, toZ;
+            CGameWorld.GetSceneManager().GetServerPosition(transform.position, out fromX, out fromZ);
+            CGameWorld.GetSceneManager().GetServerPosition(worldPos, out toX, out toZ);
+            m_owner.m_bServerMove = true;
+            m_owner.SetServerPath(new List<Vector2> { new Vector2(fromX, fromZ), new Vector2(toX, toZ) });
+        }
         if (!straight && graph != null)
         {
             Vector3 from = transform.position;
@@ -76,6 +87,10 @@ public class IcMoveController : MonoBehaviour
                     }
                     points[points.Count - 1] = worldPos;
                     SetPath(points);
+                    if (bSendToServer && m_owner != null && originalPath != null)
+                    {
+                        m_owner.SetServerPath(originalPath);
+                    }
                 });
         }
         return true;

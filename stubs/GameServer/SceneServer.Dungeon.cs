@@ -71,16 +71,20 @@ namespace GameServer
             ClientLink.Log(string.Format("scene: {0} enters dungeon {1} ({2} enemies)", role.Name, map.Id, monsters.Count));
         }
 
-        /// <summary>CHANGE_SCENE_ETOMAP: the city and the position on it.</summary>
+        /// <summary>CHANGE_SCENE_ETOMAP: the city and the position on it (the last one kept there).</summary>
         void SendToCity(ClientLink link, RoleData role, MapInfo city)
         {
             role.Dungeon.MapId = 0;
+            if (role.MapId != city.Id)
+            {
+                role.PosX = role.PosZ = 0;
+            }
             role.MapId = city.Id;
             CG_CmdPacket change = ClientLink.Reply(1038);
             change.WriteByte(SMsgChangeScene.CHANGE_SCENE_ETOMAP);
             change.WriteShort(city.Id);
-            change.WriteShort(city.BornX);
-            change.WriteShort(city.BornY);
+            change.WriteShort(PosX(role));
+            change.WriteShort(PosZ(role));
             link.Send(change);
             SendSeeOnEntry(link, role);
         }

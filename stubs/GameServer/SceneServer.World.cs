@@ -11,6 +11,28 @@ namespace GameServer
         /// <summary>The id the scene uses for an NPC: this plus its type id.</summary>
         const int NpcEntityBase = 3000000;
 
+        /// <summary>Links just entered whose role has a kept position that the client does not know yet.</summary>
+        readonly HashSet<ClientLink> m_placing = new HashSet<ClientLink>();
+
+        /// <summary>
+        /// The client puts an entering role on the map's born point and reports it there with its
+        /// first move; a role with a kept position is then put back on it (1017, a teleport: id,
+        /// x, z) and the report is not kept. False for any other move.
+        /// </summary>
+        bool PlaceAfterEntry(ClientLink link, RoleData role)
+        {
+            if (!m_placing.Remove(link))
+            {
+                return false;
+            }
+            CG_CmdPacket teleport = ClientLink.Reply(1017);
+            teleport.WriteInt(role.EntityId);
+            teleport.WriteShort(role.PosX);
+            teleport.WriteShort(role.PosZ);
+            link.Send(teleport);
+            return true;
+        }
+
         /// <summary>The roles of the role's map for it, and it for the other players there.</summary>
         void SendSeeOnEntry(ClientLink link, RoleData role)
         {
@@ -102,6 +124,7 @@ namespace GameServer
 
         protected override void OnClosed(ClientLink link)
         {
+            m_placing.Remove(link);
             if (link.Role != null)
             {
                 SendSeeLeave(link, link.Role);

@@ -168,6 +168,7 @@ namespace GameServer
                 role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Huodong_State] &= ~(int)EHuoDongStateType.EHuoDongState_7_QianDao_Day_Can;
             }
             MapInfo map = m_tables.FindMap(role.MapId);
+            ClientLink.Log(string.Format("scene: {0} enters map {1} at {2},{3}", role.Name, role.MapId, PosX(role), PosZ(role)));
 
             // The charge activity lists the client asks for on LOGIN_IN_OK (types 4 to 6) go
             // ahead of it: the city view it opens reads them (IcCityHandleUI's tips) at once.
@@ -249,6 +250,10 @@ namespace GameServer
             SendMailCount(role);
             Login.SendFriendData(role);
             SendSeeOnEntry(link, role);
+            if (role.PosX != 0 || role.PosZ != 0)
+            {
+                m_placing.Add(link);
+            }
         }
 
         void SendSaveAttrs(ClientLink link, RoleData role)
@@ -1890,9 +1895,16 @@ namespace GameServer
             link.Send(bye);
         }
 
-        /// <summary>1003: the fighting role walks to a server position (kept, nothing to answer).</summary>
+        /// <summary>1003: the fighting role walks to a server position x, y (kept for a city, nothing to answer).</summary>
         void OnMove(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
+            int x = req.ReadShort();
+            int z = req.ReadShort();
+            if (link.Role != null && link.Role.Dungeon.MapId == 0 && !PlaceAfterEntry(link, link.Role))
+            {
+                link.Role.PosX = x;
+                link.Role.PosZ = z;
+            }
         }
 
         /// <summary>Skills and scripts run on the client in this stand-in: nothing to answer.</summary>

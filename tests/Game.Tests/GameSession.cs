@@ -24,6 +24,8 @@ public sealed class GameSession
 
     public readonly string ResourcesRoot;
     public readonly string StartOutput;
+    public readonly GameServer.AccountStore Store;
+    public readonly GameServer.SceneServer Scene;
 
     GameSession()
     {
@@ -32,10 +34,10 @@ public sealed class GameSession
         string config = Path.Combine(ResourcesRoot, "config", "config.txt");
         File.WriteAllText(config, File.ReadAllText(config).Replace("port=7001", "port=" + LoginPort).Replace("127.0.0.1:8080", "127.0.0.1:" + HttpPort));
 
-        GameServer.AccountStore store = new GameServer.AccountStore();
+        GameServer.AccountStore store = Store = new GameServer.AccountStore();
         GameServer.GameTables tables = new GameServer.GameTables(shipped);
         GameServer.LoginServer login = new GameServer.LoginServer(store, tables);
-        GameServer.SceneServer scene = new GameServer.SceneServer(store, tables);
+        GameServer.SceneServer scene = Scene = new GameServer.SceneServer(store, tables);
         login.Scene = scene;
         scene.Login = login;
         scene.Start(ScenePort);

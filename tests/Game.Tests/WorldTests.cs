@@ -1,3 +1,4 @@
+using System.Net.Sockets;
 using Xunit;
 
 /// <summary>The city's world: the task NPC seen, tapped, and its script run.</summary>
@@ -17,5 +18,34 @@ public class WorldTests
         Assert.Equal(string.Empty, GameSession.Do("tap Roles/Village Elder"));
         Assert.True(GameSession.WaitFor("taskdialogpanel/npc: Village Elder"), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/taskdialogpanel/close");
+    }
+
+    /// <summary>Another player enters the city on a connection of its own: he is seen, and no longer once he has gone.</summary>
+    [Fact]
+    public void OtherPlayer_EnteringTheCity_IsSeen_UntilHeLeaves()
+    {
+        GameSession game = GameSession.Start();
+        GameServer.RoleData other;
+        lock (game.Store.Sync)
+        {
+            GameServer.Account account = game.Store.CreateAccount("visitor", "pw");
+            other = game.Store.CreateRole(account, 0, "Visitor", 1001);
+            game.Scene.SetUpNewRole(other, 0);
+            account.PendingRoleId = other.DataId;
+        }
+        string hud = "hud_" + other.EntityId + "/title: #c03Visitor/c";
+        using (TcpClient client = new TcpClient("127.0.0.1", GameSession.ScenePort))
+        {
+            CG_CmdPacket enter = GameServer.ClientLink.Reply(1001);
+            enter.WriteInt(other.DataId);
+            enter.WriteString("visitor");
+            enter.WriteInt(0);
+            enter.WriteInt(0);
+            enter.WriteString("Visitor");
+            new GameServer.ClientLink(client, "visitor").Send(enter);
+            Assert.True(GameSession.WaitFor(hud), Player.Program.Screen());
+        }
+        GameSession.Do("frames 30");
+        Assert.DoesNotContain(hud, Player.Program.Screen());
     }
 }
