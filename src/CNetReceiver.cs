@@ -2454,6 +2454,10 @@ class CNetReceiver
                             int heroId = pPacket.ReadInt();
                             // The removed servant's equipment is returned before the servant
                             // reference is dropped.
+                            if (IcCommonUIManager.Instance.AttributePanelManage != null)
+                            {
+                                IcCommonUIManager.Instance.AttributePanelManage.AwardDecompose();
+                            }
                             CBaseCreature servant = CGameWorld.MainRole().RemoveServant(heroId);
                             if (null != servant)
                             {

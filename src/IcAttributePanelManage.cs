@@ -1343,6 +1343,15 @@ public class IcAttributePanelManage : MonoBehaviour
         }
     }
 
+    /// <summary>A hero was decomposed: the attributes tab shows what it paid.</summary>
+    public void AwardDecompose()
+    {
+        if (m_heroInfoUI != null)
+        {
+            m_heroInfoUI.AwardDecompose();
+        }
+    }
+
     public void ZhuHunReturn(bool bSucceed)
     {
         m_attributeZhuHunUI.UpdateRoleInfo(true);

@@ -51,6 +51,7 @@ public class IcHeroInfoUi : MonoBehaviour
 	
 	private void Start()
 	{
+		InitButtons();
 		for(int i = 0; i < MAX_ID_TXT_ATTR_NUM;i++)
 		{
 			if(null == m_oAttrLabel[i])
@@ -96,6 +97,7 @@ public class IcHeroInfoUi : MonoBehaviour
 	public void UpdateRole(CBaseCreature pRole)
 	{
 		m_selRole = pRole;
+		m_role = pRole as IcRole;
 		if (pRole == null)
 		{
 			return;
