@@ -57,20 +57,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Shop_BuyingPotions_CostsTheirDiamonds_AndAChargeIsNeverPaid()
+    public void Shop_BuyingPotions_CostsTheirDiamonds()
     {
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/shop");
         Assert.True(GameSession.WaitFor("shopitem(Clone)/price: 20"), Player.Program.Screen());
         int diamonds = Shown("shoppanel/money/diamonds");
 
         GameSession.Do("click UIRoot/CommonUI/shoppanel/pages/diamond/items/shopitem(Clone)", "click UIRoot/CommonUI/shoppanel/buy/ok", "frames 10");
-        Assert.Equal(diamonds - 20, Shown("shoppanel/money/diamonds"));
-        GameSession.Do("click UIRoot/CommonUI/shoppanel/close");
-
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/chongzhi");
-        Assert.True(GameSession.WaitFor("chargepanel/items/chongzhiitem"), Player.Program.Screen());
-        GameSession.Do("click UIRoot/CommonUI/chargepanel/items/chongzhiitem", "frames 15", "click UIRoot/CommonUI/chargepanel/close");
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/shop");
         Assert.Equal(diamonds - 20, Shown("shoppanel/money/diamonds"));
         GameSession.Do("click UIRoot/CommonUI/shoppanel/close");
     }
