@@ -30,6 +30,8 @@ namespace GameServer
         public int Quality;
         public int Favor;
         public int ZhuHun;
+        /// <summary>Soul bindings failed since the last success (ten make the next one sure).</summary>
+        public int ZhuHunFail;
         /// <summary>Formation slot (eFormationPos.FRIEND_FIRST + n) or -1.</summary>
         public int ZhenIndex = -1;
         /// <summary>Helper slot 0..2 or -1.</summary>

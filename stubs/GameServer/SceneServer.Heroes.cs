@@ -1,4 +1,4 @@
-// Stand-in of the game's scene server: recruiting a hero for its soul stones, its star and quality.
+// Stand-in of the game's scene server: recruiting a hero for its soul stones, its star, quality and soul binding.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -131,6 +131,77 @@ namespace GameServer
                 up.WriteShort(0);
             }
             link.Send(up);
+        }
+
+        Dictionary<int, int[]> m_zhuHunCosts;
+
+        /// <summary>
+        /// 977 / 96 (hero data id): one soul binding, as IcZhuHunDisplay checks it (the zhuhuncost
+        /// row of the next level: soul stones, gold, success rate; no higher than the hero's level).
+        /// A success takes the stones and gold and raises the level; a failure takes nothing and
+        /// counts, and the tenth is sure. Answered by 977 / EVENT_C_LEVEL_UP_HALO: Msg_Succes, data
+        /// id, soul level, 1 when it rose, failures; or the error.
+        /// </summary>
+        void OnHeroEvent(ClientLink link, CG_CmdPacket req, byte[] raw)
+        {
+            RoleData role = link.Role;
+            int sub = req.ReadSByte();
+            if (role == null || sub != 96)
+            {
+                ClientLink.Log(string.Format("scene: event request {0} not handled", sub));
+                return;
+            }
+            m_zhuHunCosts = m_zhuHunCosts ?? m_tables.IntRows("otherdata/attrres/zhuhuncost");
+            HeroData hero = role.FindHero(req.ReadInt());
+            int[] cost = null;
+            int stones = 0;
+            if (hero != null)
+            {
+                m_zhuHunCosts.TryGetValue(hero.ZhuHun + 1, out cost);
+                m_tables.HeroDebris.TryGetValue(hero.TypeId, out stones);
+            }
+            EToClientMsg err = EToClientMsg.Msg_Succes;
+            int have;
+            role.Debris.TryGetValue(stones, out have);
+            if (hero == null)
+            {
+                err = EToClientMsg.Msg_Err_Servant;
+            }
+            else if (cost == null || cost.Length < 3 || hero.ZhuHun >= hero.Level)
+            {
+                err = EToClientMsg.Msg_Err_MaxLvl;
+            }
+            else if (have < cost[0])
+            {
+                err = EToClientMsg.Msg_Err_NoDebris;
+            }
+            else if (role.Money < cost[1])
+            {
+                err = EToClientMsg.Msg_Err_Gold;
+            }
+            CG_CmdPacket ret = ClientLink.Reply(977);
+            ret.WriteByte(SMsgNew_2_Event.EVENT_C_LEVEL_UP_HALO);
+            ret.WriteByte((int)err);
+            if (err == EToClientMsg.Msg_Succes)
+            {
+                bool up = hero.ZhuHunFail >= 10 || m_random.Next(100) < cost[2];
+                if (up)
+                {
+                    TakeItem(link, role, stones, cost[0]);
+                    AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, -cost[1]);
+                    hero.ZhuHun++;
+                    hero.ZhuHunFail = 0;
+                }
+                else
+                {
+                    hero.ZhuHunFail++;
+                }
+                ret.WriteInt(hero.DataId);
+                ret.WriteInt(hero.ZhuHun);
+                ret.WriteByte(up ? 1 : 0);
+                ret.WriteByte(hero.ZhuHunFail);
+            }
+            link.Send(ret);
         }
     }
 }

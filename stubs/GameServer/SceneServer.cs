@@ -58,6 +58,7 @@ namespace GameServer
             On((int)ENetModule.ENetModule_Main_Mail, OnMail);
             On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
             On(IcGemEquipPanel.GEM_CMD, OnGem);
+            On(977, OnHeroEvent);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
         }
