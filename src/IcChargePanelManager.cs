@@ -1,14 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// The charge (top-up) screen with its VIP gift rows; registered with IcCommonUIManager while
-/// open. Paying goes through the platform SDK and is never completed here.
+/// The charge (top-up) screen with its VIP gift rows (IcVipLibaoItem, one per level of the
+/// vipaward table, made from m_vipTemplate under m_vipItems); registered with IcCommonUIManager
+/// while open. Paying goes through the platform SDK and is never completed here.
 /// </summary>
 public class IcChargePanelManager : MonoBehaviour
 {
     [SerializeField] private GameObject m_chargeItems;
     [SerializeField] private GameObject m_chargeTemplate;
     [SerializeField] private GameObject m_closeButton;
+    [SerializeField] private GameObject m_vipItems;
+    [SerializeField] private GameObject m_vipTemplate;
 
     void Awake()
     {
@@ -22,6 +25,16 @@ public class IcChargePanelManager : MonoBehaviour
             UIEventListener.Get(m_closeButton).onClick = OnClickClose;
         }
         UpdateCharge();
+        if (m_vipItems != null && m_vipTemplate != null)
+        {
+            for (int i = 0; i < GameDefine.MAX_VIP_LVL; i++)
+            {
+                if (CGameWorld.GetItemManager().GetVipLvlPkg(i) != null)
+                {
+                    CUtil.AddChild(m_vipItems, m_vipTemplate).GetComponent<IcVipLibaoItem>().UpdateData(i);
+                }
+            }
+        }
     }
 
     /// <summary>

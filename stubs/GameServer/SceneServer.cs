@@ -474,7 +474,7 @@ namespace GameServer
             }
             while (left > 0)
             {
-                if (role.Bag().Count >= BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetVipAward])
+                if (role.Bag().Count >= BagSlots + role.SaveAttr[29])
                 {
                     return false;
                 }
@@ -1425,7 +1425,7 @@ namespace GameServer
             }
             int[] gift;
             m_tables.VipGifts.TryGetValue(level, out gift);
-            string key = "vipgift/" + level;
+            int bit = 1 << (level % 32);
             EToClientMsg err = EToClientMsg.TOCLIENTMSG_COMMINPUT_VIP_CHID;
             if (gift == null)
             {
@@ -1435,7 +1435,7 @@ namespace GameServer
             {
                 err = EToClientMsg.Msg_Err_VipLvl;
             }
-            else if (role.Claimed.Contains(key))
+            else if ((role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetVipAward] & bit) != 0)
             {
                 err = EToClientMsg.Msg_Err_IsAlreadyGet;
             }
@@ -1448,7 +1448,8 @@ namespace GameServer
             ret.WriteByte((int)err);
             if (err == EToClientMsg.TOCLIENTMSG_COMMINPUT_VIP_CHID)
             {
-                role.Claimed.Add(key);
+                role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetVipAward] |= bit;
+                SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_GetVipAward);
                 role.VipMoney -= gift[0];
                 SendVipMoney(link, role);
                 for (int i = 0; i < GameDefine.MAX_VIP_LVLPKG; i++)
