@@ -104,6 +104,10 @@ namespace GameServer
         public int[] DownTime = new int[(int)EPlayerTime.EPlayerTime_Max];
         /// <summary>The black markets' goods by market type (EHeiShiType).</summary>
         public Dictionary<int, MarketState> Markets = new Dictionary<int, MarketState>();
+        /// <summary>Player variables (IcPlayer.GetPlayerVar); the diamonds last sent, the day the spending counts for.</summary>
+        public int[] Vars = new int[48];
+        public int VipMoneySent;
+        public int SpendingDay;
         /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -101,6 +101,8 @@ namespace GameServer
         public readonly List<int[]> SevenGifts = new List<int[]>();
         public readonly List<int[]> SevenSignIns = new List<int[]>();
         public readonly List<int[]> SevenActivity = new List<int[]>();
+        /// <summary>Daily spending awards (consumelibao): award type/value pairs, then the diamonds to spend.</summary>
+        public readonly List<int[]> ConsumeAwards = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -136,6 +138,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/qiri_libao", SevenGifts);
             LoadRows("otherdata/attrres/qiri_qiandao", SevenSignIns);
             LoadRows("otherdata/attrres/qiri_huoyue", SevenActivity);
+            LoadRows("otherdata/attrres/consumelibao", ConsumeAwards);
         }
 
         /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>

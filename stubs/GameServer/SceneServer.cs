@@ -221,9 +221,10 @@ namespace GameServer
 
             CG_CmdPacket vars = ClientLink.Reply(1050);
             vars.WriteByte(SMsgEvent.EVENT_SYNCH_VALUE);
+            NewSpendingDay(link, role);
             for (int i = 0; i < 48; i++)
             {
-                vars.WriteInt(0);
+                vars.WriteInt(role.Vars[i]);
             }
             link.Send(vars);
 
@@ -270,6 +271,7 @@ namespace GameServer
 
         void SendVipMoney(ClientLink link, RoleData role)
         {
+            CountSpending(link, role);
             CG_CmdPacket vip = ClientLink.Reply(1042);
             vip.WriteByte(SMsgVIP.VIP_UPDATE_MONEY);
             vip.WriteInt(role.VipMoney);
@@ -1591,9 +1593,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// EAppMsgType_OperationActivity: the awards of daily charge, daily spending and the
-        /// charge activities. Charges are never paid here and no spending goal is set, so each is
-        /// answered as not earned (0).
+        /// EAppMsgType_OperationActivity: the awards of daily charge and the charge activities
+        /// (charges are never paid here, so each is answered as not earned: 0), daily spending,
+        /// the online gift and the growth plan.
         /// </summary>
         void OnOperationActivity(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1605,8 +1607,11 @@ namespace GameServer
                     no.WriteByte(SMsgEvent.EVENT_DAILY_CHARGE);
                     break;
                 case SelfOperatCmdType.SOT_DayConsume:
-                    no.WriteByte(SMsgEvent.EVENT_DAILY_CONSUME);
-                    break;
+                    if (link.Role != null)
+                    {
+                        OnDayConsume(link, link.Role, req);
+                    }
+                    return;
                 case SelfOperatCmdType.SOT_ActivityDailyCharge:
                     no.WriteByte(-80);
                     break;
