@@ -135,7 +135,7 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
 
 		CIsItem pZhao = itemManager.Search( GameDefine_Globe.ZHAOMUHUN_ITEMID );
 		m_lableHunNum.text = string.Format("{0}:{1}",pZhao.QualityName, (((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(GameDefine_Globe.ZHAOMUHUN_ITEMID)));
-		int dayNum = CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get);
+		int dayNum = CGameWorld.MainRole().GetDoEven(eEvenType.Even_DuiHuanHun);
 		m_lableDayNum.text = string.Format(Language.Get("FormatDuiHuanDay"),dayNum);
 		// The cost of 10 must stay equal to iNum in SendDuiHuanDebris, or the label and the
 		// request will disagree.
@@ -306,7 +306,7 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
 			Language.ShowToClientMsg( EToClientMsg.Msg_Err_Item );
 			return;
 		}
-		if (CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get) < 1)
+		if (CGameWorld.MainRole().GetDoEven(eEvenType.Even_DuiHuanHun) < 1)
 		{
 			Language.ShowToClientMsg(EToClientMsg.Msg_Err_DayNoNum);
 			return;
@@ -347,7 +347,7 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
     private void SetDuihuanTip()
     {
         int heroHun = ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(GameDefine_Globe.ZHAOMUHUN_ITEMID);
-        int dayNum = CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get);
+        int dayNum = CGameWorld.MainRole().GetDoEven(eEvenType.Even_DuiHuanHun);
         // The badge needs 30 tokens, three exchanges' worth, not just the 10 one exchange costs,
         // and at least one exchange left today.
         bool b = heroHun >= 30 && dayNum > 0;

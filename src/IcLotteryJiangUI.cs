@@ -184,7 +184,7 @@ public class IcLotteryJiangUI : MonoBehaviour
 	private void SetDuihuanTip(int heroHun)
 	{
         bool b = false;
-		int dayNum = CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Get);
+		int dayNum = CGameWorld.MainRole().GetDoEven(eEvenType.Even_DuiHuanHun);
         if(heroHun >= 30 && dayNum > 0)
         {
             b = true;

@@ -144,7 +144,7 @@ public class IcTaskForNpc
             {
                 // With no newbie task, an exclamation mark still shows when the event counter is
                 // at least 1.
-                int count = CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_Challenge, 1);
+                int count = CGameWorld.MainRole().GetDoEven((int)EDoEvenType.EET_NpcChouKa, 1);
                 if (count < 1)
                 {
                     ClearFlag(role);
@@ -329,7 +329,7 @@ public class IcTaskForNpc
                 IcCommonUIManager.Instance.FightDeadChooseEnable = true;
 
                 //“经典闯关副本”的任务,结束时需要跳转到副本UI显示副本奖励
-                int iEventLen = CGameWorld.MainRole().GetDoEven((int)EPlayerDayEx.EPlayerDayEx_8DayOpen, 3);
+                int iEventLen = CGameWorld.MainRole().GetDoEven((int)EDoEvenType.EET_Scene, 3);
                 // When the scene event count is above zero, the activity panel opens to show
                 // rewards instead of returning to the city.
                 if (iEventLen > 0)
