@@ -12,6 +12,9 @@ public class IcSceneManager : MonoBehaviour
     /// World units per server coordinate.
     /// </summary>
     public const float SERVER_UNIT = 1f;
+    /// <summary>How far ahead of the player's born point an arena rival's team starts.</summary>
+    private const float ARENA_DISTANCE = 8f;
+    private const int MONSTER_CAMP = 3;
 
     /// <summary>
     /// Star goals per map.
@@ -767,6 +770,10 @@ public class IcSceneManager : MonoBehaviour
         {
             fightUI.UpdateInfo(map);
         }
+        if (map.IsArenaMap() || map.IsArenaTowerMap())
+        {
+            StartArenaFight(map, setting);
+        }
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
             IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
@@ -774,13 +781,46 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A dungeon the server settles (the story stages): the heroes of the formation fight it. The
-    /// maps whose fight the client settles (arena, expedition, trial, ...) set their fighters up
-    /// before they are loaded.
+    /// An arena (or arena tower) map just entered: the rival team the server sent comes in facing
+    /// the player's, ARENA_DISTANCE ahead of the born point, and the time-out countdown starts.
+    /// </summary>
+    private void StartArenaFight(CBaseMap map, IcMapSetting setting)
+    {
+        Quaternion facing = Quaternion.Euler(0, setting.bornRotation, 0);
+        Vector3 rivalPoint = GetPosition(setting.bornPointX, setting.bornPointY) + facing * Vector3.forward * ARENA_DISTANCE;
+        Quaternion rivalFacing = Quaternion.Euler(0, setting.bornRotation + 180f, 0);
+        System.Action<IcRole> enter = delegate(IcRole role)
+        {
+            // Enemies of the player's side: the monsters' camp (IcRoleInfo).
+            role.SetAttr((int)IPD.CAMP, MONSTER_CAMP);
+            map.AddRole(role);
+            role.Enable();
+            role.TelePort(role.m_initPosition);
+        };
+        if (map.IsArenaTowerMap())
+        {
+            IcArenaTower.Instance.LoadOpponent(rivalPoint, rivalFacing, enter);
+            IcArenaTower.Instance.StartCountdown();
+        }
+        else
+        {
+            CGameWorld.GetArenaDataManage().LoadOpponent(rivalPoint, rivalFacing, enter);
+            CGameWorld.GetArenaDataManage().StartCountdown();
+        }
+        if (IcCommonUIManager.Instance.ArenaFightUI != null)
+        {
+            IcCommonUIManager.Instance.ArenaFightUI.SetFigntRole();
+        }
+    }
+
+    /// <summary>
+    /// A dungeon the server settles (the story stages) and the arena: the heroes of the formation
+    /// fight it. The other maps whose fight the client settles (arena tower, expedition, trial, ...)
+    /// set their fighters up before they are loaded.
     /// </summary>
     private static bool IsFormationMap(CBaseMap map)
     {
-        return map.IsClientDungeonMap() && !map.ClientFight;
+        return map.IsClientDungeonMap() && !map.ClientFight || map.IsArenaMap();
     }
 
     /// <summary>
