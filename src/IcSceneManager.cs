@@ -804,6 +804,8 @@ public class IcSceneManager : MonoBehaviour
         }
         else
         {
+            // The activities window the challenge was made from closes for the fight.
+            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             CGameWorld.GetArenaDataManage().LoadOpponent(rivalPoint, rivalFacing, enter);
             CGameWorld.GetArenaDataManage().StartCountdown();
         }

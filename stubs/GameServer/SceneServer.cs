@@ -2062,6 +2062,7 @@ namespace GameServer
                 {
                     packet.WriteByte(0);
                 }
+                GiveTypeSkills(hero);
                 packet.WriteByte(hero.Skills.Count);
                 foreach (int[] skill in hero.Skills)
                 {

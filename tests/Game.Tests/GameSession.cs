@@ -40,6 +40,9 @@ public sealed class GameSession
         GameServer.SceneServer scene = Scene = new GameServer.SceneServer(store, tables);
         login.Scene = scene;
         scene.Login = login;
+        // A role of another account, made before any test logs in: it stands first in the arena.
+        GameServer.RoleData rival = store.CreateRole(store.CreateAccount("rival", "pw"), 0, "Rival", tables.PlayerTypes[0]);
+        scene.SetUpNewRole(rival, 0);
         scene.Start(ScenePort);
         login.Start(LoginPort);
         new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")).Start(HttpPort);
