@@ -2707,6 +2707,10 @@ class CNetReceiver
             case SMsgShop.SHOP_SELL_ITEM_DONE:
             case SMsgShop.SHOP_SMELT_ITEM_DONE: //分解
                 sbyte cResult = pPacket.ReadSByte();
+                if (IcCommonUIManager.Instance.HeroEquipManage != null)
+                {
+                    IcCommonUIManager.Instance.HeroEquipManage.CloseWait();
+                }
                 if (cResult != 0)
                 {
                     IcEquipSellOrFenJieUI pParent = IcCommonUIManager.Instance.GetComponentInChildren<IcEquipSellOrFenJieUI>();

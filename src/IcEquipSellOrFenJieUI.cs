@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Picking backpack equipment to sell (index 0) or decompose (index 1): a click on a cell picks
-/// or drops it, the confirm button hands the picked items to the sell notice.
+/// or drops it, the confirm button hands the picked items to the sell notice. The cells answer
+/// their clicks here, not through OnSlotSelected, whose bag handler empties the panel's parent.
 /// </summary>
 public class IcEquipSellOrFenJieUI : MonoBehaviour
 {
@@ -29,16 +30,6 @@ public class IcEquipSellOrFenJieUI : MonoBehaviour
         {
             UIEventListener.Get(m_sureButton).onClick = TriggerSureButton;
         }
-    }
-
-    void OnEnable()
-    {
-        IcCommonUIManager.Instance.OnSlotSelected += OnSelectedSlot;
-    }
-
-    void OnDisable()
-    {
-        IcCommonUIManager.Instance.OnSlotSelected -= OnSelectedSlot;
     }
 
     /// <summary>
@@ -76,6 +67,8 @@ public class IcEquipSellOrFenJieUI : MonoBehaviour
         for (int i = 0; i < m_items.Count; ++i)
         {
             GameObject go = CUtil.AddChild(m_itemsParent, m_itemChild);
+            go.GetComponent<IcSlot>().IsOnInfo = false;
+            UIEventListener.Get(go).onClick = OnClickCell;
             IcEquipItem pItem = go.GetComponent<IcEquipItem>();
             if (pItem != null)
             {
@@ -89,17 +82,20 @@ public class IcEquipSellOrFenJieUI : MonoBehaviour
         }
     }
 
-    void OnSelectedSlot(GameObject go, object pObj)
+    void OnClickCell(GameObject go)
     {
-        CIsObject pObject = pObj as CIsObject;
+        CIsObject pObject = go.GetComponent<IcSlot>().ServedObj as CIsObject;
         if (pObject == null || !m_items.Contains(pObject))
         {
             return;
         }
-        if (!m_selected.Remove(pObject))
+        bool bSelect = !m_selected.Remove(pObject);
+        if (bSelect)
         {
             m_selected.Add(pObject);
         }
+        // The bag counts the removals of a sale against its own picks (UpdateBackItem).
+        IcCommonUIManager.Instance.HeroEquipManage.AddSelectedObj(pObject, bSelect);
         ShowItems();
     }
 

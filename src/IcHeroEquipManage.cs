@@ -948,7 +948,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
     /// </summary>
     /// <param name="cObj">物品</param>
     /// <param name="selected">是否选择一键卖出</param>
-    private void AddSelectedObj(CIsObject cObj, bool selected)
+    public void AddSelectedObj(CIsObject cObj, bool selected)
     {
         if (selected)
         {

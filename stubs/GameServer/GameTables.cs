@@ -15,11 +15,14 @@ namespace GameServer
         public EIsType Type;
         public int UseLevel;
         public int Capacity = 1;
+        /// <summary>The sell price (sellPrice column, CIsItem.m_iSellPrice).</summary>
         public int Price;
         public int VNum0;
         public int VNum1;
         public int Attr1;
         public int Attr2;
+        /// <summary>The growth per strengthen level, in hundredths, of the two values (rand1Min..rand2Max).</summary>
+        public int[] Grow = new int[4];
 
         public bool IsEquip
         {
@@ -115,13 +118,13 @@ namespace GameServer
         {
             m_root = resourcesRoot;
             Dungeons = new DungeonTables(resourcesRoot);
-            // Column numbers of the client's CItemManager loaders: id, type, capacity, price, vnum0,
+            // Column numbers of the client's CItemManager loaders: id, type, capacity, sell price, vnum0,
             // and for equipment the two attribute values.
-            LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 10, -1, -1, 14, 15);
-            LoadItems("otherdata/attrres/item/is_armor", 3, -1, 10, -1, -1, 14, 15);
-            LoadItems("otherdata/attrres/item/is_potion", 4, 9, 11, 8, -1, -1, -1);
-            LoadItems("otherdata/attrres/item/is_stuff", 2, 13, 14, 8, 9, -1, -1);
-            LoadItems("otherdata/attrres/item/is_general", 4, 12, 14, 15, 16, -1, -1);
+            LoadItems("otherdata/attrres/item/is_weapon", 3, -1, 33, -1, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_armor", 3, -1, 33, -1, -1, 14, 15);
+            LoadItems("otherdata/attrres/item/is_potion", 4, 9, 24, 8, -1, -1, -1);
+            LoadItems("otherdata/attrres/item/is_stuff", 2, 13, 25, 8, 9, -1, -1);
+            LoadItems("otherdata/attrres/item/is_general", 4, 12, 31, 15, 16, -1, -1);
             LoadShop();
             LoadLevels();
             LoadEnhance();
@@ -374,6 +377,10 @@ namespace GameServer
                 info.VNum1 = Int(row, vnum1Col);
                 info.Attr1 = Int(row, attr1Col);
                 info.Attr2 = Int(row, attr2Col);
+                for (int k = 0; attr2Col >= 0 && k < info.Grow.Length; k++)
+                {
+                    info.Grow[k] = Int(row, attr2Col + 1 + k);
+                }
                 Items[info.Id] = info;
             }
         }

@@ -488,6 +488,9 @@ namespace GameServer
                 {
                     item.Attr[2] = info.Attr1;
                     item.Attr[3] = info.Attr2;
+                    // What each strengthen level adds to them (IsObject.QianghuaItem).
+                    item.Attr[4] = m_random.Next(info.Grow[0], Math.Max(info.Grow[0], info.Grow[1]) + 1);
+                    item.Attr[5] = m_random.Next(info.Grow[2], Math.Max(info.Grow[2], info.Grow[3]) + 1);
                 }
                 left -= item.Count;
                 role.Items.Add(item);
@@ -814,7 +817,10 @@ namespace GameServer
                 {
                     continue;
                 }
-                int price = info != null ? info.Price * item.Count : 0;
+                // As the client shows it (CIsObject.GetPrice, by the stack's share of its capacity,
+                // and IcItemSellInfoUi: the money a strengthened item cost).
+                int share = info != null ? Math.Min(100, item.Count * 100 / info.Capacity) : 0;
+                int price = info != null ? info.Price * share / 100 + m_tables.StrengthNeed(info, 0, item.Attr[1], out _, out _) : 0;
                 money += sell ? price : price / 2;
                 TakeFrom(link, role, item, item.Count);
                 done++;
@@ -927,7 +933,7 @@ namespace GameServer
         /// <summary>
         /// Raises an item's strengthen level (attribute 1) by the levels asked for, paid in money
         /// and material as the enhance table says (CItemManager.GetStrengthNeed). Answered by
-        /// ITEM_UPDATE_STRENGTH: object id, hero data id, new level (0 = failed), failures.
+        /// ITEM_UPDATE_STRENGTH: object id, hero data id, levels gained (0 = failed), failures.
         /// </summary>
         void Strengthen(ClientLink link, CG_CmdPacket req)
         {
@@ -970,7 +976,9 @@ namespace GameServer
                 TakeItem(link, role, matId, matNum);
             }
             item.Attr[1] += levels;
-            ret.WriteByte(Math.Min(item.Attr[1], sbyte.MaxValue));
+            item.Attr[2] += item.Attr[4] * levels / 100;
+            item.Attr[3] += item.Attr[5] * levels / 100;
+            ret.WriteByte(levels);
             ret.WriteByte(0);
             link.Send(ret);
         }
@@ -1365,7 +1373,7 @@ namespace GameServer
                     room += Math.Max(0, capacity - item.Count);
                 }
             }
-            room += (BagSlots - role.Bag().Count) * capacity;
+            room += (BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetVipAward] - role.Bag().Count) * capacity;
             return room >= count;
         }
 
@@ -1543,6 +1551,11 @@ namespace GameServer
                     break;
                 case EAwardType.eAward_Courage:
                     AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Courage, value);
+                    break;
+                case EAwardType.eAward_Bag:
+                    // Bag slots (the bag's Expand, vip shop entry 19), kept in save attribute 29
+                    // (CIsContainer.GetEmptyItemCount).
+                    AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_GetVipAward, value);
                     break;
                 case EAwardType.eAward_Hero:
                     if (value > 0 && role.Heroes.Find(p => p.TypeId == value) == null)
