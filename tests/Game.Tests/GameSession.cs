@@ -39,6 +39,7 @@ public sealed class GameSession
         GameServer.LoginServer login = new GameServer.LoginServer(store, tables);
         GameServer.SceneServer scene = Scene = new GameServer.SceneServer(store, tables);
         login.Scene = scene;
+        login.GameMasters.AddRange(new[] { "newcomer", "tester1" });
         scene.Login = login;
         // A role of another account, made before any test logs in: it stands first in the arena.
         GameServer.RoleData rival = store.CreateRole(store.CreateAccount("rival", "pw"), 0, "Rival", tables.PlayerTypes[0]);
