@@ -9,6 +9,9 @@ public class EquipTests
     {
         GameSession.Start();
         GameSession.EnterCity();
+        // The account is a game master, with the power its login would have brought (--gm).
+        GameSession.Login.GameMasters.Add(CGameWorld.GetApp().UserName);
+        CGameWorld.GetApp().GMPower = 1;
     }
 
     /// <summary>A game-master line typed in the chat (on the team channel, which has no wait), and its answer.</summary>

@@ -22,6 +22,9 @@ public sealed class GameSession
     public const int ScenePort = 17002;
     public const int HttpPort = 17080;
 
+    /// <summary>The login server stand-in (its game masters).</summary>
+    public static GameServer.LoginServer Login;
+
     public readonly string ResourcesRoot;
     public readonly string StartOutput;
     public readonly GameServer.AccountStore Store;
@@ -39,7 +42,7 @@ public sealed class GameSession
         GameServer.LoginServer login = new GameServer.LoginServer(store, tables);
         GameServer.SceneServer scene = Scene = new GameServer.SceneServer(store, tables);
         login.Scene = scene;
-        login.GameMasters.AddRange(new[] { "newcomer", "tester1" });
+        Login = login;
         scene.Login = login;
         // A role of another account, made before any test logs in: it stands first in the arena.
         GameServer.RoleData rival = store.CreateRole(store.CreateAccount("rival", "pw"), 0, "Rival", tables.PlayerTypes[0]);
