@@ -1184,6 +1184,9 @@ public class IcEquipItemInfoUi : MonoBehaviour
                                 IcCommonUIManager.Instance.ShowWindow("makenewpanel");
                                 CGameWorld.GetCoroutineManager().StartCoroutine(IcCommonUIManager.Instance.MakeUiCoroutine(EIsType.EIS_MINGKE,m_pNowRole,m_pNowObject));
                                 break;
+                            case EIsType.EIS_USE_EXP:
+                                IcCommonUIManager.Instance.HeroEquipManage.ShowUseExpPanel(m_pNowObject);
+                                break;
                             case EIsType.EIS_SEVANT_QUALITY:
                                 IcCommonUIManager.Instance.DeleteWindow("equippanel");
                                 IcCommonUIManager.Instance.ShowWindow("attributepanel");

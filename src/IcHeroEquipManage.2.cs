@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public partial class IcHeroEquipManage
 {
     /// <summary>
@@ -17,5 +19,26 @@ public partial class IcHeroEquipManage
     {
         UpdateRoleInfo(m_NowRole);
         RefreshItemBackNum();
+    }
+
+    /// <summary>The hero picker of an experience item (IcSpecialItemUseUI).</summary>
+    [SerializeField]
+    private GameObject m_useExpPrefab = null;
+
+    /// <summary>
+    /// An experience item's Use: the picker of the heroes it may go to opens in the second level.
+    /// </summary>
+    public void ShowUseExpPanel(CIsObject cObj)
+    {
+        if (m_levelTwoParent == null || m_useExpPrefab == null)
+        {
+            return;
+        }
+        CUtil.DeleteAllChildren(m_levelTwoParent);
+        IcSpecialItemUseUI pUseUI = CUtil.AddChild(m_levelTwoParent, m_useExpPrefab).GetComponent<IcSpecialItemUseUI>();
+        if (pUseUI != null)
+        {
+            pUseUI.UpdateServantData(cObj);
+        }
     }
 }

@@ -71,6 +71,22 @@ namespace Player
                     }
                     RunFrames(FramesAfterTouch);
                     return string.Empty;
+                case "hold":
+                    // A hold-to-act button: the finger stays down for n frames, then lifts.
+                    int held;
+                    if (parts.Length < 3 || !int.TryParse(parts[1], out held) || held < 0)
+                    {
+                        return "usage: hold <frames> <object path>\n";
+                    }
+                    GameObject button = Find(parts[2]);
+                    if (!UICamera.Press(button, true))
+                    {
+                        return "no touchable object at " + parts[2] + "\n";
+                    }
+                    RunFrames(held);
+                    UICamera.Press(button, false);
+                    RunFrames(FramesAfterTouch);
+                    return string.Empty;
                 case "tap":
                     // A role's object bears its name, which may hold spaces.
                     return parts.Length < 2 ? "usage: tap <object path>\n" : Tap(parts.Length > 2 ? parts[1] + " " + parts[2] : parts[1]);
