@@ -48,4 +48,10 @@ public class WorldTests
         GameSession.Do("frames 30");
         Assert.DoesNotContain(hud, Player.Program.Screen());
     }
+
+    [Fact]
+    public void LuaFile_Missing_IsNotRun()
+    {
+        Assert.False(IcLuaEngine.ExecLuaFile("otherdata/lua/role/4001/onNothing"));
+    }
 }
