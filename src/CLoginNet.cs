@@ -23,6 +23,7 @@ public class CLoginNet : CNet
         BindCmd(2004, new NETCMD_FUN(CNetReceiver.net_l2c_even));
         BindCmd(1103, new NETCMD_FUN(CNetReceiver.net_l2c_guild_command));
         BindCmd(977, new NETCMD_FUN(CNetReceiver.net_l2c_new_2_even));
+        BindCmd((short)ECmdType.CMD_DOBJECT, new NETCMD_FUN(CNetReceiver.net_l2c_dobject));
     }
 
     /// <summary>

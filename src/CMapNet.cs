@@ -64,6 +64,7 @@ public class CMapNet : CNet
         BindCmd(1116, new NETCMD_FUN(CNetReceiver.net_r2c_challenge));
         BindCmd(1117, new NETCMD_FUN(CNetReceiver.net_r2c_libao));
         BindCmd(1048, new NETCMD_FUN(CNetReceiver.net_r2c_do_item));
+        BindCmd((short)ECmdType.CMD_SOCIALITY, new NETCMD_FUN(CNetReceiver.net_r2c_sociality));
     }
 
     /// <summary>

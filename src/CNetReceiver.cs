@@ -862,7 +862,11 @@ class CNetReceiver
                 CGameWorld.GetSceneManager().TeamFightEnd(pPacket);
                 break;
             case SMsgEvent.EVENT_GET_VEIW_ROLES:
-                CGameWorld.GetLookPlayerData().LoadData(pPacket);
+                CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeLookPlayer);
+                if (CGameWorld.GetLookPlayerData().LoadData(pPacket))
+                {
+                    IcCommonUIManager.Instance.ShowWindow("lookpanel");
+                }
                 break;
             case SMsgEvent.EVENT_HP_FOR_PLANE_MONSTER:
                 CGameWorld.MainRole().UpLineHp(pPacket);
@@ -3592,6 +3596,37 @@ class CNetReceiver
 
         CGameWorld.GetTeamManager().RecvL2CTeam(pPacket);
 
+        return true;
+    }
+
+    /// <summary>
+    /// A friend's invite to a boss team (or the refusal of one's own invite).
+    /// </summary>
+    public static bool net_r2c_sociality(short cmdId, CG_CmdPacket pPacket)
+    {
+        if (pPacket == null) return false;
+        if (pPacket.ReadSByte() == (int)ESociality.SO_INVITEJOIN)
+        {
+            CGameWorld.GetTeamManager().ReadInviteMsg(pPacket);
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// The answers to a boss team invite: the team joined, or the friend's refusal.
+    /// </summary>
+    public static bool net_l2c_dobject(short cmdId, CG_CmdPacket pPacket)
+    {
+        if (pPacket == null) return false;
+        int iType = pPacket.ReadSByte();
+        if (iType == (int)EDobjectType.EDOBJECT_TYPE_BIG_BOSS_HELP)
+        {
+            CGameWorld.GetTeamManager().ReadAllFriendBigBoss(pPacket);
+        }
+        else if (iType == (int)EDobjectType.EDOBJECT_TYPE_BIG_BOSS_INVIT)
+        {
+            CGameWorld.GetTeamManager().RefuseMyFriendInvite(pPacket);
+        }
         return true;
     }
     #endregion

@@ -252,9 +252,6 @@ public class IcChatUIData
         }
         else if(channel == 3)
         {
-            // Sets the unread private chat marker before any check, so it is raised even for a
-            // sender on the history blacklist.
-            IcCommonUIManager.Instance.ChatTip = true;
             vipLv = (sbyte)pPacket.ReadSByte();
             onlyName = pPacket.ReadString();
             toRoleName = pPacket.ReadString();
@@ -266,6 +263,7 @@ public class IcChatUIData
             {
                 return;
             }
+            IcCommonUIManager.Instance.ChatTip = true;
         }
 		else if(channel == 11)//自定义跑马灯
 		{

@@ -377,14 +377,18 @@ public class IcCommonUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reopens the team panel when it is open, so it is rebuilt from the new team data.
+    /// Opens the team panel anew on the team joined: its page of the team's members.
     /// </summary>
     public void UpdateTeamPanel()
     {
-        if (CGameWorld.GetUIManager().IsHasWindow("teamPanel"))
+        DeleteWindow("teamPanel");
+        SetWindow(GetMapType(), false);
+        ShowWindow("teamPanel");
+        GameObject win = CGameWorld.GetUIManager().GetWindow("teamPanel");
+        IcTeamPanelManage panel = win != null ? win.GetComponent<IcTeamPanelManage>() : null;
+        if (panel != null)
         {
-            DeleteWindow("teamPanel");
-            ShowWindow("teamPanel");
+            panel.SetCurrentTeam(0, false);
         }
     }
 

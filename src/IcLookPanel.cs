@@ -27,6 +27,7 @@ public class IcLookPanel : IcFightServantUI
 	{
         IcLookPlayerData pLookPlayerData = CGameWorld.GetLookPlayerData();
         InitServantList(pLookPlayerData.GetPlayerList());
+        SetClickEffect(pLookPlayerData.GetFirstRole());
         InitButtons();
 	}
 	

@@ -73,7 +73,7 @@ public class IcPkDataManage
         }
         if (IcCommonUIManager.Instance.RankingPanelManage != null)
         {
-            IcCommonUIManager.Instance.RankingPanelManage.UpdateRankKuaGuoKuaFu(iBoard, iType, m_iMyRank, m_iMyPvpRank, m_oPkList);
+            IcCommonUIManager.Instance.RankingPanelManage.UpdateRankKuaGuoKuaFu((int)IcRankingPanelManage.Button_Type.BT_GuoZhanRank, iType, m_iMyRank, m_iMyPvpRank, m_oPkList);
         }
     }
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The team page of a team boss: its members, the start cool-down. Registered with
 /// IcCommonUIManager while open. The members come from the team manager's current boss group
-/// (Team.GetNowBigBoss); the owner starts the fight, anyone leaves the team.
+/// (Team.GetNowBigBoss); the owner invites online friends (IcTeamMemberUI) and starts the fight,
+/// anyone leaves the team.
 /// </summary>
 public class IcTeamSelectedUI : MonoBehaviour
 {
@@ -17,6 +18,8 @@ public class IcTeamSelectedUI : MonoBehaviour
     [SerializeField] private UILabel m_coolDown;
     [SerializeField] private GameObject m_startButton;
     [SerializeField] private GameObject m_leaveButton;
+    [SerializeField] private GameObject m_inviteButton;
+    [SerializeField] private IcTeamMemberUI m_memberUI;
 
     private int m_iIndex = 0;
     private CBigBossBaseInfo m_pBossInfo;
@@ -33,6 +36,10 @@ public class IcTeamSelectedUI : MonoBehaviour
         if (m_leaveButton != null)
         {
             UIEventListener.Get(m_leaveButton).onClick = TriggerLeaveButton;
+        }
+        if (m_inviteButton != null)
+        {
+            UIEventListener.Get(m_inviteButton).onClick = TriggerInviteButton;
         }
     }
 
@@ -99,6 +106,10 @@ public class IcTeamSelectedUI : MonoBehaviour
         {
             m_startButton.SetActive(m_bOwner && pTeam != null);
         }
+        if (m_inviteButton != null)
+        {
+            m_inviteButton.SetActive(m_bOwner && pTeam != null && !pTeam.IsAllOk());
+        }
     }
 
     /// <summary>
@@ -111,6 +122,20 @@ public class IcTeamSelectedUI : MonoBehaviour
         {
             m_coolDown.text = iSeconds > 0 ? CUtil.GetFromTimeNum(iSeconds) : string.Empty;
         }
+    }
+
+    /// <summary>
+    /// Opens the picker of the online friends to invite to this boss.
+    /// </summary>
+    private void TriggerInviteButton(GameObject go)
+    {
+        CBigBossBaoMing pTeam = CGameWorld.GetTeamManager().GetNowBigBoss();
+        if (m_memberUI == null || pTeam == null || pTeam.m_pInfo == null)
+        {
+            return;
+        }
+        m_memberUI.gameObject.SetActive(true);
+        m_memberUI.UpdateFriendList(CGameWorld.GetSocialityData().GetFriendList(true, true), pTeam.m_pInfo.m_iId);
     }
 
     private void TriggerStartButton(GameObject go)

@@ -106,6 +106,8 @@ namespace GameServer
         public readonly List<int[]> SevenActivity = new List<int[]>();
         /// <summary>Daily spending awards (consumelibao): award type/value pairs, then the diamonds to spend.</summary>
         public readonly List<int[]> ConsumeAwards = new List<int[]>();
+        /// <summary>forbid_name: the patterns a name may not match (case-insensitive), as CForbidName reads them.</summary>
+        public readonly List<string> ForbidNames = new List<string>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -142,6 +144,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/qiri_qiandao", SevenSignIns);
             LoadRows("otherdata/attrres/qiri_huoyue", SevenActivity);
             LoadRows("otherdata/attrres/consumelibao", ConsumeAwards);
+            LoadForbidNames();
         }
 
         /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>
@@ -194,6 +197,23 @@ namespace GameServer
                 // CItemManager.InitHeiShi: id, name, path, then these five.
                 List<string> row = Row(csv);
                 Markets[Int(row, 0)] = new int[] { Int(row, 3), Int(row, 4), Int(row, 5), Int(row, 6), Int(row, 7) };
+            }
+        }
+
+        void LoadForbidNames()
+        {
+            string file = Path.Combine(m_root, "otherdata/attrres/forbid_name.txt");
+            IcCSVFile csv = File.Exists(file) ? new IcCSVFile(File.ReadAllText(file)) : null;
+            int count;
+            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
+            {
+                Console.WriteLine("tables: {0} not read", file);
+                return;
+            }
+            string pattern;
+            for (int i = 0; i < count && csv.TextGetString(out pattern, IcCSVFile.NEXTLINE); i++)
+            {
+                ForbidNames.Add(pattern);
             }
         }
 

@@ -5,6 +5,7 @@
 // of a role on the scene connection's 1103 GUILD_GET_ID_BACK).
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -456,11 +457,12 @@ namespace GameServer
 
         bool GuildNameOk(string name)
         {
-            if (string.IsNullOrEmpty(name) || name.Trim().Length == 0 || CUtil.GetServerEncodingLength(name) > GuildNameMax)
+            if (!CForbidName.CheckNameOk(name) || CUtil.GetServerEncodingLength(name) > GuildNameMax
+                || m_tables.ForbidNames.Exists(p => Regex.IsMatch(name, p, RegexOptions.IgnoreCase)))
             {
                 return false;
             }
-            return m_guilds.Find(p => string.Equals(p.Name, name, StringComparison.Ordinal)) == null;
+            return m_guilds.Find(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)) == null;
         }
 
         /// <summary>One member record: data id, name, level, type, combat score, position, online.</summary>

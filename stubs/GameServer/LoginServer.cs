@@ -51,6 +51,8 @@ namespace GameServer
             On(1091, OnLuanZhan);
             On((int)ECmdGroup.ECmdGroup_OutMsg, OnOutMsg);
             On((int)LoginNetCmd.CMD_SERVANT, OnArenaTower);
+            On((int)ECmdType.CMD_BIG_BOSS_TEAM, OnBossTeam);
+            On((int)ECmdType.CMD_DOBJECT, OnBossAnswer);
         }
 
         // ------------------------------------------------------------------ login

@@ -61,6 +61,7 @@ namespace GameServer
             On(977, OnHeroEvent);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
+            On((int)ECmdType.CMD_SOCIALITY, OnSociality);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -74,6 +75,7 @@ namespace GameServer
             role.VipMoney = StartDiamonds;
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = 100;
             role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges;
+            LoginServer.SetBossTries(role, LoginServer.BossTries);
 
             int heroType = LoginServer.Pick(m_tables.ServantTypes, typeIndex, role.TypeId);
             HeroData hero = m_store.AddHero(role, heroType, HeroName(heroType));
