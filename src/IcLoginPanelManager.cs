@@ -61,7 +61,8 @@ public class IcLoginPanelManager : MonoBehaviour
                 UILabel label = item.GetComponentInChildren<UILabel>();
                 if (label != null)
                 {
-                    label.text = m_servers[i].name;
+                    // The server's state from its flag: closed, open, busy or new.
+                    label.text = string.Format("{0} ({1})", m_servers[i].name, Language.Get("ServerFlag_" + m_servers[i].flag));
                 }
                 UIEventListener.Get(item, i).onClickIndex = OnClickServer;
             }
@@ -134,6 +135,11 @@ public class IcLoginPanelManager : MonoBehaviour
         }
         if (m_selected == null)
         {
+            return;
+        }
+        if (m_selected.flag == 0)
+        {
+            IcMessageQueue.PushMessage(Language.Get("error_login_server_notstart"));
             return;
         }
         CGameWorld app = CGameWorld.GetApp();

@@ -187,10 +187,20 @@ public class IcUIManager : MonoBehaviour
     private void UpdateGameStatus()
     {
         CGameWorld app = CGameWorld.GetApp();
-        if (m_loadingPanel != null && m_loadingPanel.activeSelf && app.CurrentGameStatus == EGameStatusType.EGameStatusPlay
-            && CGameWorld.GetMap() != null && CGameWorld.GetMap().IsLoaded() && CGameWorld.FightRole().IsLoaded())
+        if (m_loadingPanel != null && m_loadingPanel.activeSelf && app.CurrentGameStatus == EGameStatusType.EGameStatusPlay)
         {
-            m_loadingPanel.SetActive(false);
+            // The loads the loading screen waits for, the map and then the fighting role, show
+            // as its progress.
+            bool bMap = CGameWorld.GetMap() != null && CGameWorld.GetMap().IsLoaded();
+            bool bRole = bMap && CGameWorld.FightRole().IsLoaded();
+            if (IcLoading.Instance != null)
+            {
+                IcLoading.Instance.SetProgress((bMap ? 0.5f : 0f) + (bRole ? 0.5f : 0f));
+            }
+            if (bRole)
+            {
+                m_loadingPanel.SetActive(false);
+            }
         }
         EGameStatusType next = app.NextGameStatus;
         if (next == app.CurrentGameStatus)
