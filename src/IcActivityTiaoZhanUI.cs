@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Text;
 
 /// <summary>
 /// Challenge screen of the activity panel: the plunder list and the rune pieces.
@@ -11,7 +10,13 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
     /// One button per rune of the first page (lueduo table): plunder it.
     /// </summary>
     [SerializeField] private GameObject[] m_runeButtons;
-    [SerializeField] private UILabel m_lueDuoList;
+    /// <summary>
+    /// Parent of the target rows (an IcActivityLueDuoItem each, made from m_lueDuoItemTemplate);
+    /// m_noTarget says when there is none.
+    /// </summary>
+    [SerializeField] private GameObject m_lueDuoList;
+    [SerializeField] private GameObject m_lueDuoItemTemplate;
+    [SerializeField] private UILabel m_noTarget;
 
     private List<stLueDuoInfo> m_runes = new List<stLueDuoInfo>();
 
@@ -33,24 +38,25 @@ public class IcActivityTiaoZhanUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The plunder targets came: five of them are shown.
+    /// The plunder targets came: five of them are shown, a row each with its plunder button.
     /// </summary>
     public void UpdateLueDuoList()
     {
-        if (m_lueDuoList == null)
+        if (m_lueDuoList == null || m_lueDuoItemTemplate == null)
         {
             return;
         }
-        StringBuilder sb = new StringBuilder();
-        foreach (stPlunderInfo pInfo in CGameWorld.GetArenaDataManage().GetRandPlunderList())
+        CUtil.DeleteAllChildren(m_lueDuoList);
+        List<stPlunderInfo> targets = CGameWorld.GetArenaDataManage().GetRandPlunderList();
+        foreach (stPlunderInfo pInfo in targets)
         {
-            if (sb.Length > 0)
-            {
-                sb.Append('\n');
-            }
-            sb.AppendFormat("{0} {1} {2}", pInfo.m_szName, string.Format(Language.Get("LvlFormat"), pInfo.m_iLvl), pInfo.m_iZhanLi);
+            GameObject row = CUtil.AddChild(m_lueDuoList, m_lueDuoItemTemplate);
+            row.GetComponent<IcActivityLueDuoItem>().UpdateInfo(pInfo, 0);
         }
-        m_lueDuoList.text = sb.Length > 0 ? sb.ToString() : Language.Get("TextNoLueDuoTarget");
+        if (m_noTarget != null)
+        {
+            m_noTarget.text = targets.Count > 0 ? string.Empty : Language.Get("TextNoLueDuoTarget");
+        }
     }
 
     /// <summary>

@@ -844,9 +844,8 @@ public class IcArenaDataManage
     // 发送掠夺　开始战斗请求
     public void SendPlunderFight(int iDataId)
     {
-        // Needs at least 2 of the plunder save value; below that the player is offered to buy
-        // more.
-        if (CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrStateType.ESaveAttrState_LueDuo) < 2)
+        // Needs at least 2 endurance; below that the player is offered to buy more.
+        if (CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Naili) < 2)
         {
             if (IcCommonUIManager.Instance.TextEffectUIManage != null)
             {

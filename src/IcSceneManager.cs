@@ -484,11 +484,11 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A plunder fight is fought on an arena map.
+    /// A plunder fight is fought on the plunder map, an arena map.
     /// </summary>
     public void ChangeToPlunder()
     {
-        ChangeToSubTypeMap(eMapTypeSub.eMapTypeSub_Arena);
+        ChangeToClientMap(GameDefine_Globe.MAP_PLUNDER_FIGHT_ID, true, false);
     }
 
     public void ChangeToArenaTower()

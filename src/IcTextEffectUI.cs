@@ -126,7 +126,7 @@ public class IcTextEffectUI : MonoBehaviour
             IcMessageQueue.PushMessage(Language.Get("TextNoOpen"));
             return;
         }
-        CIsItem pItem = CGameWorld.GetItemManager().Search(pData.m_iItemId);
+        CIsItem pItem = CGameWorld.GetItemManager().Search(-pData.m_iItemId);
         string strName = pItem != null ? pItem.Name : pData.m_strInfo;
         string strTip = string.Format(Language.Get("FormatBuyStuff"), pData.m_iNum, strName, pData.m_iNeedMoney, ShopMoneyName(pData.m_iMoneyType));
         IcMessageBox.ShowMessage(strTip, Language.Get("OK"), Language.Get("Cancel"), OnBuyStuffOk, null, pData);
@@ -159,7 +159,7 @@ public class IcTextEffectUI : MonoBehaviour
         stVipShopData pBest = null;
         foreach (stVipShopData pData in CGameWorld.GetItemManager().m_VipShopItem.Values)
         {
-            CIsItem pItem = CGameWorld.GetItemManager().Search(pData.m_iItemId);
+            CIsItem pItem = CGameWorld.GetItemManager().Search(-pData.m_iItemId);
             if (pItem != null && pItem.m_eType == eItemType && (pBest == null || pData.m_iIndex < pBest.m_iIndex))
             {
                 pBest = pData;

@@ -108,6 +108,8 @@ namespace GameServer
         public readonly List<int[]> ConsumeAwards = new List<int[]>();
         /// <summary>forbid_name: the patterns a name may not match (case-insensitive), as CForbidName reads them.</summary>
         public readonly List<string> ForbidNames = new List<string>();
+        /// <summary>The plunder targets' prizes (lueduo): id, page, item, count.</summary>
+        public readonly List<int[]> Plunders = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -145,6 +147,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/qiri_huoyue", SevenActivity);
             LoadRows("otherdata/attrres/consumelibao", ConsumeAwards);
             LoadForbidNames();
+            LoadRows("otherdata/attrres/lueduo", Plunders);
         }
 
         /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>

@@ -1,7 +1,8 @@
 // Stand-in of the game's login server: the plunder list of the challenge screen (1102
 // DB_GET_PLUNDER_LIST): up to ten other roles, strongest first, answered on 2004
 // EVEN_PLUNDER_RESOURCE (0, then per role data id, name, level, hero type, combat score and
-// position; a data id of 0 ends the list).
+// place among the strongest three; a data id of 0 ends the list).
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -33,7 +34,8 @@ namespace GameServer
                 list.WriteShort(role.Level);
                 list.WriteShort(role.TypeId);
                 list.WriteInt(Scene.FightPower(role));
-                list.WriteByte(i);
+                // The place among the strongest three (0 the strongest) the row's label tells.
+                list.WriteByte(Math.Min(i, 2));
             }
             list.WriteInt(0);
             link.Send(list);

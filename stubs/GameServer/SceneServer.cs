@@ -1947,6 +1947,11 @@ namespace GameServer
                 OnMarket(link, sub, req);
                 return;
             }
+            if (sub == (int)EMapMsgID.MAPC_PVP_PLUNDER_FIGHT || sub == (int)EMapMsgID.MAPC_PVP_GET_PLUNDER_GIFT)
+            {
+                OnPlunder(link, sub, req);
+                return;
+            }
             ClientLink.Log(string.Format("scene: ask-role request {0} not handled", sub));
         }
 
@@ -2057,17 +2062,25 @@ namespace GameServer
         }
 
         /// <summary>
-        /// EVENT_FIGHT_INFO_RETURN's team (after the result byte): strength 10, count, then per hero
-        /// its type, name, five values, skills, worn items (DB layout) and gem parts.
+        /// EVENT_FIGHT_INFO_RETURN's team (after the result byte): strength 10, then the heroes.
         /// </summary>
         public void WriteFightTeam(CG_CmdPacket packet, RoleData role)
+        {
+            packet.WriteByte(10);
+            WriteFightHeroes(packet, role);
+        }
+
+        /// <summary>
+        /// A fight team: count, then per hero its type, name, five values, skills, worn items (DB
+        /// layout) and gem parts.
+        /// </summary>
+        void WriteFightHeroes(CG_CmdPacket packet, RoleData role)
         {
             List<HeroData> team = ShownHeroes(role);
             if (team.Count > 3)
             {
                 team.RemoveRange(3, team.Count - 3);
             }
-            packet.WriteByte(10);
             packet.WriteByte(team.Count);
             foreach (HeroData hero in team)
             {
