@@ -9,6 +9,8 @@ public class CConfig
     public string m_strUrlArea = string.Empty;
     /// <summary>Key that signs gift-code requests.</summary>
     public string m_strSiteKey = string.Empty;
+    /// <summary>Address of the red envelope's exchange code list, the query follows.</summary>
+    public string m_strCdKeyUrl = string.Empty;
     public int m_iNoticeId;
     /// <summary>First and second version numbers of the installed package.</summary>
     public int m_iGameBigCopy;

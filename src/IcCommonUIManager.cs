@@ -169,6 +169,11 @@ public class IcCommonUIManager : MonoBehaviour
             TipQueue.m_label = tips.AddComponent<UILabel>();
             TipQueue.m_fShowTime = TIP_TIME;
         }
+        if (GetComponentInChildren<IcBillboard>() == null)
+        {
+            // The announcements (IcBillboard.PushMessage) scroll on this layer too.
+            CUtil.AddChild(gameObject, Resources.Load("ui/billboard") as GameObject);
+        }
     }
 
     /// <summary>

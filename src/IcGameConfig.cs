@@ -35,6 +35,7 @@ public class IcGameConfig
         config.m_strUrlHead = section.GetValue("UrlHead") ?? string.Empty;
         config.m_strUrlArea = section.GetValue("UrlArea") ?? string.Empty;
         config.m_strSiteKey = section.GetValue("SiteKey") ?? string.Empty;
+        config.m_strCdKeyUrl = section.GetValue("CdKeyUrl") ?? string.Empty;
         int.TryParse(section.GetValue("NoticeId"), out config.m_iNoticeId);
         int.TryParse(section.GetValue("GameBigCopy"), out config.m_iGameBigCopy);
         int.TryParse(section.GetValue("GamePackCopy"), out config.m_iGamePackCopy);

@@ -422,7 +422,7 @@ public class IcRedEnvelopePanelManage : MonoBehaviour {
 
         string _param = @"fgame={0}&areaid={1}&username={2}";
         _param = string.Format(_param, config.m_strUrlArea, CGameWorld.GetApp().ServerId, CGameWorld.GetApp().UserName);
-        string _url = string.Format("{0}{1}", url, _param);
+        string _url = string.Format("{0}{1}", string.IsNullOrEmpty(config.m_strCdKeyUrl) ? url : config.m_strCdKeyUrl, _param);
         
         HttpUtils.RequestGet(_url, onCompleteBack);
     }

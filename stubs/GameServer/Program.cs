@@ -1,5 +1,6 @@
 // Stand-in of the game's login and scene servers: a console program on 127.0.0.1.
 //   dotnet GameServer.dll [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR]
+//                         [--gm ACCOUNT] [--red-envelope-hour H]
 // The ports come from the command line, else from the game's settings (config/config.txt,
 // [Login] port and [Server] scenePort), else 7001 and 7002. The data tables are read from the
 // Resources folder beside the program (copied there from src/Resources) or --resources. The
@@ -24,6 +25,7 @@ namespace GameServer
             int scenePort = 0;
             string updateDir = null;
             List<string> gms = new List<string>();
+            int redEnvelopeHour = 20;
             for (int i = 0; i < args.Length; i++)
             {
                 string next = i + 1 < args.Length ? args[i + 1] : null;
@@ -50,8 +52,17 @@ namespace GameServer
                         gms.Add(next);
                         i++;
                         break;
+                    case "--red-envelope-hour":
+                        // The hour (0 to 23) the daily red envelope event starts, else 20.
+                        if (!int.TryParse(next, out redEnvelopeHour) || redEnvelopeHour < 0 || redEnvelopeHour > 23)
+                        {
+                            Console.Error.WriteLine("--red-envelope-hour takes an hour from 0 to 23");
+                            return 2;
+                        }
+                        i++;
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR] [--gm ACCOUNT]");
+                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR] [--gm ACCOUNT] [--red-envelope-hour H]");
                         return 2;
                 }
             }
@@ -84,6 +95,7 @@ namespace GameServer
             scene.Login = login;
             scene.Start(scenePort);
             login.Start(loginPort);
+            scene.StartRedEnvelopes(redEnvelopeHour);
 
             if (updateDir == null)
             {
@@ -94,7 +106,7 @@ namespace GameServer
             if (updateDir != null && Directory.Exists(updateDir) && settings.TryGetValue("Main.remoteUrl", out remote)
                 && Uri.TryCreate(remote, UriKind.Absolute, out remoteUrl) && remoteUrl.IsLoopback)
             {
-                new UpdateSite(updateDir).Start(remoteUrl.Port);
+                new UpdateSite(updateDir) { Scene = scene }.Start(remoteUrl.Port);
             }
 
             Thread.Sleep(Timeout.Infinite);

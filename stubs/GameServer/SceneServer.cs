@@ -1942,6 +1942,10 @@ namespace GameServer
             {
                 return;
             }
+            if (link.Role != null && OnRedEnvelope(link, link.Role, sub))
+            {
+                return;
+            }
             if (sub == -70 || sub == -71 || sub == -72 || sub == (int)Net_GM_Cmd.GM_DBF_DIY)
             {
                 OnMarket(link, sub, req);

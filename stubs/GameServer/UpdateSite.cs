@@ -1,6 +1,8 @@
 // Stand-in of the game's servers: the update site the client asks before it starts
 // (IcUpdateAssistant: GET <remoteUrl>/<platform>/update.txt?r=...). It serves the files of one
-// folder (the repository's update/) read-only on 127.0.0.1; the query string is ignored.
+// folder (the repository's update/) read-only on 127.0.0.1; the query string is ignored. It also
+// answers the exchange code list of the red envelopes (Mobile/GetCdkeyList.aspx?...&username=U)
+// from the scene server's state.
 using System;
 using System.IO;
 using System.Net;
@@ -12,6 +14,8 @@ namespace GameServer
     {
         readonly string m_root;
         HttpListener m_listener;
+        /// <summary>The scene server whose red envelope codes the site lists.</summary>
+        public SceneServer Scene;
 
         public UpdateSite(string root)
         {
@@ -61,6 +65,14 @@ namespace GameServer
         void Answer(HttpListenerContext context)
         {
             string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
+            if (Scene != null && path == "Mobile/GetCdkeyList.aspx")
+            {
+                byte[] list = System.Text.Encoding.UTF8.GetBytes(Scene.CdKeyList(context.Request.QueryString["username"]));
+                context.Response.StatusCode = 200;
+                context.Response.OutputStream.Write(list, 0, list.Length);
+                ClientLink.Log(string.Format("update site: GET {0} -> {1} bytes", path, list.Length));
+                return;
+            }
             string file = Path.GetFullPath(Path.Combine(m_root, path));
             bool inside = file.StartsWith(m_root + Path.DirectorySeparatorChar, StringComparison.Ordinal);
             if (context.Request.HttpMethod != "GET" || !inside || !File.Exists(file))

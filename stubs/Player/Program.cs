@@ -10,7 +10,7 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, tap &lt;object path&gt;, frames &lt;n&gt;, screen, quit.
+    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, tap &lt;object path&gt;, frames &lt;n&gt;, shake, screen, quit.
     /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login; "name#2" is the
     /// second child of that name (list rows and bag cells share their names).
     /// </summary>
@@ -55,6 +55,13 @@ namespace Player
                     return string.Empty;
                 case "screen":
                     return Screen();
+                case "shake":
+                    // The device shaken: the accelerometer jumps for one frame.
+                    Input.SetAcceleration(new Vector3(0, 3, 0));
+                    RunFrames(1);
+                    Input.SetAcceleration(Vector3.zero);
+                    RunFrames(FramesAfterTouch);
+                    return string.Empty;
                 case "click":
                 case "type":
                     if (parts.Length < 2)
