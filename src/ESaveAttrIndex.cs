@@ -35,5 +35,7 @@ public enum ESaveAttrIndex
     ESaveAttrIndex_GetVipAward = 33,
     ESaveAttrIndex_GetLvlAward = 30,
     ESaveAttrIndex_MonthCardAward = 31,
+    /// <summary>The new-player guide step the role is at (EGuideStep; EGS_NONE when it is over).</summary>
+    ESaveAttrIndex_NewGuide = 32,
     ESaveAttrIndex_Max = 40,
 }

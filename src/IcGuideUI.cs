@@ -22,6 +22,9 @@ public class IcGuideUI : MonoBehaviour {
 		}
 		EGuideStep EGS_CurGuideStep = CGameWorld.GetGuideManager ().GuideStep;
 		if (EGS_CurGuideStep == m_guideStep) {
+			if (IcNewGuideManagerUI.Instance != null) {
+				IcNewGuideManagerUI.Instance.ShowGuide(this);
+			}
 		} 
 	}
 

@@ -23,6 +23,12 @@ public class IcNewGuideManagerUI : MonoBehaviour
     [SerializeField]
     private GameObject m_guidePointer = null;
 
+    /// <summary>
+    /// The mask over the guided control, sized to its guide collider.
+    /// </summary>
+    [SerializeField]
+    private GameObject m_guideMask = null;
+
     void Awake()
     {
         mInstance = this;
@@ -45,11 +51,14 @@ public class IcNewGuideManagerUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes up the guide step kept by the guide manager and shows the pointer while a guide runs.
+    /// Takes up the guide step the role has saved (sent with the login data) and points at its
+    /// control while a guide runs.
     /// </summary>
     public void SetGuildId()
     {
-        ShowPointer(IsInNewGuild);
+        int iSaved = CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_NewGuide);
+        CGameWorld.GetGuideManager().GuideStep = Enum.IsDefined(typeof(EGuideStep), iSaved) ? (EGuideStep)iSaved : EGuideStep.EGS_NONE;
+        FindGuide();
     }
 
     /// <summary>
@@ -71,8 +80,55 @@ public class IcNewGuideManagerUI : MonoBehaviour
                 next = step;
             }
         }
-        CGameWorld.GetGuideManager().GuideStep = next;
-        ShowPointer(IsInNewGuild);
+        SaveStep(next);
+        FindGuide();
+    }
+
+    /// <summary>
+    /// Keeps the step and saves it on the server with the role.
+    /// </summary>
+    private void SaveStep(EGuideStep step)
+    {
+        CGameWorld.GetGuideManager().GuideStep = step;
+        CGameWorld.MainRole().SetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_NewGuide, (int)step);
+        CGameWorld.MainRole().SendYinDaoData((int)step);
+    }
+
+    /// <summary>
+    /// Points at the control of the current step among those shown now, if there is one.
+    /// </summary>
+    private void FindGuide()
+    {
+        ShowPointer(false);
+        if (!IsInNewGuild)
+        {
+            return;
+        }
+        foreach (IcGuideUI ui in FindObjectsOfType<IcGuideUI>())
+        {
+            if (ui.GetGuideSetp == (int)CGameWorld.GetGuideManager().GuideStep)
+            {
+                ShowGuide(ui);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Puts the pointer on the guided control of the current step, and the mask over its guide
+    /// collider.
+    /// </summary>
+    public void ShowGuide(IcGuideUI ui)
+    {
+        ShowPointer(true);
+        if (m_guidePointer != null)
+        {
+            m_guidePointer.transform.position = ui.transform.position;
+        }
+        if (m_guideMask != null)
+        {
+            m_guideMask.transform.position = ui.transform.TransformPoint(ui.GetGuildCenter);
+            m_guideMask.transform.localScale = ui.GetGuildCollider;
+        }
     }
 
     /// <summary>
@@ -86,9 +142,9 @@ public class IcNewGuideManagerUI : MonoBehaviour
         {
             CGameWorld.GetUIDataManager().FunctionGuideType = EFunctionGuideType.EFT_None;
         }
-        if (bEnd)
+        if (bEnd && IsInNewGuild)
         {
-            CGameWorld.GetGuideManager().GuideStep = EGuideStep.EGS_NONE;
+            SaveStep(EGuideStep.EGS_NONE);
         }
     }
 
@@ -113,6 +169,10 @@ public class IcNewGuideManagerUI : MonoBehaviour
         if (m_guidePointer != null)
         {
             m_guidePointer.SetActive(bShow);
+        }
+        if (m_guideMask != null)
+        {
+            m_guideMask.SetActive(bShow);
         }
     }
 }

@@ -76,6 +76,7 @@ namespace GameServer
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = 100;
             role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges;
             LoginServer.SetBossTries(role, LoginServer.BossTries);
+            role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_NewGuide] = (int)EGuideStep.EGS_Click_Task_Pathfinding;
 
             int heroType = LoginServer.Pick(m_tables.ServantTypes, typeIndex, role.TypeId);
             HeroData hero = m_store.AddHero(role, heroType, HeroName(heroType));
@@ -1938,7 +1939,13 @@ namespace GameServer
         void OnAskRole(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             int sub = req.ReadSByte();
-            if (sub == _PacketInfo.REQ_NEW_USER_GUIDE || sub == (int)ERoleTypeEx.ERoleTypeSub_ReleaseActiveSkill)
+            if (sub == _PacketInfo.REQ_NEW_USER_GUIDE && link.Role != null)
+            {
+                link.Role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_NewGuide] = req.ReadInt();
+                ClientLink.Log(string.Format("scene: {0} saved guide step {1}", link.Role.Name, link.Role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_NewGuide]));
+                return;
+            }
+            if (sub == (int)ERoleTypeEx.ERoleTypeSub_ReleaseActiveSkill)
             {
                 return;
             }
