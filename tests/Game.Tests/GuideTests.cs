@@ -26,6 +26,7 @@ public class GuideTests
     public void NewRole_PointerMovesOnTheGuidedClick_TheStepIsSaved_AndSkippingEndsIt()
     {
         GameObject pointer = GameObject.Find("UIRoot/CommonUI/cityui/newguide/pointer");
+        Vector3 start = CGameWorld.FightRole().GetPosition();
         Assert.Equal(EGuideStep.EGS_Click_Task_Pathfinding, CGameWorld.GetGuideManager().GuideStep);
         Assert.True(pointer.activeInHierarchy);
         Assert.Equal(GameObject.Find("UIRoot/CommonUI/cityui/task").transform.position, pointer.transform.position);
@@ -40,5 +41,7 @@ public class GuideTests
         GameSession.Do("click UIRoot/CommonUI/taskdialogpanel/close", "click UIRoot/CommonUI/cityui/newguide/pointer/skip");
         Assert.False(pointer.activeInHierarchy);
         Assert.Equal((int)EGuideStep.EGS_NONE, SavedStep((int)EGuideStep.EGS_NONE));
+        // The walk to the task's NPC is undone, so the city is left as it was found.
+        CGameWorld.FightRole().SetPosition(start);
     }
 }
