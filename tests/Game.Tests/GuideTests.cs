@@ -41,7 +41,11 @@ public class GuideTests
         GameSession.Do("click UIRoot/CommonUI/taskdialogpanel/close", "click UIRoot/CommonUI/cityui/newguide/pointer/skip");
         Assert.False(pointer.activeInHierarchy);
         Assert.Equal((int)EGuideStep.EGS_NONE, SavedStep((int)EGuideStep.EGS_NONE));
-        // The walk to the task's NPC is undone, so the city is left as it was found.
-        CGameWorld.FightRole().SetPosition(start);
+        // The hero walks back from the task's NPC, so the city (and the server) keep it where it stood.
+        CGameWorld.FightRole().RunTo(start, true, false);
+        for (int i = 0; i < 300 && !CGameWorld.FightRole().TargetReached(start); i++)
+        {
+            Player.Program.RunFrames(1);
+        }
     }
 }
