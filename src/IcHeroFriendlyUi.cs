@@ -574,6 +574,12 @@ public class IcHeroFriendlyUi : MonoBehaviour
 						slot.ServedObj = item[i];
 						slot.Name = string.Format("{0}[00FF00]+{1}", Language.Get("FavorNum"), item[i].QueryItem().m_iVNum0);
 					}
+					IcItemDisplay display = go.GetComponent<IcItemDisplay>();
+					if (display != null)
+					{
+						display.SetItem(item[i]);
+						display.callFunc = pItem => AddFavor(null, pItem);
+					}
 				}
 				else
 				{

@@ -13,6 +13,28 @@ public class IcHeroUiManage : MonoBehaviour
         IcCommonUIManager.Instance.HeroUiManage = this;
     }
 
+    [SerializeField]
+    private GameObject m_closeButton;
+
+    /// <summary>
+    /// Opens on the hero picked last (the roster's or the attribute panel's), else the fighting hero.
+    /// </summary>
+    void Start()
+    {
+        if (m_closeButton != null)
+        {
+            UIEventListener.Get(m_closeButton).onClick = ClosePanel;
+        }
+        IcRole pRole = CGameWorld.GetUIDataManager().SelectCreature as IcRole;
+        UpdateRole(pRole != null ? pRole : CGameWorld.FightRole(), false);
+    }
+
+    void ClosePanel(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow("peiyangpanel");
+        CGameWorld.GetUIDataManager().CloseShowPanel("peiyangpanel");
+    }
+
     void OnDestroy()
     {
         if (IcCommonUIManager.Instance != null && IcCommonUIManager.Instance.HeroUiManage == this)
@@ -30,7 +52,7 @@ public class IcHeroUiManage : MonoBehaviour
     }
 
     /// <summary>
-    /// The server's reply to adding favour: the hero's new favour value.
+    /// The server's reply to adding favour: the favour gained.
     /// </summary>
     public void FavorReturn(int iFriendship)
     {

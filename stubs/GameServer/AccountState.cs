@@ -28,7 +28,9 @@ namespace GameServer
         public int Exp;
         public int Star;
         public int Quality;
+        /// <summary>Favor gathered toward the next favor level (FavorLvl, up to the hero's level).</summary>
         public int Favor;
+        public int FavorLvl;
         public int ZhuHun;
         /// <summary>Soul bindings failed since the last success (ten make the next one sure).</summary>
         public int ZhuHunFail;

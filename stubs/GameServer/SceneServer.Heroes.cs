@@ -1,4 +1,4 @@
-// Stand-in of the game's scene server: recruiting a hero for its soul stones, its star, quality and soul binding.
+// Stand-in of the game's scene server: recruiting a hero for its soul stones, its star, quality, soul binding and favor.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -202,6 +202,27 @@ namespace GameServer
                 ret.WriteByte(hero.ZhuHunFail);
             }
             link.Send(ret);
+        }
+
+        Dictionary<int, int[]> m_levelRows;
+
+        /// <summary>
+        /// Favor given to a hero: each favor level takes the playlevelup row's favor (as
+        /// CRoleManager.GetFavorExe reads it), up to the hero's level; the client gets
+        /// FAMILARITY_LVL and FAMILARITY.
+        /// </summary>
+        void AddFavor(ClientLink link, HeroData hero, int gain)
+        {
+            m_levelRows = m_levelRows ?? m_tables.IntRows("otherdata/attrres/playlevelup");
+            hero.Favor += gain;
+            int[] row;
+            while (hero.FavorLvl < hero.Level && m_levelRows.TryGetValue(hero.FavorLvl + 1, out row) && row.Length > 1 && hero.Favor >= row[1])
+            {
+                hero.Favor -= row[1];
+                hero.FavorLvl++;
+            }
+            SendHeroAttr(link, hero, (int)IPD.FAMILARITY_LVL, hero.FavorLvl);
+            SendHeroAttr(link, hero, (int)IPD.FAMILARITY, hero.Favor);
         }
     }
 }

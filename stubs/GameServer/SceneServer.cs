@@ -378,7 +378,7 @@ namespace GameServer
             see.WriteByte(hero.HelpIndex);
             see.WriteInt(0);
             see.WriteByte(100);
-            see.WriteByte(0);
+            see.WriteByte(hero.ZhuHunFail);
             GiveTypeSkills(hero);
             see.WriteByte(hero.Skills.Count);
             foreach (int[] skill in hero.Skills)
@@ -397,6 +397,11 @@ namespace GameServer
             if (hero.Star > 0)
             {
                 SendHeroAttr(link, hero, (int)IPD.POWER, hero.Star);
+            }
+            if (hero.Favor > 0 || hero.FavorLvl > 0)
+            {
+                SendHeroAttr(link, hero, (int)IPD.FAMILARITY_LVL, hero.FavorLvl);
+                SendHeroAttr(link, hero, (int)IPD.FAMILARITY, hero.Favor);
             }
         }
 
@@ -662,8 +667,7 @@ namespace GameServer
                     used = hero != null;
                     if (used)
                     {
-                        hero.Favor += value;
-                        SendHeroAttr(link, hero, (int)IPD.FAVOR, hero.Favor);
+                        AddFavor(link, hero, value);
                     }
                     break;
                 default:
@@ -1059,8 +1063,8 @@ namespace GameServer
 
         /// <summary>
         /// C_GENERAL_CMD / CL_GENERAL_CMD_CS (hero data id, object id): one favor item is given to a
-        /// hero, whose favor grows by the item's value; answered by 977 / EVENT_C_FRIENDSHIP
-        /// (0 and the new favor, or an error).
+        /// hero below its level in favor, whose favor grows by the item's value; answered by 977 /
+        /// EVENT_C_FRIENDSHIP (0 and the favor gained, or an error).
         /// </summary>
         void OnFavor(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
@@ -1084,12 +1088,16 @@ namespace GameServer
             {
                 ret.WriteByte((int)EToClientMsg.Msg_Err_Item);
             }
+            else if (hero.FavorLvl >= hero.Level)
+            {
+                ret.WriteByte((int)EToClientMsg.Msg_Err_Lvl);
+            }
             else
             {
                 TakeFrom(link, role, item, 1);
-                hero.Favor += Math.Max(1, info.VNum0);
+                AddFavor(link, hero, Math.Max(1, info.VNum0));
                 ret.WriteByte(0);
-                ret.WriteInt(hero.Favor);
+                ret.WriteInt(Math.Max(1, info.VNum0));
             }
             link.Send(ret);
         }
