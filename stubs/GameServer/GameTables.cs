@@ -148,7 +148,11 @@ namespace GameServer
             LoadRows("otherdata/attrres/consumelibao", ConsumeAwards);
             LoadForbidNames();
             LoadRows("otherdata/attrres/lueduo", Plunders);
+            LoadRows("otherdata/attrres/item/evolutionitem", Advances);
         }
+
+        /// <summary>Equipment advance (item/evolutionitem): item, level, next item, material, count.</summary>
+        public readonly List<int[]> Advances = new List<int[]>();
 
         /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>
         void LoadRows(string path, List<int[]> rows)

@@ -30,6 +30,7 @@ namespace GameServer
             On(1013, OnPetItem);
             On((int)CG_CmdID.CG_ENTITY_CMD, OnEntity);
             On(1016, OnSell);
+            On(EPackStart.MapCreatureC2S, OnMapCreature);
             On(1006, OnItemWork);
             On((int)ECGmdType.CMDT_ProUI_Message, OnProUI);
             On((int)ECmdGroup.ECmdGroup_Role, OnRoleGroup);
