@@ -1,7 +1,8 @@
 // Stand-in of the game's scene server: who sees whom on a map. A role in a city sees the task
 // NPCs of that map (their table position) and the other players on it (their last position);
 // the others see it come (SEE_PLAYER, 1003) and go (1004), as IcFightManager.RecvBeginSee and
-// RecvEndSee read them.
+// RecvEndSee read them. A role whose link dropped is held a moment: its entry then is a re-entry.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -122,9 +123,45 @@ namespace GameServer
             return see;
         }
 
+        /// <summary>Seconds the server holds a role whose link dropped (ended without the game's leave).</summary>
+        const int HoldSeconds = 5;
+        /// <summary>When the link of each held role dropped.</summary>
+        readonly Dictionary<int, DateTime> m_dropped = new Dictionary<int, DateTime>();
+        /// <summary>Links whose client left the game (CG_GAME_INFO): their end is no drop.</summary>
+        readonly HashSet<ClientLink> m_left = new HashSet<ClientLink>();
+
+        /// <summary>Whether the server still holds the role: on another live link, or dropped a moment ago.</summary>
+        bool IsHeld(ClientLink link, RoleData role)
+        {
+            DateTime dropped;
+            bool held = Links().Exists(p => p != link && p.Role == role)
+                || (m_dropped.TryGetValue(role.DataId, out dropped) && (DateTime.UtcNow - dropped).TotalSeconds < HoldSeconds);
+            m_dropped.Remove(role.DataId);
+            return held;
+        }
+
+        /// <summary>
+        /// A re-entry of a held role is told so after LOGIN_IN_OK, ahead of the role's data:
+        /// LOGIN_RESET_DATA, map, the dungeon it is in (0 none). From then on the client takes a
+        /// LOGIN_IN_OK as a reconnect and keeps its map.
+        /// </summary>
+        void SendReset(ClientLink link, RoleData role)
+        {
+            CG_CmdPacket reset = ClientLink.Reply(1001);
+            reset.WriteByte(SMsgLogin.LOGIN_RESET_DATA);
+            reset.WriteShort(role.MapId);
+            reset.WriteShort(role.Dungeon.MapId);
+            link.Send(reset);
+            ClientLink.Log(string.Format("scene: {0} enters again", role.Name));
+        }
+
         protected override void OnClosed(ClientLink link)
         {
             m_placing.Remove(link);
+            if (link.Role != null && !m_left.Remove(link))
+            {
+                m_dropped[link.Role.DataId] = DateTime.UtcNow;
+            }
             if (link.Role != null)
             {
                 SendSeeLeave(link, link.Role);

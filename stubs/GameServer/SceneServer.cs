@@ -141,6 +141,7 @@ namespace GameServer
                 link.Close();
                 return;
             }
+            bool reentry = IsHeld(link, role);
             foreach (ClientLink other in Links())
             {
                 if (other != link && other.Role == role)
@@ -210,6 +211,10 @@ namespace GameServer
                 ok.WriteInt(0);
             }
             link.Send(ok);
+            if (reentry)
+            {
+                SendReset(link, role);
+            }
 
             SendSaveAttrs(link, role);
             CG_CmdPacket one = ClientLink.Reply(1014);
@@ -1905,6 +1910,7 @@ namespace GameServer
         /// <summary>CG_DISCONNECT: the client goes back to the login; the scene connection ends.</summary>
         void OnDisconnect(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
+            m_left.Add(link);
             link.Close();
         }
 
@@ -1922,6 +1928,7 @@ namespace GameServer
                 ClientLink.Log(string.Format("scene: game info request {0} not handled", sub));
                 return;
             }
+            m_left.Add(link);
             CG_CmdPacket bye = ClientLink.Reply(1025);
             bye.WriteByte(SMsgLeaveGame.LEAVE_GAME_CHANGE_WORLD_OK);
             link.Send(bye);

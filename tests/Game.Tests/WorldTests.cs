@@ -54,4 +54,20 @@ public class WorldTests
     {
         Assert.False(IcLuaEngine.ExecLuaFile("otherdata/lua/role/4001/onNothing"));
     }
+
+    /// <summary>The login link drops: the client logs in again by itself and the server tells it so (LOGIN_RESET_DATA).</summary>
+    [Fact]
+    public void DroppedLogin_IsReconnected_AsAReentry_InTheCity()
+    {
+        // As a first login leaves it: LOGIN_RESET_DATA alone sets it.
+        CGameWorld.GetApp().m_bReconnect = false;
+        GameSession.Login.FindLink(CGameWorld.MainRole().m_iDataId).Close();
+        for (int i = 0; i < 300 && !CGameWorld.GetApp().m_bReconnect; i++)
+        {
+            GameSession.Do("frames 1");
+        }
+        Assert.True(CGameWorld.GetApp().m_bReconnect);
+        Assert.True(GameSession.WaitFor("hud_3004001/title: #c03Village Elder/c"), Player.Program.Screen());
+        Assert.Contains("cityui/name: " + CGameWorld.MainRole().GetName(), Player.Program.Screen());
+    }
 }
