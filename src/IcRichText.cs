@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A label that shows the game's rich text markup (IcRichTextUtil): palette colours become label
-/// colour tags, link underlines show as plain text, and face symbols (sprites of the atlas, which
-/// the stand-in does not draw) are left out.
+/// colour tags, link underlines show as plain text, and a face symbol (a sprite of the atlas, which
+/// the stand-in does not draw) shows as its sprite's name in parentheses.
 /// </summary>
 public class IcRichText : MonoBehaviour
 {
@@ -60,7 +60,7 @@ public class IcRichText : MonoBehaviour
         }
     }
 
-    /// <summary>Turns the markup into label text: "#cNN" to "[rrggbb]", "/c" to "[-]".</summary>
+    /// <summary>Turns the markup into label text: "#cNN" to "[rrggbb]", "/c" to "[-]", "#fNN" to "(fNN)".</summary>
     public static string ToLabelText(string markup)
     {
         StringBuilder sb = new StringBuilder(markup.Length);
@@ -83,6 +83,10 @@ public class IcRichText : MonoBehaviour
                     {
                         int index = int.Parse(markup.Substring(start, end - start));
                         sb.Append('[').Append(IcColorDB.ToHex(IcColorDB.GetPaletteColor(index))).Append(']');
+                    }
+                    else if (next == 'f')
+                    {
+                        sb.Append("(f").Append(markup, start, end - start).Append(')');
                     }
                     i = end;
                     continue;
