@@ -1,9 +1,14 @@
 // Stand-in of the YunvaIM voice chat SDK (recording, speech recognition, voice upload and playback).
-// Written from the game's calls only. There is no voice service here and nobody is logged in:
-// recording yields an empty clip (no path, no length) whose recognition fails, an upload fails,
-// and a clip to play ends at once without sound. Answers come back one frame later through the
-// YvImDelegate component, as the SDK's callbacks do, and go to the listeners of the matching kind.
+// Written from the game's calls only. Nobody is logged in to the voice service. The device's
+// microphone records silence: a recording is a silent clip (a WAV file in the game's data folder)
+// as long as the recording lasted; speech recognition finds no text in it. The voice service is a
+// local folder (the system's temporary folder, yunva-voice): an upload copies the clip there and
+// answers its file:// address, a playback fetches the clip from its address and plays it (no
+// sound here) for its length. Answers come back through the YvImDelegate component, as the SDK's
+// callbacks do, and go to the listeners of the matching kind.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace YunvaIM
@@ -91,9 +96,16 @@ namespace YunvaIM
     {
         static ImAPI s_instance;
 
+        /// <summary>The clips' sample rate: 8 kHz, 8 bits, one channel.</summary>
+        const int SampleRate = 8000;
+
         readonly List<object> m_listeners = new List<object>();
-        readonly List<System.Action> m_pending = new List<System.Action>();
+        readonly List<KeyValuePair<float, System.Action>> m_pending = new List<KeyValuePair<float, System.Action>>();
         bool m_recording;
+        float m_recordStart;
+
+        /// <summary>The voice service's store of uploaded clips.</summary>
+        public static string ServiceFolder = Path.Combine(Path.GetTempPath(), "yunva-voice");
 
         public static ImAPI GetInstance()
         {
@@ -121,10 +133,14 @@ namespace YunvaIM
         public void startTextRecognize()
         {
             m_recording = true;
+            m_recordStart = Time.realtimeSinceStartup;
             Post<VoiceRecognitionListener>(l => l.onWillStartTextRecognizeResp("{\"result\":0,\"msg\":\"\"}"));
         }
 
-        /// <summary>Ends the recording: the clip is empty and recognition fails.</summary>
+        /// <summary>
+        /// Ends the recording: the silent clip is written (path and length in ms) and recognition
+        /// finds no text.
+        /// </summary>
         public void finishTextRecognize()
         {
             if (!m_recording)
@@ -132,31 +148,84 @@ namespace YunvaIM
                 return;
             }
             m_recording = false;
-            Post<VoiceRecognitionListener>(l => l.onWillFinishTextRecognizeResp("{\"voicePath\":\"\",\"voiceDuration\":0}"));
-            Post<VoiceRecognitionListener>(l => l.onRecognitionErrorResp("no voice service"));
+            int ms = (int)((Time.realtimeSinceStartup - m_recordStart) * 1000);
+            string path = Path.Combine(Application.persistentDataPath, "voice", Guid.NewGuid().ToString("N") + ".wav");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, SilentClip(ms));
+            string clip = string.Format("\"voicePath\":\"{0}\",\"voiceDuration\":{1}", path.Replace("\\", "/"), ms);
+            Post<VoiceRecognitionListener>(l => l.onWillFinishTextRecognizeResp("{" + clip + "}"));
+            Post<VoiceRecognitionListener>(l => l.onDidFinishTextRecognizeResp("{\"result\":0,\"text\":\"\"," + clip + "}"));
         }
 
-        /// <summary>Uploads a recorded clip: fails, there is no voice service.</summary>
+        /// <summary>A WAV file of ms milliseconds of silence.</summary>
+        static byte[] SilentClip(int ms)
+        {
+            int samples = SampleRate * ms / 1000;
+            MemoryStream wav = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(wav);
+            w.Write("RIFF".ToCharArray());
+            w.Write(36 + samples);
+            w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16);
+            w.Write((short)1);
+            w.Write((short)1);
+            w.Write(SampleRate);
+            w.Write(SampleRate);
+            w.Write((short)1);
+            w.Write((short)8);
+            w.Write("data".ToCharArray());
+            w.Write(samples);
+            for (int i = 0; i < samples; i++)
+            {
+                w.Write((byte)128);
+            }
+            w.Flush();
+            return wav.ToArray();
+        }
+
+        /// <summary>Uploads a recorded clip to the voice service: its address, or the failure.</summary>
         public void uploadVoiceMessage(string filePath, int timeout)
         {
-            Post<UploadVoiceListener>(l => l.onUploadVoiceMessageResp("{\"result\":1,\"msg\":\"no voice service\",\"uploadFileUrl\":\"\"}"));
+            string answer;
+            try
+            {
+                Directory.CreateDirectory(ServiceFolder);
+                string stored = Path.Combine(ServiceFolder, Path.GetFileName(filePath));
+                File.Copy(filePath, stored, true);
+                answer = string.Format("{{\"result\":0,\"msg\":\"\",\"uploadFileUrl\":\"{0}\"}}", new Uri(stored).AbsoluteUri);
+            }
+            catch (Exception e)
+            {
+                answer = string.Format("{{\"result\":1,\"msg\":\"{0}\",\"uploadFileUrl\":\"\"}}", e.Message.Replace("\"", "'"));
+            }
+            Post<UploadVoiceListener>(l => l.onUploadVoiceMessageResp(answer));
         }
 
-        /// <summary>Plays a local clip: nothing to play, it ends at once.</summary>
+        /// <summary>Plays a local clip for its length.</summary>
         public void PlayAudioWithFilePath(string filePath)
         {
-            PlayNothing();
+            Play(filePath);
         }
 
-        /// <summary>Plays a clip from the voice service: nothing to fetch, it ends at once.</summary>
+        /// <summary>Fetches a clip from the voice service and plays it for its length.</summary>
         public void PlayAudioWithUrl(string url)
         {
-            PlayNothing();
+            Uri uri;
+            Play(Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile ? uri.LocalPath : null);
         }
 
-        void PlayNothing()
+        /// <summary>The clip's length from its WAV header; a clip that can't be read ends at once, failed.</summary>
+        void Play(string path)
         {
-            Post<PlayListener>(l => l.onPlayAudioFinishResp("{\"result\":1,\"msg\":\"no voice service\"}"));
+            if (path == null || !File.Exists(path))
+            {
+                Post<PlayListener>(l => l.onPlayAudioFinishResp("{\"result\":1,\"msg\":\"no such clip\"}"));
+                return;
+            }
+            byte[] wav = File.ReadAllBytes(path);
+            float seconds = wav.Length > 44 ? (float)BitConverter.ToInt32(wav, 40) / BitConverter.ToInt32(wav, 28) : 0f;
+            Debug.Log(string.Format("YunvaIM: playing {0} ({1:f1} s)", Path.GetFileName(path), seconds));
+            Post<PlayListener>(l => l.onPlayAudioFinishResp("{\"result\":0,\"msg\":\"\"}"), seconds);
         }
 
         public void stopPlayAudio()
@@ -172,10 +241,10 @@ namespace YunvaIM
             m_recording = false;
         }
 
-        /// <summary>Queues an answer for the listeners of that kind present when it is delivered.</summary>
-        void Post<T>(System.Action<T> call) where T : class
+        /// <summary>Queues an answer (after the seconds given) for the listeners of that kind present when it is delivered.</summary>
+        void Post<T>(System.Action<T> call, float after = 0f) where T : class
         {
-            m_pending.Add(() =>
+            m_pending.Add(new KeyValuePair<float, System.Action>(Time.realtimeSinceStartup + after, () =>
             {
                 foreach (object o in m_listeners.ToArray())
                 {
@@ -185,21 +254,18 @@ namespace YunvaIM
                         call(l);
                     }
                 }
-            });
+            }));
         }
 
-        /// <summary>Delivers the queued answers (called each frame by YvImDelegate).</summary>
+        /// <summary>Delivers the queued answers that are due (called each frame by YvImDelegate).</summary>
         internal void Deliver()
         {
-            if (m_pending.Count == 0)
+            float time = Time.realtimeSinceStartup;
+            List<KeyValuePair<float, System.Action>> due = m_pending.FindAll(p => p.Key <= time);
+            m_pending.RemoveAll(p => p.Key <= time);
+            foreach (KeyValuePair<float, System.Action> a in due)
             {
-                return;
-            }
-            System.Action[] now = m_pending.ToArray();
-            m_pending.Clear();
-            foreach (System.Action a in now)
-            {
-                a();
+                a.Value();
             }
         }
     }
