@@ -110,6 +110,9 @@ namespace GameServer
         public int[] Vars = new int[48];
         public int VipMoneySent;
         public int SpendingDay;
+        /// <summary>The surprise event: the huodong_jiaona row drawn (-1 none) and 0 / 1 drawn / 2 taken.</summary>
+        public int SurpriseRow = -1;
+        public int SurpriseState;
         /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -110,6 +110,8 @@ namespace GameServer
         public readonly List<string> ForbidNames = new List<string>();
         /// <summary>The plunder targets' prizes (lueduo): id, page, item, count.</summary>
         public readonly List<int[]> Plunders = new List<int[]>();
+        /// <summary>The surprise event's wheel (huodong_jiaona): diamonds to hold, diamonds got, weight.</summary>
+        public readonly List<int[]> Surprises = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -149,6 +151,7 @@ namespace GameServer
             LoadForbidNames();
             LoadRows("otherdata/attrres/lueduo", Plunders);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);
+            LoadRows("otherdata/attrres/huodong_jiaona", Surprises);
         }
 
         /// <summary>Equipment advance (item/evolutionitem): item, level, next item, material, count.</summary>

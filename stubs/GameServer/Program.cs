@@ -5,7 +5,7 @@
 // [Login] port and [Server] scenePort), else 7001 and 7002. The data tables are read from the
 // Resources folder beside the program (copied there from src/Resources) or --resources. The
 // update site (the [Main] remoteUrl of the settings) serves --update-dir, else the repository's
-// update/ folder when there is one.
+// update/ folder when there is one. The surprise event runs [Surprise] days from a role's first entry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +91,7 @@ namespace GameServer
             LoginServer login = new LoginServer(store, tables);
             login.GameMasters.AddRange(gms);
             SceneServer scene = new SceneServer(store, tables);
+            scene.SurpriseDays = Setting(settings, new string[] { "Surprise.days" }, 0);
             login.Scene = scene;
             scene.Login = login;
             scene.Start(scenePort);

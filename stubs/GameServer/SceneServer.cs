@@ -1586,8 +1586,8 @@ namespace GameServer
 
         /// <summary>
         /// CTOZS_REQUEST_ACTIVITY_PLATFORM: REQ_OTHERACTIVITY_1 (the charge activities of a type:
-        /// none, as nothing is ever charged) and REQ_OTHERACTIVITY_GET_JIAONA (the surprise event:
-        /// none running).
+        /// none, as nothing is ever charged) and REQ_OTHERACTIVITY_GET_JIAONA (the surprise event's
+        /// state).
         /// </summary>
         /// <summary>The charge activities of a type (1050 / -79): none, as nothing is ever charged.</summary>
         void SendChargeActivities(ClientLink link, int type)
@@ -1608,13 +1608,10 @@ namespace GameServer
             }
             else if (sub == (int)ReqOtherManagerActivity.REQ_OTHERACTIVITY_GET_JIAONA)
             {
-                CG_CmdPacket state = ClientLink.Reply(1050);
-                state.WriteByte(SMsgEvent.EVENT_GIVE_SURPRISE);
-                state.WriteInt(0);
-                state.WriteByte(0);
-                state.WriteInt(0);
-                state.WriteInt(0);
-                link.Send(state);
+                if (link.Role != null)
+                {
+                    SendSurpriseState(link, link.Role);
+                }
             }
             else
             {
@@ -1951,7 +1948,7 @@ namespace GameServer
         {
         }
 
-        /// <summary>_PacketInfo.ASKROLE: the guide step (kept), skill timing (nothing to answer), the black markets.</summary>
+        /// <summary>_PacketInfo.ASKROLE: the guide step (kept), skill timing (nothing to answer), the black markets, the surprise.</summary>
         void OnAskRole(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             int sub = req.ReadSByte();
@@ -1977,6 +1974,11 @@ namespace GameServer
             if (sub == (int)EMapMsgID.MAPC_PVP_PLUNDER_FIGHT || sub == (int)EMapMsgID.MAPC_PVP_GET_PLUNDER_GIFT)
             {
                 OnPlunder(link, sub, req);
+                return;
+            }
+            if ((sub == -82 || sub == -83) && link.Role != null)
+            {
+                OnSurprise(link, link.Role, sub);
                 return;
             }
             ClientLink.Log(string.Format("scene: ask-role request {0} not handled", sub));
