@@ -1,8 +1,8 @@
 /// <summary>
 /// Index of a player's save attribute (IcPlayer.GetSaveAttr), 0 to ESaveAttrIndex_Max - 1.
 /// The numbers the code names are kept: 0 money, 4 star count, 20 FengMoShi, 26 GongXian; the
-/// day counters (GetDoEven) live in 8, 9 and 35, the extra bag cells (CIsContainer) in 29. The other
-/// save attribute enums alias these.
+/// day counters (GetDoEven) live in 8, 9 and 35, the extra bag cells (CIsContainer, IcHeroEquipManage)
+/// in 29. The other save attribute enums alias these.
 /// </summary>
 public enum ESaveAttrIndex
 {
@@ -32,6 +32,7 @@ public enum ESaveAttrIndex
     ESaveAttrIndex_GongXian = 26,
     ESaveAttrIndex_SignDay = 27,
     ESaveAttrIndex_GetDayAward = 28,
+    ESaveAttrIndex_BagExtra = 29,
     ESaveAttrIndex_GetVipAward = 33,
     ESaveAttrIndex_GetLvlAward = 30,
     ESaveAttrIndex_MonthCardAward = 31,

@@ -318,7 +318,7 @@ namespace GameServer
                 {
                     msg = EToClientMsg.Msg_Err_ChapterStar;
                 }
-                else if (role.Bag().Count + chests[index].Items.Count > BagSlots + role.SaveAttr[29])
+                else if (role.Bag().Count + chests[index].Items.Count > BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_BagExtra])
                 {
                     msg = EToClientMsg.Msg_Err_FullBag;
                 }

@@ -490,7 +490,7 @@ namespace GameServer
             }
             while (left > 0)
             {
-                if (role.Bag().Count >= BagSlots + role.SaveAttr[29])
+                if (role.Bag().Count >= BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_BagExtra])
                 {
                     return false;
                 }
@@ -1390,7 +1390,7 @@ namespace GameServer
                     room += Math.Max(0, capacity - item.Count);
                 }
             }
-            room += (BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_GetVipAward] - role.Bag().Count) * capacity;
+            room += (BagSlots + role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_BagExtra] - role.Bag().Count) * capacity;
             return room >= count;
         }
 
@@ -1572,7 +1572,7 @@ namespace GameServer
                 case EAwardType.eAward_Bag:
                     // Bag slots (the bag's Expand, vip shop entry 19), kept in save attribute 29
                     // (CIsContainer.GetEmptyItemCount).
-                    AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_GetVipAward, value);
+                    AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_BagExtra, value);
                     break;
                 case EAwardType.eAward_Hero:
                     if (value > 0 && role.Heroes.Find(p => p.TypeId == value) == null)
