@@ -23,6 +23,9 @@ namespace GameServer
         public int Attr2;
         /// <summary>The growth per strengthen level, in hundredths, of the two values (rand1Min..rand2Max).</summary>
         public int[] Grow = new int[4];
+        /// <summary>Equipment: quality (column 4) and the most inscriptions (mingKeMax).</summary>
+        public int Quality;
+        public int MingKeMax;
 
         public bool IsEquip
         {
@@ -407,6 +410,11 @@ namespace GameServer
                 info.VNum1 = Int(row, vnum1Col);
                 info.Attr1 = Int(row, attr1Col);
                 info.Attr2 = Int(row, attr2Col);
+                if (attr2Col >= 0)
+                {
+                    info.Quality = Int(row, 4);
+                    info.MingKeMax = Math.Abs(Int(row, 29));
+                }
                 for (int k = 0; attr2Col >= 0 && k < info.Grow.Length; k++)
                 {
                     info.Grow[k] = Int(row, attr2Col + 1 + k);

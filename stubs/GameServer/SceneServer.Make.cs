@@ -1,5 +1,5 @@
 // The make panel's requests of the scene server stand-in that the item work (1006) does not
-// carry: the equipment advance (1227 / eMapCreature_Advance).
+// carry: the equipment advance (1227 / eMapCreature_Advance); and the inscription (1006 / 32).
 using System;
 
 namespace GameServer
@@ -55,6 +55,68 @@ namespace GameServer
             ret.WriteInt(heroId);
             ret.WriteInt(item.ObjectId);
             WriteItem(ret, item);
+            link.Send(ret);
+        }
+
+        /// <summary>The money of one inscription by quality, white first (as the client shows it).</summary>
+        static readonly int[] MingKeMoney = { 31908, 95724, 159540, 319080, 398850, 398850 };
+        const int MingKeMaterial = 20019;
+
+        /// <summary>
+        /// 1006 / 32 (object id, hero data id, count): count inscriptions, each for the money of the
+        /// item's quality and 1, 3 or 5 of material 20019 (CIsObject.GetMingKeNeedNum), up to the
+        /// item's mingKeMax; each adds one to both values. Answered by ITEM_UPDATE_MINGKE: result
+        /// (Msg_None when done), count, the new total (IcNewTransferUI.MingKeReturn).
+        /// </summary>
+        void Inscribe(ClientLink link, CG_CmdPacket req)
+        {
+            RoleData role = link.Role;
+            if (role == null)
+            {
+                return;
+            }
+            ItemData item = role.FindItem(req.ReadInt());
+            int heroId = req.ReadInt();
+            int count = req.ReadSByte();
+            ItemInfo info = item != null ? m_tables.FindItem(item.ItemId) : null;
+            EToClientMsg err = EToClientMsg.Msg_None;
+            int money = 0;
+            int material = 0;
+            if (info == null || !info.IsEquip || item.HeroDataId != Math.Max(0, heroId) || count < 1 || count > 10)
+            {
+                err = EToClientMsg.Msg_Err_NoObject;
+            }
+            else if (item.MingKe + count > info.MingKeMax)
+            {
+                err = EToClientMsg.Msg_Err_FullMingKe;
+            }
+            else
+            {
+                money = MingKeMoney[Math.Max(0, Math.Min(info.Quality - 1, MingKeMoney.Length - 1))] * count;
+                material = (info.Quality <= (int)EIsQuality.EIS_Green ? 1 : info.Quality == (int)EIsQuality.EIS_Blue ? 3 : 5) * count;
+                if (role.Money < money)
+                {
+                    err = EToClientMsg.Msg_Err_Gold;
+                }
+                else if (role.CountItem(MingKeMaterial) < material)
+                {
+                    err = EToClientMsg.Msg_Err_Item;
+                }
+            }
+            CG_CmdPacket ret = ClientLink.Reply(1010);
+            ret.WriteByte((int)EItemContainer.ITEM_PACK);
+            ret.WriteByte(SMsgItem.ITEM_UPDATE_MINGKE);
+            ret.WriteByte((int)err);
+            if (err == EToClientMsg.Msg_None)
+            {
+                AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tongban, -money);
+                TakeItem(link, role, MingKeMaterial, material);
+                item.MingKe += count;
+                item.Attr[2] += count;
+                item.Attr[3] += count;
+                ret.WriteByte(count);
+                ret.WriteShort(item.MingKe);
+            }
             link.Send(ret);
         }
     }

@@ -862,6 +862,11 @@ namespace GameServer
                 StarUpItem(link, req);
                 return;
             }
+            if (sub == 32)
+            {
+                Inscribe(link, req);
+                return;
+            }
             ClientLink.Log(string.Format("scene: item work 1006/{0} not handled", sub));
         }
 
