@@ -3,70 +3,12 @@ using System.Net.Sockets;
 using Xunit;
 
 /// <summary>
-/// The boss team with a second player: a plain client on the server stand-in's ports (login,
-/// role, scene) that leads the team and invites the game's player.
+/// The boss team with a second player (OtherPlayer) who leads the team and invites the game's
+/// player.
 /// </summary>
 [Collection("2 jobs team")]
 public class TeamTests
 {
-    /// <summary>A second player speaking the client's packets on a login and a scene connection.</summary>
-    sealed class Other : IDisposable
-    {
-        TcpClient m_login, m_scene;
-        public readonly int DataId;
-        public readonly string Name, Account;
-
-        public Other(string name)
-        {
-            Name = name;
-            Account = name.ToLower();
-            m_login = new TcpClient("127.0.0.1", GameSession.LoginPort);
-            m_login.GetStream().ReadTimeout = 10000;
-            Send(m_login, p => { p.WriteShort(1001); p.WriteString(name.ToLower()); p.WriteString("pw"); p.WriteByte(38); p.WriteByte(1); });
-            Next(m_login, 1001);
-            Send(m_login, p => { p.WriteShort((short)MsgDefine.CG_LOGON); p.WriteByte((sbyte)cg_logon_protocol.Code_CreateReq); p.WriteByte(0); p.WriteString(name); p.WriteByte(1); p.WriteByte(0); p.WriteByte(0); });
-            Next(m_login, (short)MsgDefine.CG_LOGON);
-            Send(m_login, p => { p.WriteShort((short)MsgDefine.CG_LOGON); p.WriteByte((sbyte)cg_logon_protocol.Code_Chg); p.WriteByte(0); });
-            CG_CmdPacket change = Next(m_login, 1001, SMsgLogin_Chat.LOGIN_IN_CHANGE_WORLD);
-            change.ReadString();
-            m_scene = new TcpClient("127.0.0.1", change.ReadShort());
-            m_scene.GetStream().ReadTimeout = 10000;
-            DataId = change.ReadInt();
-            Send(m_scene, p => { p.WriteShort(1001); p.WriteInt(DataId); p.WriteString(name.ToLower()); p.WriteInt(0); p.WriteInt(0); p.WriteString(name); });
-        }
-
-        public void Login(Action<CG_CmdPacket> write) => Send(m_login, write);
-        public void Scene(Action<CG_CmdPacket> write) => Send(m_scene, write);
-        public CG_CmdPacket NextLogin(short cmd, int sub) => Next(m_login, cmd, sub);
-
-        static void Send(TcpClient to, Action<CG_CmdPacket> write)
-        {
-            CG_CmdPacket packet = new CG_CmdPacket();
-            packet.BeginWrite();
-            write(packet);
-            packet.WriteFrame(to.GetStream());
-        }
-
-        /// <summary>The next packet of that command (and sub byte), skipping the others.</summary>
-        static CG_CmdPacket Next(TcpClient from, short cmd, int sub = int.MinValue)
-        {
-            while (true)
-            {
-                CG_CmdPacket packet = CG_CmdPacket.ReadFrame(from.GetStream());
-                if (packet.ReadShort() == cmd && (sub == int.MinValue || packet.ReadSByte() == sub))
-                {
-                    return packet;
-                }
-            }
-        }
-
-        public void Dispose()
-        {
-            m_scene?.Close();
-            m_login?.Close();
-        }
-    }
-
     public TeamTests()
     {
         GameSession.Start();
@@ -77,10 +19,8 @@ public class TeamTests
     public void BossTeam_AFriendsInvite_IsSeenAndJoined_AndTheLeaderSeesHim()
     {
         string me = CGameWorld.MainRole().GetName();
-        using Other leader = new Other("Leader");
-        leader.Login(p => { p.WriteShort((short)ENetModule.ENetModule_Main_Friend); p.WriteByte((sbyte)EM_FriendSubType.EM_FriendSubType_QingQiuAdd); p.WriteInt(0); p.WriteString(me); });
-        Assert.True(GameSession.WaitFor("cityui/handle/friend/label"), Player.Program.Screen());
-        GameSession.Do("click UIRoot/CommonUI/cityui/handle/friend", "click UIRoot/CommonUI/cityui/handle/invite/agree");
+        using OtherPlayer leader = new OtherPlayer("Leader");
+        leader.BecomeFriendOf(me);
 
         // The leader opens a team for the boss of the bigboss table (level 3): refused at level 1,
         // then made after the game master's /level.
@@ -111,5 +51,74 @@ public class TeamTests
         Assert.Equal(0, left.ReadSByte());
         Assert.Equal(myId, left.ReadInt());
         Assert.DoesNotContain("teamPanel", Player.Program.Screen());
+    }
+}
+
+/// <summary>
+/// A second player on the server stand-in's ports: a plain client speaking the client's packets
+/// on a login and a scene connection (login, a new role, the scene).
+/// </summary>
+sealed class OtherPlayer : IDisposable
+{
+    TcpClient m_login, m_scene;
+    public readonly int DataId;
+    public readonly string Name, Account;
+
+    public OtherPlayer(string name)
+    {
+        Name = name;
+        Account = name.ToLower();
+        m_login = new TcpClient("127.0.0.1", GameSession.LoginPort);
+        m_login.GetStream().ReadTimeout = 10000;
+        Send(m_login, p => { p.WriteShort(1001); p.WriteString(name.ToLower()); p.WriteString("pw"); p.WriteByte(38); p.WriteByte(1); });
+        Next(m_login, 1001);
+        Send(m_login, p => { p.WriteShort((short)MsgDefine.CG_LOGON); p.WriteByte((sbyte)cg_logon_protocol.Code_CreateReq); p.WriteByte(0); p.WriteString(name); p.WriteByte(1); p.WriteByte(0); p.WriteByte(0); });
+        Next(m_login, (short)MsgDefine.CG_LOGON);
+        Send(m_login, p => { p.WriteShort((short)MsgDefine.CG_LOGON); p.WriteByte((sbyte)cg_logon_protocol.Code_Chg); p.WriteByte(0); });
+        CG_CmdPacket change = Next(m_login, 1001, SMsgLogin_Chat.LOGIN_IN_CHANGE_WORLD);
+        change.ReadString();
+        m_scene = new TcpClient("127.0.0.1", change.ReadShort());
+        m_scene.GetStream().ReadTimeout = 10000;
+        DataId = change.ReadInt();
+        Send(m_scene, p => { p.WriteShort(1001); p.WriteInt(DataId); p.WriteString(name.ToLower()); p.WriteInt(0); p.WriteInt(0); p.WriteString(name); });
+    }
+
+    /// <summary>Asks the game's player for friendship, which the player agrees to on the city's button.</summary>
+    public void BecomeFriendOf(string player)
+    {
+        Login(p => { p.WriteShort((short)ENetModule.ENetModule_Main_Friend); p.WriteByte((sbyte)EM_FriendSubType.EM_FriendSubType_QingQiuAdd); p.WriteInt(0); p.WriteString(player); });
+        Assert.True(GameSession.WaitFor("cityui/handle/friend/label"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/cityui/handle/friend", "click UIRoot/CommonUI/cityui/handle/invite/agree");
+    }
+
+    public void Login(Action<CG_CmdPacket> write) => Send(m_login, write);
+    public void Scene(Action<CG_CmdPacket> write) => Send(m_scene, write);
+    public CG_CmdPacket NextLogin(short cmd, int sub) => Next(m_login, cmd, sub);
+
+    static void Send(TcpClient to, Action<CG_CmdPacket> write)
+    {
+        CG_CmdPacket packet = new CG_CmdPacket();
+        packet.BeginWrite();
+        write(packet);
+        packet.WriteFrame(to.GetStream());
+    }
+
+    /// <summary>The next packet of that command (and sub byte), skipping the others.</summary>
+    static CG_CmdPacket Next(TcpClient from, short cmd, int sub = int.MinValue)
+    {
+        while (true)
+        {
+            CG_CmdPacket packet = CG_CmdPacket.ReadFrame(from.GetStream());
+            if (packet.ReadShort() == cmd && (sub == int.MinValue || packet.ReadSByte() == sub))
+            {
+                return packet;
+            }
+        }
+    }
+
+    public void Dispose()
+    {
+        m_scene?.Close();
+        m_login?.Close();
     }
 }
