@@ -118,6 +118,8 @@ namespace GameServer
                 ret.WriteShort(num);
             }
             link.Send(ret);
+            ClientLink.Log(string.Format("scene: {0} draws {1} {2} ({3}), {4} diamonds left", role.Name, count, hero ? "hero" : "item",
+                free ? "free" : price + " diamonds", role.VipMoney));
         }
 
         /// <summary>The items an item draw gives: those of the item tables that are neither equipment nor fragments.</summary>

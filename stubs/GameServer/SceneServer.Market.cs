@@ -99,6 +99,7 @@ namespace GameServer
                 state.Bought.Add(0);
                 rows.RemoveAt(pick);
             }
+            state.Goods.Sort((a, b) => a.Index.CompareTo(b.Index));
             role.Markets[type] = state;
             return state;
         }
@@ -115,6 +116,8 @@ namespace GameServer
             PayCoin(link, role, coin, entry.NeedMoney);
             AddItem(role, -entry.ItemId, entry.Num, link);
             state.Bought[index]++;
+            ClientLink.Log(string.Format("scene: {0} buys {1} x{2} for {3} (currency {4}, {5} left)", role.Name, -entry.ItemId, entry.Num,
+                entry.NeedMoney, (CoinType)coin, CoinBalance(role, coin)));
             CG_CmdPacket ret = ClientLink.Reply(1050);
             ret.WriteByte(SMsgEvent.EVEN_BUY_BLACK_STORE);
             ret.WriteByte(index);

@@ -69,6 +69,8 @@ namespace GameServer
                 ret.WriteByte(index);
             }
             link.Send(ret);
+            ClientLink.Log(string.Format("scene: {0} {1} daily spending award {2} (spent today {3})", role.Name, ok ? "takes" : "is refused",
+                index, role.Vars[(int)EVarIndex.DayConsumeAwardVar]));
         }
     }
 }

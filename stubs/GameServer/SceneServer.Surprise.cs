@@ -70,6 +70,7 @@ namespace GameServer
             ret.WriteByte(SMsgEvent.EVENT_GET_SURPRISE_DIAMON);
             ret.WriteByte((int)err);
             link.Send(ret);
+            ClientLink.Log(string.Format("scene: {0} takes the surprise: {1}, {2} diamonds", role.Name, err, role.VipMoney));
         }
     }
 }

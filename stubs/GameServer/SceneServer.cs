@@ -1734,6 +1734,8 @@ namespace GameServer
                         ret.WriteByte(day);
                     }
                 }
+                ClientLink.Log(string.Format("scene: {0} seven-day {1} of day {2}: {3}, price {4}, {5} diamonds", role.Name, sub, day + 1, err,
+                    price, role.VipMoney));
             }
             link.Send(ret);
         }
