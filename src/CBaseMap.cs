@@ -609,7 +609,8 @@ public class CBaseMap
     #region 波次
 
     /// <summary>
-    /// The monsters of wave (expedition floors take theirs from the trial manager), or null.
+    /// The monsters of wave (expedition floors and the trial tower's floors take theirs from the
+    /// trial manager), or null.
     /// </summary>
     private stMonsterWave GetWave(int wave)
     {
@@ -620,6 +621,11 @@ public class CBaseMap
             {
                 return monsters.m_Monster;
             }
+        }
+        stTrialLvl floor;
+        if (IsLouMap() && CGameWorld.GetTrialManager().GetTrialLevel(wave, out floor))
+        {
+            return floor.m_Monster;
         }
         return null;
     }
@@ -655,6 +661,7 @@ public class CBaseMap
                 IcRole monster = CGameWorld.GetRoleManager().CreateRole(data.typeId, pos, Quaternion.identity);
                 if (monster != null)
                 {
+                    AddRole(monster);
                     AddMonster(monster.GetId());
                 }
             }
@@ -683,6 +690,27 @@ public class CBaseMap
     public void YuanZhengEnd(bool bWin)
     {
         CGameWorld.MainRole().SendYuanZhengEnd(m_currentWave, bWin);
+    }
+
+    /// <summary>
+    /// The trial tower's floor (the current wave) is won: the server pays it and answers with the
+    /// floor (EVENT_C_QUICK_TOWER), then the next floor comes.
+    /// </summary>
+    public void LouEnd()
+    {
+        CNet pNet = CGameWorld.GetApp().MapNet;
+        if (pNet == null)
+        {
+            return;
+        }
+        CG_CmdPacket cmd = pNet.BeginWrite();
+        cmd.WriteShort(977);
+        cmd.WriteByte((sbyte)EActSubCmd.EActSubCmd_TowerFloor);
+        cmd.WriteShort((short)m_currentWave);
+        if (pNet.Send(cmd))
+        {
+            CGameWorld.GetApp().WaitStart(EWaitType.EWaitTypeLouEnd);
+        }
     }
 
     /// <summary>

@@ -13,4 +13,6 @@ public static class GameDefine_Globe
     public const int ZHAOMUHUN_ITEMID = 20002;
     public const int MAP_PLUNDER_FIGHT_ID = 2011;
     public const int MAP_LUANZHAN_FIGHT_ID = 2012;
+    /// <summary>The trial tower, its floors fought as waves.</summary>
+    public const int MAP_TRIAL_TOWER_ID = 1021;
 }

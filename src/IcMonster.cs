@@ -166,6 +166,12 @@ public class IcMonster : IcRole
                 }
             }
         }
+        // The trial tower's floor is won with the death of its last monster.
+        CBaseMap louMap = CGameWorld.GetMap();
+        if (louMap != null && louMap.IsLouMap() && louMap.IsMonsterAllDead())
+        {
+            louMap.LouEnd();
+        }
         if (GetCommandOnDead() <= 10000)
         {
             IcCmdParser.instance.Excecute(GetCommandOnDead());

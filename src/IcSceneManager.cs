@@ -774,6 +774,12 @@ public class IcSceneManager : MonoBehaviour
         {
             StartArenaFight(map, setting);
         }
+        if (map.IsLouMap())
+        {
+            // The trial tower is climbed from its first floor; the activities window closes.
+            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
+            map.LoadWave(1);
+        }
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
             IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);

@@ -11,10 +11,54 @@ public class IcTrialMain : MonoBehaviour
     private UILabel m_remainChance;
     [SerializeField]
     private UILabel m_quickResult;
+    [SerializeField]
+    private GameObject m_challengeButton;
+    [SerializeField]
+    private GameObject m_resetButton;
 
     void Awake()
     {
         instance = this;
+    }
+
+    void Start()
+    {
+        if (m_challengeButton != null)
+        {
+            UIEventListener.Get(m_challengeButton).onClick = TriggerChallengeButton;
+        }
+        if (m_resetButton != null)
+        {
+            UIEventListener.Get(m_resetButton).onClick = TriggerResetButton;
+        }
+        UpdateRemainChance(false);
+    }
+
+    /// <summary>
+    /// Asks the server into the tower; its first floor is fought there.
+    /// </summary>
+    void TriggerChallengeButton(GameObject go)
+    {
+        CGameWorld.GetSceneManager().ChangeToMapServer(GameDefine_Globe.MAP_TRIAL_TOWER_ID);
+    }
+
+    /// <summary>
+    /// Spends one of today's resets: the floors won pay again (answered by EVENT_C_TOWER_RESET).
+    /// </summary>
+    void TriggerResetButton(GameObject go)
+    {
+        CNet pNet = CGameWorld.GetApp().MapNet;
+        if (pNet == null)
+        {
+            return;
+        }
+        CG_CmdPacket cmd = pNet.BeginWrite();
+        cmd.WriteShort(977);
+        cmd.WriteByte((sbyte)EActSubCmd.EActSubCmd_TowerReset);
+        if (pNet.Send(cmd) && IcCommonUIManager.Instance.ActivityManage != null)
+        {
+            IcCommonUIManager.Instance.ActivityManage.BeginWait();
+        }
     }
 
     void OnDestroy()

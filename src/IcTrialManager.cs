@@ -56,6 +56,9 @@ public class IcTrialManager
                 if (!pFile.TextGetInt(out lvl.awardItemNum[j], IcCSVFile.NEXTWORD))
                     return false;
             }
+            lvl.m_Monster = ReadWave(pFile);
+            if (lvl.m_Monster == null)
+                return false;
             m_oTrialLvls[lvl.level] = lvl;
             pFile.NextLine();
         }

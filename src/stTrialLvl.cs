@@ -1,5 +1,6 @@
 /// <summary>
-/// One level of the trial tower (shilian floors): the role level it needs and the items it awards.
+/// One level of the trial tower (shilian floors): the role level it needs, the items it awards and
+/// its monsters.
 /// </summary>
 public class stTrialLvl
 {
@@ -9,6 +10,8 @@ public class stTrialLvl
     public int minLvl;
     public int[] awardItemId = new int[MAX_AWARD_NUM];
     public int[] awardItemNum = new int[MAX_AWARD_NUM];
+    /// <summary>The floor's monsters, fought as the tower map's wave of the floor's number.</summary>
+    public stMonsterWave m_Monster;
 
     /// <summary>
     /// Bag slots the award at index needs: 1 when that award has an item, else 0; an index below 0

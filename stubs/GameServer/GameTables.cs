@@ -57,6 +57,7 @@ namespace GameServer
     {
         public int Id;
         public eMapType Type;
+        public eMapTypeSub Sub;
         public int DungeonId;
         public int AwardExp;
         public int AwardMoney;
@@ -649,6 +650,7 @@ namespace GameServer
                 MapInfo map = new MapInfo();
                 map.Id = Int(row, 0);
                 map.Type = (eMapType)Int(row, 2);
+                map.Sub = (eMapTypeSub)Int(row, 3);
                 map.DungeonId = Int(row, 4);
                 int award = 13 + new IcMapSetting().m_awardItemId.Length;
                 map.Exhaustion = Int(row, award + 2);

@@ -31,6 +31,11 @@ namespace GameServer
                 SendToCity(link, role, map);
                 return;
             }
+            if (map.Sub == eMapTypeSub.eMapTypeSub_Lou)
+            {
+                EnterTower(link, role, map);
+                return;
+            }
             EnterDungeon(link, role, map);
         }
 

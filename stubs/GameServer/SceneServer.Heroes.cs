@@ -146,6 +146,16 @@ namespace GameServer
         {
             RoleData role = link.Role;
             int sub = req.ReadSByte();
+            if (role != null && sub == (int)EActSubCmd.EActSubCmd_TowerFloor)
+            {
+                OnTowerFloor(link, role, req.ReadShort());
+                return;
+            }
+            if (role != null && sub == (int)EActSubCmd.EActSubCmd_TowerReset)
+            {
+                OnTowerReset(link, role);
+                return;
+            }
             if (role == null || sub != 96)
             {
                 ClientLink.Log(string.Format("scene: event request {0} not handled", sub));

@@ -77,6 +77,7 @@ namespace GameServer
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = 100;
             role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges;
             LoginServer.SetBossTries(role, LoginServer.BossTries);
+            role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Challenge] = TowerResets * TowerResetDigit;
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_NewGuide] = (int)EGuideStep.EGS_Click_Task_Pathfinding;
 
             int heroType = LoginServer.Pick(m_tables.ServantTypes, typeIndex, role.TypeId);

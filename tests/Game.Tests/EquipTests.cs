@@ -15,7 +15,7 @@ public class EquipTests
     }
 
     /// <summary>A game-master line typed in the chat (on the team channel, which has no wait), and its answer.</summary>
-    static void GameMaster(string line, string answer)
+    internal static void GameMaster(string line, string answer)
     {
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/chat", "click UIRoot/CommonUI/citychat/tabs/team",
             "type UIRoot/CommonUI/citychat/input " + line, "click UIRoot/CommonUI/citychat/send");
