@@ -2442,6 +2442,11 @@ class CNetReceiver
                             {
                                 IcCommonUIManager.Instance.ZhaoHuanPanelManage.ShowZhaoHuanSecond(hero, true);
                             }
+                            IcRecruitPanelManage recruitPanel = IcCommonUIManager.Instance.GetComponentInChildren<IcRecruitPanelManage>();
+                            if (recruitPanel != null)
+                            {
+                                recruitPanel.UpdateServantData();
+                            }
                         }
                         else
                         {
