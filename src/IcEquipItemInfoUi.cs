@@ -1192,6 +1192,12 @@ public class IcEquipItemInfoUi : MonoBehaviour
                                 IcCommonUIManager.Instance.ShowWindow("attributepanel");
                                 break;
                             default:
+                                // A stack asks how many to use (IcUseItemNumber).
+                                if (m_pNowObject.QueryData().GetAttr(0) > 1 && IcCommonUIManager.Instance.HeroEquipManage)
+                                {
+                                    IcCommonUIManager.Instance.HeroEquipManage.ShowUseNumberPanel(m_pNowObject, m_pNowObject.QueryData().GetAttr(0));
+                                    break;
+                                }
                                 CGameWorld.GetItemManager().UseItem(m_pNowObject);
                                 break;
                         }

@@ -38,6 +38,17 @@ public class IcUseItemNumber : MonoBehaviour
         UpdataScrollValue();
         UIEventListener.Get(m_btnOK).onClick = OnClickBtnOK;
         UIEventListener.Get(m_btnClose).onClick = OnClickBtnClose;
+        UIEventListener.Get(m_btnAdd).onClick = go => ChangeCount(1);
+        UIEventListener.Get(m_btnRemove).onClick = go => ChangeCount(-1);
+    }
+
+    /// <summary>One more or one fewer to use: the scrollbar moves one item's step.</summary>
+    void ChangeCount(int iAdd)
+    {
+        if (m_isUseItemEnd && m_count > 0)
+        {
+            m_scrollbar.scrollValue = Mathf.Clamp01((m_usecount - 1 + iAdd + 0.5f) / m_count);
+        }
     }
 
     void Update()

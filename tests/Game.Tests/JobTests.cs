@@ -78,14 +78,15 @@ public class JobTests
     }
 
     [Fact]
-    public void Bag_UsingAPotion_TakesOneFromTheBag()
+    public void Bag_UsingThreePotions_TakesThemFromTheBag()
     {
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/beibao", "click UIRoot/CommonUI/equippanel/tabs/props");
         Assert.True(GameSession.WaitFor("Small Healing Potion"), Player.Program.Screen());
         int potions = ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001);
 
-        GameSession.Do("click UIRoot/CommonUI/equippanel/bag/items/bagcell", "click UIRoot/CommonUI/equippanel/detail/iteminfo/equip", "frames 10");
-        Assert.Equal(potions - 1, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001));
+        GameSession.Do("click UIRoot/CommonUI/equippanel/bag/items/bagcell", "click UIRoot/CommonUI/equippanel/detail/iteminfo/equip",
+            "click UIRoot/CommonUI/equippanel/usenumber/add", "click UIRoot/CommonUI/equippanel/usenumber/add", "click UIRoot/CommonUI/equippanel/usenumber/ok", "frames 40");
+        Assert.Equal(potions - 3, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(3001));
         GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
     }
 
