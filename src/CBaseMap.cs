@@ -642,7 +642,8 @@ public class CBaseMap
     }
 
     /// <summary>
-    /// Makes wave the current wave and spawns its monsters.
+    /// Makes wave the current wave and spawns its monsters; the fight ends with the death of its
+    /// last one.
     /// </summary>
     public void LoadWave(int wave)
     {
@@ -653,6 +654,7 @@ public class CBaseMap
         {
             return;
         }
+        IcRole last = null;
         foreach (stMonsterCluster cluster in monsters.clusters)
         {
             foreach (stMonsterData data in cluster.datas)
@@ -663,8 +665,15 @@ public class CBaseMap
                 {
                     AddRole(monster);
                     AddMonster(monster.GetId());
+                    last = monster;
                 }
             }
+        }
+        if (last != null)
+        {
+            IcEntityData end = new IcEntityData();
+            end.SetData("slowMotion", "1");
+            last.SetExtraData(end);
         }
     }
 

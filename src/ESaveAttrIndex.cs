@@ -1,8 +1,9 @@
 /// <summary>
 /// Index of a player's save attribute (IcPlayer.GetSaveAttr), 0 to ESaveAttrIndex_Max - 1.
-/// The numbers the code names are kept: 0 money, 4 star count, 20 FengMoShi, 26 GongXian; the
-/// day counters (GetDoEven) live in 8, 9 and 35, the extra bag cells (CIsContainer, IcHeroEquipManage)
-/// in 29. The other save attribute enums alias these.
+/// The numbers the code names are kept: 0 money, 4 star count, 20 FengMoShi, 24 the expedition's
+/// stage (IcActivityYuanZhengUI), 26 GongXian; the day counters (GetDoEven) live in 8, 9 and 35,
+/// the extra bag cells (CIsContainer, IcHeroEquipManage) in 29. The other save attribute enums
+/// alias these.
 /// </summary>
 public enum ESaveAttrIndex
 {
@@ -14,7 +15,7 @@ public enum ESaveAttrIndex
     ESaveAttrIndex_ExpPool = 6,
     ESaveAttrIndex_Credits = 7,
     ESaveAttrIndex_QiYuanMoney = 10,
-    ESaveAttrIndex_YuanZhengLvl = 11,
+    ESaveAttrIndex_Reserved5 = 11,
     ESaveAttrIndex_Zhuangtai = 12,
     ESaveAttrIndex_SummonPoint = 13,
     ESaveAttrIndex_CourageInfo = 14,
@@ -27,7 +28,7 @@ public enum ESaveAttrIndex
     ESaveAttrIndex_MilitaryLvl = 21,
     ESaveAttrIndex_YZMcneaty = 22,
     ESaveAttrIndex_YuanZhengPass = 23,
-    ESaveAttrIndex_Reserved5 = 24,
+    ESaveAttrIndex_YuanZhengLvl = 24,
     ESaveAttrIndex_YuanHao = 25,
     ESaveAttrIndex_GongXian = 26,
     ESaveAttrIndex_SignDay = 27,

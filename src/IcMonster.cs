@@ -156,6 +156,10 @@ public class IcMonster : IcRole
                 {
                     map.ShiLianEnd(true);
                 }
+                else if (map.IsYuanZhengMap())
+                {
+                    map.YuanZhengEnd(true);
+                }
                 else if (map.IsDungeonMap())
                 {
                     CGameWorld.MainRole().SendFightWinMijing();

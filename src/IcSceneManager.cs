@@ -749,7 +749,7 @@ public class IcSceneManager : MonoBehaviour
             // The fighting role shows on the new map (the main role starts disabled).
             fightRole.Enable();
             fightRole.TelePort(fightRole.m_initPosition);
-            if (IsFormationMap(map) && CGameWorld.MainRole() != null)
+            if ((IsFormationMap(map) || map.IsYuanZhengMap()) && CGameWorld.MainRole() != null)
             {
                 // The other heroes of the formation come beside it.
                 CGameWorld.MainRole().EnableAssistFightServant(null, null);
@@ -779,6 +779,12 @@ public class IcSceneManager : MonoBehaviour
             // The trial tower is climbed from its first floor; the activities window closes.
             IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             map.LoadWave(1);
+        }
+        else if (map.IsYuanZhengMap())
+        {
+            // The expedition's stage: its wave comes, the chosen heroes fight it.
+            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
+            map.ResetYuanZheng();
         }
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
@@ -862,6 +868,11 @@ public class IcSceneManager : MonoBehaviour
                 CGameWorld.SetFightRole(first, true);
                 player.InitAllFightServantHp(map);
             }
+        }
+        else if (map.IsYuanZhengMap() && player.GetFightServant(0) != null)
+        {
+            // The heroes chosen for the expedition were put in the fight list before the map.
+            CGameWorld.SetFightRole(player.GetFightServant(0), true);
         }
     }
 

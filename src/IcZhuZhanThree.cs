@@ -18,7 +18,8 @@ public class IcZhuZhanThree : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the hero in cell iIndex; bYuanZheng for the expedition list, else the helper list.
+    /// Shows the hero in cell iIndex, to be picked by a click; bYuanZheng for the expedition list,
+    /// else the helper list.
     /// </summary>
     public void UpdateYuanZhengInfo(IcRole pRole, int iIndex, bool bYuanZheng)
     {
@@ -28,7 +29,7 @@ public class IcZhuZhanThree : MonoBehaviour
             return;
         }
         cell.gameObject.SetActive(true);
-        cell.UpdateInfo(pRole, false, iIndex, bYuanZheng);
+        cell.UpdateInfo(pRole, true, iIndex, bYuanZheng);
     }
 
     public IcActivityYuanZhengServantUI GetYuanZhengServant(int iIndex)

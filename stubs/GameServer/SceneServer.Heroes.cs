@@ -156,6 +156,11 @@ namespace GameServer
                 OnTowerReset(link, role);
                 return;
             }
+            if (role != null && (sub == (int)Net_GM_Cmd.GM_OPERATOR_BEGIN_TIME || sub == (int)EActSubCmd.EActSubCmd_YuanZheng || sub == 102))
+            {
+                OnYuanZheng(link, sub, req);
+                return;
+            }
             if (role == null || sub != 96)
             {
                 ClientLink.Log(string.Format("scene: event request {0} not handled", sub));
