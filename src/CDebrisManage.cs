@@ -83,7 +83,7 @@ public class CDebrisManage
     }
 
     /// <summary>
-    /// Item fragments, by item id.
+    /// Item fragments and hero soul stones (the bag's Shards tab), by item id.
     /// </summary>
     public List<CIsObject> GetItemDebrisList()
     {
@@ -91,7 +91,7 @@ public class CDebrisManage
         foreach (CIsObject pObject in m_oAllDebris.Values)
         {
             CIsItem pItem = pObject.QueryItem();
-            if (pItem != null && pItem.m_eType == EIsType.EIS_ITEM_DEBRIS)
+            if (pItem != null && (pItem.m_eType == EIsType.EIS_ITEM_DEBRIS || pItem.m_eType == EIsType.EIS_SEVANT_DEBRIS))
             {
                 retList.Add(pObject);
             }
