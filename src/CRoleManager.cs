@@ -2837,6 +2837,7 @@ public partial class CRoleManager
                 IcCommonUIManager.Instance.TextEffectUIManage.SetEffect(2);
 
             CGameWorld.GetUIDataManager().BLvlUp = true;
+            CGameWorld.GetUIDataManager().RoleLvl = CGameWorld.MainRole().GetLevel();
             CGameWorld.GetSDKManager().FBEventInfo("Level_UP", lvl.ToString());
         }
     }
