@@ -78,6 +78,8 @@ namespace GameServer
         public int PosX;
         public int PosZ;
         public int BornHeroDataId;
+        /// <summary>The assistant heroes' data ids by slot (0 empty).</summary>
+        public int[] Assistants = new int[8];
         public int GuildId;
         public int ArenaRank;
         /// <summary>The promoter this role is bound to (data id, 0 none).</summary>

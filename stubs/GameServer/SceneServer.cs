@@ -63,6 +63,7 @@ namespace GameServer
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
             On((int)ECmdType.CMD_SOCIALITY, OnSociality);
+            On((int)CG_CmdID.CG_GAMECONFIG, OnGameConfig);
         }
 
         // ------------------------------------------------------------------ new roles
@@ -209,7 +210,7 @@ namespace GameServer
             ok.WriteInt(role.FirstEntry + SevenDaySeconds);
             for (int i = 0; i < 8; i++)
             {
-                ok.WriteInt(0);
+                ok.WriteInt(role.Assistants[i]);
             }
             link.Send(ok);
             if (reentry)
