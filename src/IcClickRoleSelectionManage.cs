@@ -161,6 +161,7 @@ public class IcClickRoleSelectionManage : MonoBehaviour
 
     private void SendTeam()
     {
+        CGameWorld.MainRole().SendCreateTeamWithMember(Role.m_iDataId);
         ClosePanel();
     }
 

@@ -609,6 +609,7 @@ namespace GameServer
             {
                 SendTo(id, info);
             }
+            ClientLink.Log(string.Format("login: team {0} of {1}: {2} members", team.Id, team.Leader, team.Members.Count));
         }
 
         void LeaveTeam(TeamData team, int who, EL2CTeam how)
@@ -840,6 +841,10 @@ namespace GameServer
             {
                 roles.Sort((a, b) => Scene.FightPower(b).CompareTo(Scene.FightPower(a)));
             }
+            else if (type == (int)IcRankingPanelManage.Button_Type.BT_ShiLianRank)
+            {
+                roles.Sort((a, b) => Scene.TowerFloor(b).CompareTo(Scene.TowerFloor(a)));
+            }
             else
             {
                 roles.Sort((a, b) => b.Level != a.Level ? b.Level.CompareTo(a.Level) : b.Exp.CompareTo(a.Exp));
@@ -870,7 +875,8 @@ namespace GameServer
                     rank.WriteShort(role.Level);
                     rank.WriteInt(role.Exp);
                     rank.WriteInt(Scene.FightPower(role));
-                    rank.WriteInt(0);
+                    rank.WriteInt(Scene.TowerFloor(role));
+                    // No festival (ShengDian) points: the server keeps no such activity's state.
                     rank.WriteInt(0);
                     rank.WriteString(role.Name);
                     rank.WriteString(guild);

@@ -27,6 +27,12 @@ namespace GameServer
             return run;
         }
 
+        /// <summary>The highest floor won (and paid) since the role's last reset, for the trial board.</summary>
+        public int TowerFloor(RoleData role)
+        {
+            return TowerRun(role)[1];
+        }
+
         /// <summary>
         /// The tower map asked for (Code_ChangeSceneReq): with the level of the first floor the role
         /// enters it (DUNGEON_ENTER_ACTIVITY, map id, no fight info) and fights the first floor.
