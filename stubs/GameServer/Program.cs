@@ -26,6 +26,7 @@ namespace GameServer
             string updateDir = null;
             List<string> gms = new List<string>();
             int redEnvelopeHour = 20;
+            string ucApiKey = null;
             for (int i = 0; i < args.Length; i++)
             {
                 string next = i + 1 < args.Length ? args[i + 1] : null;
@@ -47,6 +48,11 @@ namespace GameServer
                         updateDir = next;
                         i++;
                         break;
+                    case "--uc-api-key":
+                        // The sign-in service checks signs with this key instead of the settings' [UC] apiKey.
+                        ucApiKey = next;
+                        i++;
+                        break;
                     case "--gm":
                         // An account with game-master power (sent at login: it may chat below level 18).
                         gms.Add(next);
@@ -62,7 +68,7 @@ namespace GameServer
                         i++;
                         break;
                     default:
-                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR] [--gm ACCOUNT] [--red-envelope-hour H]");
+                        Console.Error.WriteLine("usage: GameServer [--login-port N] [--scene-port N] [--resources DIR] [--update-dir DIR] [--gm ACCOUNT] [--red-envelope-hour H] [--uc-api-key KEY]");
                         return 2;
                 }
             }
@@ -107,7 +113,10 @@ namespace GameServer
             if (updateDir != null && Directory.Exists(updateDir) && settings.TryGetValue("Main.remoteUrl", out remote)
                 && Uri.TryCreate(remote, UriKind.Absolute, out remoteUrl) && remoteUrl.IsLoopback)
             {
-                new UpdateSite(updateDir) { Scene = scene }.Start(remoteUrl.Port);
+                string apiKey, serviceUrl;
+                settings.TryGetValue("UC.apiKey", out apiKey);
+                settings.TryGetValue("UC.serviceUrl", out serviceUrl);
+                new UpdateSite(updateDir) { Scene = scene, SignIn = new SignInService(store, ucApiKey ?? apiKey, serviceUrl) }.Start(remoteUrl.Port);
             }
 
             Thread.Sleep(Timeout.Infinite);

@@ -16,6 +16,8 @@ namespace GameServer
         HttpListener m_listener;
         /// <summary>The scene server whose red envelope codes the site lists.</summary>
         public SceneServer Scene;
+        /// <summary>The platform's sign-in service answered on its path.</summary>
+        public SignInService SignIn;
 
         public UpdateSite(string root)
         {
@@ -71,6 +73,13 @@ namespace GameServer
                 context.Response.StatusCode = 200;
                 context.Response.OutputStream.Write(list, 0, list.Length);
                 ClientLink.Log(string.Format("update site: GET {0} -> {1} bytes", path, list.Length));
+                return;
+            }
+            if (SignIn != null && path == SignIn.ServiceUrl && context.Request.HttpMethod == "POST")
+            {
+                byte[] reply = System.Text.Encoding.UTF8.GetBytes(SignIn.Verify(new StreamReader(context.Request.InputStream).ReadToEnd()));
+                context.Response.StatusCode = 200;
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
                 return;
             }
             string file = Path.GetFullPath(Path.Combine(m_root, path));

@@ -10,7 +10,7 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, tap &lt;object path&gt;, frames &lt;n&gt;, shake, screen, quit.
+    /// Commands, one a line: click &lt;object path&gt;, type &lt;object path&gt; &lt;text&gt;, tap &lt;object path&gt;, account &lt;session&gt;, frames &lt;n&gt;, shake, screen, quit.
     /// An object path runs from the scene root, e.g. UIRoot/CommonUI/loginpanel/login; "name#2" is the
     /// second child of that name (list rows and bag cells share their names).
     /// </summary>
@@ -94,12 +94,28 @@ namespace Player
                     UICamera.Press(button, false);
                     RunFrames(FramesAfterTouch);
                     return string.Empty;
+                case "account":
+                    // The platform's account check of a session (the sign-in SDK's login gives it).
+                    return parts.Length < 2 ? "usage: account <session>\n" : CheckAccount(parts[1]);
                 case "tap":
                     // A role's object bears its name, which may hold spaces.
                     return parts.Length < 2 ? "usage: tap <object path>\n" : Tap(parts.Length > 2 ? parts[1] + " " + parts[2] : parts[1]);
                 default:
                     return "unknown command: " + parts[0] + "\n";
             }
+        }
+
+        /// <summary>Posts the session to the sign-in service through UC.AccessProxy and prints its JsonResponse.</summary>
+        static string CheckAccount(string session)
+        {
+            string reply = new UC.AccessProxy().doPost("account.verifySession", new SortedDictionary<string, string> { { "sid", session } });
+            if (reply == "false")
+            {
+                return "account check: no answer\n";
+            }
+            UC.JsonResponse response = LitJson.JsonMapper.ToObject<UC.JsonResponse>(reply);
+            return string.Format("account check: state {0} {1}{2}\n", response.state.code, response.state.msg,
+                response.data != null ? ", account " + response.data.accountId : string.Empty);
         }
 
         /// <summary>A finger on a scene object: the mouse button goes down for one frame at the screen point of its collider (else its position) seen by the main camera.</summary>

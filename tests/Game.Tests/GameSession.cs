@@ -49,7 +49,8 @@ public sealed class GameSession
         scene.SetUpNewRole(rival, 0);
         scene.Start(ScenePort);
         login.Start(LoginPort);
-        new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")).Start(HttpPort);
+        // The sign-in service with the shipped settings' [UC] apiKey and serviceUrl.
+        new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")) { SignIn = new GameServer.SignInService(store, "local", "ss") }.Start(HttpPort);
 
         PlayerLoopHost.ResourcesRoot = ResourcesRoot;
         StringWriter output = new StringWriter();
