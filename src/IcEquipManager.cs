@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The equipment models worn by one role, by mount part, with the effect shown on each; and the
-/// flying swords of a sword role. Models are art and stay unloaded here, so no part has a model
-/// object.
+/// flying swords of a sword role. Models are art and stay unloaded here: each worn part gets an
+/// empty object under the actor (the mount part an IcRide, not loaded).
 /// </summary>
 public class IcEquipManager
 {
@@ -12,6 +12,7 @@ public class IcEquipManager
     IcActor m_actor;
     Dictionary<int, string> m_oEquipNames = new Dictionary<int, string>();
     Dictionary<int, int> m_oEffects = new Dictionary<int, int>();
+    Dictionary<int, Component> m_oEquips = new Dictionary<int, Component>();
     string m_strSword;
     Vector3 m_swordOffset = Vector3.zero;
     long m_launchCount = 0;
@@ -36,13 +37,34 @@ public class IcEquipManager
         {
             return false;
         }
+        RemoveEquipment(iPart);
         m_oEquipNames[iPart] = strName;
-        m_oEffects.Remove(iPart);
+        GameObject obj = new GameObject(strName);
+        if (m_actor != null)
+        {
+            obj.transform.SetParent(m_actor.transform, false);
+        }
+        if (iPart == (int)eMount.EMO_Vehicle)
+        {
+            IcRide ride = obj.AddComponent<IcRide>();
+            ride.owner = m_owner;
+            m_oEquips[iPart] = ride;
+        }
+        else
+        {
+            m_oEquips[iPart] = obj.transform;
+        }
         return true;
     }
 
     public void RemoveEquipment(int iPart)
     {
+        Component equip = null;
+        if (m_oEquips.TryGetValue(iPart, out equip) && equip != null)
+        {
+            Object.Destroy(equip.gameObject);
+        }
+        m_oEquips.Remove(iPart);
         m_oEquipNames.Remove(iPart);
         m_oEffects.Remove(iPart);
     }
@@ -57,7 +79,9 @@ public class IcEquipManager
     /// </summary>
     public Component GetEquipment(int iPart)
     {
-        return null;
+        Component equip = null;
+        m_oEquips.TryGetValue(iPart, out equip);
+        return equip;
     }
 
     public void SetEffect(int iPart, int iEffect)
@@ -96,11 +120,11 @@ public class IcEquipManager
     }
 
     /// <summary>
-    /// Swords flying round the role.
+    /// Swords flying round the role: the one set by SetSword, if any.
     /// </summary>
     public int GetSwordsCount()
     {
-        return 0;
+        return string.IsNullOrEmpty(m_strSword) ? 0 : 1;
     }
 
     /// <summary>
