@@ -1049,6 +1049,7 @@ namespace GameServer
                         role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_State_Save] = state | mask;
                         SendSaveAttr(link, role, ESaveAttrIndex.ESaveAttrIndex_State_Save);
                         AddSave(link, role, ESaveAttrIndex.ESaveAttrIndex_Tili, FreeTiLi);
+                        ClientLink.Log(string.Format("scene: {0} takes free stamina {1}: {2}", role.Name, index, role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili]));
                     }
                     break;
                 case ECD_Sub.ECD_HERO_UPSTAR:
