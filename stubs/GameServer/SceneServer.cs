@@ -875,7 +875,7 @@ namespace GameServer
         /// <summary>
         /// 1006 / 91 (object id, hero data id): one more star for an item (attribute 7), for the
         /// star-up table's money and materials, succeeding at its rate; the two attribute values
-        /// grow by its percent. Answered by PLAYER_UPDATE_PACK_STARUP (result, hero data id,
+        /// grow by the base values' share of its percent. Answered by PLAYER_UPDATE_PACK_STARUP (result, hero data id,
         /// object id, star, attributes 2 to 5).
         /// </summary>
         void StarUpItem(ClientLink link, CG_CmdPacket req)
@@ -924,9 +924,13 @@ namespace GameServer
             }
             if (m_random.Next(100) < row[8])
             {
+                // The base values grow from the last star's percent to this one's; strengthen and
+                // inscription gains stay.
+                int[] last = m_tables.FindStarUp(CItemDefine.GetStarUpTypeByType(info.Type), item.Attr[7]);
+                int lastPercent = last != null ? last[0] : 100;
                 item.Attr[7]++;
-                item.Attr[2] = info.Attr1 * row[0] / 100;
-                item.Attr[3] = info.Attr2 * row[0] / 100;
+                item.Attr[2] += info.Attr1 * (row[0] - lastPercent) / 100;
+                item.Attr[3] += info.Attr2 * (row[0] - lastPercent) / 100;
             }
             ret.WriteInt(heroId);
             ret.WriteInt(item.ObjectId);
