@@ -53,6 +53,8 @@ public class IcFightSuccessUI : MonoBehaviour
         }
         CGameWorld.GetApp().m_updateRoleAI = true;
         IcCommonUIManager.Instance.DeleteWindow("fightSuccessPanel");
+        // The same panel stands for a timed map's end (baoXiangSuccessPanel).
+        IcCommonUIManager.Instance.DeleteWindow("baoXiangSuccessPanel");
         CGameWorld.GetSceneManager().ReturnToCity();
         // gotoTarget is reset after ReturnToCity, so nothing reopens a reward panel once back in
         // town.
