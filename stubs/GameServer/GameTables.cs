@@ -110,6 +110,8 @@ namespace GameServer
         public readonly List<int[]> SevenActivity = new List<int[]>();
         /// <summary>Daily spending awards (consumelibao): award type/value pairs, then the diamonds to spend.</summary>
         public readonly List<int[]> ConsumeAwards = new List<int[]>();
+        /// <summary>Charge awards (rechargelibao): award type/value pairs, then the diamonds to charge.</summary>
+        public readonly List<int[]> ChargeAwards = new List<int[]>();
         /// <summary>forbid_name: the patterns a name may not match (case-insensitive), as CForbidName reads them.</summary>
         public readonly List<string> ForbidNames = new List<string>();
         /// <summary>The plunder targets' prizes (lueduo): id, page, item, count.</summary>
@@ -152,6 +154,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/qiri_qiandao", SevenSignIns);
             LoadRows("otherdata/attrres/qiri_huoyue", SevenActivity);
             LoadRows("otherdata/attrres/consumelibao", ConsumeAwards);
+            LoadRows("otherdata/attrres/rechargelibao", ChargeAwards);
             LoadForbidNames();
             LoadRows("otherdata/attrres/lueduo", Plunders);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);

@@ -43,6 +43,7 @@ namespace GameServer
             On((int)MsgDefine.CG_SCENE_OPERATER, OnScenePick);
             On((int)GameCmdType.CMD_PLAYER, OnPlayer);
             On(1114, OnSevenDay);
+            On((int)EProtoCategary.ECategary_Cstm, OnCustom);
             On((int)EAppMsgType.EAppMsgType_OperationActivity, OnOperationActivity);
             On((int)MsgDefine.CG_DISCONNECT, OnDisconnect);
             On((int)CG_CmdID.CG_GAME_INFO, OnGameInfo);
@@ -1601,14 +1602,49 @@ namespace GameServer
         /// none, as nothing is ever charged) and REQ_OTHERACTIVITY_GET_JIAONA (the surprise event's
         /// state).
         /// </summary>
-        /// <summary>The charge activities of a type (1050 / -79): none, as nothing is ever charged.</summary>
+        /// <summary>
+        /// The charge activities of a type (1050 / -79): the rechargelibao tiers, running this week
+        /// (Monday to Monday); none is satisfied, as nothing is ever charged.
+        /// </summary>
         void SendChargeActivities(ClientLink link, int type)
         {
+            DateTime today = DateTime.UtcNow.Date;
+            int start = (int)(today.AddDays(-(((int)today.DayOfWeek + 6) % 7)) - DateTime.UnixEpoch).TotalSeconds;
             CG_CmdPacket list = ClientLink.Reply(1050);
             list.WriteByte(-79);
             list.WriteByte(type);
+            foreach (int[] row in m_tables.ChargeAwards)
+            {
+                list.WriteShort(0);
+                list.WriteInt(start);
+                list.WriteInt(start + 7 * 24 * 3600);
+                list.WriteInt(row[2 * GameDefine.MAX_CONSUME_AWARD_COUNT]);
+                list.WriteByte(0);
+                list.WriteByte(0);
+                list.WriteByte(0);
+                list.WriteByte(0);
+                for (int j = 0; j < GameDefine.MAX_CONSUME_AWARD_COUNT; j++)
+                {
+                    list.WriteShort(row[2 * j]);
+                    list.WriteInt(row[2 * j + 1]);
+                }
+            }
             list.WriteShort(-1);
             link.Send(list);
+        }
+
+        /// <summary>ECategary_Cstm: Client_Login_ReActivityDailyCharge asks for the charge activities of a type.</summary>
+        void OnCustom(ClientLink link, CG_CmdPacket req, byte[] raw)
+        {
+            int sub = req.ReadSByte();
+            if (sub == (int)EClientToLogin.Client_Login_ReActivityDailyCharge)
+            {
+                SendChargeActivities(link, req.ReadByte());
+            }
+            else
+            {
+                ClientLink.Log(string.Format("scene: custom request {0} not handled", sub));
+            }
         }
 
         void OnActivityPlatform(ClientLink link, CG_CmdPacket req, byte[] raw)
