@@ -193,6 +193,12 @@ public class IcCommonUIManager : MonoBehaviour
         {
             return;
         }
+        // The heroes fell in a dungeon (IcServant.OnPreDead): the fight stays hidden until the
+        // resurrection panel revives them or leaves.
+        if (!IsWin && CGameWorld.GetMap() != null && CGameWorld.GetMap().IsClientDungeonMap() && CGameWorld.MainRole().IsAllFightServantDead())
+        {
+            return;
+        }
         for (int i = 0; i < transform.childCount; i++)
         {
             GameObject child = transform.GetChild(i).gameObject;

@@ -1,7 +1,8 @@
 /// <summary>
 /// Dying: plays the death animation and stays; once it has played, the role's dead handling runs
 /// (OnPreDead, OnDead) and the role is marked for removal, as IcRole.Dead does at once for a role
-/// without the animation.
+/// without the animation. A fight hero of the player stays where it fell, to be resurrected
+/// (IcPlayer.ResurrectAll).
 /// </summary>
 public class IcRoleStateDie : IcRoleState
 {
@@ -34,6 +35,9 @@ public class IcRoleStateDie : IcRoleState
         m_bDeadHandled = true;
         m_owner.OnPreDead();
         m_owner.OnDead();
-        m_owner.Delete();
+        if (!CGameWorld.MainRole().IsFightServant(m_owner))
+        {
+            m_owner.Delete();
+        }
     }
 }

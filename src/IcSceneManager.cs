@@ -591,6 +591,24 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The fight role asks to stand up in place (0, as IcServant.OnResurrect writes it): 1019
+    /// when the heroes have all fallen in a dungeon (the server answers EVENT_RESURRECTION), 1028
+    /// when the resurrection panel revives them (the server answers with the relive, 1028).
+    /// </summary>
+    public void SendResurrection(short cmdId)
+    {
+        CNet net = CGameWorld.GetApp().MapNet;
+        if (net == null)
+        {
+            return;
+        }
+        CG_CmdPacket packet = net.BeginWrite();
+        packet.WriteShort(cmdId);
+        packet.WriteByte(0);
+        net.Send(packet);
+    }
+
+    /// <summary>
     /// Back to the main city: online the server is told the dungeon is left (it then sends the
     /// city), offline the city is loaded at once.
     /// </summary>

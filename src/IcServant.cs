@@ -228,6 +228,10 @@ public class IcServant : IcRole
         {
             IcCommonUIManager.Instance.IsWin = false;
             IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), false);
+            if (CGameWorld.GetMap().IsClientDungeonMap())
+            {
+                CGameWorld.GetSceneManager().SendResurrection(1019);
+            }
         }
     }
 

@@ -19,6 +19,8 @@ namespace GameServer
         public int MapId;
         /// <summary>The dungeon was settled (its award paid) since it was entered.</summary>
         public bool Settled;
+        /// <summary>The role's heroes have all fallen in the dungeon and wait to be revived.</summary>
+        public bool Fallen;
         /// <summary>Chapter chests taken: chapter id -> bits (1 &lt;&lt; chest).</summary>
         public Dictionary<int, int> Chests = new Dictionary<int, int>();
         public Dictionary<int, TakenTask> Tasks = new Dictionary<int, TakenTask>();

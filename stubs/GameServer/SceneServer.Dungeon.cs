@@ -59,6 +59,7 @@ namespace GameServer
             SendSeeLeave(link, role);
             role.Dungeon.MapId = map.Id;
             role.Dungeon.Settled = false;
+            role.Dungeon.Fallen = false;
             List<MapMonster> monsters = tables.FindMonsters(map.Id);
             CG_CmdPacket enter = ClientLink.Reply(1115);
             enter.WriteByte(SMsgDungeon.DUNGEON_ENTER);

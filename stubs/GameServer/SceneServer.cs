@@ -53,6 +53,7 @@ namespace GameServer
             On(_PacketInfo.ASKROLE, OnAskRole);
             On(1009, OnVipLibao);
             On(1019, OnRelive);
+            On(1028, OnReviveInPlace);
             On((int)GameProtocols.ENCP_QUERY, OnLookPlayer);
             On((int)ENetModule.ENetModule_Main_Look, OnLookPlayer);
             On((int)GameCmd.C_GENERAL_CMD, OnFavor);
@@ -2034,14 +2035,6 @@ namespace GameServer
             ClientLink.Log(string.Format("scene: ask-role request {0} not handled", sub));
         }
 
-        /// <summary>1019: a fallen hero stands up again (EVENT_RESURRECTION, ER_Success).</summary>
-        void OnRelive(ClientLink link, CG_CmdPacket req, byte[] raw)
-        {
-            CG_CmdPacket ret = ClientLink.Reply(1050);
-            ret.WriteByte(SMsgEvent.EVENT_RESURRECTION);
-            ret.WriteShort((int)EResult.ER_Success);
-            link.Send(ret);
-        }
 
         /// <summary>
         /// ENCP_QUERY / EPRM_PlayerInfo and ENetModule_Main_Look / EM_LOOKSUBTYPE_PLAYEREQUIP (role
