@@ -1,0 +1,63 @@
+using Xunit;
+
+/// <summary>The fight of a stage by hand: a skill tapped and its cooldown, a fight lost and revived.</summary>
+[Collection("2 jobs fight")]
+public class FightTests
+{
+    public FightTests()
+    {
+        GameSession.Start();
+        GameSession.EnterCity();
+    }
+
+    static void EnterStage(bool hard)
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/worldmap", "frames 10");
+        // The hard page opens once the normal stage is cleared (JobTests' dungeon, run before).
+        GameSession.Do(hard ? "click UIRoot/CommonUI/worldmapui/land/hard" : "click UIRoot/CommonUI/worldmapui/land/easy",
+            "click UIRoot/CommonUI/worldmapui/land/level0", "click UIRoot/CommonUI/worldmapui/info/fight");
+        Assert.True(GameSession.WaitFor("fightui/skills/s0/name: Whirlwind"), Player.Program.Screen());
+    }
+
+    [Fact]
+    public void Skill_TappedByHand_CoolsDown_AndIsRefusedUntilItHas()
+    {
+        EnterStage(false);
+        // The hero uses it once it has a foe to turn to (a tap before, or inside an attack, does nothing).
+        bool used = false;
+        for (int i = 0; i < 30 && !used; i++)
+        {
+            GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
+            used = GameSession.WaitFor("skills/s0/cd: ", 1);
+        }
+        Assert.True(used, Player.Program.Screen());
+        CBaseSkill skill = CGameWorld.FightRole().FindSkill(102);
+        float spent, total;
+        skill.GetCoolDownState(out spent, out total);
+
+        GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
+        float later;
+        Assert.True(skill.GetCoolDownState(out later, out total));
+        Assert.True(later > spent, "a tap in the cooldown started it again");
+
+        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
+
+    [Fact]
+    public void Fight_LostToTheWolfKing_OpensTheResurrection_WhichRevivesTheHeroes()
+    {
+        EnterStage(true);
+        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+        Assert.True(GameSession.WaitFor("resurrectpanel/revive", 60), Player.Program.Screen());
+        Assert.DoesNotContain("fightui/", Player.Program.Screen());
+
+        GameSession.Do("frames 5", "click UIRoot/CommonUI/resurrectpanel/revive");
+        Assert.True(GameSession.WaitFor("fightui/heroes"), Player.Program.Screen());
+        Assert.True(CGameWorld.FightRole().IsAlive());
+        Assert.DoesNotContain("resurrectpanel", Player.Program.Screen());
+
+        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
+}
