@@ -23,24 +23,31 @@ public class FightTests
     public void Skill_TappedByHand_CoolsDown_AndIsRefusedUntilItHas()
     {
         EnterStage(false);
-        // The hero uses it once it has a foe to turn to (a tap before, or inside an attack, does nothing).
-        bool used = false;
-        for (int i = 0; i < 30 && !used; i++)
+        // With auto-fight the hero finds a foe to turn to (a tap with none, or inside an attack, does nothing).
+        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+        try
         {
+            bool used = false;
+            for (int i = 0; i < 30 && !used; i++)
+            {
+                GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
+                used = GameSession.WaitFor("skills/s0/cd: ", 1);
+            }
+            Assert.True(used, Player.Program.Screen());
+            GameSession.Do("frames 10");
+            CBaseSkill skill = CGameWorld.FightRole().FindSkill(102);
+            float spent, total;
+            skill.GetCoolDownState(out spent, out total);
+
             GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
-            used = GameSession.WaitFor("skills/s0/cd: ", 1);
+            float later;
+            Assert.True(skill.GetCoolDownState(out later, out total));
+            Assert.True(later > spent, "a tap in the cooldown started it again");
         }
-        Assert.True(used, Player.Program.Screen());
-        CBaseSkill skill = CGameWorld.FightRole().FindSkill(102);
-        float spent, total;
-        skill.GetCoolDownState(out spent, out total);
-
-        GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
-        float later;
-        Assert.True(skill.GetCoolDownState(out later, out total));
-        Assert.True(later > spent, "a tap in the cooldown started it again");
-
-        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        finally
+        {
+            GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        }
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 
@@ -57,7 +64,8 @@ public class FightTests
         Assert.True(CGameWorld.FightRole().IsAlive());
         Assert.DoesNotContain("resurrectpanel", Player.Program.Screen());
 
-        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        // Auto-fight off again, as the next fights expect it.
+        GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 }
