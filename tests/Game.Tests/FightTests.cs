@@ -10,7 +10,7 @@ public class FightTests
         GameSession.EnterCity();
     }
 
-    static void EnterStage(bool hard)
+    public static void EnterStage(bool hard)
     {
         GameSession.Do("click UIRoot/CommonUI/cityui/worldmap", "frames 10");
         // The hard page opens once the normal stage is cleared (JobTests' dungeon, run before).
@@ -46,26 +46,8 @@ public class FightTests
         }
         finally
         {
-            GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+            GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         }
-        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
-    }
-
-    [Fact]
-    public void Fight_LostToTheWolfKing_OpensTheResurrection_WhichRevivesTheHeroes()
-    {
-        EnterStage(true);
-        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
-        Assert.True(GameSession.WaitFor("resurrectpanel/revive", 60), Player.Program.Screen());
-        Assert.DoesNotContain("fightui/", Player.Program.Screen());
-
-        GameSession.Do("frames 5", "click UIRoot/CommonUI/resurrectpanel/revive");
-        Assert.True(GameSession.WaitFor("fightui/heroes"), Player.Program.Screen());
-        Assert.True(CGameWorld.FightRole().IsAlive());
-        Assert.DoesNotContain("resurrectpanel", Player.Program.Screen());
-
-        // Auto-fight off again, as the next fights expect it.
-        GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 }
