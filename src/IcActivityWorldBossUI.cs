@@ -6,6 +6,7 @@ using UnityEngine;
 /// boss's fight script while the current time is inside that boss's daily window.
 /// </summary>
 public class IcActivityWorldBossUI : MonoBehaviour {
+    public const string WINDOW_NAME = "worldbosspanel";
     private int m_firstMapId;
     private int m_secondMapId;
     private int m_thirdMapId;

@@ -119,6 +119,12 @@ public static class IcNavigationSystem
                     IcCommonUIManager.Instance.TaskDialogUIManage.SetNpc(s_targetNpcId);
                 }
             }
+            else if (s_targetNpcId > 0 && CGameWorld.GetUIDataManager().BActivityWorldBoss)
+            {
+                // At the NPC the world boss activity sent the player to: the world boss window opens.
+                CGameWorld.GetUIDataManager().BActivityWorldBoss = false;
+                IcCommonUIManager.Instance.ShowWindow(IcActivityWorldBossUI.WINDOW_NAME, EWindowOpenType.EWT_None, false);
+            }
         }
     }
 

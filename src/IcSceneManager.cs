@@ -804,6 +804,11 @@ public class IcSceneManager : MonoBehaviour
             IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             map.ResetYuanZheng();
         }
+        if (map.IsWorldBossMap())
+        {
+            // The world boss window the challenge was made from closes for the fight.
+            IcCommonUIManager.Instance.DeleteWindow(IcActivityWorldBossUI.WINDOW_NAME);
+        }
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
             IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);

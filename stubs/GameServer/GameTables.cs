@@ -80,6 +80,8 @@ namespace GameServer
         /// <summary>Role types whose role type is EROLE_SERVANT, in file order.</summary>
         public readonly List<int> ServantTypes = new List<int>();
         public readonly Dictionary<int, string> RoleNames = new Dictionary<int, string>();
+        /// <summary>The hit points of each role type (roleinfo hp).</summary>
+        public readonly Dictionary<int, int> RoleHps = new Dictionary<int, int>();
         /// <summary>The ordinary and active skills of each role type (roleinfo ord1..3, act1..3).</summary>
         public readonly Dictionary<int, List<int>> RoleSkills = new Dictionary<int, List<int>>();
         /// <summary>Experience to leave each level (index 0 = level 1), from playlevelup.</summary>
@@ -684,6 +686,7 @@ namespace GameServer
                 int typeId = Int(row, 1);
                 ERoleType roleType = (ERoleType)Int(row, 5);
                 RoleNames[typeId] = row[0];
+                RoleHps[typeId] = Int(row, 12);
                 List<int> skills = new List<int>();
                 for (int col = 38; col < 44; col++)
                 {

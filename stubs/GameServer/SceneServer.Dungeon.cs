@@ -203,6 +203,10 @@ namespace GameServer
                 }
                 PayExpAndMoney(link, role, exp, money);
                 ClientLink.Log(string.Format("scene: {0} clears dungeon {1} with {2} stars", role.Name, mapId, stars));
+                if (map != null && map.Sub == eMapTypeSub.MapSub_WorldBoss)
+                {
+                    AddBossDamage(link, role, mapId, typeId);
+                }
             }
             CG_CmdPacket card = ClientLink.Reply(1014);
             card.WriteByte(SMsgPlayer.PLAYER_UPDATE_CARD_ONE);
