@@ -29,7 +29,9 @@ public class ExpeditionTests
         }
         Assert.Equal(stage + 1, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengLvl));
         Assert.Equal(gold + 3000, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban));
-        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
+        Assert.True(GameSession.WaitFor("fightSuccessPanel/items/slot/num: 3000"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/fightSuccessPanel/close");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+        GameSession.Do("frames 30", "click UIRoot/CommonUI/activitypanel/close");
     }
 }
