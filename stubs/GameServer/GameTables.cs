@@ -148,7 +148,7 @@ namespace GameServer
             LoadStarUp();
             LoadMaps();
             LoadRoles();
-            LoadConBuy();
+            LoadRows("otherdata/attrres/con_buy", ConBuy);
             LoadZhaoMu();
             LoadNpcs();
             LoadMarkets();
@@ -233,26 +233,6 @@ namespace GameServer
             for (int i = 0; i < count && csv.TextGetString(out pattern, IcCSVFile.NEXTLINE); i++)
             {
                 ForbidNames.Add(pattern);
-            }
-        }
-
-        void LoadConBuy()
-        {
-            IcCSVFile csv = Open("otherdata/attrres/con_buy");
-            int count;
-            if (csv == null || !csv.TextGetInt(out count, IcCSVFile.NEXTLINE))
-            {
-                return;
-            }
-            for (int i = 0; i < count; i++)
-            {
-                List<string> row = Row(csv);
-                int[] values = new int[11];
-                for (int k = 0; k < values.Length; k++)
-                {
-                    values[k] = Int(row, k);
-                }
-                ConBuy.Add(values);
             }
         }
 
