@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Courage-sea stage: choosing the heroes and the hired mercenary that fight it.
+/// Courage-sea stage: choosing the heroes and the hired mercenary that fight it, and setting out
+/// with them to the stage's map.
 /// </summary>
 public class IcCourageSelectUI : MonoBehaviour
 {
@@ -14,6 +15,7 @@ public class IcCourageSelectUI : MonoBehaviour
     [SerializeField] private GameObject m_templateServant;
     [SerializeField] private UILabel m_title;
     [SerializeField] private GameObject m_closeButton;
+    [SerializeField] private GameObject m_fightButton;
 
     private stCourageInfo m_pInfo;
     private List<IcCourageSeaServant> m_oItems = new List<IcCourageSeaServant>();
@@ -25,6 +27,10 @@ public class IcCourageSelectUI : MonoBehaviour
         if (m_closeButton != null)
         {
             UIEventListener.Get(m_closeButton).onClick = OnClickClose;
+        }
+        if (m_fightButton != null)
+        {
+            UIEventListener.Get(m_fightButton).onClick = OnClickFight;
         }
     }
 
@@ -201,6 +207,37 @@ public class IcCourageSelectUI : MonoBehaviour
     private bool HasMecenary()
     {
         return m_bHasMecenary;
+    }
+
+    /// <summary>
+    /// The team chosen becomes the fight list, and the server is asked for the stage's map.
+    /// </summary>
+    private void OnClickFight(GameObject go)
+    {
+        if (m_pInfo == null || m_fightServants == null)
+        {
+            return;
+        }
+        IcPlayer player = CGameWorld.MainRole();
+        List<IcRole> team = new List<IcRole>();
+        foreach (IcCourageSeaFightServant pSlot in m_fightServants)
+        {
+            if (pSlot != null && !pSlot.IsEmpty())
+            {
+                team.Add(pSlot.m_pNowRole);
+            }
+        }
+        if (team.Count == 0)
+        {
+            IcMessageQueue.PushMessage(Language.Get("TextFightListEmpty"));
+            return;
+        }
+        player.ClearFightServant();
+        foreach (IcRole pRole in team)
+        {
+            player.AddServantToFightList(pRole);
+        }
+        CGameWorld.GetSceneManager().ChangeToMapServer(m_pInfo.m_iMapId);
     }
 
     private void OnClickClose(GameObject go)

@@ -767,7 +767,7 @@ public class IcSceneManager : MonoBehaviour
             // The fighting role shows on the new map (the main role starts disabled).
             fightRole.Enable();
             fightRole.TelePort(fightRole.m_initPosition);
-            if ((IsFormationMap(map) || map.IsYuanZhengMap()) && CGameWorld.MainRole() != null)
+            if ((IsFormationMap(map) || map.IsYuanZhengMap() || map.IsCourageSeaMap()) && CGameWorld.MainRole() != null)
             {
                 // The other heroes of the formation come beside it.
                 CGameWorld.MainRole().EnableAssistFightServant(null, null);
@@ -803,6 +803,12 @@ public class IcSceneManager : MonoBehaviour
             // The expedition's stage: its wave comes, the chosen heroes fight it.
             IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             map.ResetYuanZheng();
+        }
+        if (map.IsCourageSeaMap())
+        {
+            // The courage sea's window (from the activities window or on its own) closes for the fight.
+            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
+            IcCommonUIManager.Instance.DeleteWindow("couragePanel");
         }
         if (map.IsWorldBossMap())
         {
@@ -857,7 +863,7 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     private static bool IsFormationMap(CBaseMap map)
     {
-        return map.IsClientDungeonMap() && !map.ClientFight || map.IsArenaMap();
+        return map.IsClientDungeonMap() && !map.ClientFight && !map.IsCourageSeaMap() || map.IsArenaMap();
     }
 
     /// <summary>
@@ -892,9 +898,10 @@ public class IcSceneManager : MonoBehaviour
                 player.InitAllFightServantHp(map);
             }
         }
-        else if (map.IsYuanZhengMap() && player.GetFightServant(0) != null)
+        else if ((map.IsYuanZhengMap() || map.IsCourageSeaMap()) && player.GetFightServant(0) != null)
         {
-            // The heroes chosen for the expedition were put in the fight list before the map.
+            // The heroes chosen for the expedition or the courage sea were put in the fight list
+            // before the map.
             CGameWorld.SetFightRole(player.GetFightServant(0), true);
         }
     }

@@ -21,6 +21,10 @@ namespace GameServer
         public bool Settled;
         /// <summary>The role's heroes have all fallen in the dungeon and wait to be revived.</summary>
         public bool Fallen;
+        /// <summary>The cards dealt at a courage-sea stage's clear (item id, number; 4 of them) until one is drawn.</summary>
+        public int[] Cards;
+        /// <summary>One of the cards was drawn.</summary>
+        public bool CardDrawn;
         /// <summary>Chapter chests taken: chapter id -> bits (1 &lt;&lt; chest).</summary>
         public Dictionary<int, int> Chests = new Dictionary<int, int>();
         public Dictionary<int, TakenTask> Tasks = new Dictionary<int, TakenTask>();

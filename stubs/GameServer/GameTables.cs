@@ -61,6 +61,8 @@ namespace GameServer
         public int DungeonId;
         public int AwardExp;
         public int AwardMoney;
+        /// <summary>The map's award items (award1..award4, 0 = none).</summary>
+        public int[] AwardItems;
         public int Exhaustion;
         public int BornX;
         public int BornY;
@@ -638,6 +640,11 @@ namespace GameServer
                 map.Sub = (eMapTypeSub)Int(row, 3);
                 map.DungeonId = Int(row, 4);
                 int award = 13 + new IcMapSetting().m_awardItemId.Length;
+                map.AwardItems = new int[award - 13];
+                for (int k = 0; k < map.AwardItems.Length; k++)
+                {
+                    map.AwardItems[k] = Int(row, 13 + k);
+                }
                 map.Exhaustion = Int(row, award + 2);
                 map.AwardExp = Int(row, award + 5);
                 map.AwardMoney = Int(row, award + 6);

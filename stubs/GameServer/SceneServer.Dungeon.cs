@@ -60,6 +60,7 @@ namespace GameServer
             role.Dungeon.MapId = map.Id;
             role.Dungeon.Settled = false;
             role.Dungeon.Fallen = false;
+            role.Dungeon.Cards = null;
             List<MapMonster> monsters = tables.FindMonsters(map.Id);
             CG_CmdPacket enter = ClientLink.Reply(1115);
             enter.WriteByte(SMsgDungeon.DUNGEON_ENTER);
@@ -206,6 +207,10 @@ namespace GameServer
                 if (map != null && map.Sub == eMapTypeSub.MapSub_WorldBoss)
                 {
                     AddBossDamage(link, role, mapId, typeId);
+                }
+                if (map != null && map.Sub == eMapTypeSub.eMapTypeSub_CourageSea)
+                {
+                    SettleCourage(link, role, map, stars);
                 }
             }
             CG_CmdPacket card = ClientLink.Reply(1014);

@@ -37,6 +37,7 @@ namespace GameServer
             On((int)ECmdGroup.ECmdGroup_Backpack, OnBackpack);
             On((int)ECmdGroup.ECmdGroup_Act, OnAct);
             On((int)CG_CmdID.CG_SHENGYUAN_ACTION, OnShengYuan);
+            On((int)ECmdGroup.ECmdGroup_Activity, OnCourageCard);
             On((int)MsgDefine.CG_SAY, OnSay);
             On((int)MsgDefine.CG_DUNGEON_OPERATION, OnDungeon);
             On((int)MsgDefine.CG_TASK_OPERATION, OnTask);
