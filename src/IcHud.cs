@@ -16,7 +16,8 @@ public class IcHud : MonoBehaviour
 
     private IcRole m_owner = null;
     private GameObject m_root = null;
-    private UILabel m_title = null;
+    /// <summary>The title (CGameWorld.AddTitle): made with the first text the role gives it.</summary>
+    private IcTitle m_title = null;
     private UILabel m_disc = null;
     private UILabel m_indictor = null;
     private UISlider m_healthBar = null;
@@ -39,7 +40,13 @@ public class IcHud : MonoBehaviour
         get { return m_title != null ? m_title.text : string.Empty; }
         set
         {
-            if (m_title != null)
+            if (m_title == null && m_root != null)
+            {
+                CGameWorld.GetApp().AddTitle(m_root, value, Vector3.zero);
+                m_title = m_root.GetComponentInChildren<IcTitle>();
+                ShowTitle(showTitle);
+            }
+            else if (m_title != null)
             {
                 m_title.text = value;
             }
@@ -91,7 +98,6 @@ public class IcHud : MonoBehaviour
         {
             m_root = new GameObject(string.Format("hud_{0}", owner != null ? owner.GetId() : 0));
             m_root.transform.parent = IcHudRoot.GetInstance().transform;
-            m_title = AddChild<UILabel>("title");
             m_disc = AddChild<UILabel>("description");
             m_indictor = AddChild<UILabel>("indictor");
             m_healthBar = AddChild<UISlider>("healthBar");
@@ -121,6 +127,7 @@ public class IcHud : MonoBehaviour
 
     public void ShowTitle(bool show)
     {
+        showTitle = show;
         if (m_title != null)
         {
             m_title.gameObject.SetActive(show);

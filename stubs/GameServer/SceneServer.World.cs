@@ -85,7 +85,7 @@ namespace GameServer
         /// <summary>
         /// SEE_PLAYER: id, type, then ReadSeeInfo (position, image, force, no optional fields, an
         /// NPC's mask and heading, state, no buffs) and, for a player, ReadPlayerSeeInfo (data id,
-        /// level, race, name, seven show slots, no optional blocks).
+        /// level, race, name, seven show slots, the rank block).
         /// </summary>
         CG_CmdPacket SeeRole(int id, int typeId, int x, int z, RoleData player)
         {
@@ -118,7 +118,13 @@ namespace GameServer
                     see.WriteShort(0);
                     see.WriteByte(0);
                 }
-                see.WriteByte(0);
+                // Of the optional blocks only the rank (64), when the role has one.
+                int rank = Rank(player);
+                see.WriteByte(rank > 0 ? 64 : 0);
+                if (rank > 0)
+                {
+                    see.WriteByte(rank);
+                }
             }
             return see;
         }

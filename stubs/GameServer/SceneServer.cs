@@ -266,6 +266,10 @@ namespace GameServer
             SendMailCount(role);
             Login.SendFriendData(role);
             SendSeeOnEntry(link, role);
+            if (Rank(role) > 0)
+            {
+                SendRank(link, role, false);
+            }
             if (role.PosX != 0 || role.PosZ != 0)
             {
                 m_placing.Add(link);
@@ -700,8 +704,13 @@ namespace GameServer
 
         void AddSave(ClientLink link, RoleData role, ESaveAttrIndex index, int value)
         {
+            int rank = index == ESaveAttrIndex.ESaveAttrIndex_Credits ? Rank(role) : -1;
             role.SaveAttr[(int)index] += value;
             SendSaveAttr(link, role, index);
+            if (rank >= 0 && Rank(role) != rank)
+            {
+                SendRank(link, role, true);
+            }
         }
 
         /// <summary>
