@@ -14,7 +14,7 @@ public class WorldTests
     [Fact]
     public void TaskNpc_Tapped_RunsItsScript_WhichOpensItsTaskDialog()
     {
-        Assert.True(GameSession.WaitFor("hud_3004001/title: #c03Village Elder/c"), Player.Program.Screen());
+        Assert.True(GameSession.WaitFor("hud_3004001/title/hudTitle: [00a0ff]Village Elder[-]"), Player.Program.Screen());
         Assert.Equal(string.Empty, GameSession.Do("tap Roles/Village Elder"));
         Assert.True(GameSession.WaitFor("taskdialogpanel/npc: Village Elder"), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/taskdialogpanel/close");
@@ -33,7 +33,7 @@ public class WorldTests
             game.Scene.SetUpNewRole(other, 0);
             account.PendingRoleId = other.DataId;
         }
-        string hud = "hud_" + other.EntityId + "/title: #c03Visitor/c";
+        string hud = "hud_" + other.EntityId + "/title/hudTitle: [00a0ff]Visitor[-]";
         using (TcpClient client = new TcpClient("127.0.0.1", GameSession.ScenePort))
         {
             CG_CmdPacket enter = GameServer.ClientLink.Reply(1001);
@@ -67,7 +67,7 @@ public class WorldTests
             GameSession.Do("frames 1");
         }
         Assert.True(CGameWorld.GetApp().m_bReconnect);
-        Assert.True(GameSession.WaitFor("hud_3004001/title: #c03Village Elder/c"), Player.Program.Screen());
+        Assert.True(GameSession.WaitFor("hud_3004001/title/hudTitle: [00a0ff]Village Elder[-]"), Player.Program.Screen());
         Assert.Contains("cityui/name: " + CGameWorld.MainRole().GetName(), Player.Program.Screen());
     }
 }
