@@ -16,6 +16,8 @@ namespace GameServer
         public int[] Attr = new int[CIsData.MAX_ATTR];
         public int MingKe;
         public int HeroDataId;
+        /// <summary>The extra attributes (CIsData.m_endAttr): attribute id (item/is_attr_*) and value.</summary>
+        public List<int[]> EndAttrs = new List<int[]>();
     }
 
     /// <summary>One hero (servant) of a role.</summary>

@@ -163,7 +163,17 @@ namespace GameServer
             LoadRows("otherdata/attrres/lueduo", Plunders);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);
             LoadRows("otherdata/attrres/huodong_jiaona", Surprises);
+            LoadRows("otherdata/attrres/item/polishedinfo", Polished);
+            for (int i = 0; i < 4; i++)
+            {
+                LoadRows("otherdata/attrres/item/is_attr_" + i, ObjectAttrs);
+            }
         }
+
+        /// <summary>Polish cost (item/polishedinfo): part, quality, chance, stone, count.</summary>
+        public readonly List<int[]> Polished = new List<int[]>();
+        /// <summary>Extra attributes (item/is_attr_0..3): id, level, most level, group, least and most value.</summary>
+        public readonly List<int[]> ObjectAttrs = new List<int[]>();
 
         /// <summary>Equipment advance (item/evolutionitem): item, level, next item, material, count.</summary>
         public readonly List<int[]> Advances = new List<int[]>();

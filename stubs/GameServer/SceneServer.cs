@@ -365,7 +365,12 @@ namespace GameServer
                     packet.WriteInt(item.Attr[i]);
                 }
                 packet.WriteShort(item.MingKe);
-                packet.WriteByte(0);
+                packet.WriteByte(item.EndAttrs.Count);
+                foreach (int[] attr in item.EndAttrs)
+                {
+                    packet.WriteShort(attr[0]);
+                    packet.WriteInt(attr[1]);
+                }
             }
         }
 
@@ -514,6 +519,7 @@ namespace GameServer
                     // What each strengthen level adds to them (IsObject.QianghuaItem).
                     item.Attr[4] = m_random.Next(info.Grow[0], Math.Max(info.Grow[0], info.Grow[1]) + 1);
                     item.Attr[5] = m_random.Next(info.Grow[2], Math.Max(info.Grow[2], info.Grow[3]) + 1);
+                    RollEndAttrs(item, info);
                 }
                 left -= item.Count;
                 role.Items.Add(item);
@@ -879,6 +885,11 @@ namespace GameServer
             if (sub == 32)
             {
                 Inscribe(link, req);
+                return;
+            }
+            if (sub == 30)
+            {
+                Polish(link, req);
                 return;
             }
             ClientLink.Log(string.Format("scene: item work 1006/{0} not handled", sub));
