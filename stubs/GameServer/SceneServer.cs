@@ -365,12 +365,18 @@ namespace GameServer
                     packet.WriteInt(item.Attr[i]);
                 }
                 packet.WriteShort(item.MingKe);
-                packet.WriteByte(item.EndAttrs.Count);
-                foreach (int[] attr in item.EndAttrs)
-                {
-                    packet.WriteShort(attr[0]);
-                    packet.WriteInt(attr[1]);
-                }
+                WriteEndAttrs(packet, item);
+            }
+        }
+
+        /// <summary>The extra attributes as CIsData.ReadEndAttr reads them: a count, then id and value each.</summary>
+        void WriteEndAttrs(CG_CmdPacket packet, ItemData item)
+        {
+            packet.WriteByte(item.EndAttrs.Count);
+            foreach (int[] attr in item.EndAttrs)
+            {
+                packet.WriteShort(attr[0]);
+                packet.WriteInt(attr[1]);
             }
         }
 
@@ -2205,7 +2211,7 @@ namespace GameServer
                     }
                     packet.WriteInt(role.DataId);
                     packet.WriteShort(item.MingKe);
-                    packet.WriteByte(0);
+                    WriteEndAttrs(packet, item);
                 }
                 packet.WriteShort(0);
             }
