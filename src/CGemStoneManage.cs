@@ -13,9 +13,10 @@ public class CGemStoneManage
         m_oAllGems.Clear();
     }
 
+    /// <summary>A new list of the gems, as the debris list is: the bag view clears the list it shows (ClearBack).</summary>
     public List<CIsObject> GetItemGemsList()
     {
-        return m_oAllGems;
+        return new List<CIsObject>(m_oAllGems);
     }
 
     CIsObject FindGem(int iObjectId, bool bRemove)

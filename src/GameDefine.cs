@@ -948,7 +948,8 @@ public enum GemSlotState
     GemSlotState_unOpen = -1,
     GemSlotState_Open = 0,
     GemSlotState_equipped = 1,
-    GemSlotState_canOpen = 2,
+    /// <summary>The open, empty socket as the socket's view names it (IcGemSlotItem.setSlotInfo).</summary>
+    GemSlotState_canOpen = GemSlotState_Open,
 }
 
 /// <summary>

@@ -139,7 +139,9 @@ public class IcGemEquipPanel : MonoBehaviour
             if (slot != null)
             {
                 slot.ServedObj = gems[i];
-                slot.IsEnable = false;
+                slot.Name = gems[i].QueryItem().Name;
+                // The click inlays the gem (OnClickGem) instead of opening the item's info.
+                slot.IsOnInfo = false;
             }
             UIEventListener.Get(child, i).onClickIndex = OnClickGem;
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The four gem sockets of one equipment part: a lock on closed sockets, the gem's icon in filled
-/// ones.
+/// ones. A click opens the part's socket panel (IcHeroEquipManage.ShowGemPanel).
 /// </summary>
 public class IcGemSlot : MonoBehaviour
 {
@@ -11,12 +11,28 @@ public class IcGemSlot : MonoBehaviour
     [SerializeField]
     private UISprite[] m_locks = new UISprite[EquipPartGemInfo.SLOT_NUM];
 
+    private EquipPartGemInfo m_info;
+
+    void Start()
+    {
+        UIEventListener.Get(gameObject).onClick = OnClick;
+    }
+
+    void OnClick(GameObject go)
+    {
+        if (m_info != null && IcCommonUIManager.Instance.HeroEquipManage != null)
+        {
+            IcCommonUIManager.Instance.HeroEquipManage.ShowGemPanel(m_info);
+        }
+    }
+
     public void setGemInfo(EquipPartGemInfo info)
     {
         if (info == null)
         {
             return;
         }
+        m_info = info;
         for (int i = 0; i < EquipPartGemInfo.SLOT_NUM; ++i)
         {
             RoleGemSlotInfo slotInfo = null;

@@ -2,6 +2,7 @@
 // server stops). Both servers share one AccountStore; every change is made under its lock.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -41,8 +42,9 @@ namespace GameServer
         /// <summary>Helper slot 0..2 or -1.</summary>
         public int HelpIndex = -1;
         public List<int[]> Skills = new List<int[]>();
-        /// <summary>Gem sockets, four per worn part (part * 4 + socket): the gem's item id, or 0 (open).</summary>
-        public int[] Gems = new int[(int)EEquipPart.EEP_Max * 4];
+        /// <summary>Gem sockets, four per worn part (part * 4 + socket): the gem's item id, 0 (open) or
+        /// -1 (locked, GemSlotState_unOpen: opened for its equiphole price).</summary>
+        public int[] Gems = Enumerable.Repeat(-1, (int)EEquipPart.EEP_Max * 4).ToArray();
 
         /// <summary>The id the scene uses for the hero's role object.</summary>
         public int EntityId

@@ -168,12 +168,15 @@ namespace GameServer
             {
                 LoadRows("otherdata/attrres/item/is_attr_" + i, ObjectAttrs);
             }
+            LoadRows("otherdata/attrres/equiphole", GemHoles);
         }
 
         /// <summary>Polish cost (item/polishedinfo): part, quality, chance, stone, count.</summary>
         public readonly List<int[]> Polished = new List<int[]>();
         /// <summary>Extra attributes (item/is_attr_0..3): id, level, most level, group, least and most value.</summary>
         public readonly List<int[]> ObjectAttrs = new List<int[]>();
+        /// <summary>Gem sockets (equiphole): part, then needLevel, cost, equipType, needLvl for each of four.</summary>
+        public readonly List<int[]> GemHoles = new List<int[]>();
 
         /// <summary>Equipment advance (item/evolutionitem): item, level, next item, material, count.</summary>
         public readonly List<int[]> Advances = new List<int[]>();

@@ -310,7 +310,7 @@ namespace GameServer
         /// <summary>The bag: container, ITEM_UPDATE_ALL, count, then object id and data each.</summary>
         void SendBag(ClientLink link, RoleData role)
         {
-            List<ItemData> bag = role.Bag();
+            List<ItemData> bag = role.Bag().FindAll(p => ContainerOf(p.ItemId) == EItemContainer.ITEM_PACK);
             CG_CmdPacket all = ClientLink.Reply(1010);
             all.WriteByte((int)EItemContainer.ITEM_PACK);
             all.WriteByte(SMsgItem.ITEM_UPDATE_ALL);
@@ -321,6 +321,7 @@ namespace GameServer
                 WriteItem(all, item);
             }
             link.Send(all);
+            SendGems(link, role.Bag().FindAll(p => ContainerOf(p.ItemId) == EItemContainer.ITEM_GEMS), 0);
         }
 
         void SendDebris(ClientLink link, RoleData role)
@@ -532,7 +533,7 @@ namespace GameServer
                 if (link != null)
                 {
                     CG_CmdPacket add = ClientLink.Reply(1011);
-                    add.WriteByte((int)EItemContainer.ITEM_PACK);
+                    add.WriteByte((int)ContainerOf(itemId));
                     add.WriteInt(item.ObjectId);
                     WriteItem(add, item);
                     link.Send(add);
@@ -553,6 +554,11 @@ namespace GameServer
         /// <summary>ITEM_UPDATE_NUM: the new count of one stack.</summary>
         void SendItemNum(ClientLink link, ItemData item)
         {
+            if (ContainerOf(item.ItemId) == EItemContainer.ITEM_GEMS)
+            {
+                SendGems(link, new List<ItemData> { item }, 1);
+                return;
+            }
             CG_CmdPacket num = ClientLink.Reply(1010);
             num.WriteByte((int)EItemContainer.ITEM_PACK);
             num.WriteByte(SMsgItem.ITEM_UPDATE_NUM);
@@ -572,7 +578,7 @@ namespace GameServer
             }
             role.Items.Remove(item);
             CG_CmdPacket remove = ClientLink.Reply(1012);
-            remove.WriteByte((int)EItemContainer.ITEM_PACK);
+            remove.WriteByte((int)ContainerOf(item.ItemId));
             remove.WriteInt(item.ObjectId);
             link.Send(remove);
         }
