@@ -1,5 +1,5 @@
 /// <summary>Digits of the daily events in EPlayerDayEx.EPlayerDayEx_Get.</summary>
 public enum DAILY_EVEN
 {
-    DE_WORLD_BOSS = 1,
+    DE_WORLD_BOSS = 2,
 }

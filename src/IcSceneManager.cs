@@ -810,6 +810,11 @@ public class IcSceneManager : MonoBehaviour
             IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             IcCommonUIManager.Instance.DeleteWindow("couragePanel");
         }
+        if (map.IsEscortMap() || setting.IsMoWangBoxMap())
+        {
+            // The escort and the treasure hunt are entered from the activities window: it closes.
+            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
+        }
         if (map.IsWorldBossMap())
         {
             // The world boss window the challenge was made from closes for the fight.

@@ -59,7 +59,7 @@ namespace GameServer
         }
 
         /// <summary>The digit of a role's daily tries (EPlayerDayEx_Get), as IcPlayer.GetDoEven reads it.</summary>
-        static int TriesDigit(int digit)
+        public static int TriesDigit(int digit)
         {
             int value = 1;
             for (int i = 0; i < digit; i++)

@@ -56,6 +56,10 @@ namespace GameServer
                 DungeonMessage(link, EToClientMsg.Msg_Err_TiLi);
                 return;
             }
+            if (!TakeDayTry(link, role, map))
+            {
+                return;
+            }
             SendSeeLeave(link, role);
             role.Dungeon.MapId = map.Id;
             role.Dungeon.Settled = false;

@@ -79,7 +79,7 @@ namespace GameServer
             role.Money = StartMoney;
             role.VipMoney = StartDiamonds;
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Tili] = 100;
-            role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges + ExpeditionResetDigit;
+            role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Get] = DayExchanges + ExpeditionResetDigit + FirstDayTries();
             LoginServer.SetBossTries(role, LoginServer.BossTries);
             role.SaveAttr[(int)EPlayerDayEx.EPlayerDayEx_Challenge] = TowerResets * TowerResetDigit;
             role.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_NewGuide] = (int)EGuideStep.EGS_Click_Task_Pathfinding;
