@@ -182,7 +182,7 @@ namespace GameServer
         public readonly List<int[]> Advances = new List<int[]>();
 
         /// <summary>The rows of a table of numbers (the count after "yinku", then one row a line).</summary>
-        void LoadRows(string path, List<int[]> rows)
+        public void LoadRows(string path, List<int[]> rows)
         {
             IcCSVFile csv = Open(path);
             int count;

@@ -2147,20 +2147,6 @@ namespace GameServer
 
         // ------------------------------------------------------------------ for the login server
 
-        /// <summary>A plain fight power: levels, stars and worn items of the formation.</summary>
-        public int FightPower(RoleData role)
-        {
-            int power = 0;
-            foreach (HeroData hero in role.Heroes)
-            {
-                if (hero.ZhenIndex >= 0 || hero.DataId == role.BornHeroDataId)
-                {
-                    power += hero.Level * 100 + hero.Star * 500 + hero.Quality * 200 + role.Worn(hero.DataId).Count * 300;
-                }
-            }
-            return power;
-        }
-
         public string GuildName(RoleData role)
         {
             return Login.GuildNameOf(role);
