@@ -169,6 +169,7 @@ namespace GameServer
                 LoadRows("otherdata/attrres/item/is_attr_" + i, ObjectAttrs);
             }
             LoadRows("otherdata/attrres/equiphole", GemHoles);
+            LoadRows("otherdata/attrres/item/hecheng_probability", HeCheng);
         }
 
         /// <summary>Polish cost (item/polishedinfo): part, quality, chance, stone, count.</summary>
@@ -177,6 +178,8 @@ namespace GameServer
         public readonly List<int[]> ObjectAttrs = new List<int[]>();
         /// <summary>Gem sockets (equiphole): part, then needLevel, cost, equipType, needLvl for each of four.</summary>
         public readonly List<int[]> GemHoles = new List<int[]>();
+        /// <summary>Synthesis chance (item/hecheng_probability): quality, percent.</summary>
+        public readonly List<int[]> HeCheng = new List<int[]>();
 
         /// <summary>Equipment advance (item/evolutionitem): item, level, next item, material, count.</summary>
         public readonly List<int[]> Advances = new List<int[]>();

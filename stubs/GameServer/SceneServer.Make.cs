@@ -15,7 +15,18 @@ namespace GameServer
         void OnMapCreature(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             RoleData role = link.Role;
-            if (role == null || req.ReadSByte() != (int)EPackMapCreatureStruct.eMapCreature_Advance)
+            int sub = req.ReadSByte();
+            if (role != null && sub == (int)EPackMapCreatureStruct.eMapCreature_Fuse)
+            {
+                OnFuse(link, role, req);
+                return;
+            }
+            if (role != null && sub == (int)EPackMapCreatureStruct.eMapCreature_HeCheng)
+            {
+                OnHeCheng(link, role, req);
+                return;
+            }
+            if (role == null || sub != (int)EPackMapCreatureStruct.eMapCreature_Advance)
             {
                 return;
             }
