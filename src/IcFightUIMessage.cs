@@ -1547,23 +1547,11 @@ public class IcFightUIMessage : MonoBehaviour {
 
     /// <summary>
     /// A non-null go means a player click. Only a click in a client dungeon saves the choice into
-    /// IcSystemConfig.
+    /// IcSystemConfig, as it ends (a refused start saves off).
     /// </summary>
     private void TriggerAutoFightButton(GameObject go)
     {
         m_autoFight = !m_autoFight;
-
-        if (null != go)
-        {
-            CBaseMap map = CGameWorld.GetMap();
-            if (null != map)
-            {
-                if (map.IsClientDungeonMap())
-                {
-                    IcSystemConfig.autoFight = m_autoFight;
-                }
-            }
-        }
 
         int servantCount = CGameWorld.MainRole().GetFightServantCount();
 
@@ -1610,6 +1598,18 @@ public class IcFightUIMessage : MonoBehaviour {
         {
             AutoFightIcon = ICON_AUTO_FIGHT;
             CGameWorld.GetAutoSystem().SetCurrentServant(null, false);
+        }
+
+        if (null != go)
+        {
+            CBaseMap map = CGameWorld.GetMap();
+            if (null != map)
+            {
+                if (map.IsClientDungeonMap())
+                {
+                    IcSystemConfig.autoFight = m_autoFight;
+                }
+            }
         }
 
         // The app fight mode always follows the final flag, including after a failed start.

@@ -50,4 +50,21 @@ public class FightTests
         }
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
+
+    [Fact]
+    public void Fight_LostToTheWolfKing_OpensTheResurrection_WhichRevivesTheHeroes()
+    {
+        EnterStage(true);
+        // Auto-fight is refused on this timed map, and a refused start is not kept for the next stage.
+        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+        Assert.False(IcSystemConfig.autoFight);
+        Assert.True(GameSession.WaitFor("resurrectpanel/revive", 60), Player.Program.Screen());
+        Assert.DoesNotContain("fightui/", Player.Program.Screen());
+
+        GameSession.Do("frames 5", "click UIRoot/CommonUI/resurrectpanel/revive");
+        Assert.True(GameSession.WaitFor("fightui/heroes"), Player.Program.Screen());
+        Assert.True(CGameWorld.FightRole().IsAlive());
+        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
 }
