@@ -16,7 +16,8 @@ public class FightTests
         // The hard page opens once the normal stage is cleared (JobTests' dungeon, run before).
         GameSession.Do(hard ? "click UIRoot/CommonUI/worldmapui/land/hard" : "click UIRoot/CommonUI/worldmapui/land/easy",
             "click UIRoot/CommonUI/worldmapui/land/level0", "click UIRoot/CommonUI/worldmapui/info/fight");
-        Assert.True(GameSession.WaitFor("fightui/skills/s0/name: Whirlwind"), Player.Program.Screen());
+        // A timed map (the hard stage) shows no skills.
+        Assert.True(GameSession.WaitFor(hard ? "fightui/auto" : "fightui/skills/s0/name: Whirlwind"), Player.Program.Screen());
     }
 
     [Fact]
