@@ -674,6 +674,8 @@ public class IcSceneManager : MonoBehaviour
         int money = pPacket.ReadInt();
 
         IcCommonUIManager.Instance.IsWin = true;
+        // The escort's Go waits for this result.
+        CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeEscort);
         if (IcCommonUIManager.Instance.FightUIMessageManage != null)
         {
             IcCommonUIManager.Instance.FightUIMessageManage.CancleAutoFight();
@@ -780,6 +782,7 @@ public class IcSceneManager : MonoBehaviour
         {
             IcCommonUIManager.Instance.DeleteWindow(oldWindow);
         }
+        bool built = CGameWorld.GetUIManager() != null && CGameWorld.GetUIManager().GetWindow(newWindow) == null;
         IcCommonUIManager.Instance.ShowWindow(newWindow, EWindowOpenType.EWT_None, false);
         // A fight window just built registers itself only when it starts: it is told the map here.
         GameObject win = CGameWorld.GetUIManager() != null ? CGameWorld.GetUIManager().GetWindow(newWindow) : null;
@@ -787,6 +790,10 @@ public class IcSceneManager : MonoBehaviour
         if (fightUI != null)
         {
             fightUI.UpdateInfo(map);
+            if (built)
+            {
+                StartCoroutine(TellStartedFightWindow(fightUI, map));
+            }
         }
         if (map.IsArenaMap() || map.IsArenaTowerMap())
         {
@@ -823,6 +830,19 @@ public class IcSceneManager : MonoBehaviour
         if (!string.IsNullOrEmpty(setting.sceneMusic))
         {
             IcAudioSystem.Instance.PlayBGMusic(setting.sceneMusic);
+        }
+    }
+
+    /// <summary>
+    /// A fight window built for the map starts (its Start hides the Go button) after it was told
+    /// the map: once started it is told again, as a window is told a map that finished loading.
+    /// </summary>
+    private System.Collections.IEnumerator TellStartedFightWindow(IcFightUIMessage fightUI, CBaseMap map)
+    {
+        yield return null;
+        if (fightUI != null && CGameWorld.GetMap() == map)
+        {
+            fightUI.UpdateInfo(map);
         }
     }
 

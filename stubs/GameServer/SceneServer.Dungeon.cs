@@ -187,7 +187,7 @@ namespace GameServer
             MapInfo map = m_tables.FindMap(mapId);
             int exp = map != null ? map.AwardExp : 0;
             int money = map != null ? map.AwardMoney : 0;
-            if (stars == 0)
+            if (stars == 0 && (role.Dungeon.Settled || !IsEscortSkip(map, typeId)))
             {
                 // Those that fall with the last one are reported after the clear: they count too.
                 CountKill(link, role, typeId, 1);

@@ -45,6 +45,16 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>
+        /// The escort's Go (IcFightUIMessage.OnClickGoTo, from level 40) reports its boss killed with
+        /// no stars: on an escort map the kill of its last enemy settles the escort.
+        /// </summary>
+        bool IsEscortSkip(MapInfo map, int typeId)
+        {
+            return map != null && map.Sub == eMapTypeSub.eMapTypeSub_Escort
+                && m_tables.Dungeons.FindMonsters(map.Id).Exists(p => p.End && p.TypeId == typeId);
+        }
+
         /// <summary>The tries of a new role's day.</summary>
         static int FirstDayTries()
         {
