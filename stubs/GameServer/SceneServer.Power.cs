@@ -63,14 +63,32 @@ namespace GameServer
             return power;
         }
 
-        int HeroPower(RoleData role, HeroData hero)
+        public int HeroPower(RoleData role, HeroData hero)
         {
+            int skills;
+            int[] values = HeroValues(role, hero, out skills);
+            int[] weights = PowerWeights();
+            int power = skills;
+            for (int i = 0; values != null && i < values.Length; i++)
+            {
+                if (values[i] > 0)
+                {
+                    power += values[i] * weights[i] / CRoleDefine.ZHANLI_FACTOR;
+                }
+            }
+            return power;
+        }
+
+        /// <summary>The hero's attributes as the client has them (GetValidAttr), and its skills' power; null for an unknown type.</summary>
+        public int[] HeroValues(RoleData role, HeroData hero, out int skills)
+        {
+            skills = 0;
             int[] attr = new int[(int)IPD.ATTR_MAX];
             int[] tmp = new int[(int)IPD.ATTR_MAX];
             int[] type = Find(PowerTable("roleinfo", 1, false), hero.TypeId);
             if (type == null)
             {
-                return 0;
+                return null;
             }
             for (int i = 0; i < RoleInfoAttrs.GetLength(0); i++)
             {
@@ -96,7 +114,6 @@ namespace GameServer
             CountPowerAttr(attr, tmp, Col(type, 34));
 
             GiveTypeSkills(hero);
-            int skills = 0;
             foreach (int[] skill in hero.Skills)
             {
                 int[] row = Find(PowerTable("skill", 0, false), skill[0]);
@@ -161,17 +178,11 @@ namespace GameServer
                 attr[(int)IPD.FAMILARITY] = hero.Favor;
             }
 
-            int[] weights = PowerWeights();
-            int power = skills;
             for (int i = 0; i < attr.Length; i++)
             {
-                int value = attr[i] + tmp[i];
-                if (value > 0)
-                {
-                    power += value * weights[i] / CRoleDefine.ZHANLI_FACTOR;
-                }
+                attr[i] += tmp[i];
             }
-            return power;
+            return attr;
         }
 
         /// <summary>CBaseCreature.CountAttr: level row, growth, quality, hidden coefficient, favor and soul affects.</summary>

@@ -2091,17 +2091,19 @@ namespace GameServer
             link.Send(look);
         }
 
-        /// <summary>CBaseCreature.ReadLookItem: name, level, values, stars, power, skills, nine parts.</summary>
+        /// <summary>CBaseCreature.ReadLookItem: name, level, attack, defence and max HP, quality, stars, power, skills, nine parts.</summary>
         public void WriteLookHero(CG_CmdPacket look, RoleData other, HeroData hero)
         {
+            int skills;
+            int[] values = HeroValues(other, hero, out skills) ?? new int[(int)IPD.ATTR_MAX];
             look.WriteString(hero.Name);
             look.WriteByte(Math.Min(hero.Level, sbyte.MaxValue));
-            look.WriteInt(0);
-            look.WriteInt(0);
-            look.WriteInt(0);
+            look.WriteInt(values[(int)IPD.ATTACK]);
+            look.WriteInt(values[(int)IPD.DEFENCE]);
+            look.WriteInt(values[(int)IPD.MAX_HP]);
             look.WriteByte(Math.Min(hero.Quality, sbyte.MaxValue));
             look.WriteByte(hero.Star);
-            look.WriteInt(FightPower(other));
+            look.WriteInt(HeroPower(other, hero));
             look.WriteByte(hero.Skills.Count);
             foreach (int[] skill in hero.Skills)
             {
