@@ -90,4 +90,29 @@ public class EquipTests
         Assert.Contains(panel + "matdefault/materialdefault/go", Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/makenewpanel/tabs/close");
     }
+
+    [Fact]
+    public void Gem_OpenedSocket_InlaidAndRemoved_ChangesTheAttack()
+    {
+        GameMaster("/level 20", "level 20");
+        GameMaster("/item 4102 1", "item 4102 x1");
+        const string panel = "UIRoot/CommonUI/equippanel/detail/gemequip/";
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/beibao", "click UIRoot/CommonUI/equippanel/tabs/gems",
+            "click UIRoot/CommonUI/equippanel/hero/gems/gemslot", "click " + panel + "socket0");
+        int gold = Gold();
+        int attack = Shown("equippanel/attr/attack")[0];
+        GameSession.Do("click UIRoot/CommonUI/messagebox/ok", "frames 10");
+        Assert.Equal(gold - 1000, Gold());
+
+        // The gem list is shown after the socket's answer rebuilt the bag's gem tab.
+        GameSession.Do("click " + panel + "socket0");
+        Assert.Contains(panel + "gems/slot/name: Flawless Ruby", Player.Program.Screen());
+        GameSession.Do("click " + panel + "gems/slot", "frames 10");
+        Assert.Equal(attack + 25, Shown("equippanel/attr/attack")[0]);
+
+        GameSession.Do("click " + panel + "socket0", "click " + panel + "remove", "frames 10");
+        Assert.Equal(attack, Shown("equippanel/attr/attack")[0]);
+        Assert.Contains(CGameWorld.GetGemsManage().GetItemGemsList(), g => g.QueryItem().m_iItemID == 4102);
+        GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
+    }
 }
