@@ -26,6 +26,21 @@ public class IcArenaTowerPanel : MonoBehaviour
     private GameObject m_zhenUI = null;
 
     /// <summary>
+    /// The formation screen: the rival's name, the picked heroes, the button that picks one (the servant list in
+    /// arena tower mode) and the one that challenges.
+    /// </summary>
+    [SerializeField]
+    private UILabel m_zhenRival = null;
+    [SerializeField]
+    private UILabel m_zhenTeam = null;
+    [SerializeField]
+    private GameObject m_zhenAdd = null;
+    [SerializeField]
+    private GameObject m_zhenFight = null;
+    [SerializeField]
+    private IcServantSelect m_select = null;
+
+    /// <summary>
     /// The servants picked for the tower fight, in slot order.
     /// </summary>
     private IcRole[] m_pSlots = new IcRole[IcArenaTower.MAX_ARENA_TOWER_SERVANT_NUM];
@@ -33,6 +48,20 @@ public class IcArenaTowerPanel : MonoBehaviour
     void Awake()
     {
         mInstance = this;
+        UIEventListener.Get(m_zhenAdd).onClick = OnClickAdd;
+        UIEventListener.Get(m_zhenFight).onClick = OnClickFight;
+    }
+
+    /// <summary>
+    /// The tower's stairs show while the window is open.
+    /// </summary>
+    void Start()
+    {
+        if (IcArenaTower.Instance.map == null)
+        {
+            IcArenaTower.Instance.Load();
+        }
+        IcArenaTower.Instance.Open();
     }
 
     void OnDestroy()
@@ -41,6 +70,37 @@ public class IcArenaTowerPanel : MonoBehaviour
         {
             mInstance = null;
         }
+        if (IcArenaTower.Instance != null)
+        {
+            IcArenaTower.Instance.Close();
+        }
+    }
+
+    void OnClickAdd(GameObject go)
+    {
+        m_select.SelectType = EServantSelectType.Type_ArenaTower;
+        m_select.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// Challenges the floor held by the rival with the picked heroes.
+    /// </summary>
+    void OnClickFight(GameObject go)
+    {
+        List<int> pList = new List<int>();
+        foreach (IcRole pRole in m_pSlots)
+        {
+            if (pRole != null)
+            {
+                pList.Add(pRole.m_iDataId);
+            }
+        }
+        if (pList.Count < 1)
+        {
+            IcMessageQueue.PushMessage(Language.Get("TextSelectHero"));
+            return;
+        }
+        IcArenaTower.Instance.SendChallengeArenaTower(IcArenaTower.Instance.m_iNowCeng, pList);
     }
 
     public void OnClose()
@@ -86,6 +146,15 @@ public class IcArenaTowerPanel : MonoBehaviour
         }
         m_pSlots[index] = pRole;
         IcArenaTower.Instance.SetMyServant(index, pRole);
+        List<string> names = new List<string>();
+        foreach (IcRole pSlot in m_pSlots)
+        {
+            if (pSlot != null)
+            {
+                names.Add(pSlot.GetName());
+            }
+        }
+        m_zhenTeam.text = string.Join(", ", names.ToArray());
     }
 
     public void ShowLookUI()
@@ -114,15 +183,17 @@ public class IcArenaTowerPanel : MonoBehaviour
         if (m_zhenUI != null)
         {
             m_zhenUI.SetActive(true);
+            m_zhenRival.text = pRole != null ? pRole.GetName() : string.Empty;
         }
     }
 
     /// <summary>
-    /// The main role's servants, strongest (highest fight power) first.
+    /// The main role's servants not picked yet, strongest (highest fight power) first.
     /// </summary>
     public List<IcRole> GetServantListByZhanLi()
     {
-        List<IcRole> list = CGameWorld.MainRole().GetServantListByMDateId(false, false);
+        List<IcRole> list = CGameWorld.MainRole().GetServantList(false, false);
+        list.RemoveAll(p => System.Array.IndexOf(m_pSlots, p) >= 0);
         list.Sort((a, b) => b.GetZhanLi().CompareTo(a.GetZhanLi()));
         return list;
     }

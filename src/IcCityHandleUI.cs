@@ -268,6 +268,7 @@ public class IcCityHandleUI : MonoBehaviour
 		CGameWorld.GetMailDataManage().SendCheckHaveMail();
 		UpdateDynamicButton();
 		SetGameTip();
+		HandleEventFromFightScence();
 	}
 	#endregion
 	

@@ -121,6 +121,7 @@ public class IcFightSuccessUI : MonoBehaviour
         }
         else if (m_nowUI == EMaterialDefault.EMD_ArenaTower)
         {
+            IcCommonUIManager.Instance.DeleteWindow("fightSuccessPanel");
             IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_ArenaTower;
             IcCommonUIManager.Instance.FightDeadChoose = "activitypanel";
             IcCommonUIManager.Instance.FightDeadChooseEnable = true; 

@@ -863,15 +863,22 @@ public class IcSceneManager : MonoBehaviour
             role.Enable();
             role.TelePort(role.m_initPosition);
         };
+        // The activities window the challenge was made from closes for the fight.
+        IcCommonUIManager.Instance.DeleteWindow("activitypanel");
         if (map.IsArenaTowerMap())
         {
+            // The heroes picked in the tower come in line at the born point.
+            CGameWorld.MainRole().EnableAssistArenaTowerServant(GetPosition(setting.bornPointX, setting.bornPointY), facing, delegate(IcRole role)
+            {
+                map.AddRole(role);
+                role.TelePort(role.m_initPosition);
+            }, null);
+            CGameWorld.MainRole().AddFightServantEnterMap();
             IcArenaTower.Instance.LoadOpponent(rivalPoint, rivalFacing, enter);
             IcArenaTower.Instance.StartCountdown();
         }
         else
         {
-            // The activities window the challenge was made from closes for the fight.
-            IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             CGameWorld.GetArenaDataManage().LoadOpponent(rivalPoint, rivalFacing, enter);
             CGameWorld.GetArenaDataManage().StartCountdown();
         }
@@ -923,10 +930,10 @@ public class IcSceneManager : MonoBehaviour
                 player.InitAllFightServantHp(map);
             }
         }
-        else if ((map.IsYuanZhengMap() || map.IsCourageSeaMap()) && player.GetFightServant(0) != null)
+        else if ((map.IsYuanZhengMap() || map.IsCourageSeaMap() || map.IsArenaTowerMap()) && player.GetFightServant(0) != null)
         {
-            // The heroes chosen for the expedition or the courage sea were put in the fight list
-            // before the map.
+            // The heroes chosen for the expedition, the courage sea or the arena tower were put in
+            // the fight list before the map.
             CGameWorld.SetFightRole(player.GetFightServant(0), true);
         }
     }

@@ -120,6 +120,9 @@ namespace GameServer
         public readonly List<string> ForbidNames = new List<string>();
         /// <summary>The plunder targets' prizes (lueduo): id, page, item, count.</summary>
         public readonly List<int[]> Plunders = new List<int[]>();
+        /// <summary>The arena tower's floor prizes (pvpTowerAward): floors from, to, gold, courage, four item/count pairs,
+        /// then the weekly ones.</summary>
+        public readonly List<int[]> TowerAwards = new List<int[]>();
         /// <summary>The surprise event's wheel (huodong_jiaona): diamonds to hold, diamonds got, weight.</summary>
         public readonly List<int[]> Surprises = new List<int[]>();
 
@@ -161,6 +164,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/rechargelibao", ChargeAwards);
             LoadForbidNames();
             LoadRows("otherdata/attrres/lueduo", Plunders);
+            LoadRows("otherdata/attrres/pvpTowerAward", TowerAwards);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);
             LoadRows("otherdata/attrres/huodong_jiaona", Surprises);
             LoadRows("otherdata/attrres/item/polishedinfo", Polished);

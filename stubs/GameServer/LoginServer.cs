@@ -956,12 +956,5 @@ namespace GameServer
             }
             link.Send(look);
         }
-
-        /// <summary>LoginNetCmd.CMD_SERVANT: the arena tower.</summary>
-        void OnArenaTower(ClientLink link, CG_CmdPacket req, byte[] raw)
-        {
-            int sub = req.ReadSByte();
-            ClientLink.Log(string.Format("login: arena tower request {0} not handled", sub));
-        }
     }
 }

@@ -28,13 +28,12 @@ namespace GameServer
                 {
                     fight.WriteByte((int)EToClientMsg.Msg_Err_NoObject);
                 }
-                else if (me.SaveAttr[(int)ESaveAttrIndex.ESaveAttrIndex_Naili] < PlunderEndurance)
+                else if (!TakeEndurance(me, PlunderEndurance))
                 {
                     fight.WriteByte((int)EToClientMsg.Msg_Err_NaiLi);
                 }
                 else
                 {
-                    AddSave(link, me, ESaveAttrIndex.ESaveAttrIndex_Naili, -PlunderEndurance);
                     m_plunderTargets[me.DataId] = target.DataId;
                     fight.WriteByte((int)EToClientMsg.Msg_Succes);
                     fight.WriteByte(PlunderPlace(me, target));

@@ -63,6 +63,7 @@ namespace GameServer
             On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
             On(IcGemEquipPanel.GEM_CMD, OnGem);
             On(977, OnHeroEvent);
+            On((int)LoginNetCmd.CMD_SERVANT, OnArenaTowerEnd);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
             On((int)ECmdType.CMD_SOCIALITY, OnSociality);
@@ -2178,37 +2179,44 @@ namespace GameServer
             foreach (HeroData hero in team)
             {
                 packet.WriteShort(hero.TypeId);
-                packet.WriteString(hero.Name);
-                for (int i = 0; i < 5; i++)
-                {
-                    packet.WriteByte(0);
-                }
-                GiveTypeSkills(hero);
-                packet.WriteByte(hero.Skills.Count);
-                foreach (int[] skill in hero.Skills)
-                {
-                    packet.WriteShort(skill[0]);
-                    packet.WriteByte(skill[1]);
-                }
-                List<ItemData> worn = role.Worn(hero.DataId);
-                packet.WriteShort(worn.Count);
-                foreach (ItemData item in worn)
-                {
-                    packet.WriteInt(item.ObjectId);
-                    packet.WriteShort((int)PartOf(item));
-                    packet.WriteShort(item.ItemId);
-                    packet.WriteByte(CIsData.MAX_ATTR);
-                    packet.WriteInt(item.Count);
-                    for (int i = 1; i < CIsData.MAX_ATTR; i++)
-                    {
-                        packet.WriteInt(item.Attr[i]);
-                    }
-                    packet.WriteInt(role.DataId);
-                    packet.WriteShort(item.MingKe);
-                    WriteEndAttrs(packet, item);
-                }
-                packet.WriteShort(0);
+                WriteFightHero(packet, role, hero);
             }
+        }
+
+        /// <summary>One hero of a fight team after its type (IcRole.ReadDbFightInfo): name, five values,
+        /// skills, worn items (DB layout) and gem parts.</summary>
+        public void WriteFightHero(CG_CmdPacket packet, RoleData role, HeroData hero)
+        {
+            packet.WriteString(hero.Name);
+            for (int i = 0; i < 5; i++)
+            {
+                packet.WriteByte(0);
+            }
+            GiveTypeSkills(hero);
+            packet.WriteByte(hero.Skills.Count);
+            foreach (int[] skill in hero.Skills)
+            {
+                packet.WriteShort(skill[0]);
+                packet.WriteByte(skill[1]);
+            }
+            List<ItemData> worn = role.Worn(hero.DataId);
+            packet.WriteShort(worn.Count);
+            foreach (ItemData item in worn)
+            {
+                packet.WriteInt(item.ObjectId);
+                packet.WriteShort((int)PartOf(item));
+                packet.WriteShort(item.ItemId);
+                packet.WriteByte(CIsData.MAX_ATTR);
+                packet.WriteInt(item.Count);
+                for (int i = 1; i < CIsData.MAX_ATTR; i++)
+                {
+                    packet.WriteInt(item.Attr[i]);
+                }
+                packet.WriteInt(role.DataId);
+                packet.WriteShort(item.MingKe);
+                WriteEndAttrs(packet, item);
+            }
+            packet.WriteShort(0);
         }
 
         /// <summary>The arena result on the scene connection (977 / EVENT_ARENA_RESULT).</summary>

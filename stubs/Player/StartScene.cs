@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// The start scene: the cameras, the UI root with IcUIManager, the pools the game spawns texts from, and the world
-    /// object with CGameWorld and the components its Awake and Init look up on it.
+    /// object with CGameWorld and the components its Awake and Init look up on it, and the arena tower's view.
     /// </summary>
     public static class StartScene
     {
@@ -40,6 +40,19 @@ namespace Player
             app.m_uiManager = uiManager;
             app.m_sceneManager = world.AddComponent<IcSceneManager>();
             app.m_debugGizmos = world.AddComponent<IcDebugGizmos>();
+
+            // The arena tower's view: its stairs scene under a map root, seen through its own camera; shown only
+            // while the tower window is open.
+            GameObject tower = new GameObject("ArenaTower");
+            IcArenaTower arenaTower = tower.AddComponent<IcArenaTower>();
+            arenaTower.mapRoot = new GameObject("MapRoot");
+            arenaTower.mapRoot.transform.parent = tower.transform;
+            arenaTower.mapRoot.AddComponent<CStairsCen>();
+            GameObject towerCamera = new GameObject("Camera");
+            towerCamera.transform.parent = tower.transform;
+            arenaTower.m_Camera = towerCamera.AddComponent<Camera>();
+            towerCamera.SetActive(false);
+            tower.SetActive(false);
             return app;
         }
     }
