@@ -1039,6 +1039,7 @@ public class IcFightUIMessage : MonoBehaviour {
         UpdateTaskTarget();
         UpdateTeamPlayerHp();
         UpdateStarEventClick();
+        UpdateStarEvent();
 
         // IsWorldBossMap is checked after IsReady, so the regulator is consumed even on other
         // maps.
