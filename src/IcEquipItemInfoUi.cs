@@ -1089,6 +1089,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
         UIEventListener.Get(m_operateButtons[MAKE_BUTTON_NUM]).onClick = TriggerMakeButton;
         UIEventListener.Get(m_operateButtons[SHOW_BUTTON_NUM]).onClick = TriggerShowButton;
         UIEventListener.Get(m_operateButtons[SELL_BUTTON_NUM]).onClick = TriggerSellButton;
+        UIEventListener.Get(m_operateButtons[COLLIDER_NUM]).onClick = TriggerSoulButton;
         UIEventListener.Get(m_operateButtons[CHUCHU_01]).onClick = TriggerChuChu01Button;
         UIEventListener.Get(m_operateButtons[CHUCHU_02]).onClick = TriggerChuChu02Button;
         UIEventListener.Get(m_operateButtons[CHUCHU_03]).onClick = TriggerChuChu03Button;
@@ -1099,6 +1100,19 @@ public class IcEquipItemInfoUi : MonoBehaviour
         {
             UIEventListener.Get(m_chuChuButton).onClick = TriggerChuChuButton;
         }
+    }
+
+    /// <summary>
+    /// 觉醒: the item goes to the equipment window's awakening page (IcSoulUi).
+    /// </summary>
+    private void TriggerSoulButton(GameObject go)
+    {
+        if (IcCommonUIManager.Instance.HeroEquipManage == null)
+        {
+            return;
+        }
+        IcCommonUIManager.Instance.HeroEquipManage.ShowSoul(m_pNowObject);
+        ClosePanel(null);
     }
 
     private bool IsOperateButtonsNull()

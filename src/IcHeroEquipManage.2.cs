@@ -41,4 +41,36 @@ public partial class IcHeroEquipManage
             pUseUI.UpdateServantData(cObj);
         }
     }
+
+    /// <summary>The awakening page (IcSoulUi), shut until an item info's awaken button opens it.</summary>
+    [SerializeField]
+    private IcSoulUi m_soulUi = null;
+
+    /// <summary>
+    /// An item info's awaken button: the item is the target of the awakening page it opens, or a
+    /// material of the page already open.
+    /// </summary>
+    public void ShowSoul(CIsObject cObj)
+    {
+        if (m_soulUi == null)
+        {
+            return;
+        }
+        if (m_soulUi.gameObject.activeSelf)
+        {
+            m_soulUi.AddMaterial(cObj, false);
+            return;
+        }
+        m_soulUi.gameObject.SetActive(true);
+        m_soulUi.UpdateItem(cObj);
+    }
+
+    /// <summary>The awakening page's close: the next item awakened is a target again.</summary>
+    public void CloseSoul()
+    {
+        if (m_soulUi != null)
+        {
+            m_soulUi.gameObject.SetActive(false);
+        }
+    }
 }

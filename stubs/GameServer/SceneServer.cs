@@ -66,6 +66,7 @@ namespace GameServer
             On((int)LoginNetCmd.CMD_SERVANT, OnArenaTowerEnd);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
+            On((int)ENetPacketType.ENet_Item, OnItem);
             On((int)ECmdType.CMD_SOCIALITY, OnSociality);
             On((int)CG_CmdID.CG_GAMECONFIG, OnGameConfig);
         }

@@ -1154,6 +1154,15 @@ public class UIPopupList : MonoBehaviour
             textLabel.text = mSelectedItem;
         }
     }
+
+    /// <summary>A tap opens NGUI's list; the player shows no list, so the tap takes the next entry.</summary>
+    void OnClick()
+    {
+        if (enabled && items.Count > 0)
+        {
+            selection = items[(items.IndexOf(mSelectedItem) + 1) % items.Count];
+        }
+    }
 }
 
 /// <summary>A text box: keeps what is typed into it and shows it on its label.</summary>
