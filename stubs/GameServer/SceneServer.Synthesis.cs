@@ -8,7 +8,8 @@ namespace GameServer
         /// <summary>
         /// 1227 / eMapCreature_HeCheng (count byte, object ids): IcEquipHeChengPanel.NEED_NUM pieces of
         /// the bag's equipment of one quality are used up; at hecheng_probability's chance for that
-        /// quality one random piece of the next quality comes into the bag, else the synthesis fails.
+        /// quality one random piece of the next quality (for the first piece's part, if any) comes
+        /// into the bag, else the synthesis fails.
         /// Answered by 1111 ACHIEVEMENT_DUIHUAN: result, then the item id and the strengthen levels it
         /// carries (none).
         /// </summary>
@@ -41,6 +42,11 @@ namespace GameServer
                     {
                         made.Add(info);
                     }
+                }
+                // A piece for the first piece's part, when the tables hold one.
+                if (made.Exists(i => i.Part == first.Part))
+                {
+                    made.RemoveAll(i => i.Part != first.Part);
                 }
                 if (made.Count == 0 || chance == null)
                 {
