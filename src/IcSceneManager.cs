@@ -795,7 +795,7 @@ public class IcSceneManager : MonoBehaviour
                 StartCoroutine(TellStartedFightWindow(fightUI, map));
             }
         }
-        if (map.IsArenaMap() || map.IsArenaTowerMap())
+        if (map.IsArenaMap() || map.IsArenaTowerMap() || map.IsGuildLuanZhanMap())
         {
             StartArenaFight(map, setting);
         }
@@ -847,7 +847,7 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// An arena (or arena tower) map just entered: the rival team the server sent comes in facing
+    /// An arena (arena tower, guild melee) map just entered: the rival team the server sent comes in facing
     /// the player's, ARENA_DISTANCE ahead of the born point, and the time-out countdown starts.
     /// </summary>
     private void StartArenaFight(CBaseMap map, IcMapSetting setting)
@@ -895,7 +895,7 @@ public class IcSceneManager : MonoBehaviour
     /// </summary>
     private static bool IsFormationMap(CBaseMap map)
     {
-        return map.IsClientDungeonMap() && !map.ClientFight && !map.IsCourageSeaMap() || map.IsArenaMap();
+        return map.IsClientDungeonMap() && !map.ClientFight && !map.IsCourageSeaMap() || map.IsArenaMap() || map.IsGuildLuanZhanMap();
     }
 
     /// <summary>

@@ -895,17 +895,6 @@ namespace GameServer
             return records.FindAll(p => (bool)p[2]).Count;
         }
 
-        /// <summary>1091: the guild melee result; answered like an arena result.</summary>
-        void OnLuanZhan(ClientLink link, CG_CmdPacket req, byte[] raw)
-        {
-            if (link.Role == null)
-            {
-                return;
-            }
-            req.ReadSByte();
-            bool win = req.ReadSByte() != 0;
-            Scene.SendArenaResult(link.Role, win ? EToClientMsg.Msg_Succes : EToClientMsg.Msg_Fail);
-        }
 
         /// <summary>
         /// ECmdGroup_OutMsg / EOutSvrCmd_Arena_Look (data id, name): another player as the arena

@@ -73,8 +73,10 @@ namespace GameServer
                         SendVipMoney(link, role);
                     }
                     return Answer(link, string.Format("{0} +{1}", command, args[1]));
+                case "league":
+                    return Answer(link, Login.StartLuanZhan(role));
             }
-            return Answer(link, "unknown command " + text + " (/level N, /item ID COUNT, /money N, /diamond N)");
+            return Answer(link, "unknown command " + text + " (/level N, /item ID COUNT, /money N, /diamond N, /league)");
         }
 
         /// <summary>The main role's level is its first hero's: 1019 tells the change (role id, levels).</summary>
