@@ -705,7 +705,20 @@ public class CBaseSkill
             target.m_killedBy = caster;
         }
         target.AddHpEvent(eHpEventType.main, hitState, -damage, 0f, caster, this);
+        AddThreat(caster, target, damage);
         return 1;
+    }
+
+    /// <summary>
+    /// The hurt role remembers the damage as the caster's threat: its AI turns on whoever hurt
+    /// it most (IcRole_SensoryMemory.GetMaxThreatEnemy).
+    /// </summary>
+    private static void AddThreat(IcRole caster, IcRole target, int damage)
+    {
+        if (caster != null && caster != target && target.GetSensoryMem() != null)
+        {
+            target.GetSensoryMem().AddThreatValue(caster.GetId(), damage);
+        }
     }
 
     /// <summary>
@@ -730,6 +743,7 @@ public class CBaseSkill
         if (value > 0)
         {
             target.AddHpEvent(eHpEventType.main, GetHitState(), -value, 0f, caster, this);
+            AddThreat(caster, target, value);
         }
         return true;
     }

@@ -256,6 +256,14 @@ public class IcRoleFight
         dir.y = 0f;
         // Where the server runs the fight, the cast is asked of the server.
         bool clientFight = !CGameWorld.IsGameOnline() || (CGameWorld.GetMap() != null && CGameWorld.GetMap().IsClientDungeonMap());
+        if (clientFight && m_skill.IsExtSkill())
+        {
+            // An ext skill runs its pre-action as a coroutine aimed at the target, as a tap does
+            // (IcRole.UseSkill); the AI waits out its pre-action before the next cast.
+            m_owner.UseExtSkill(m_skill, m_target);
+            SetIdle(m_skill.m_pInfoExt.m_preTime + m_skill.m_pInfoExt.m_extTime);
+            return;
+        }
         int ret = clientFight
             ? m_owner.UseSkill(m_skill, m_target.GetPosition(), dir.normalized, m_target)
             : m_owner.UseSkill(m_skill.m_iTypeId);
