@@ -693,6 +693,16 @@ public class CBaseSkill
         int attack = caster.GetValidAttr((int)IPD.ATTACK);
         int defence = target.GetValidAttr((int)IPD.DEFENCE);
         int damage = Mathf.Max(1, (int)((attack * rate / 1000f - defence) * m_skillDamageFactor));
+        Hurt(caster, target, damage);
+        return 1;
+    }
+
+    /// <summary>
+    /// Takes damage from target's life; the hurt role remembers it as the caster's threat, which
+    /// its AI turns on (IcRole_SensoryMemory.GetMaxThreatEnemy).
+    /// </summary>
+    private void Hurt(IcRole caster, IcRole target, int damage)
+    {
         int hitState = GetHitState();
         if (target.TryShowDamage() - damage <= 0)
         {
@@ -705,16 +715,6 @@ public class CBaseSkill
             target.m_killedBy = caster;
         }
         target.AddHpEvent(eHpEventType.main, hitState, -damage, 0f, caster, this);
-        AddThreat(caster, target, damage);
-        return 1;
-    }
-
-    /// <summary>
-    /// The hurt role remembers the damage as the caster's threat: its AI turns on whoever hurt
-    /// it most (IcRole_SensoryMemory.GetMaxThreatEnemy).
-    /// </summary>
-    private static void AddThreat(IcRole caster, IcRole target, int damage)
-    {
         if (caster != null && caster != target && target.GetSensoryMem() != null)
         {
             target.GetSensoryMem().AddThreatValue(caster.GetId(), damage);
@@ -742,8 +742,7 @@ public class CBaseSkill
         }
         if (value > 0)
         {
-            target.AddHpEvent(eHpEventType.main, GetHitState(), -value, 0f, caster, this);
-            AddThreat(caster, target, value);
+            Hurt(caster, target, value);
         }
         return true;
     }

@@ -628,7 +628,7 @@ public class IcSceneManager : MonoBehaviour
     /// <summary>
     /// The enemies of the fight on the map just entered: count, then for each its placement
     /// (handle id, creature type, server x and z) and whether the fight ends with its death. Each
-    /// is placed on the map with that data and counted as one of the monsters to beat.
+    /// is placed on the map with that data; all but the traps count as the monsters to beat.
     /// </summary>
     public void ReadFightBaseInfo(CG_CmdPacket pPacket)
     {
@@ -658,7 +658,10 @@ public class IcSceneManager : MonoBehaviour
             }
             monster.SetExtraData(data);
             map.AddRole(monster);
-            map.AddMonster(monster.GetId());
+            if (!monster.IsTrap())
+            {
+                map.AddMonster(monster.GetId());
+            }
         }
     }
 

@@ -45,6 +45,7 @@ namespace GameServer
             relive.WriteInt(role.EntityId);
             link.Send(relive);
             ClientLink.Log(string.Format("scene: {0}'s heroes revive in dungeon {1}", role.Name, role.Dungeon.MapId));
+            AddRevivalWard(link, role);
         }
     }
 }

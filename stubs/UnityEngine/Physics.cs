@@ -1,5 +1,6 @@
-// Stand-in of the Unity engine: colliders, rigid bodies and physics queries (a ray hits the colliders' world boxes).
+// Stand-in of the Unity engine: colliders, rigid bodies, physics queries (a ray hits the colliders' world boxes) and trigger messages (boxes that meet).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -94,6 +95,14 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        /// <summary>Every rigid body made, for the trigger pass (destroyed ones are dropped there).</summary>
+        internal static readonly List<Rigidbody> s_all = new List<Rigidbody>();
+
+        public Rigidbody()
+        {
+            s_all.Add(this);
+        }
+
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
@@ -154,6 +163,72 @@ namespace UnityEngine
                 }
             }
             return found;
+        }
+
+        /// <summary>Collider pairs whose boxes met at the last trigger pass.</summary>
+        private static readonly HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// The trigger messages of a physics step: where the world boxes of a trigger and another collider
+        /// meet and one of the two is on a rigid body, OnTriggerEnter goes to both objects once, and
+        /// OnTriggerExit once they part or one is gone.
+        /// </summary>
+        internal static void RunTriggers()
+        {
+            Rigidbody.s_all.RemoveAll(r => r == null);
+            if (Rigidbody.s_all.Count == 0 && s_touching.Count == 0)
+            {
+                return;
+            }
+            List<Collider> live = new List<Collider>();
+            foreach (Object o in Scene.FindObjects(typeof(Collider)))
+            {
+                Collider c = (Collider)o;
+                if (c.enabled)
+                {
+                    live.Add(c);
+                }
+            }
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in live)
+            {
+                if (a.GetComponentInParent<Rigidbody>() == null)
+                {
+                    continue;
+                }
+                foreach (Collider b in live)
+                {
+                    if (b != a && (a.isTrigger || b.isTrigger) && !now.Contains((b, a)) && a.bounds.Intersects(b.bounds))
+                    {
+                        now.Add((a, b));
+                    }
+                }
+            }
+            foreach ((Collider, Collider) pair in now)
+            {
+                if (!s_touching.Remove(pair) && !s_touching.Remove((pair.Item2, pair.Item1)))
+                {
+                    Send("OnTriggerEnter", pair.Item1, pair.Item2);
+                }
+            }
+            foreach ((Collider, Collider) pair in s_touching)
+            {
+                Send("OnTriggerExit", pair.Item1, pair.Item2);
+            }
+            s_touching.Clear();
+            s_touching.UnionWith(now);
+        }
+
+        private static void Send(string message, Collider a, Collider b)
+        {
+            if (a != null && a.gameObject.activeInHierarchy)
+            {
+                a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+            }
+            if (b != null && b.gameObject.activeInHierarchy)
+            {
+                b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         /// <summary>Slab test: the distance along the ray at which it enters the box (0 from inside).</summary>

@@ -16,11 +16,12 @@ namespace UnityEngine
         /// <summary>The last exception given to Debug.LogException (where a script's exception inside an engine call is logged, as Unity does).</summary>
         public static Exception LastException { get; set; }
 
-        /// <summary>Runs one frame: Start for new behaviours, Update, invokes, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: Start for new behaviours, the trigger messages, Update, invokes, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void RunFrame()
         {
             Time.Advance(DeltaTime);
             Scene.RunStarts();
+            Physics.RunTriggers();
             Scene.CallAll("Update");
             Invokes.Run();
             Coroutines.Run(false);
