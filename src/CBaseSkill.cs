@@ -672,7 +672,7 @@ public class CBaseSkill
     /// <summary>
     /// Deals the skill's damage from caster to target: the caster's attack, scaled by the effect
     /// value in thousandths, less the target's defence, at least 1. Returns the hurt type:
-    /// TYPE_Miss when there is no live target, 1 for a hit.
+    /// TYPE_Miss when there is no live target, TYPE_Hit for a hit (0, no hurt, is not dealt here).
     /// </summary>
     public int SkillDamage(IcRole caster, IcRole target, bool bFirst = false)
     {
@@ -682,19 +682,19 @@ public class CBaseSkill
         }
         if (IsPureCure())
         {
-            return 1;
+            return (int)eSkillHurtType.TYPE_Hit;
         }
         int value = GetValidAttr((int)SkillAttr.SKILL_EFFECTVALUE);
         if (bFirst && IsBufSkill() && value == 0)
         {
-            return 1;
+            return (int)eSkillHurtType.TYPE_Hit;
         }
         int rate = value > 0 ? value : 1000;
         int attack = caster.GetValidAttr((int)IPD.ATTACK);
         int defence = target.GetValidAttr((int)IPD.DEFENCE);
         int damage = Mathf.Max(1, (int)((attack * rate / 1000f - defence) * m_skillDamageFactor));
         Hurt(caster, target, damage);
-        return 1;
+        return (int)eSkillHurtType.TYPE_Hit;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 public enum eSkillHurtType
 {
     TYPE_Miss = 1,
+    TYPE_Hit = 2,
 }
