@@ -83,6 +83,22 @@ public class IcHuoYueDataManage
         m_oBoxState[index] = iState;
     }
 
+    /// <summary>Today's count per kind (EHuoYueType), the points and the boxes' states.</summary>
+    public Dictionary<int, int> GetHuoYueNums()
+    {
+        return m_oHuoYueNum;
+    }
+
+    public int GetHuoYue()
+    {
+        return m_iHuoYue;
+    }
+
+    public List<int> GetBoxStates()
+    {
+        return m_oBoxState;
+    }
+
     /// <summary>
     /// A point box can be opened.
     /// </summary>

@@ -1,15 +1,22 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The gift window (level gifts and daily login awards); registered with IcCommonUIManager while
 /// open. One IcMeiRiDengLuItem row per day of the daily award table, made from m_dayItem under
-/// m_dayItems; a level award taken or an achievement award shows a tip.
+/// m_dayItems; a level award taken or an achievement award shows a tip. Opened with gotoTarget
+/// EMD_HuoYue it also shows the daily activity page m_huoYue: the kinds done today with their
+/// counts, the points and each point box's state (IcHuoYueDataManage).
 /// </summary>
 public class IcLiBaoManage : MonoBehaviour
 {
     [SerializeField] private GameObject m_dayItems;
     [SerializeField] private GameObject m_dayItem;
     [SerializeField] private GameObject m_closeButton;
+    [SerializeField] private GameObject m_huoYue;
+    [SerializeField] private UILabel m_huoYueKinds;
+    [SerializeField] private UILabel m_huoYuePoints;
+    [SerializeField] private UILabel m_huoYueBoxes;
 
     void Awake()
     {
@@ -22,7 +29,16 @@ public class IcLiBaoManage : MonoBehaviour
 
     void Start()
     {
-        UpdateDayItems();
+        bool bHuoYue = IcCommonUIManager.Instance.gotoTarget == EMaterialDefault.EMD_HuoYue;
+        if (bHuoYue)
+        {
+            IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_None;
+        }
+        if (m_huoYue != null)
+        {
+            m_huoYue.SetActive(bHuoYue);
+        }
+        TriggerFromServer();
     }
 
     void OnDestroy()
@@ -38,7 +54,39 @@ public class IcLiBaoManage : MonoBehaviour
     /// </summary>
     public void TriggerFromServer()
     {
+        if (m_huoYue != null && m_huoYue.activeSelf)
+        {
+            UpdateHuoYue();
+        }
         UpdateDayItems();
+    }
+
+    private void UpdateHuoYue()
+    {
+        IcHuoYueDataManage pData = CGameWorld.GetHuoYueData();
+        List<string> oKinds = new List<string>();
+        foreach (KeyValuePair<int, int> pair in pData.GetHuoYueNums())
+        {
+            oKinds.Add(string.Format(Language.Get("HuoYue_Kind"), Language.Get(((EHuoYueType)pair.Key).ToString()), pair.Value));
+        }
+        List<string> oBoxes = new List<string>();
+        List<int> oStates = pData.GetBoxStates();
+        for (int i = 0; i < oStates.Count; i++)
+        {
+            oBoxes.Add(string.Format(Language.Get("HuoYue_Box"), i + 1, Language.Get("HuoYue_BoxState_" + oStates[i])));
+        }
+        if (m_huoYueKinds != null)
+        {
+            m_huoYueKinds.text = oKinds.Count > 0 ? string.Join(", ", oKinds) : Language.Get("HuoYue_None");
+        }
+        if (m_huoYuePoints != null)
+        {
+            m_huoYuePoints.text = string.Format(Language.Get("HuoYue_Points"), pData.GetHuoYue());
+        }
+        if (m_huoYueBoxes != null)
+        {
+            m_huoYueBoxes.text = string.Join(", ", oBoxes);
+        }
     }
 
     /// <summary>

@@ -119,6 +119,10 @@ namespace GameServer
         /// <summary>The surprise event: the huodong_jiaona row drawn (-1 none) and 0 / 1 drawn / 2 taken.</summary>
         public int SurpriseRow = -1;
         public int SurpriseState;
+        /// <summary>The daily activity: the day it counts for, today's count per kind (EHuoYueType) and points.</summary>
+        public int HuoYueDay;
+        public Dictionary<int, int> HuoYue = new Dictionary<int, int>();
+        public int HuoYuePoints;
         /// <summary>Dungeon, chapter chest and task state.</summary>
         public DungeonState Dungeon = new DungeonState();
 

@@ -125,6 +125,10 @@ namespace GameServer
         public readonly List<int[]> TowerAwards = new List<int[]>();
         /// <summary>The surprise event's wheel (huodong_jiaona): diamonds to hold, diamonds got, weight.</summary>
         public readonly List<int[]> Surprises = new List<int[]>();
+        /// <summary>The daily activity (huoyue): kind, points a time, most times counted a day; its point
+        /// boxes (huoyuebox): the points needed.</summary>
+        public readonly List<int[]> HuoYueKinds = new List<int[]>();
+        public readonly List<int[]> HuoYueBoxes = new List<int[]>();
 
         const int MaxEnhanceLevel = 100;
 
@@ -167,6 +171,8 @@ namespace GameServer
             LoadRows("otherdata/attrres/pvpTowerAward", TowerAwards);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);
             LoadRows("otherdata/attrres/huodong_jiaona", Surprises);
+            LoadRows("otherdata/attrres/huoyue", HuoYueKinds);
+            LoadRows("otherdata/attrres/huoyuebox", HuoYueBoxes);
             LoadRows("otherdata/attrres/item/polishedinfo", Polished);
             for (int i = 0; i < 4; i++)
             {

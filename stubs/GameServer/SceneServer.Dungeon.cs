@@ -211,6 +211,11 @@ namespace GameServer
                 if (map != null && map.Sub == eMapTypeSub.MapSub_WorldBoss)
                 {
                     AddBossDamage(link, role, mapId, typeId);
+                    AddHuoYue(link, role, EHuoYueType.HUOYUE_WorldBoss);
+                }
+                if (map != null && map.Sub == eMapTypeSub.eMapTypeSub_Dungeon)
+                {
+                    AddHuoYue(link, role, EHuoYueType.HUOYUE_Challenge);
                 }
                 if (map != null && map.Sub == eMapTypeSub.eMapTypeSub_CourageSea)
                 {

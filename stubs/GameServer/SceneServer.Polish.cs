@@ -115,6 +115,10 @@ namespace GameServer
                 WriteItem(ret, item);
             }
             link.Send(ret);
+            if (err == EToClientMsg.Msg_None || err == EToClientMsg.Msg_Fail)
+            {
+                AddHuoYue(link, role, EHuoYueType.HUOYUE_PolishedItem);
+            }
         }
 
         /// <summary>The most value of an extra attribute (its is_attr row).</summary>

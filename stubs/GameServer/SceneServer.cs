@@ -253,6 +253,7 @@ namespace GameServer
             SendCards(link, role);
             SendTaskList(link, role);
             SendHeroHuoYue(link, role);
+            SendHuoYue(link, role);
 
             CG_CmdPacket time = ClientLink.Reply(1050);
             time.WriteByte(SMsgEvent.EVENT_SYNCH_CLIENT_TIME);
@@ -1042,6 +1043,7 @@ namespace GameServer
             ret.WriteByte(levels);
             ret.WriteByte(0);
             link.Send(ret);
+            AddHuoYue(link, role, EHuoYueType.HUOYUE_StrengthItem);
         }
 
         // ------------------------------------------------------------------ heroes
