@@ -610,7 +610,7 @@ public class CBaseMap
 
     /// <summary>
     /// The monsters of wave (expedition floors and the trial tower's floors take theirs from the
-    /// trial manager), or null.
+    /// trial manager, a dungeon the client fights alone its level's), or null.
     /// </summary>
     private stMonsterWave GetWave(int wave)
     {
@@ -626,6 +626,10 @@ public class CBaseMap
         if (IsLouMap() && CGameWorld.GetTrialManager().GetTrialLevel(wave, out floor))
         {
             return floor.m_Monster;
+        }
+        if (IsDungeonMap() && ClientFight && wave == 1)
+        {
+            return CGameWorld.GetSceneManager().GetLevelMonsters(m_iId);
         }
         return null;
     }

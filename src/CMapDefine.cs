@@ -4,9 +4,9 @@
 public class CMapDefine
 {
     /// <summary>
-    /// Chapter stars needed to enter each secret realm (mijing) of a chapter.
+    /// Chapter stars needed to enter each secret realm (mijing) of a chapter: the stars its mijing row asks.
     /// </summary>
-    private static readonly int[] MIJING_STAR_NUM = { 20, 40 };
+    private static readonly int[] MIJING_STAR_NUM = { 3, 6 };
 
     /// <summary>
     /// Stars needed for the secret realm at index (0 or 1); any other index needs none.

@@ -19,7 +19,8 @@ public enum ESaveAttrIndex
     ESaveAttrIndex_Zhuangtai = 12,
     ESaveAttrIndex_SummonPoint = 13,
     ESaveAttrIndex_CourageInfo = 14,
-    ESaveAttrIndex_PowerLose = 15,
+    /// <summary>Endurance, as the secret realm's exploring checks it (its refusal offers to buy endurance).</summary>
+    ESaveAttrIndex_PowerLose = ESaveAttrIndex_Naili,
     ESaveAttrIndex_Time_Act = 16,
     ESaveAttrIndex_State_Save = 17,
     ESaveAttrIndex_Huodong_State = 18,

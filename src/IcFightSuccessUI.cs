@@ -99,7 +99,8 @@ public class IcFightSuccessUI : MonoBehaviour
         else if (m_nowUI == EMaterialDefault.EMD_MiJingAward)
         {
             // These modes go back to town and leave FightDeadChoose set, so the named window opens
-            // after the scene change instead of the panel being deleted here.
+            // after the scene change.
+            IcCommonUIManager.Instance.DeleteWindow("fightSuccessPanel");
             IcCommonUIManager.Instance.gotoTarget = EMaterialDefault.EMD_MiJingAward;
             IcCommonUIManager.Instance.FightDeadChoose = "worldmapui";
             IcCommonUIManager.Instance.FightDeadChooseEnable = true; 

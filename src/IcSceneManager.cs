@@ -90,7 +90,54 @@ public class IcSceneManager : MonoBehaviour
             IcLog.LogError("courage load error.");
             return false;
         }
+        if (!LoadLevelMonsters())
+        {
+            IcLog.LogError("mapmonster load error.");
+            return false;
+        }
         return true;
+    }
+
+    /// <summary>
+    /// The monsters each map's level places (mapmonster: map, handle, type, server x, z, end), as one wave by map id:
+    /// a dungeon fought by the client alone (a secret realm's fight) spawns them.
+    /// </summary>
+    private Dictionary<int, stMonsterWave> m_oLevelMonsters = new Dictionary<int, stMonsterWave>();
+
+    private bool LoadLevelMonsters()
+    {
+        IcCSVFile pFile = CGameWorld.GetResources().GetCSVFile("otherdata/attrres/mapmonster");
+        int iCount = 0;
+        if (pFile == null || !pFile.SkipToKeyWord("yinku", IcCSVFile.NEXTWORD) || !pFile.TextGetInt(out iCount, IcCSVFile.NEXTLINE))
+            return false;
+        for (int i = 0; i < iCount; i++)
+        {
+            int iMapId, iHandle;
+            stMonsterData data = new stMonsterData();
+            if (!pFile.TextGetInt(out iMapId, IcCSVFile.NEXTWORD) || !pFile.TextGetInt(out iHandle, IcCSVFile.NEXTWORD)
+                || !pFile.TextGetInt(out data.typeId, IcCSVFile.NEXTWORD) || !pFile.TextGetInt(out data.x, IcCSVFile.NEXTWORD)
+                || !pFile.TextGetInt(out data.z, IcCSVFile.NEXTWORD))
+                return false;
+            stMonsterWave wave;
+            if (!m_oLevelMonsters.TryGetValue(iMapId, out wave))
+            {
+                wave = new stMonsterWave();
+                wave.clusters = new stMonsterCluster[] { new stMonsterCluster() };
+                m_oLevelMonsters[iMapId] = wave;
+            }
+            List<stMonsterData> datas = new List<stMonsterData>(wave.clusters[0].datas);
+            datas.Add(data);
+            wave.clusters[0].datas = datas.ToArray();
+            pFile.NextLine();
+        }
+        return true;
+    }
+
+    public stMonsterWave GetLevelMonsters(int iMapId)
+    {
+        stMonsterWave wave;
+        m_oLevelMonsters.TryGetValue(iMapId, out wave);
+        return wave;
     }
 
     private Transform NewRoot(string name)
@@ -808,6 +855,14 @@ public class IcSceneManager : MonoBehaviour
             IcCommonUIManager.Instance.DeleteWindow("activitypanel");
             map.LoadWave(1);
         }
+        else if (map.IsDungeonMap() && map.ClientFight)
+        {
+            // A dungeon the client fights alone (a secret realm's fight): the world map it was chosen on closes and
+            // the level's monsters come.
+            IcCommonUIManager.Instance.DeleteWindow("worldmapui");
+            IcWorldMap.instance.Close();
+            map.LoadWave(1);
+        }
         else if (map.IsYuanZhengMap())
         {
             // The expedition's stage: its wave comes, the chosen heroes fight it.
@@ -892,13 +947,13 @@ public class IcSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A dungeon the server settles (the story stages) and the arena: the heroes of the formation
-    /// fight it. The other maps whose fight the client settles (arena tower, expedition, trial, ...)
+    /// A dungeon (a story stage the server settles, or a secret realm's fight the client settles)
+    /// and the arena: the heroes of the formation fight it. The other maps whose fight the client settles (arena tower, expedition, trial, ...)
     /// set their fighters up before they are loaded.
     /// </summary>
     private static bool IsFormationMap(CBaseMap map)
     {
-        return map.IsClientDungeonMap() && !map.ClientFight && !map.IsCourageSeaMap() || map.IsArenaMap() || map.IsGuildLuanZhanMap();
+        return (map.IsClientDungeonMap() && !map.ClientFight || map.IsDungeonMap()) && !map.IsCourageSeaMap() || map.IsArenaMap() || map.IsGuildLuanZhanMap();
     }
 
     /// <summary>

@@ -118,6 +118,9 @@ namespace GameServer
         public readonly List<int[]> ChargeAwards = new List<int[]>();
         /// <summary>forbid_name: the patterns a name may not match (case-insensitive), as CForbidName reads them.</summary>
         public readonly List<string> ForbidNames = new List<string>();
+        /// <summary>The secret realms (mijing): id, name, chapter, stars, five fight name/map pairs, two award
+        /// type/value pairs, extra, boss type, description (a name reads as 0).</summary>
+        public readonly List<int[]> MiJings = new List<int[]>();
         /// <summary>The plunder targets' prizes (lueduo): id, page, item, count.</summary>
         public readonly List<int[]> Plunders = new List<int[]>();
         /// <summary>The arena tower's floor prizes (pvpTowerAward): floors from, to, gold, courage, four item/count pairs,
@@ -168,6 +171,7 @@ namespace GameServer
             LoadRows("otherdata/attrres/rechargelibao", ChargeAwards);
             LoadForbidNames();
             LoadRows("otherdata/attrres/lueduo", Plunders);
+            LoadRows("otherdata/attrres/mijing", MiJings);
             LoadRows("otherdata/attrres/pvpTowerAward", TowerAwards);
             LoadRows("otherdata/attrres/item/evolutionitem", Advances);
             LoadRows("otherdata/attrres/huodong_jiaona", Surprises);

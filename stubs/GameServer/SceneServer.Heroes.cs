@@ -151,6 +151,11 @@ namespace GameServer
                 OnTowerFloor(link, role, req.ReadShort());
                 return;
             }
+            if (role != null && sub == (int)ERoleCmdEx.ERoleCmdEx_MijingMessage)
+            {
+                OnMiJing(link, role, req);
+                return;
+            }
             if (role != null && sub == (int)EActSubCmd.EActSubCmd_TowerReset)
             {
                 OnTowerReset(link, role);

@@ -63,6 +63,7 @@ namespace GameServer
             On(IcOpActivityHeroHuoYue.CMD_ACHIEVEMENT, OnAchievement);
             On(IcGemEquipPanel.GEM_CMD, OnGem);
             On(977, OnHeroEvent);
+            On((int)ECmdSubject.ECS_Logic, OnLogicInstance);
             On((int)LoginNetCmd.CMD_SERVANT, OnArenaTowerEnd);
             On(c_protocol.MAINTYPE_MAP, OnLottery);
             On((int)ENetPacketType.ENet_Feature, OnFeature);
