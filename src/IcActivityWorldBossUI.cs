@@ -101,6 +101,13 @@ public class IcActivityWorldBossUI : MonoBehaviour {
 
 
     /// <summary>
+    /// The window's close button (its view sends this by UIButtonMessage).
+    /// </summary>
+    void TriggerCloseButton(GameObject go) {
+        IcCommonUIManager.Instance.DeleteWindow(WINDOW_NAME);
+    }
+
+    /// <summary>
     /// Map ids 501, 502 and 503 are fixed here; each drives one panel's name, icon, level rule and
     /// schedule text.
     /// </summary>

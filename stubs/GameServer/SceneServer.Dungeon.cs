@@ -36,6 +36,12 @@ namespace GameServer
                 EnterTower(link, role, map);
                 return;
             }
+            if (map.Sub == eMapTypeSub.MapSub_WorldBoss && !BossAwake(map))
+            {
+                ClientLink.Log(string.Format("scene: {0} is refused boss map {1} out of its hours", role.Name, map.Id));
+                DungeonMessage(link, EToClientMsg.Msg_Err_Time);
+                return;
+            }
             EnterDungeon(link, role, map);
         }
 

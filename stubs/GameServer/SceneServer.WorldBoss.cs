@@ -1,7 +1,8 @@
 // Stand-in of the game's scene server: the world bosses (maps 501-503, entered as dungeons). A
 // boss felled counts its hit points as the damage of the role that felled it; each boss map keeps
-// its damage ranking, sent to that role on 1051 (CMD_INFO) as BOSS_PAIHANGBANG (the best ten)
+// its damage ranking (a boss map is entered only in its hours), sent to that role on 1051 (CMD_INFO) as BOSS_PAIHANGBANG (the best ten)
 // and BOSS_PAIHANGBANG_MYSELF (its place and damage), as IcBossDpsRankUI reads them.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,6 +14,14 @@ namespace GameServer
 
         /// <summary>Each boss map's damage by role data id.</summary>
         readonly Dictionary<int, Dictionary<int, int>> m_bossDamage = new Dictionary<int, Dictionary<int, int>>();
+
+        /// <summary>A boss map's boss is awake now: its first two award columns hold its daily hours (hhmm, from
+        /// and to), as the world boss window reads them.</summary>
+        static bool BossAwake(MapInfo map)
+        {
+            int now = DateTime.Now.Hour * 100 + DateTime.Now.Minute;
+            return map.AwardItems.Length > 1 && map.AwardItems[0] <= now && now <= map.AwardItems[1];
+        }
 
         void AddBossDamage(ClientLink link, RoleData role, int mapId, int bossType)
         {
