@@ -19,4 +19,5 @@ public enum EM_GuildSubType
     EM_GuildSubType_CityInvite = 13,
     EM_GuildSubType_HireMecenary = 14,
     EM_GuildSubType_GetMecenary = 15,
+    EM_GuildSubType_CrystalRank = 16,
 }

@@ -461,6 +461,15 @@ public class IcGuildDataManage
     public void ReadCrystalRank(CG_CmdPacket pPacket)
     {
         ReadGuildScores(pPacket, m_oCrystalRank);
+        if (IcCrystalContentionUI.Instance != null)
+        {
+            IcCrystalContentionUI.Instance.UpdateRank();
+        }
+    }
+
+    public List<stGuildData> GetCrystalRank()
+    {
+        return m_oCrystalRank;
     }
 
     /// <summary>
@@ -684,6 +693,19 @@ public class IcGuildDataManage
     {
         CG_CmdPacket pPacket;
         CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_CityInfo, out pPacket);
+        if (pNet != null)
+        {
+            pNet.Send(pPacket);
+        }
+    }
+
+    /// <summary>
+    /// The crystal holders' ranking (answered by GUILD_RESULT_MATE_CHOOSE_BACK).
+    /// </summary>
+    public void LookCrystalRank()
+    {
+        CG_CmdPacket pPacket;
+        CNet pNet = BeginSend(EM_GuildSubType.EM_GuildSubType_CrystalRank, out pPacket);
         if (pNet != null)
         {
             pNet.Send(pPacket);

@@ -780,7 +780,7 @@ namespace GameServer
                     break;
                 default:
                     // The hire for the expedition and the trial, and the city war: LoginServer.Ranks.cs.
-                    if (OnGuildRanks(link, req, sub, me, mine))
+                    if (OnGuildRanks(link, req, sub, me, mine) || OnGuildCrystal(link, sub))
                     {
                         break;
                     }

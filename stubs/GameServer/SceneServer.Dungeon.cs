@@ -42,6 +42,11 @@ namespace GameServer
                 DungeonMessage(link, EToClientMsg.Msg_Err_Time);
                 return;
             }
+            if (map.Id == LoginServer.CrystalMap && role.GuildId == 0)
+            {
+                DungeonMessage(link, EToClientMsg.Msg_Err_NoGuild);
+                return;
+            }
             EnterDungeon(link, role, map);
         }
 
@@ -217,6 +222,10 @@ namespace GameServer
                 if (map != null && map.Sub == eMapTypeSub.MapSub_WorldBoss)
                 {
                     AddBossDamage(link, role, mapId, typeId);
+                    if (mapId == LoginServer.CrystalMap)
+                    {
+                        Login.TakeCrystal(role);
+                    }
                     AddHuoYue(link, role, EHuoYueType.HUOYUE_WorldBoss);
                 }
                 if (map != null && map.Sub == eMapTypeSub.eMapTypeSub_Dungeon)
