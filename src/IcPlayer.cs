@@ -1097,7 +1097,7 @@ public partial class IcPlayer : IcRole
             // first. Roles sharing the same born type are also removed, which keeps one hero per
             // type.
             if (m_servants.ContainsKey(roleId))
-                RemoveServant(role);
+                RemoveServant(m_servants[roleId]);
             if (null != FindServantByTypeId(role.GetTypeId()))
                 RemoveServantByTypeId(role);
 
