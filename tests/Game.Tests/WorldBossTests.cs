@@ -19,7 +19,11 @@ public class WorldBossTests
         Assert.True(GameSession.WaitFor("fightui/auto"), Player.Program.Screen());
         Assert.Equal(501, CGameWorld.GetMap().m_iId);
 
-        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+        // Auto-fight is a setting kept from the fights before: the button toggles it.
+        if (!IcSystemConfig.autoFight)
+        {
+            GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+        }
         Assert.True(GameSession.WaitFor("combatsettlement/title: Victory", 60), Player.Program.Screen());
         Assert.Contains("bossdpsrank/mine: My place: 1", Player.Program.Screen());
         GameSession.Do("frames 60", "click UIRoot/CommonUI/combatsettlement/return");
