@@ -11,22 +11,30 @@ public class WorldBossTests
         GameSession.EnterCity();
         GameSession.Login.GameMasters.Add(CGameWorld.GetApp().UserName);
         CGameWorld.GetApp().GMPower = 1;
+        int level = CGameWorld.MainRole().GetLevel();
         EquipTests.GameMaster("/level 30", "level 30");
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/huodong", "click UIRoot/CommonUI/activitypanel/tabs/arena",
-            "click UIRoot/CommonUI/activitypanel/pages/arena/worldboss");
-        Assert.True(GameSession.WaitFor("worldbosspanel/boss1/name", 60), Player.Program.Screen());
-        GameSession.Do("click UIRoot/CommonUI/worldbosspanel/boss1/challenge");
-        Assert.True(GameSession.WaitFor("fightui/auto"), Player.Program.Screen());
-        Assert.Equal(501, CGameWorld.GetMap().m_iId);
-
-        // Auto-fight is a setting kept from the fights before: the button toggles it.
-        if (!IcSystemConfig.autoFight)
+        try
         {
-            GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+            GameSession.Do("click UIRoot/CommonUI/cityui/menu/huodong", "click UIRoot/CommonUI/activitypanel/tabs/arena",
+                "click UIRoot/CommonUI/activitypanel/pages/arena/worldboss");
+            Assert.True(GameSession.WaitFor("worldbosspanel/boss1/name", 60), Player.Program.Screen());
+            GameSession.Do("click UIRoot/CommonUI/worldbosspanel/boss1/challenge");
+            Assert.True(GameSession.WaitFor("fightui/auto"), Player.Program.Screen());
+            Assert.Equal(501, CGameWorld.GetMap().m_iId);
+
+            // Auto-fight is a setting kept from the fights before: the button toggles it.
+            if (!IcSystemConfig.autoFight)
+            {
+                GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+            }
+            Assert.True(GameSession.WaitFor("combatsettlement/title: Victory", 60), Player.Program.Screen());
+            Assert.Contains("bossdpsrank/mine: My place: 1", Player.Program.Screen());
+            GameSession.Do("frames 60", "click UIRoot/CommonUI/combatsettlement/return");
+            Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
         }
-        Assert.True(GameSession.WaitFor("combatsettlement/title: Victory", 60), Player.Program.Screen());
-        Assert.Contains("bossdpsrank/mine: My place: 1", Player.Program.Screen());
-        GameSession.Do("frames 60", "click UIRoot/CommonUI/combatsettlement/return");
-        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+        finally
+        {
+            EquipTests.GameMaster("/level " + level, "level " + level);
+        }
     }
 }
