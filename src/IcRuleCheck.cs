@@ -8,6 +8,7 @@ public class IcRuleCheck : MonoBehaviour
     private const string WINDOW_NAME = "rulecheck";
 
     [SerializeField] UILabel m_content;
+    [SerializeField] GameObject m_close;
 
     /// <summary>
     /// Opens the rules window and returns it; null when the window could not be opened.
@@ -17,6 +18,16 @@ public class IcRuleCheck : MonoBehaviour
         IcCommonUIManager.Instance.ShowWindow(WINDOW_NAME, EWindowOpenType.EWT_None, true);
         GameObject win = CGameWorld.GetUIManager() != null ? CGameWorld.GetUIManager().GetWindow(WINDOW_NAME) : null;
         return win != null ? win.GetComponentInChildren<IcRuleCheck>() : null;
+    }
+
+    void Start()
+    {
+        UIEventListener.Get(m_close).onClick = OnClickClose;
+    }
+
+    void OnClickClose(GameObject go)
+    {
+        IcCommonUIManager.Instance.DeleteWindow(WINDOW_NAME);
     }
 
     /// <summary>
