@@ -119,8 +119,8 @@ public class IcArenaTowerMain : MonoBehaviour
                 slot.IsEnable = false;
             }
         }
-        // m_iNowCeng is the last cleared floor, so the label shows the next one: 4 cleared shows
-        // 5.
+        // m_iNowCeng is the floor above the one held (the next to challenge), so the label shows
+        // the floor held: 5 held shows 5.
         m_label.text = string.Format(Language.Get("FormatArenaTowerCeng"), m_iNowCeng + 1);
 
 		ShowAnimator(true);

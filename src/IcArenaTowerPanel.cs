@@ -171,7 +171,8 @@ public class IcArenaTowerPanel : MonoBehaviour
         if (m_awardUI != null)
         {
             m_awardUI.gameObject.SetActive(true);
-            m_awardUI.UpdateInfo(IcArenaTower.Instance.m_iNowCeng);
+            // The floor held, as the main label shows it (m_iNowCeng is the floor above it).
+            m_awardUI.UpdateInfo(IcArenaTower.Instance.m_iNowCeng + 1);
         }
     }
 
