@@ -2681,7 +2681,7 @@ public class CItemManager
         { //物品
             if (iType > 17)
             {
-                CIsItem pItem = CGameWorld.GetItemManager().Search(-iType);
+                CIsItem pItem = CGameWorld.GetItemManager().Search(iType);
                 if (pItem != null)
                 {
                     sb.Append(pItem.BracketsName).AppendFormat(string.Format("x{0}",iNum)).Append(" ");

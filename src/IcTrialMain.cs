@@ -32,6 +32,12 @@ public class IcTrialMain : MonoBehaviour
             UIEventListener.Get(m_resetButton).onClick = TriggerResetButton;
         }
         UpdateRemainChance(false);
+        // The last run's floors (EVENT_C_QUICK_TOWER_END, one line each), told while the page was closed.
+        int floors = CGameWorld.GetTrialManager().GetDisplays().Count;
+        if (floors > 0)
+        {
+            SetQuickShiLianEffect(floors);
+        }
     }
 
     /// <summary>
@@ -84,6 +90,11 @@ public class IcTrialMain : MonoBehaviour
         if (bReset && m_quickResult != null)
         {
             m_quickResult.text = string.Empty;
+            CGameWorld.GetTrialManager().ClearDisplay();
+        }
+        if (bReset && IcCommonUIManager.Instance.ActivityManage != null)
+        {
+            IcCommonUIManager.Instance.ActivityManage.SetTip();
         }
     }
 
@@ -102,7 +113,7 @@ public class IcTrialMain : MonoBehaviour
         {
             sb.Append('\n').Append(line);
         }
-        m_quickResult.text = sb.ToString();
+        m_quickResult.text = IcRichText.ToLabelText(sb.ToString());
         UpdateRemainChance(false);
     }
 }

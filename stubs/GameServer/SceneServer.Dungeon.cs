@@ -96,6 +96,10 @@ namespace GameServer
         /// <summary>CHANGE_SCENE_ETOMAP: the city and the position on it (the last one kept there).</summary>
         void SendToCity(ClientLink link, RoleData role, MapInfo city)
         {
+            if (role.Dungeon.MapId == GameDefine_Globe.MAP_TRIAL_TOWER_ID)
+            {
+                SendTowerEnd(link, role);
+            }
             role.Dungeon.MapId = 0;
             if (role.MapId != city.Id)
             {

@@ -13,7 +13,8 @@ namespace GameServer
 
         /// <summary>The trial rows by floor: minimum level, four item id and count pairs, the wave.</summary>
         Dictionary<int, int[]> m_towerFloors;
-        /// <summary>Per role data id: the floor fought now and the highest floor paid since the last reset.</summary>
+        /// <summary>Per role data id: the floor fought now, the highest floor paid since the last reset, and that floor when
+        /// the run began.</summary>
         readonly Dictionary<int, int[]> m_towerRuns = new Dictionary<int, int[]>();
 
         int[] TowerRun(RoleData role)
@@ -21,7 +22,7 @@ namespace GameServer
             int[] run;
             if (!m_towerRuns.TryGetValue(role.DataId, out run))
             {
-                run = new int[2];
+                run = new int[3];
                 m_towerRuns[role.DataId] = run;
             }
             return run;
@@ -50,6 +51,7 @@ namespace GameServer
             role.Dungeon.MapId = map.Id;
             role.Dungeon.Settled = false;
             TowerRun(role)[0] = 1;
+            TowerRun(role)[2] = TowerRun(role)[1];
             CG_CmdPacket enter = ClientLink.Reply(1115);
             enter.WriteByte(SMsgDungeon.DUNGEON_ENTER_ACTIVITY);
             enter.WriteShort(map.Id);
@@ -110,6 +112,41 @@ namespace GameServer
             {
                 SendToCity(link, role, city);
             }
+        }
+
+        /// <summary>
+        /// The role leaves the tower: EVENT_C_QUICK_TOWER_END (result, the floors won this run, the first floor, then per
+        /// floor 1 and its pay as stGetAward reads it: a count, then item id and count ints; none where paid before).
+        /// </summary>
+        void SendTowerEnd(ClientLink link, RoleData role)
+        {
+            int[] run = TowerRun(role);
+            CG_CmdPacket end = ClientLink.Reply(977);
+            end.WriteByte(SMsgNew_2_Event.EVENT_C_QUICK_TOWER_END);
+            end.WriteByte((int)EToClientMsg.Msg_Succes);
+            end.WriteByte(run[0] - 1);
+            end.WriteShort(1);
+            for (int floor = 1; floor < run[0]; floor++)
+            {
+                int[] row = m_towerFloors[floor];
+                List<int> pay = new List<int>();
+                for (int i = 1; i + 1 < 9 && floor > run[2]; i += 2)
+                {
+                    if (row[i] > 0)
+                    {
+                        pay.Add(row[i]);
+                        pay.Add(row[i + 1]);
+                    }
+                }
+                end.WriteByte(1);
+                end.WriteByte(pay.Count / 2);
+                foreach (int value in pay)
+                {
+                    end.WriteInt(value);
+                }
+            }
+            link.Send(end);
+            ClientLink.Log(string.Format("scene: {0} leaves the trial tower after floor {1}", role.Name, run[0] - 1));
         }
 
         /// <summary>
