@@ -3792,6 +3792,8 @@ class CNetReceiver
             case SMsgEvent.EVEN_PROMOTE_B_AWARD_RET:
                 CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypePromotion);
                 CGameWorld.GetPromotionManage().GetCanTakeAwardB(pPacket);
+                if (IcCommonUIManager.Instance.SystemConfigUIManage != null)
+                    IcCommonUIManager.Instance.SystemConfigUIManage.InitPromotionInfo();
                 break;
             case SMsgEvent.EVEN_PROMOTE_B_AWARD:
                 CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypePromotion);

@@ -150,6 +150,15 @@ public class IcPromotionItemUI : MonoBehaviour
         }
     }
 
+    // Take all: the row is taken when its take button can be pressed.
+    public void TakeIfCanTake()
+    {
+        if (m_takeButton != null && m_takeButton.activeSelf && m_takeCollider != null && m_takeCollider.enabled)
+        {
+            TriggerTakeButton(m_takeButton);
+        }
+    }
+
     public void SetInfo( stInviteAwardB award )
     {
         CacheAtlas();

@@ -267,6 +267,9 @@ public class IcTuiGuangYuanUI : MonoBehaviour {
 
             case Button_Type.BT_AllTake: {
 
+                for (int i = 0; m_inviteAwardAs != null && i < m_inviteAwardAs.Length; i++) {
+                    m_inviteAwardAs[i].TakeIfCanTake();
+                }
             } break;
 
             case Button_Type.BT_YiJianTuiGuang: {

@@ -1,0 +1,41 @@
+using Xunit;
+
+/// <summary>The promoter page of the settings window: the award of a promoter a player bound to.</summary>
+[Collection("2 jobs promoter")]
+public class PromoterTests
+{
+    static void GameMaster(string command)
+    {
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/chat", "click UIRoot/CommonUI/citychat/tabs/team",
+            "type UIRoot/CommonUI/citychat/input " + command, "click UIRoot/CommonUI/citychat/send", "frames 10", "click UIRoot/CommonUI/citychat/close");
+    }
+
+    [Fact]
+    public void PlayerBound_PromoterTakesTheAwardRow()
+    {
+        GameSession.Start();
+        GameSession.EnterCity();
+        GameSession.Login.GameMasters.Add(CGameWorld.GetApp().UserName);
+        CGameWorld.GetApp().GMPower = 1;
+        int level = CGameWorld.MainRole().GetLevel();
+        GameServer.AccountStore store = GameSession.Start().Store;
+        GameServer.RoleData me = store.FindRoleByName(CGameWorld.MainRole().GetName());
+        store.CreateRole(store.CreateAccount("invited", "pw"), 0, "Invited", me.TypeId).PromoterId = me.DataId;
+        GameMaster("/level 35");
+        try
+        {
+            string panel = "UIRoot/CommonUI/systempanel/lvltwo/promotionpanel/";
+            GameSession.Do("click UIRoot/CommonUI/cityui/menu/rotate", "frames 20", "click UIRoot/CommonUI/cityui/menu/shezhi",
+                "click UIRoot/CommonUI/systempanel/tabs/land", "click UIRoot/CommonUI/systempanel/panels/land/tuiguangyuan", "click " + panel + "tabs/promoter");
+            Assert.True(GameSession.WaitFor("promoter/awards/promotionitem/take"), Player.Program.Screen());
+            GameSession.Do("click " + panel + "promoter/awards/promotionitem/take", "frames 10");
+            Assert.DoesNotContain("promotionitem/take", Player.Program.Screen());
+            Assert.Contains("promoteA:1", me.Claimed);
+            GameSession.Do("click " + panel + "close", "click UIRoot/CommonUI/systempanel/close", "click UIRoot/CommonUI/cityui/menu/rotate", "frames 20");
+        }
+        finally
+        {
+            GameMaster("/level " + level);
+        }
+    }
+}
