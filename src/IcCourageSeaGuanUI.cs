@@ -109,9 +109,9 @@ public class IcCourageSeaGuanUI : MonoBehaviour {
         int iLvl = CGameWorld.MainRole().GetLevel();
         // Requirement shows green when the main role's level meets it, red otherwise.
         if (iLvl >= pInfo.m_iOpenLvl) {
-            NeedLvl = string.Format("{0} [00ff00]{1}[-]", Language.Get("FormatNeedLvl"), pInfo.m_iOpenLvl);
+            NeedLvl = string.Format(Language.Get("FormatNeedLvl"), string.Format("[00ff00]{0}[-]", pInfo.m_iOpenLvl));
         } else {
-            NeedLvl = string.Format("{0} [ff0000]{1}[-]", Language.Get("FormatNeedLvl"), pInfo.m_iOpenLvl);
+            NeedLvl = string.Format(Language.Get("FormatNeedLvl"), string.Format("[ff0000]{0}[-]", pInfo.m_iOpenLvl));
         }
 
         // Progress shows the stage id against the fixed total of MAX_COURAGE_NUM stages.

@@ -48,5 +48,6 @@ public class IcOpActivityCollectingItem : MonoBehaviour
         IcSlot slot = CUtil.AddChild(parent, m_templateSlot).GetComponent<IcSlot>();
         slot.ServedObj = item;
         slot.Num = iNum;
+        slot.Name = item.QualityName;
     }
 }
