@@ -1563,11 +1563,9 @@ public partial class IcHeroEquipManage: IcFightServantUI
             return -1;
         }
         
-        // When both items match the type id, this returns -1 for both orders. The sort order of
-        // such pairs is then not fixed.
         if (objX.m_pItem.m_iMetier == m_NowRole.GetTypeId())
         {
-            return -1;
+            return objY.m_pItem.m_iMetier == m_NowRole.GetTypeId() ? 0 : -1;
         }
 
         if (objY.m_pItem.m_iMetier == m_NowRole.GetTypeId())

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -54,6 +55,19 @@ public class EquipTests
         Assert.Equal(gold + price, Gold());
         Assert.Equal(items - 3, bag.GetItemCount());
         Assert.False(CGameWorld.GetApp().IsWaitUIOpen());
+        GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
+    }
+
+    [Fact]
+    public void Bag_TwentyPieces_OpensWithTheHerosKindFirst()
+    {
+        GameMaster("/item 1001 15", "item 1001 x15");
+        GameMaster("/item 1002 5", "item 1002 x5");
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/beibao");
+        string[] names = Regex.Matches(Player.Program.Screen(), @"equippanel/bag/items/bagcell/name: (.*)").Select(m => m.Groups[1].Value).ToArray();
+        Assert.True(names.Length >= 20, Player.Program.Screen());
+        int swords = names.Count(n => n.Contains("Sword"));
+        Assert.All(names.Take(swords), n => Assert.Contains("Sword", n));
         GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
     }
 
