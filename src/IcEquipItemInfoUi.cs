@@ -610,11 +610,11 @@ public class IcEquipItemInfoUi : MonoBehaviour
             return;
         }
 
-        // Fragments take the fragment path. InitDebrisData returns early here, before m_pNowObject
-        // is set, so equip/sell handlers will see null.
+        // Fragments take the fragment path with its combine/raid button. InitDebrisData returns
+        // early here, before m_pNowObject is set, so equip/sell handlers will see null.
         if (pItem.IsDebris())
         {
-            InitDebrisData(pItem, isDestory);
+            InitDebrisData(pItem, isDestory, true);
             return;
         }
 

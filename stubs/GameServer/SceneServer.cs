@@ -1357,7 +1357,7 @@ namespace GameServer
             int need = Math.Max(1, debris.VNum1);
             int have;
             role.Debris.TryGetValue(debrisId, out have);
-            if (have < need || role.Bag().Count >= BagSlots)
+            if (have < need || !FreeSlots(role, debris.VNum0, 1))
             {
                 return;
             }
