@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The fight of a stage by hand: a skill tapped and its cooldown, a fight lost and revived.</summary>
+/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived.</summary>
 [Collection("2 jobs fight")]
 public class FightTests
 {
@@ -21,22 +21,22 @@ public class FightTests
     }
 
     [Fact]
-    public void Skill_TappedByHand_CoolsDown_AndIsRefusedUntilItHas()
+    public void Skill_TappedInAnAttack_CoolsDown_AndIsRefusedUntilItHas()
     {
         EnterStage(false);
-        // With auto-fight the hero finds a foe to turn to (a tap with none, or inside an attack, does nothing).
-        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
         try
         {
-            bool used = false;
-            for (int i = 0; i < 30 && !used; i++)
+            // The foes come to the hero, he attacks them, and the skill is tapped inside the attack.
+            IcRole squire = CGameWorld.FightRole();
+            CBaseSkill skill = squire.FindSkill(102);
+            for (int i = 0; i < 300 && !(squire.IsInState(eAnimatorState.atk0) && skill.IsTargetInAttackRange(squire.GetAttackTarget())); i++)
             {
-                GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
-                used = GameSession.WaitFor("skills/s0/cd: ", 1);
+                GameSession.Do(skill.IsTargetInAttackRange(squire.GetAttackTarget()) ? "click UIRoot/CommonUI/fightui/attack" : "frames 1");
             }
-            Assert.True(used, Player.Program.Screen());
+            Assert.True(squire.IsInState(eAnimatorState.atk0), "the hero never attacked a foe near him");
+            GameSession.Do("click UIRoot/CommonUI/fightui/skills/s0");
+            Assert.True(GameSession.WaitFor("skills/s0/cd: ", 2), Player.Program.Screen());
             GameSession.Do("frames 10");
-            CBaseSkill skill = CGameWorld.FightRole().FindSkill(102);
             float spent, total;
             skill.GetCoolDownState(out spent, out total);
 
@@ -47,7 +47,7 @@ public class FightTests
         }
         finally
         {
-            GameSession.Do("click UIRoot/CommonUI/fightui/auto", "click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
+            GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         }
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
