@@ -11,6 +11,8 @@ public class CConfig
     public string m_strSiteKey = string.Empty;
     /// <summary>Address of the red envelope's exchange code list, the query follows.</summary>
     public string m_strCdKeyUrl = string.Empty;
+    /// <summary>Address of the gift code portal (the settings' Account page), the query follows.</summary>
+    public string m_strGiftKeyUrl = string.Empty;
     public int m_iNoticeId;
     /// <summary>First and second version numbers of the installed package.</summary>
     public int m_iGameBigCopy;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The build's settings, from the ini text config/config in Resources: [Main] platform names the
-/// section that holds the current platform's CConfig (keys UrlHead, UrlArea, SiteKey, NoticeId,
+/// section that holds the current platform's CConfig (keys UrlHead, UrlArea, SiteKey, CdKeyUrl, GiftKeyUrl, NoticeId,
 /// GameBigCopy, GamePackCopy).
 /// </summary>
 public class IcGameConfig
@@ -36,6 +36,7 @@ public class IcGameConfig
         config.m_strUrlArea = section.GetValue("UrlArea") ?? string.Empty;
         config.m_strSiteKey = section.GetValue("SiteKey") ?? string.Empty;
         config.m_strCdKeyUrl = section.GetValue("CdKeyUrl") ?? string.Empty;
+        config.m_strGiftKeyUrl = section.GetValue("GiftKeyUrl") ?? string.Empty;
         int.TryParse(section.GetValue("NoticeId"), out config.m_iNoticeId);
         int.TryParse(section.GetValue("GameBigCopy"), out config.m_iGameBigCopy);
         int.TryParse(section.GetValue("GamePackCopy"), out config.m_iGamePackCopy);

@@ -524,7 +524,7 @@ public class IcSystemConfigUI : MonoBehaviour
 
         string plainValue2 = string.Format("businessId={0}&username={1}&areaid={2}&newcardid={3}&time={4}&sign={5}", strBusinessId, userName, areaId, strGiftKey, iTime, plainValue);
 
-       string strURL  = string.Format( "{0}{1}", URL_LPREQUEST,plainValue2);
+       string strURL  = string.Format( "{0}{1}", string.IsNullOrEmpty(config.m_strGiftKeyUrl) ? URL_LPREQUEST : config.m_strGiftKeyUrl,plainValue2);
 
 
        HttpUtils.RequestGet(strURL, onComplete, null);

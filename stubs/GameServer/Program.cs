@@ -5,7 +5,7 @@
 // [Login] port and [Server] scenePort), else 7001 and 7002. The data tables are read from the
 // Resources folder beside the program (copied there from src/Resources) or --resources. The
 // update site (the [Main] remoteUrl of the settings) serves --update-dir, else the repository's
-// update/ folder when there is one. The surprise event runs [Surprise] days from a role's first entry.
+// update/ folder when there is one, and the gift code portal ([platform] GiftKeyUrl, SiteKey). The surprise event runs [Surprise] days from a role's first entry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,7 +116,17 @@ namespace GameServer
                 string apiKey, serviceUrl;
                 settings.TryGetValue("UC.apiKey", out apiKey);
                 settings.TryGetValue("UC.serviceUrl", out serviceUrl);
-                new UpdateSite(updateDir) { Scene = scene, SignIn = new SignInService(store, ucApiKey ?? apiKey, serviceUrl) }.Start(remoteUrl.Port);
+                string platform, siteKey, giftUrl;
+                Uri giftUri;
+                settings.TryGetValue("Main.platform", out platform);
+                settings.TryGetValue(platform + ".SiteKey", out siteKey);
+                settings.TryGetValue(platform + ".GiftKeyUrl", out giftUrl);
+                new UpdateSite(updateDir)
+                {
+                    Scene = scene,
+                    SignIn = new SignInService(store, ucApiKey ?? apiKey, serviceUrl),
+                    GiftCodes = Uri.TryCreate(giftUrl, UriKind.Absolute, out giftUri) ? new GiftCodeService(store, scene, siteKey, giftUri.AbsolutePath.TrimStart('/')) : null,
+                }.Start(remoteUrl.Port);
             }
 
             Thread.Sleep(Timeout.Infinite);

@@ -1964,7 +1964,11 @@ namespace GameServer
             link.Send(gone);
         }
 
-        /// <summary>CMD_PLAYER / RET_RENAME (new name): answered by event -50 (1 and the name, or 0).</summary>
+        /// <summary>The price of a rename in diamonds (IcSystemConfigUI.confirmChange).</summary>
+        const int RenameCost = 500;
+
+        /// <summary>CMD_PLAYER / RET_RENAME (new name): costs RenameCost diamonds; answered by event -50
+        /// (1 and the name, or 0 for a name too short or long, taken, or a role that can't pay).</summary>
         void OnPlayer(ClientLink link, CG_CmdPacket req, byte[] raw)
         {
             RoleData role = link.Role;
@@ -1977,12 +1981,15 @@ namespace GameServer
             string name = (req.ReadString() ?? string.Empty).Trim();
             int length = CUtil.GetServerEncodingLength(name);
             bool ok = length >= (int)Define.MIN_NAME_LENGTH && length <= (int)Define.MAX_NAME_LENGTH
-                && m_store.FindRoleByName(name) == null;
+                && m_store.FindRoleByName(name) == null && role.VipMoney >= RenameCost;
+            ClientLink.Log(string.Format("scene: {0} renames to {1} with {2} diamonds: {3}", role.Name, name, role.VipMoney, ok ? "done" : "refused"));
             CG_CmdPacket ret = ClientLink.Reply(1050);
             ret.WriteByte(-50);
             if (ok)
             {
                 role.Name = name;
+                role.VipMoney -= RenameCost;
+                SendVipMoney(link, role);
                 ret.WriteByte(1);
                 ret.WriteString(name);
             }

@@ -2,7 +2,7 @@
 // (IcUpdateAssistant: GET <remoteUrl>/<platform>/update.txt?r=...). It serves the files of one
 // folder (the repository's update/) read-only on 127.0.0.1; the query string is ignored. It also
 // answers the exchange code list of the red envelopes (Mobile/GetCdkeyList.aspx?...&username=U)
-// from the scene server's state.
+// from the scene server's state, and stands for the operator's gift code portal (GiftCodeService).
 using System;
 using System.IO;
 using System.Net;
@@ -18,6 +18,8 @@ namespace GameServer
         public SceneServer Scene;
         /// <summary>The platform's sign-in service answered on its path.</summary>
         public SignInService SignIn;
+        /// <summary>The gift code portal answered on its path.</summary>
+        public GiftCodeService GiftCodes;
 
         public UpdateSite(string root)
         {
@@ -73,6 +75,13 @@ namespace GameServer
                 context.Response.StatusCode = 200;
                 context.Response.OutputStream.Write(list, 0, list.Length);
                 ClientLink.Log(string.Format("update site: GET {0} -> {1} bytes", path, list.Length));
+                return;
+            }
+            if (GiftCodes != null && path == GiftCodes.ServiceUrl)
+            {
+                byte[] answer = System.Text.Encoding.UTF8.GetBytes(GiftCodes.Redeem(context.Request.QueryString));
+                context.Response.StatusCode = 200;
+                context.Response.OutputStream.Write(answer, 0, answer.Length);
                 return;
             }
             if (SignIn != null && path == SignIn.ServiceUrl && context.Request.HttpMethod == "POST")
