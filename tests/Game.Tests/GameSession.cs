@@ -49,8 +49,9 @@ public sealed class GameSession
         scene.SetUpNewRole(rival, 0);
         scene.Start(ScenePort);
         login.Start(LoginPort);
-        // The sign-in service with the shipped settings' [UC] apiKey and serviceUrl.
-        new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")) { SignIn = new GameServer.SignInService(store, "local", "ss") }.Start(HttpPort);
+        // The sign-in service with the shipped settings' [UC] apiKey and serviceUrl, the gift code portal with [android] SiteKey and GiftKeyUrl.
+        new GameServer.UpdateSite(Path.Combine(RepoRoot(), "update")) { SignIn = new GameServer.SignInService(store, "local", "ss"),
+            GiftCodes = new GameServer.GiftCodeService(store, scene, "local", "Mobile/NewCard.aspx") }.Start(HttpPort);
 
         PlayerLoopHost.ResourcesRoot = ResourcesRoot;
         StringWriter output = new StringWriter();
