@@ -2834,7 +2834,7 @@ public partial class CRoleManager
             CGameWorld.GetEffectManager().AddEffectPosition(3001, role.GetPosition());
 
             if (IcCommonUIManager.Instance.TextEffectUIManage != null)
-                IcCommonUIManager.Instance.TextEffectUIManage.SetEffect(2);
+                IcCommonUIManager.Instance.TextEffectUIManage.SetEffect(2, role.GetAttr((int)IPD.LEVEL));
 
             CGameWorld.GetUIDataManager().BLvlUp = true;
             CGameWorld.GetUIDataManager().RoleLvl = CGameWorld.MainRole().GetLevel();

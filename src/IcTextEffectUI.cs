@@ -60,14 +60,14 @@ public class IcTextEffectUI : MonoBehaviour
 
     /// <summary>
     /// Plays a screen effect (e.g. 2 for a level-up): its text stands in the effect label for a
-    /// while; a level-up adds the main role's new level.
+    /// while; a level-up adds the new level of the hero that rose.
     /// </summary>
-    public void SetEffect(int iType)
+    public void SetEffect(int iType, int iLevel = 0)
     {
         string strText = Language.Get(string.Format("TextEffect_{0}", iType));
-        if (iType == EFFECT_LEVEL_UP && CGameWorld.MainRole() != null)
+        if (iType == EFFECT_LEVEL_UP && iLevel > 0)
         {
-            strText = string.Format("{0} {1}", strText, string.Format(Language.Get("LvlFormat"), CGameWorld.MainRole().GetLevel()));
+            strText = string.Format("{0} {1}", strText, string.Format(Language.Get("LvlFormat"), iLevel));
         }
         UILabel label = GetEffectLabel();
         label.text = strText;
