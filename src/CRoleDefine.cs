@@ -18,14 +18,14 @@ public class CRoleDefine
     /// <summary>Stats taken from the level table, one column each.</summary>
     public const int IPD_AUGM_NUM = 7;
     /// <summary>
-    /// Role attribute of each level table column, in the role table's order: max HP, attack,
-    /// defence, magic defence and the next three stats.
+    /// Role attribute of each level table column: max HP, attack, defence, magic defence,
+    /// critical, dodge and speed.
     /// </summary>
-    public static readonly int[] g_iCountAttrIndex = new int[] { 1, 15, 20, 21, 4, 5, 2 };
+    public static readonly int[] g_iCountAttrIndex = new int[] { 1, 20, 4, 5, 15, 6, 2 };
 
     /// <summary>Stats a dungeon monster takes from the monster level table.</summary>
     public const int FUBEN_MON_ATTR_NUM = 10;
-    public static readonly int[] g_iFuBenMonAttrIndex = new int[] { 1, 15, 20, 21, 4, 5, 2, 3, 19, 40 };
+    public static readonly int[] g_iFuBenMonAttrIndex = new int[] { 1, 20, 4, 5, 15, 6, 2, 3, 19, 40 };
 
     /// <summary>Percent base of the hidden coefficient: this value changes nothing.</summary>
     public const int HIDDEN_COEFFICIENT = 100;

@@ -1,9 +1,9 @@
 /// <summary>
 /// Index of a role attribute (CBaseCreature.GetAttr, SetAttr, GetTmpAttr, GetValidAttr), 0 to
-/// ATTR_MAX - 1. The numbers the code names are kept: 1 max HP, 14 HP, 20 and 21 the defence
-/// pair, 22 level, 23 experience, 24 camp (CanAttackBy), 26 metier, 43 star, 46 soul level. The other
-/// attribute enums of the panels alias these values. GUILD_ID and EMENY_ID double as the
-/// flag bits of the guild block in a role's see data, so they are powers of two.
+/// ATTR_MAX - 1. The numbers the code names are kept: 1 max HP, 4 and 5 the defences, 14 HP,
+/// 20 and 21 the attack pair (raised together), 22 level, 23 experience, 24 camp (CanAttackBy),
+/// 26 metier, 43 star, 46 soul level. The other attribute enums of the panels alias these
+/// values. GUILD_ID and EMENY_ID double as the flag bits of the guild block in a role's see data, so they are powers of two.
 /// </summary>
 public enum IPD
 {
@@ -12,7 +12,8 @@ public enum IPD
     MAX_HP = 1,
     SPEED = 2,
     ATTACK_RATE = 3,
-    RANGE_ATTACK = 6,
+    DEFENCE = 4,
+    M_DEFENCE = 5,
     ENPERY = 7,
     FASTANESS = 8,
     FAVOR = 9,
@@ -21,13 +22,12 @@ public enum IPD
     QUALITY = 12,
     ROLE_IMAGE = 13,
     HP = 14,
-    ATTACK = 15,
     GUILD_ID = 16,
     MON_LVL_INDEX = 17,
     HP_AUTO_RECOVER = 18,
     HP_RATE_ADD = 19,
-    DEFENCE = 20,
-    M_DEFENCE = 21,
+    ATTACK = 20,
+    RANGE_ATTACK = 21,
     LEVEL = 22,
     LEVEL_EXP = 23,
     CAMP = 24,

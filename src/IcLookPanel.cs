@@ -174,7 +174,7 @@ public class IcLookPanel : IcFightServantUI
 		if (m_NowRole != null)
 		{
             RoleFight = m_NowRole.LookFightingCapacity.ToString();
-            RoleAtt = (m_NowRole.GetAttr(20) / 2).ToString();
+            RoleAtt = (m_NowRole.GetAttr(20)).ToString();
             RoleDef = (m_NowRole.GetAttr(4)).ToString();
             RoleHp = (m_NowRole.GetAttr(1)).ToString();
 		}

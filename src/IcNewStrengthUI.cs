@@ -681,9 +681,9 @@ public class IcNewStrengthUI : MonoBehaviour
 
         int iAttrB = 0;
         int iAttrA = 0;
-        // Items that give two defense attributes show half of the combined sum, so the
+        // Items that give the attack pair show half of the combined sum, so the
         // before/after numbers are per attribute.
-        if (iRoleAttr == 20 && m_selCobj.QueryItem().m_iRoleAttr2 == (int)IPD.M_DEFENCE)
+        if (iRoleAttr == 20 && m_selCobj.QueryItem().m_iRoleAttr2 == (int)IPD.RANGE_ATTACK)
         {
             //物防和魔防特殊处理
             iAttrB = m_selCobj.QueryData().GetAttrSum() / 2;

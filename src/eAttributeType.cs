@@ -1,5 +1,5 @@
-/// <summary>Attribute index of the guard distance as the role manager names it (the slot IPD calls RANGE_ATTACK).</summary>
+/// <summary>Attribute index of the guard distance as the role manager names it (a slot IPD names no member for).</summary>
 public enum eAttributeType
 {
-    AT_GUARD_DIS = (int)IPD.RANGE_ATTACK,
+    AT_GUARD_DIS = 6,
 }
