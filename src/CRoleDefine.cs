@@ -25,7 +25,7 @@ public class CRoleDefine
 
     /// <summary>Stats a dungeon monster takes from the monster level table.</summary>
     public const int FUBEN_MON_ATTR_NUM = 10;
-    public static readonly int[] g_iFuBenMonAttrIndex = new int[] { 1, 20, 4, 5, 15, 6, 2, 3, 19, 40 };
+    public static readonly int[] g_iFuBenMonAttrIndex = new int[] { 1, 15, 20, 21, 4, 5, 2, 3, 19, 40 };
 
     /// <summary>Percent base of the hidden coefficient: this value changes nothing.</summary>
     public const int HIDDEN_COEFFICIENT = 100;
