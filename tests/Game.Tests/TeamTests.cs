@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
@@ -51,6 +52,23 @@ public class TeamTests
         Assert.Equal(0, left.ReadSByte());
         Assert.Equal(myId, left.ReadInt());
         Assert.DoesNotContain("teamPanel", Player.Program.Screen());
+    }
+
+    /// <summary>A friend's new Squire in the look window: the level-1 Squire's attack, defence and max HP of the tables.</summary>
+    [Fact]
+    public void Look_AFriendsSquire_ShowsItsAttackDefenceAndHp()
+    {
+        using OtherPlayer bob = new OtherPlayer("Looked");
+        bob.BecomeFriendOf(CGameWorld.MainRole().GetName());
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/shejiao");
+        Assert.True(GameSession.WaitFor("frienditem/name: Looked"), Player.Program.Screen());
+        string[] rows = System.Text.RegularExpressions.Regex.Matches(Player.Program.Screen(), @"friendbar/list/frienditem/name: (\S+)").Select(m => m.Groups[1].Value).ToArray();
+        GameSession.Do("click UIRoot/CommonUI/socialitypanel/friendbar/list/frienditem#" + (Array.IndexOf(rows, "Looked") + 1), "click UIRoot/CommonUI/socialitypanel/info/look");
+        Assert.True(GameSession.WaitFor("lookpanel/attr/attack"), Player.Program.Screen());
+        Assert.Contains("lookpanel/attr/attack: 30\n", Player.Program.Screen());
+        Assert.Contains("lookpanel/attr/defence: 8\n", Player.Program.Screen());
+        Assert.Contains("lookpanel/attr/hp: 300\n", Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/lookpanel/close", "click UIRoot/CommonUI/socialitypanel/close");
     }
 }
 
