@@ -12,8 +12,9 @@ public class GiftCodeTests
     {
         GameSession.Start();
         GameSession.EnterCity();
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/rotate", "frames 10", "click UIRoot/CommonUI/cityui/menu/shezhi", "frames 10",
-            "click UIRoot/CommonUI/systempanel/tabs/land");
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/rotate");
+        Assert.True(GameSession.WaitFor("cityui/menu/shezhi/label"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/cityui/menu/shezhi", "frames 10", "click UIRoot/CommonUI/systempanel/tabs/land");
         Assert.True(Exchange("prestige", Language.Get("EXCHANGE_MSG_1")), Player.Program.Screen());
         Assert.True(Exchange("PRESTIGE", Language.Get("EXCHANGE_MSG_4")), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/systempanel/close");
