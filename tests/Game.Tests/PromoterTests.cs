@@ -4,12 +4,6 @@ using Xunit;
 [Collection("2 jobs promoter")]
 public class PromoterTests
 {
-    static void GameMaster(string command)
-    {
-        GameSession.Do("click UIRoot/CommonUI/cityui/menu/chat", "click UIRoot/CommonUI/citychat/tabs/team",
-            "type UIRoot/CommonUI/citychat/input " + command, "click UIRoot/CommonUI/citychat/send", "frames 10", "click UIRoot/CommonUI/citychat/close");
-    }
-
     [Fact]
     public void PlayerBound_PromoterTakesTheAwardRow()
     {
@@ -21,7 +15,7 @@ public class PromoterTests
         GameServer.AccountStore store = GameSession.Start().Store;
         GameServer.RoleData me = store.FindRoleByName(CGameWorld.MainRole().GetName());
         store.CreateRole(store.CreateAccount("invited", "pw"), 0, "Invited", me.TypeId).PromoterId = me.DataId;
-        GameMaster("/level 35");
+        EquipTests.GameMaster("/level 35", "level 35");
         try
         {
             string panel = "UIRoot/CommonUI/systempanel/lvltwo/promotionpanel/";
@@ -35,7 +29,7 @@ public class PromoterTests
         }
         finally
         {
-            GameMaster("/level " + level);
+            EquipTests.GameMaster("/level " + level, "level " + level);
         }
     }
 }
