@@ -270,6 +270,9 @@ public class CItemDefine
             case EAwardType.eAward_GongXian:
                 strKey = "GongXian";
                 break;
+            case EAwardType.eAward_Courage:
+                strKey = "YongQiZhi";
+                break;
         }
         if (strKey == null)
         {

@@ -38,6 +38,7 @@ public class IcArenaAwardLookItem : MonoBehaviour
                 IcSlot slot = CUtil.AddChild(m_awardParent, m_awardSlot).GetComponent<IcSlot>();
                 slot.ServedObj = item;
                 slot.Num = items[i].m_iItemNum;
+                slot.Name = item.QualityName;
             }
         }
         UIGrid grid = m_awardParent.GetComponent<UIGrid>();

@@ -59,7 +59,7 @@ namespace GameServer
                         i++;
                         break;
                     case "--red-envelope-hour":
-                        // The hour (0 to 23) the daily red envelope event starts, else 20.
+                        // The hour (0 to 23, server time: UTC+8) the daily red envelope event starts, else 20.
                         if (!int.TryParse(next, out redEnvelopeHour) || redEnvelopeHour < 0 || redEnvelopeHour > 23)
                         {
                             Console.Error.WriteLine("--red-envelope-hour takes an hour from 0 to 23");

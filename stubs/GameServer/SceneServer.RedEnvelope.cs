@@ -1,9 +1,10 @@
 // Stand-in of the game's scene server: the red envelope event (ASKROLE 1030, answered on 1050 as
-// CNetReceiver.net_r2c_even reads it). Each day from the start hour (20:00 as the client's panel
-// counts, or --red-envelope-hour) for four hours a pool of money waits; at its start every role
-// online hears of it (-27). A role of level 28 or more shakes an envelope out of the pool (-28,
-// answered -29, told to all as -28); its money (hundredths, player variable RedEnvelopeCashVar)
-// is withdrawn as an exchange code (-36), which the site's GetCdkeyList lists again.
+// CNetReceiver.net_r2c_even reads it). Each day from the start hour of server time (UTC+8, as
+// the client's panel counts: 20:00, or --red-envelope-hour) for four hours a pool of money waits;
+// at its start every role online hears of it (-27). A role of level 28 or more shakes an envelope
+// out of the pool (-28, answered -29; all hear the winner congratulated, -28); its money
+// (hundredths, player variable RedEnvelopeCashVar) is withdrawn as an exchange code (-36), which
+// the site's GetCdkeyList lists again.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -20,6 +21,8 @@ namespace GameServer
         /// <summary>The level the shake needs (IcRedEnvelopePanelManage: 28).</summary>
         public const int RedEnvelopeLevel = 28;
         const int RedEnvelopeHours = 4;
+        /// <summary>The server's time is UTC+8, as the client counts it (CGameWorld.GetServerTime).</summary>
+        const int ServerHoursFromUtc = 8;
 
         int m_redEnvelopeLeft;
         bool m_redEnvelopeOn;
@@ -33,7 +36,7 @@ namespace GameServer
             {
                 while (true)
                 {
-                    CheckRedEnvelopeTime((DateTime.Now.Hour - startHour + 24) % 24 < RedEnvelopeHours);
+                    CheckRedEnvelopeTime((DateTime.UtcNow.AddHours(ServerHoursFromUtc).Hour - startHour + 24) % 24 < RedEnvelopeHours);
                     Thread.Sleep(1000);
                 }
             });
