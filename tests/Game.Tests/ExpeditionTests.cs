@@ -30,6 +30,7 @@ public class ExpeditionTests
         Assert.Equal(stage + 1, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengLvl));
         Assert.Equal(gold + 3000, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_Tongban));
         Assert.True(GameSession.WaitFor("fightSuccessPanel/items/slot/num: 3000"), Player.Program.Screen());
+        Assert.Contains("fightSuccessPanel/items/slot/name: " + Language.Get("YongQiZhi"), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/fightSuccessPanel/close");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
         GameSession.Do("frames 30", "click UIRoot/CommonUI/activitypanel/close");
