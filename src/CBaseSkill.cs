@@ -578,7 +578,8 @@ public class CBaseSkill
 
     /// <summary>
     /// Roles the skill reaches from its caster: around the caster for centred skills, else in
-    /// attack range within the attack angle, facing forward (the caster's, unless given).
+    /// attack range within the attack angle, facing forward (the caster's, unless given). A skill
+    /// that reaches one role hits the caster's target when it is in reach, else the nearest.
     /// </summary>
     public List<IcRole> CalcTargets(bool useParamForward, Vector3 paramForward)
     {
@@ -593,7 +594,13 @@ public class CBaseSkill
         float angle = centred ? 360f : GetAttackAngle(caster.IsControlledByAI());
         int maxCount = m_pAttrInfo != null ? Mathf.Max(1, m_pAttrInfo.m_iMaxTargets) : 1;
         List<IcRole> targets = CGameWorld.GetRoleManager().GetTargetsInRange(caster.GetPosition(),
-            range, angle, forward, maxCount, GetEffectType(), caster);
+            range, angle, forward, maxCount == 1 ? int.MaxValue : maxCount, GetEffectType(), caster);
+        if (maxCount == 1 && targets.Count > 1)
+        {
+            IcRole aimed = targets.Contains(m_cachedTarget) ? m_cachedTarget : targets[0];
+            targets.Clear();
+            targets.Add(aimed);
+        }
         DrawTargets(targets);
         return targets;
     }

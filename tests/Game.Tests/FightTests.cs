@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived.</summary>
+/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at.</summary>
 [Collection("2 jobs fight")]
 public class FightTests
 {
@@ -49,6 +49,23 @@ public class FightTests
         {
             GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         }
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
+
+    [Fact]
+    public void Slash_HitsTheGreyWolfTheSquireAimsAt_NotTheWolfKingNearerInItsCone()
+    {
+        EnterStage(true);
+        IcRole squire = CGameWorld.FightRole();
+        IcRole king = CGameWorld.GetRoleManager().GetSceneRole(true).Find(r => r.GetName() == "Wolf King");
+        IcRole wolf = CGameWorld.GetRoleManager().GetSceneRole(true).Find(r => r.GetName() == "Grey Wolf");
+        king.SetPosition(squire.GetPosition() + squire.GetForward() * 0.5f);
+        wolf.SetPosition(squire.GetPosition() + squire.GetForward() * 1.5f);
+        CBaseSkill slash = squire.FindSkill(101).CreateCopy();
+        slash.mCasterId = squire.GetId();
+        slash.CacheTarget(wolf);
+        Assert.Same(wolf, slash.CalcTarget());
+        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 
