@@ -9,7 +9,7 @@ namespace GameServer
         /// 1227 / eMapCreature_HeCheng (count byte, object ids): IcEquipHeChengPanel.NEED_NUM pieces of
         /// the bag's equipment of one quality are used up; at hecheng_probability's chance for that
         /// quality one random piece of the next quality (for the first piece's part, if any) comes
-        /// into the bag, else the synthesis fails.
+        /// into the bag, else the synthesis fails. Pieces with no better kind are at their highest (Msg_Err_MaxLvl).
         /// Answered by 1111 ACHIEVEMENT_DUIHUAN: result, then the item id and the strengthen levels it
         /// carries (none).
         /// </summary>
@@ -50,7 +50,7 @@ namespace GameServer
                 }
                 if (made.Count == 0 || chance == null)
                 {
-                    err = EToClientMsg.Msg_Err_NoObject;
+                    err = EToClientMsg.Msg_Err_MaxLvl;
                 }
             }
             CG_CmdPacket ret = ClientLink.Reply(1111);
