@@ -190,8 +190,8 @@ public partial class IcRoleHud
         {
             if (hud.healthBar != null)
             {
-                float fValue = (float) m_owner.GetValidAttr((int) IPD.MAX_HP)/
-                               (float) m_owner.GetValidAttr((int) IPD.HP);
+                float fValue = (float) m_owner.GetValidAttr((int) IPD.HP)/
+                               (float) m_owner.GetValidAttr((int) IPD.MAX_HP);
                 hud.hpValue = fValue;
             }
 

@@ -183,14 +183,15 @@ namespace Player
             }
         }
 
-        /// <summary>Each active object that shows text (UILabel, UIInput), with its path and text; one a line.</summary>
+        /// <summary>Each active object that shows text (UILabel, UIInput) or a bar's fill (UISlider, e.g. a role's HP bar), with its path and text; one a line.</summary>
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder();
             foreach (MonoBehaviour c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             {
                 // An input's text shows through its label when it has one.
-                string text = c is UILabel label ? label.text : c is UIInput input && input.label == null ? input.text : null;
+                string text = c is UILabel label ? label.text : c is UIInput input && input.label == null ? input.text
+                    : c is UISlider slider ? slider.sliderValue.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : null;
                 if (string.IsNullOrEmpty(text) || !c.enabled || !c.gameObject.activeInHierarchy)
                 {
                     continue;
