@@ -3564,6 +3564,7 @@ class CNetReceiver
                     CGameWorld.GetApp().WaitClose(EWaitType.EWaitTypeArena);
                     EToClientMsg eFlag = (EToClientMsg)pPacket.ReadSByte();
                     Language.ShowToClientMsg(eFlag);
+                    CGameWorld.GetArenaDataManage().EndWait();
                 }
                 break;
             case SMsgNew_2_Event.EVENT_ARENA_FASLE:

@@ -718,7 +718,7 @@ namespace GameServer
                             AddRecord(me, target.Name, win);
                             AddRecord(target, me.Name, !win);
                         }
-                        // The result closes the arena wait (whose end returns to the city); the
+                        // The result ends the arena wait, which returns the role to the city; the
                         // rival list follows with the ranks as they are now.
                         Scene.SendArenaResult(me, win ? EToClientMsg.Msg_Succes : EToClientMsg.Msg_Fail);
                         SendPvpList(link);

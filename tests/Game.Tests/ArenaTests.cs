@@ -22,7 +22,6 @@ public class ArenaTests
         {
             GameSession.Do("frames 30");
         }
-        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/jingji");
         Assert.True(GameSession.WaitFor("arenapanel/myrank: " + (rank - 1)), Player.Program.Screen());
