@@ -1278,6 +1278,7 @@ class CNetReceiver
 
                     if (status == 1)
                     {
+                        CGameWorld.GetPromotionManage().SetInviteAwardATaken(inviteStatus);
                         if (IcCommonUIManager.Instance.SystemConfigUIManage != null)
                             IcCommonUIManager.Instance.SystemConfigUIManage.SetInviteAwardA(inviteStatus);
                     }

@@ -110,8 +110,14 @@ public class IcPromotionDataManage
         return m_oTakenBs.Contains(iIndex);
     }
 
+    public void SetInviteAwardATaken(int iId)
+    {
+        m_oTakenAs.Add(iId);
+    }
+
     /// <summary>
-    /// The B awards already taken: a byte count, then their indexes (bytes).
+    /// The awards already taken: a byte count, then the B indexes (bytes); a byte count, then the
+    /// A ids (bytes).
     /// </summary>
     public void GetCanTakeAwardB(CG_CmdPacket pPacket)
     {
@@ -120,6 +126,12 @@ public class IcPromotionDataManage
         for (int i = 0; i < iCount; ++i)
         {
             m_oTakenBs.Add(pPacket.ReadByte());
+        }
+        m_oTakenAs.Clear();
+        iCount = pPacket.ReadByte();
+        for (int i = 0; i < iCount; ++i)
+        {
+            m_oTakenAs.Add(pPacket.ReadByte());
         }
     }
 

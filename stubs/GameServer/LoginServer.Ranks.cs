@@ -102,7 +102,8 @@ namespace GameServer
             return rows;
         }
 
-        /// <summary>EVEN_PROMOTE_B_AWARD_RET: the B awards taken, a byte count then their indexes.</summary>
+        /// <summary>EVEN_PROMOTE_B_AWARD_RET: the awards taken, a byte count then the B indexes, a
+        /// byte count then the A ids.</summary>
         void SendPromoteBList(ClientLink link, RoleData me)
         {
             List<int> taken = new List<int>();
@@ -113,12 +114,18 @@ namespace GameServer
                     taken.Add(row[0]);
                 }
             }
+            List<int> takenA = PromotionRows("promotion_a", 2).ConvertAll(row => row[0]).FindAll(id => me.Claimed.Contains("promoteA:" + id));
             CG_CmdPacket list = ClientLink.Reply(2004);
             list.WriteByte(SMsgEvent.EVEN_PROMOTE_B_AWARD_RET);
             list.WriteByte(taken.Count);
             foreach (int index in taken)
             {
                 list.WriteByte(index);
+            }
+            list.WriteByte(takenA.Count);
+            foreach (int id in takenA)
+            {
+                list.WriteByte(id);
             }
             link.Send(list);
         }

@@ -25,6 +25,10 @@ public class PromoterTests
             GameSession.Do("click " + panel + "promoter/awards/promotionitem/take", "frames 10");
             Assert.DoesNotContain("promotionitem/take", Player.Program.Screen());
             Assert.Contains("promoteA:1", me.Claimed);
+            // The page opened again shows the row taken.
+            GameSession.Do("click " + panel + "close", "click UIRoot/CommonUI/systempanel/panels/land/tuiguangyuan", "click " + panel + "tabs/promoter");
+            Assert.True(GameSession.WaitFor("promoter/awards/promotionitem/lvl"), Player.Program.Screen());
+            Assert.DoesNotContain("promotionitem/take", Player.Program.Screen());
             GameSession.Do("click " + panel + "close", "click UIRoot/CommonUI/systempanel/close", "click UIRoot/CommonUI/cityui/menu/rotate", "frames 20");
         }
         finally
