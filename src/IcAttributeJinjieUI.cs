@@ -573,8 +573,8 @@ public class IcAttributeJinjieUI : MonoBehaviour
 
             int iOpenSkillId = pPacket.ReadShort();
             // The coroutine runs until its first wait, and then SetRole refreshes the panel for
-            // the next tier.
-            StartCoroutine(SetAnimationEffect(iOpenSkillId));
+            // the next tier; the tips show the gains of this advance, kept before SetRole.
+            StartCoroutine(SetAnimationEffect(iOpenSkillId, (int[])m_addAttrs.Clone()));
             //进阶成功动画.
             //进阶属性变化动画.
             SetRole(m_selRole);
@@ -601,7 +601,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
     /// 设置动画的效果.
     /// </summary>
     /// <returns></returns>
-    IEnumerator SetAnimationEffect(int iOpenSkillId)
+    IEnumerator SetAnimationEffect(int iOpenSkillId, int[] addAttrs)
     {
         if (m_leftPart == null || m_rightPart == null || m_downPart == null)
             yield break;
@@ -612,7 +612,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
         iTween.MoveTo(m_downPart, iTween.Hash("y", -130, "time", m_durTime, "islocal", true));
         yield return new WaitForSeconds(m_durTime);
         JinJieSuccess = true;
-        SetAttrEffect();
+        SetAttrEffect(addAttrs);
         // Any previous fireworks are removed first, so repeated advances never stack copies.
         if(m_yanhuaClone != null )  //先进行清理,免得有多个烟花存在.
             CUtil.Destroy(m_yanhuaClone);
@@ -677,18 +677,18 @@ public class IcAttributeJinjieUI : MonoBehaviour
     /// <summary>
     /// 让属性增加的更动态化.
     /// </summary>
-    void SetAttrEffect()
+    void SetAttrEffect(int[] addAttrs)
     {
         int iAttrIndex = 0;
         List<string> effectStr = new List<string>();
         for (int iIndex = 0; iIndex < 4; iIndex++)
         {
             iAttrIndex = CRoleDefine.g_iCountAttrIndex[iIndex];
-            if (m_addAttrs[iIndex] > 0)
+            if (addAttrs[iIndex] > 0)
             {
                 // The NGUI color markup shows each gained stat in green. Stats with no gain are
                 // left out.
-                effectStr.Add(string.Format("[00ff00]{0}: +{1}[-]", CRoleDefine.GetRoleAttrString(iAttrIndex), m_addAttrs[iIndex]));
+                effectStr.Add(string.Format("[00ff00]{0}: +{1}[-]", CRoleDefine.GetRoleAttrString(iAttrIndex), addAttrs[iIndex]));
             }
         }
         if (IcCommonUIManager.Instance.TextEffectUIManage != null)
