@@ -2,6 +2,6 @@
 public enum ICE_ATTR_TYPE
 {
     ATTR_LEVEL = 1,
-    ATTR_ITEM_SUCCESS = 5,
+    ATTR_ITEM_SUCCESS = 7,
     ATTR_LEVEL_ADVANCE_COUNT = 7,
 }

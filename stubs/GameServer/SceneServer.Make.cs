@@ -9,7 +9,9 @@ namespace GameServer
         /// <summary>
         /// 1227 / eMapCreature_Advance (object id, hero data id, luck item flag): the item becomes
         /// the next one of item/evolutionitem for its material, once the hero has the row's level;
-        /// its values are the next item's, grown by its strengthen level. Answered by
+        /// its values are the next item's, grown by its strengthen level; its growth values the next
+        /// item's least, raised by its star level's percent, as the advance panel shows them
+        /// (CItemManager.GetAddStrength). Answered by
         /// PLAYER_UPDATE_PACK_SPACE: result, hero data id, object id, the item (IcAdvanceItem.ReturnAdvance).
         /// </summary>
         void OnMapCreature(ClientLink link, CG_CmdPacket req, byte[] raw)
@@ -59,8 +61,9 @@ namespace GameServer
             }
             TakeItem(link, role, row[3], row[4]);
             item.ItemId = next.Id;
-            item.Attr[4] = m_random.Next(next.Grow[0], Math.Max(next.Grow[0], next.Grow[1]) + 1);
-            item.Attr[5] = m_random.Next(next.Grow[2], Math.Max(next.Grow[2], next.Grow[3]) + 1);
+            int[] star = m_tables.FindStarUp(CItemDefine.GetStarUpTypeByType(next.Type), item.Attr[7]);
+            item.Attr[4] = next.Grow[0] * (star != null ? star[0] : 100) / 100;
+            item.Attr[5] = next.Grow[2] * (star != null ? star[0] : 100) / 100;
             item.Attr[2] = next.Attr1 + item.Attr[4] * item.Attr[1] / 100;
             item.Attr[3] = next.Attr2 + item.Attr[5] * item.Attr[1] / 100;
             ret.WriteInt(heroId);
