@@ -1,12 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// The gem combine panel: the gem picked and how many of it are held.
+/// The gem combine panel: the gem picked, the attribute it adds and how many of it are held.
 /// </summary>
 public class IcGemCombine : MonoBehaviour
 {
     [SerializeField]
     private IcSlot m_gemSlot = null;
+    [SerializeField]
+    private UILabel m_attr = null;
     [SerializeField]
     private UILabel m_num = null;
 
@@ -18,6 +20,12 @@ public class IcGemCombine : MonoBehaviour
         if (m_gemSlot != null)
         {
             m_gemSlot.ServedObj = gem;
+            m_gemSlot.Name = gem != null ? gem.QualityName : null;
+        }
+        if (m_attr != null)
+        {
+            // What an inlaid gem adds: value 2 to the attribute of value 1 (CBaseCreature).
+            m_attr.text = gem != null ? string.Format("{0} +{1}", CRoleDefine.GetRoleAttrString(gem.QueryItem().m_iVNum1), gem.QueryItem().m_iVNum2) : string.Empty;
         }
         if (m_num != null)
         {

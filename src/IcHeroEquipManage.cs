@@ -1015,7 +1015,7 @@ public partial class IcHeroEquipManage: IcFightServantUI
             int iPrefabIndex = GetPrefabIndex(cMask.QueryItem().m_eType);
             
             // This check runs before the stuff-attribute check below, so the open detail slot is
-            // destroyed even when no new panel follows.
+            // destroyed even when a gem opens the combine panel instead.
             if (m_levelTwoParent == null || m_prefabs[iPrefabIndex] == null)
                 return;
 
@@ -1026,7 +1026,10 @@ public partial class IcHeroEquipManage: IcFightServantUI
             }
 
             if (cMask.QueryItem().m_eType == EIsType.EIS_Stuff_ATTR)
+            {
+                showCombinePanel(cMask);
                 return;
+            }
             CUtil.DeleteAllChildren(m_levelTwoParent);
             GameObject pSlotUi = CUtil.AddChild(m_levelTwoParent, (UnityEngine.Object)m_prefabs[iPrefabIndex]);
             CGameWorld.GetUIDataManager().GameSlot = pSlotUi;

@@ -127,6 +127,7 @@ public class EquipTests
         GameSession.Do("click " + panel + "socket0", "click " + panel + "remove", "frames 10");
         Assert.Equal(attack, Shown("equippanel/attr/attack")[0]);
         Assert.Contains(CGameWorld.GetGemsManage().GetItemGemsList(), g => g.QueryItem().m_iItemID == 4102);
+        Assert.Matches("equippanel/bag/items/bagcell/name: .*Flawless Ruby", Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/equippanel/back", "click UIRoot/CommonUI/attributepanel/buttons/close");
     }
 }
