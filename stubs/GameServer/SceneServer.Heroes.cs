@@ -229,7 +229,8 @@ namespace GameServer
         /// <summary>
         /// Favor given to a hero: each favor level takes the playlevelup row's favor (as
         /// CRoleManager.GetFavorExe reads it), up to the hero's level; the client gets
-        /// FAMILARITY_LVL and FAMILARITY.
+        /// FAMILARITY_LVL and FAMILARITY, and the level in FAVOR too, then AllAttr to recount the
+        /// hero (CountAttr adds FAVOR's favoraffect row).
         /// </summary>
         void AddFavor(ClientLink link, HeroData hero, int gain)
         {
@@ -243,6 +244,8 @@ namespace GameServer
             }
             SendHeroAttr(link, hero, (int)IPD.FAMILARITY_LVL, hero.FavorLvl);
             SendHeroAttr(link, hero, (int)IPD.FAMILARITY, hero.Favor);
+            SendHeroAttr(link, hero, (int)IPD.FAVOR, hero.FavorLvl);
+            SendHeroAttr(link, hero, ECreature.AllAttr, 0);
         }
     }
 }

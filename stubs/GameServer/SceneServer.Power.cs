@@ -108,7 +108,7 @@ namespace GameServer
             attr[(int)IPD.FORCE] = 0;
             attr[(int)IPD.QUALITY] = hero.Quality;
             attr[(int)IPD.FASTANESS] = 0;
-            attr[(int)IPD.FAVOR] = hero.Favor;
+            attr[(int)IPD.FAVOR] = hero.FavorLvl;
             attr[(int)IPD.GAS] = 0;
             attr[(int)IPD.ZHUHUN] = hero.ZhuHun;
             CountPowerAttr(attr, tmp, Col(type, 34));

@@ -70,8 +70,7 @@ namespace GameServer
             }
             int first = m_random.Next(1, 7);
             int second = m_random.Next(1, 7);
-            hero.Favor += first + second;
-            SendHeroAttr(link, hero, (int)IPD.FAVOR, hero.Favor);
+            AddFavor(link, hero, first + second);
             ret.WriteByte(0);
             ret.WriteByte(first);
             ret.WriteByte(second);

@@ -402,7 +402,8 @@ namespace GameServer
             see.WriteByte(0);
             see.WriteShort(hero.Quality);
             see.WriteShort(0);
-            see.WriteShort(hero.Favor);
+            // FAVOR: the favour level, whose favoraffect row CountAttr adds; the points go in FAMILARITY below.
+            see.WriteShort(hero.FavorLvl);
             see.WriteInt(0);
             see.WriteShort(hero.ZhuHun);
             see.WriteByte(hero.ZhenIndex);

@@ -51,6 +51,39 @@ public class HeroTests
         GameSession.Do("click UIRoot/CommonUI/recruitpanel/close");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
+
+    /// <summary>Two Friendship Gifts given at level 40 (the training's gate): the favour level reached adds its favoraffect row.</summary>
+    [Fact]
+    public void Training_RaisesTheAttributesByTheFavourLevelsRow()
+    {
+        GameSession.Login.GameMasters.Add(CGameWorld.GetApp().UserName);
+        CGameWorld.GetApp().GMPower = 1;
+        int level = CGameWorld.MainRole().GetLevel();
+        EquipTests.GameMaster("/level 40", "level 40");
+        try
+        {
+            EquipTests.GameMaster("/item 5009 2", "item 5009 x2");
+            IcRole squire = CGameWorld.MainRole().GetBornServant();
+            int hp = squire.GetValidAttr((int)IPD.MAX_HP), attack = squire.GetValidAttr((int)IPD.ATTACK), defence = squire.GetValidAttr((int)IPD.DEFENCE);
+            GameSession.Do("click UIRoot/CommonUI/cityui/menu/juese");
+            Assert.True(GameSession.WaitFor("have/heroitem/name: Squire"), Player.Program.Screen());
+            // One gift a press (the courage sea's draws may have left more in the bag): favour 6 is level 3.
+            GameSession.Do("click UIRoot/CommonUI/zhaohuanpanel/list/have/heroitem#" + Card("Squire"), "click UIRoot/CommonUI/attributepanel/buttons/meili",
+                "click UIRoot/CommonUI/peiyangpanel/friendly/items/favoritem(Clone)", "frames 10", "click UIRoot/CommonUI/peiyangpanel/friendly/items/favoritem(Clone)");
+            Assert.True(GameSession.WaitFor("friendly/favor: Favor level: [FF0000]3"), Player.Program.Screen());
+            GameSession.Do("click UIRoot/CommonUI/peiyangpanel/close", "click UIRoot/CommonUI/attributepanel/buttons/close", "click UIRoot/CommonUI/zhaohuanpanel/close");
+            Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+            stAffect row = CGameWorld.GetAffectManger().GetFavorAffect(squire.GetAttr((int)IPD.METIER), squire.GetAttr((int)IPD.FAMILARITY_LVL));
+            Assert.True(row.iHpAugm > 0);
+            Assert.Equal(hp + row.iHpAugm, squire.GetValidAttr((int)IPD.MAX_HP));
+            Assert.Equal(attack + row.iAttackAugm, squire.GetValidAttr((int)IPD.ATTACK));
+            Assert.Equal(defence + row.iDefAugm, squire.GetValidAttr((int)IPD.DEFENCE));
+        }
+        finally
+        {
+            EquipTests.GameMaster("/level " + level, "level " + level);
+        }
+    }
 }
 
 /// <summary>Advancing a hero's quality for the rolequality row's stone and gold.</summary>
