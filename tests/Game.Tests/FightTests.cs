@@ -72,17 +72,29 @@ public class FightTests
     [Fact]
     public void Fight_LostToTheWolfKing_OpensTheResurrection_WhichRevivesTheHeroes()
     {
-        EnterStage(true);
-        // Auto-fight is refused on this timed map, and a refused start is not kept for the next stage.
-        GameSession.Do("click UIRoot/CommonUI/fightui/auto");
-        Assert.False(IcSystemConfig.autoFight);
-        Assert.True(GameSession.WaitFor("resurrectpanel/revive", 60), Player.Program.Screen());
-        Assert.DoesNotContain("fightui/", Player.Program.Screen());
+        // The Wolf King fells a level-1 Squire; the jobs before leave the role at a level whose Squire outlasts the stage's time.
+        GameSession.Login.GameMasters.Add(CGameWorld.GetApp().UserName);
+        CGameWorld.GetApp().GMPower = 1;
+        int level = CGameWorld.MainRole().GetLevel();
+        EquipTests.GameMaster("/level 1", "level 1");
+        try
+        {
+            EnterStage(true);
+            // Auto-fight is refused on this timed map, and a refused start is not kept for the next stage.
+            GameSession.Do("click UIRoot/CommonUI/fightui/auto");
+            Assert.False(IcSystemConfig.autoFight);
+            Assert.True(GameSession.WaitFor("resurrectpanel/revive", 60), Player.Program.Screen());
+            Assert.DoesNotContain("fightui/", Player.Program.Screen());
 
-        GameSession.Do("frames 5", "click UIRoot/CommonUI/resurrectpanel/revive");
-        Assert.True(GameSession.WaitFor("fightui/heroes"), Player.Program.Screen());
-        Assert.True(CGameWorld.FightRole().IsAlive());
-        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
-        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+            GameSession.Do("frames 5", "click UIRoot/CommonUI/resurrectpanel/revive");
+            Assert.True(GameSession.WaitFor("fightui/heroes"), Player.Program.Screen());
+            Assert.True(CGameWorld.FightRole().IsAlive());
+            GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
+            Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+        }
+        finally
+        {
+            EquipTests.GameMaster("/level " + level, "level " + level);
+        }
     }
 }
