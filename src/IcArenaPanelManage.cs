@@ -25,7 +25,10 @@ public class IcArenaPanelManage : MonoBehaviour
         {
             UpdateInfo();
         }
-        CGameWorld.GetArenaDataManage().ShowAllPvpJiLu();
+        if (!CGameWorld.GetArenaDataManage().ShowAllPvpJiLu())
+        {
+            UpdateAllJiLu();
+        }
     }
 
     void OnDestroy()

@@ -133,7 +133,7 @@ namespace GameServer
                                 codes = new List<string[]>();
                                 m_cdKeys[role.Account] = codes;
                             }
-                            codes.Add(new string[] { DateTime.Now.ToString("yyyy-MM-dd HH:mm"), code, (cash / 100f).ToString("f2") });
+                            codes.Add(new string[] { DateTime.UtcNow.AddHours(ServerHoursFromUtc).ToString("yyyy-MM-dd HH:mm"), code, (cash / 100f).ToString("f2") });
                             SetVar(link, role, (int)EVarIndex.RedEnvelopeCashVar, 0);
                         }
                         CG_CmdPacket drawn = RedEnvelopeEvent(-36);

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The arena: a challenge fought on the arena map and its result on the ranks.</summary>
+/// <summary>The arena: a challenge fought on the arena map and its result on the ranks and the records.</summary>
 [Collection("2 jobs arena")]
 public class ArenaTests
 {
@@ -26,6 +26,8 @@ public class ArenaTests
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/jingji");
         Assert.True(GameSession.WaitFor("arenapanel/myrank: " + (rank - 1)), Player.Program.Screen());
         Assert.Contains("arenarival/name: Rival ", Player.Program.Screen());
+        // The page opened again lists the fight's record.
+        Assert.Matches("arenapanel/records: \\S+ " + Language.Get("TextWin") + " " + (rank - 1), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/activitypanel/close");
     }
 }
