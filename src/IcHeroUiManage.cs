@@ -52,7 +52,7 @@ public class IcHeroUiManage : MonoBehaviour
     }
 
     /// <summary>
-    /// The server's reply to adding favour: the favour gained.
+    /// The server's reply to adding favour: the favour gained; the hero's new attributes came before it.
     /// </summary>
     public void FavorReturn(int iFriendship)
     {
@@ -61,6 +61,7 @@ public class IcHeroUiManage : MonoBehaviour
         if (pFriendly != null)
         {
             pFriendly.UpdateFavour(iFriendship);
+            pFriendly.UpdateRoleAttr();
         }
     }
 

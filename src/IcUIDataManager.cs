@@ -161,6 +161,11 @@ public class IcUIDataManager
         {
             MatStruct = stMaterialStruct.Default;
             IcCommonUIManager.Instance.SetWindow(matStruct.strClosePanel, true);
+            // The hero's attributes may have changed meanwhile (a training): redrawn as they are now.
+            if (matStruct.strClosePanel == "attributepanel" && IcCommonUIManager.Instance.AttributePanelManage != null)
+            {
+                IcCommonUIManager.Instance.AttributePanelManage.RefreshPlayerInfo();
+            }
             return;
         }
         string strBack = GetClosePanelName(closeType);

@@ -52,7 +52,8 @@ public class HeroTests
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
     }
 
-    /// <summary>Two Friendship Gifts given at level 40 (the training's gate): the favour level reached adds its favoraffect row.</summary>
+    /// <summary>Two Friendship Gifts given at level 40 (the training's gate): the favour level reached adds its favoraffect row, shown by the
+    /// open training panel and by the attribute tab after it.</summary>
     [Fact]
     public void Training_RaisesTheAttributesByTheFavourLevelsRow()
     {
@@ -67,11 +68,21 @@ public class HeroTests
             int hp = squire.GetValidAttr((int)IPD.MAX_HP), attack = squire.GetValidAttr((int)IPD.ATTACK), defence = squire.GetValidAttr((int)IPD.DEFENCE);
             GameSession.Do("click UIRoot/CommonUI/cityui/menu/juese");
             Assert.True(GameSession.WaitFor("have/heroitem/name: Squire"), Player.Program.Screen());
-            // One gift a press (the courage sea's draws may have left more in the bag): favour 6 is level 3.
-            GameSession.Do("click UIRoot/CommonUI/zhaohuanpanel/list/have/heroitem#" + Card("Squire"), "click UIRoot/CommonUI/attributepanel/buttons/meili",
-                "click UIRoot/CommonUI/peiyangpanel/friendly/items/favoritem(Clone)", "frames 10", "click UIRoot/CommonUI/peiyangpanel/friendly/items/favoritem(Clone)");
-            Assert.True(GameSession.WaitFor("friendly/favor: Favor level: [FF0000]3"), Player.Program.Screen());
-            GameSession.Do("click UIRoot/CommonUI/peiyangpanel/close", "click UIRoot/CommonUI/attributepanel/buttons/close", "click UIRoot/CommonUI/zhaohuanpanel/close");
+            GameSession.Do("click UIRoot/CommonUI/zhaohuanpanel/list/have/heroitem#" + Card("Squire"), "click UIRoot/CommonUI/attributepanel/buttons/attr",
+                "click UIRoot/CommonUI/attributepanel/buttons/meili");
+            // One gift a press (the courage sea's draws may have left more in the bag): favour 3 is level 2, 6 level 3. The open
+            // panel redraws after each: the fire resist line's favour bonus (+1 a level) and the levels reached marked in the list.
+            for (int favour = 2; favour <= 3; favour++)
+            {
+                GameSession.Do("click UIRoot/CommonUI/peiyangpanel/friendly/items/favoritem(Clone)");
+                Assert.True(GameSession.WaitFor("friendly/favor: Favor level: [FF0000]" + favour), Player.Program.Screen());
+                Assert.Matches(@"resist/fire: Fire resist \d+\[00FF00\]\(" + favour + @"\)", Player.Program.Screen());
+                Assert.Equal(favour, System.Text.RegularExpressions.Regex.Matches(Player.Program.Screen(), "affects/.*/reached/label: Reached").Count);
+            }
+            // The attribute tab shown again draws the trained hero.
+            GameSession.Do("click UIRoot/CommonUI/peiyangpanel/close");
+            Assert.Contains("attrs/hp: Max HP: " + squire.GetValidAttr((int)IPD.MAX_HP), Player.Program.Screen());
+            GameSession.Do("click UIRoot/CommonUI/attributepanel/buttons/close", "click UIRoot/CommonUI/zhaohuanpanel/close");
             Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
             stAffect row = CGameWorld.GetAffectManger().GetFavorAffect(squire.GetAttr((int)IPD.METIER), squire.GetAttr((int)IPD.FAMILARITY_LVL));
             Assert.True(row.iHpAugm > 0);
