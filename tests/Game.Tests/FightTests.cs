@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at.</summary>
+/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at, the Attack button's swing.</summary>
 [Collection("2 jobs fight")]
 public class FightTests
 {
@@ -67,6 +67,26 @@ public class FightTests
         Assert.Same(wolf, slash.CalcTarget());
         GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+    }
+
+    [Fact]
+    public void Attack_ByHand_LowersTheHpOfAGreyWolfInReach()
+    {
+        EnterStage(true);
+        IcRole squire = CGameWorld.FightRole();
+        IcRole wolf = CGameWorld.GetRoleManager().GetSceneRole(true).Find(r => r.GetName() == "Grey Wolf");
+        int hp = wolf.GetAttr((int)IPD.HP);
+        // Auto-fight is off on this timed map: the Squire swings only when Attack is pressed.
+        for (int i = 0; i < 10 && wolf.GetAttr((int)IPD.HP) == hp; i++)
+        {
+            wolf.SetPosition(squire.GetPosition() + squire.GetForward() * 0.5f);
+            GameSession.Do("click UIRoot/CommonUI/fightui/attack", "frames 15");
+        }
+        bool ai = squire.IsControlledByAI();
+        GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
+        Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
+        Assert.False(ai);
+        Assert.True(wolf.GetAttr((int)IPD.HP) < hp, "the Attack button hurt no Grey Wolf in reach");
     }
 
     [Fact]
