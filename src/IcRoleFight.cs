@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The fight AI of a role. It shows the casts the server sent (fight data), and while the role
-/// is controlled by the AI it picks a target and a skill, runs into range and casts; it may
+/// is controlled by the AI it picks a target and a skill, runs into range and casts (by hand, only
+/// the skill and target a press gave it); it may
 /// also follow a leader, walk an NPC path, or wait. It knows whom it chases and who chases it.
 /// </summary>
 public class IcRoleFight
@@ -201,8 +202,18 @@ public class IcRoleFight
             }
             return;
         }
-        if (Time.time < m_waitUntil || !m_owner.IsControlledByAI())
+        if (Time.time < m_waitUntil)
         {
+            return;
+        }
+        if (!m_owner.IsControlledByAI())
+        {
+            // Played by hand: a skill pressed out of reach (IcRole.UseSkill) is run into range and cast;
+            // the role picks no target or skill of its own.
+            if (m_skill != null && m_target != null && m_target.IsAlive())
+            {
+                FindTargetAndFight();
+            }
             return;
         }
         switch (m_phase)

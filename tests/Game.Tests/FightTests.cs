@@ -70,23 +70,36 @@ public class FightTests
     }
 
     [Fact]
-    public void Attack_ByHand_LowersTheHpOfAGreyWolfInReach()
+    public void Attack_ByHand_RunsToAGreyWolfOutOfReach_AndLowersItsHp()
     {
         EnterStage(true);
         IcRole squire = CGameWorld.FightRole();
         IcRole wolf = CGameWorld.GetRoleManager().GetSceneRole(true).Find(r => r.GetName() == "Grey Wolf");
         int hp = wolf.GetAttr((int)IPD.HP);
-        // Auto-fight is off on this timed map: the Squire swings only when Attack is pressed.
+        // Auto-fight is off on this timed map: the Squire swings only when Attack is pressed, here once, with the wolf
+        // in his sight a few steps away, beyond Slash's reach (the other foes sent far behind him).
+        foreach (IcRole foe in CGameWorld.GetRoleManager().GetSceneRole(true).FindAll(r => r != wolf && r != squire))
+        {
+            foe.SetPosition(squire.GetPosition() - squire.GetForward() * 20f);
+        }
+        for (int i = 0; i < 8; i++)
+        {
+            // Held there long enough for him to see it (his sight is looked at once a second).
+            wolf.SetPosition(squire.GetPosition() + squire.GetForward() * 3f);
+            GameSession.Do("frames 5");
+        }
+        wolf.SetPosition(squire.GetPosition() + squire.GetForward() * 3f);
+        Assert.False(squire.FindSkill(101).IsTargetInAttackRange(wolf));
+        GameSession.Do("click UIRoot/CommonUI/fightui/attack");
         for (int i = 0; i < 10 && wolf.GetAttr((int)IPD.HP) == hp; i++)
         {
-            wolf.SetPosition(squire.GetPosition() + squire.GetForward() * 0.5f);
-            GameSession.Do("click UIRoot/CommonUI/fightui/attack", "frames 15");
+            GameSession.Do("frames 15");
         }
         bool ai = squire.IsControlledByAI();
         GameSession.Do("click UIRoot/CommonUI/fightui/leave", "click UIRoot/CommonUI/fightui/pause/return", "click UIRoot/CommonUI/messagebox/ok");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
         Assert.False(ai);
-        Assert.True(wolf.GetAttr((int)IPD.HP) < hp, "the Attack button hurt no Grey Wolf in reach");
+        Assert.True(wolf.GetAttr((int)IPD.HP) < hp, "the Attack button hurt no Grey Wolf out of reach");
     }
 
     [Fact]
