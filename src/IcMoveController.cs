@@ -80,12 +80,14 @@ public class IcMoveController : MonoBehaviour
                     {
                         return;
                     }
+                    // The path is grid cells: the first is the one the role stands in, the last holds the point.
                     List<Vector3> points = new List<Vector3>();
-                    foreach (Vector2 point in smoothPath)
+                    for (int i = 1; i < smoothPath.Count - 1; i++)
                     {
-                        points.Add(new Vector3(point.x, worldPos.y, point.y));
+                        Vector3 point = graph.CellToWorld((int)smoothPath[i].x, (int)smoothPath[i].y);
+                        points.Add(new Vector3(point.x, worldPos.y, point.z));
                     }
-                    points[points.Count - 1] = worldPos;
+                    points.Add(worldPos);
                     SetPath(points);
                     if (bSendToServer && m_owner != null && originalPath != null)
                     {

@@ -16,6 +16,7 @@ public class IcRoleFight
 
     private IcRole m_target = null;
     private CBaseSkill m_skill = null;
+    private bool m_bByHand = false;
 
     private IcRole m_chaseTarget = null;
     private List<IcRoleChaser> m_chasers = new List<IcRoleChaser>();
@@ -53,6 +54,7 @@ public class IcRoleFight
         m_skill = skill;
         m_target = target;
         m_phase = eRoleFightAIPhase.findTarget;
+        m_bByHand = true;
     }
 
     public void SetAIPhase(eRoleFightAIPhase phase)
@@ -209,13 +211,14 @@ public class IcRoleFight
         if (!m_owner.IsControlledByAI())
         {
             // Played by hand: a skill pressed out of reach (IcRole.UseSkill) is run into range and cast;
-            // the role picks no target or skill of its own.
-            if (m_skill != null && m_target != null && m_target.IsAlive())
+            // the role picks no target or skill of its own, nor carries on what the AI had chosen.
+            if (m_bByHand && m_skill != null && m_target != null && m_target.IsAlive())
             {
                 FindTargetAndFight();
             }
             return;
         }
+        m_bByHand = false;
         switch (m_phase)
         {
             case eRoleFightAIPhase.idle:

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at, the Attack button's swing.</summary>
@@ -78,10 +79,18 @@ public class FightTests
         int hp = wolf.GetAttr((int)IPD.HP);
         // Auto-fight is off on this timed map: the Squire swings only when Attack is pressed, here once, with the wolf
         // in his sight a few steps away, beyond Slash's reach (the other foes sent far behind him).
-        foreach (IcRole foe in CGameWorld.GetRoleManager().GetSceneRole(true).FindAll(r => r != wolf && r != squire))
+        foreach (IcRole foe in CGameWorld.GetRoleManager().GetSceneRole(true).FindAll(r => r != squire))
         {
             foe.SetPosition(squire.GetPosition() - squire.GetForward() * 20f);
         }
+        // The run into reach is aimed again each frame, and goes on to the point (it stepped back to its grid cell).
+        Vector3 point = squire.GetPosition() + squire.GetForward() * 3f;
+        for (int i = 0; i < 30; i++)
+        {
+            squire.RunTo(point, false, false);
+            GameSession.Do("frames 1");
+        }
+        Assert.True((squire.GetPosition() - point).magnitude < 0.5f, "the Squire ran no nearer than " + (squire.GetPosition() - point).magnitude);
         for (int i = 0; i < 8; i++)
         {
             // Held there long enough for him to see it (his sight is looked at once a second).
