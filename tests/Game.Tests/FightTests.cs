@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at, the Attack button's swing.</summary>
+/// <summary>The fight of a stage by hand: a skill tapped in an attack and its cooldown, a fight lost and revived, a swing on the role aimed at, the Attack button's run and swing.</summary>
 [Collection("2 jobs fight")]
 public class FightTests
 {
@@ -78,7 +78,7 @@ public class FightTests
         IcRole wolf = CGameWorld.GetRoleManager().GetSceneRole(true).Find(r => r.GetName() == "Grey Wolf");
         int hp = wolf.GetAttr((int)IPD.HP);
         // Auto-fight is off on this timed map: the Squire swings only when Attack is pressed, here once, with the wolf
-        // in his sight a few steps away, beyond Slash's reach (the other foes sent far behind him).
+        // in his sight a few steps away, beyond Slash's reach (every foe first sent far behind him).
         foreach (IcRole foe in CGameWorld.GetRoleManager().GetSceneRole(true).FindAll(r => r != squire))
         {
             foe.SetPosition(squire.GetPosition() - squire.GetForward() * 20f);
