@@ -1514,6 +1514,20 @@ public partial class CBaseCreature : IcBaseEntity, IcSlotObject
     /// </summary>
     public bool ReadServantGemSlotInfo(CG_CmdPacket pPacket, bool bReconnect)
     {
+        updateAddAttr(false);
+        if (!hasInitGemInfo)
+        {
+            foreach (EquipPartGemInfo info in gemInfo.Values)
+            {
+                foreach (RoleGemSlotInfo slot in info.equipInfo.Values)
+                {
+                    if (slot.state == GemSlotState.GemSlotState_equipped)
+                    {
+                        updateGemAttr(slot.gemID, false);
+                    }
+                }
+            }
+        }
         for (int i = 0; i < 9; ++i)
         {
             for (int j = 0; j < 4; ++j)
