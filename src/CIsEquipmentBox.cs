@@ -255,6 +255,7 @@ public class CIsEquipmentBox : CIsContainer
             CIsObject item1 = GetPetItem(part, false, -iDeleteStrength);
             if (item1 == null)
             {
+                pBackPack.Append(obj);
                 return false;
             }
 
