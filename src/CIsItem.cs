@@ -290,12 +290,8 @@ public class CIsItem : IcSlotObject
             return false;
         }
 
-        // The field starts out true and is only ever set to true here, so a 0 in this column
-        // changes nothing.
-        if (iTmp == 1)
-        {
-            m_bLiKaiBeiBao = true;
-        }
+        // A 0 in this column clears the field; any other value sets it.
+        m_bLiKaiBeiBao = iTmp != 0;
         if (!csv.TextGetInt(out m_iPriceJinBi, IcCSVFile.NEXTWORD))
         {
             return false;
