@@ -2029,9 +2029,10 @@ class CNetReceiver
             }
             else
             {
-                // A role that cannot be found leaves its snapshot data unread. The entries after
-                // it are then read from the wrong position.
+                // A role that cannot be found has its entry read into a throwaway creature, so the
+                // entries after it are still read from the right position.
                 IcLog.LogError(string.Format("net_r2c_snapshot failed, role={0} not found.", ID));
+                new CBaseCreature().ReadSnapShot(pPacket);
             }
         }
         return true;
