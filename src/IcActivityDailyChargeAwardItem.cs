@@ -228,12 +228,12 @@ public class IcActivityDailyChargeAwardItem : MonoBehaviour
 				awardId = consumeData.iAwardId[j];
 				awardNum = consumeData.iAwardNum[j];
 
-				if(j == slotOffset)
+				if(goSlot == null || goSlot.activeSelf)
 				{
 					goSlot = CUtil.AddChild(m_items, m_templateSlot);
 					if(null != goSlot)
 					{
-						goSlot.transform.localPosition = new Vector3(100 + j * 150, -78, 0);
+						goSlot.transform.localPosition = new Vector3(100 + slotOffset * 150, -78, 0);
 						uiSlot = goSlot.GetComponent<IcSlot>();
 					}
 				}
@@ -242,6 +242,7 @@ public class IcActivityDailyChargeAwardItem : MonoBehaviour
 				if(uiSlot.SetAwardSlot((EAwardType)awardId, awardNum, true) == true)
 				{
 					slotOffset++;
+					goSlot.SetActive(true);
 				}
 				else
 				{
