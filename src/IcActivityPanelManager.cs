@@ -212,12 +212,11 @@ public class IcActivityPanelManager : MonoBehaviour {
                 break;
             case EMaterialDefault.EMD_Team:
                 OnTriggerMenuActivity(m_selButtons[3], ACTIVITY_JINJI_TUANZHAN);
-                if (m_jinJiChangPrefab != null)
+                if (m_teamPrefab != null)
                 {
-                    // The null check is on the arena prefab but the team prefab is the one passed
-                    // in, so a missing team prefab reaches OnObjDelegate and AddNewChild returns
-                    // null.
-                    OnObjDelegate(JINGJI_ACTIVITY_NUM, m_teamPrefab);
+                    // The null check and the level limit both use the team entry, so a missing
+                    // team prefab never reaches OnObjDelegate.
+                    OnObjDelegate(TEAM_ACTIVITY_NUM, m_teamPrefab);
                 }
                 break;
             case EMaterialDefault.EMD_WorldBoss:
