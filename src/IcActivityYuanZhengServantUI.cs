@@ -141,12 +141,27 @@ public class IcActivityYuanZhengServantUI : MonoBehaviour
     {
         Clear();
 
+        m_bIsUp = bIsUp;
+
         if (null == pCre)
+        {
+            if (!bIsUp)
+            {
+                if (m_fightHeroData != null)
+                {
+                    m_fightHeroData.SetActive(false);
+                }
+
+                if (m_fightHeroNoData != null)
+                {
+                    m_fightHeroNoData.SetActive(true);
+                }
+            }
             return;
+        }
 
         m_pCre = pCre;
         m_chuZhanIndex = iListIndex;
-        m_bIsUp = bIsUp;
 
         if (bIsUp)      //上方出战列表
         {
