@@ -159,17 +159,9 @@ public class IcActivityYuanZhengUI : MonoBehaviour
             return;
         }
 
-        int yuanzhengLvl = CGameWorld.MainRole().GetSaveAttr(ENAT_LV_YUANZHENG);
-        // At stage 0 there is no progress to lose, yet the player is asked to confirm; with
-        // progress, the reset is sent at once.
-        if (yuanzhengLvl < 1)
-        {
-            IcMessageBox.ShowMessage(Language.Get("Ask_Reeset_YuanZheng"), SendResetYuanZheng);
-        }
-        else
-        {
-            SendResetYuanZheng(null);
-        }
+        // A reset spends one of the day's tries and wipes the stages won, so the player is
+        // asked to confirm it or cancel.
+        IcMessageBox.ShowMessage(Language.Get("Ask_Reeset_YuanZheng"), Language.Get("OK"), Language.Get("Cancel"), SendResetYuanZheng);
     }
 
     /// <summary>

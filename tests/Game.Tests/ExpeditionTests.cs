@@ -33,6 +33,13 @@ public class ExpeditionTests
         Assert.Contains("fightSuccessPanel/items/slot/name: " + Language.Get("YongQiZhi"), Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/fightSuccessPanel/close");
         Assert.True(GameSession.WaitFor("cityui/name"), Player.Program.Screen());
-        GameSession.Do("frames 30", "click UIRoot/CommonUI/activitypanel/close");
+
+        // Starting over with a stage won asks first, and a cancel keeps the stage.
+        GameSession.Do("frames 30", "click UIRoot/CommonUI/cityui/menu/huodong", "click UIRoot/CommonUI/activitypanel/tabs/challenge",
+            "click UIRoot/CommonUI/activitypanel/pages/challenge/yuanzheng", "click " + panel + "restart");
+        Assert.Contains("messagebox/text: " + Language.Get("Ask_Reeset_YuanZheng"), Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/messagebox/cancel", "frames 10");
+        Assert.Equal(stage + 1, CGameWorld.MainRole().GetSaveAttr((int)ESaveAttrIndex.ESaveAttrIndex_YuanZhengLvl));
+        GameSession.Do("click UIRoot/CommonUI/activitypanel/close");
     }
 }
