@@ -360,6 +360,8 @@ public class IcAdvanceItem : MonoBehaviour
         }
         // The panel refreshes for the new tier before the gains float up.
         SetInfo(m_selRole, m_selCobj);
+        // SetInfo hides the effect, so it is shown again for the new tier.
+        m_Effect.SetActive(true);
 
         // 进阶成功后显示
         if (null != IcCommonUIManager.Instance.TextEffectUIManage)
