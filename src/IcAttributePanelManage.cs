@@ -1224,6 +1224,7 @@ public class IcAttributePanelManage : MonoBehaviour
         if (m_modeRole != null)
         {
             m_modeRole.Delete();
+            m_roleTypeId = -1;
         }
         if (m_selRole != null)
         {
@@ -1236,9 +1237,9 @@ public class IcAttributePanelManage : MonoBehaviour
     {
         if (m_modeView != null && pRole != null)
         {
-            // The model is rebuilt only when the hero type changes. m_roleTypeId starts at -1, so
-            // the first call always builds. Browsing back to the same type skips
-            // DestroyShow/CreateShow.
+            // The model is rebuilt only when the hero type changes or a new preview role replaced
+            // the old one. m_roleTypeId starts at -1, so the first call always builds. Browsing
+            // back to the same owned type skips DestroyShow/CreateShow.
             if (m_roleTypeId == pRole.GetTypeId())
             {
                 return;
