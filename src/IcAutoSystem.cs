@@ -101,8 +101,9 @@ public class IcAutoSystem
     {
         // Stops the current servant before stopping the rest.
         SetCurrentServant(null);
-        for (LinkedListNode<AutoData> node = m_data.First; node != null; node = node.Next)
+        for (LinkedListNode<AutoData> node = m_data.First, next = null; node != null; node = next)
         {
+            next = node.Next;
             AutoData data = node.Value;
             if (data != null)
             {
