@@ -691,7 +691,7 @@ public class IcChatUIManager : IcSwitchEffect
                         {
                             // Private, guild and system messages go to their own panel only when
                             // that tab is active, and otherwise to the world panel. Team messages
-                            // are always drawn on both.
+                            // go to the world panel only while its tab is active.
                             UpdateCurrentChatInfo(worldPanel, m_worldList, ChatData.CurrentLogData, (sbyte)ChatType.CT_Private);
                         }
                     }
@@ -713,8 +713,10 @@ public class IcChatUIManager : IcSwitchEffect
                 case (sbyte)ChatType.CT_Team:
                     {
                         m_teamList = ChatData.GetTeamList();
-                        UpdateCurrentChatInfo(teamPanel, m_teamList, ChatData.CurrentLogData,(sbyte)ChatType.CT_Team);
-                        UpdateCurrentChatInfo(worldPanel, m_worldList, ChatData.CurrentLogData, (sbyte)ChatType.CT_Team);
+                        if (CurrentChannel == (int)ChatType.CT_Team)
+                            UpdateCurrentChatInfo(teamPanel, m_teamList, ChatData.CurrentLogData,(sbyte)ChatType.CT_Team);
+                        else if (CurrentChannel == (int)ChatType.CT_World)
+                            UpdateCurrentChatInfo(worldPanel, m_worldList, ChatData.CurrentLogData, (sbyte)ChatType.CT_Team);
                     }
                     break;
                 case (sbyte)ChatType.CT_System:
@@ -875,8 +877,7 @@ public class IcChatUIManager : IcSwitchEffect
     /// <summary>
     /// Private mode shrinks the record backdrop by the prefix width and moves the record button
     /// right. With offsetX 105 the backdrop width is 515 and the button moves by 105 - 53 = 52. The
-    /// shift adds to the button's current x, so it accumulates until non-private mode resets it to
-    /// m_posRecord.
+    /// shift is applied to m_posRecord.x, so repeated calls give the same position.
     /// </summary>
     private void RecardBtnPos(bool isPrivate)
     {
@@ -906,7 +907,7 @@ public class IcChatUIManager : IcSwitchEffect
                     offsetNum -= 15;
                 }
 
-                float RecordBtnPosX = m_RecordBtn.transform.localPosition.x + offsetX - offsetNum;
+                float RecordBtnPosX = m_posRecord.x + offsetX - offsetNum;
 
                 m_RecordBtn.transform.localPosition = new Vector3(RecordBtnPosX, m_posRecord.y, m_posRecord.z);
 
