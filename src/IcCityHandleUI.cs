@@ -1424,7 +1424,7 @@ public class IcCityHandleUI : MonoBehaviour
         }
         // Shows the chapter-box button once while a box is pending. Clicking it hides the button,
         // and the next per-second check shows it again if the box is still there.
-        if (m_dynamicButtons[BOX_DYNAMIC_BUTTON].activeSelf)
+        if (m_dynamicButtons[BOX_DYNAMIC_BUTTON] == null || m_dynamicButtons[BOX_DYNAMIC_BUTTON].activeSelf)
         {
             return;
         }
