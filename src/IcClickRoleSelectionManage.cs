@@ -218,13 +218,13 @@ public class IcClickRoleSelectionManage : MonoBehaviour
         Role = IcCommonUIManager.Instance.GetNPCRole();
 
         // Buttons sit on a ring of radius about 120: 104 ≈ 120·cos30° and 60 = 120·sin30°. Copy
-        // name and check equip share (0, 120).
+        // name sits at (0, 120) and check equip at (-104, 60).
         CopyNameVector = new Vector3(0, 120, 0);
         PingBiVector = new Vector3(104, 60, 0);
         ChatVector = new Vector3(104, -60, 0);
         TeamVector = new Vector3(0, -120, 0);
         AddFriendVector = new Vector3(-104, -60, 0);
-        CheckEquipVector = new Vector3(0, 120, 0);
+        CheckEquipVector = new Vector3(-104, 60, 0);
 
         if (null != m_addFriendButton)
         {
