@@ -192,12 +192,12 @@ public class IcDailyConsumeAwardItem : MonoBehaviour
                 awardId = consumeData.iAwardId[j];
                 awardNum = consumeData.iAwardNum[j];
 
-                if(j == slotOffset)
+                if(goSlot == null || goSlot.activeSelf)
                 {
                     goSlot = CUtil.AddChild(m_items, m_templateSlot);
                     if(null != goSlot)
                     {
-                        goSlot.transform.localPosition = new Vector3(100 + j * 150, -78, 0);
+                        goSlot.transform.localPosition = new Vector3(100 + slotOffset * 150, -78, 0);
                         uiSlot = goSlot.GetComponent<IcSlot>();
                     }
                 }
@@ -205,6 +205,7 @@ public class IcDailyConsumeAwardItem : MonoBehaviour
 
                 if(uiSlot.SetAwardSlot((EAwardType)awardId, awardNum, true) == true)
                 {
+                    goSlot.SetActive(true);
                     slotOffset++;
                 }
                 else
