@@ -402,9 +402,9 @@ public class IcDynamicMenu : MonoBehaviour
                 {
                     IcCommonUIManager.Instance.SetWindow(IcCommonUIManager.Instance.GetMapType(), false);
                     IcCommonUIManager.Instance.ShowWindow("zhaohuanpanel");
-                    // The Instance null test comes after Instance has already been dereferenced in
-                    // this condition, so it cannot guard that first use.
-                    if(IcNewGuideManagerUI.Instance.IsInNewGuild && IcNewGuideManagerUI.Instance != null)
+                    // The Instance null test comes first in this condition, so it guards the
+                    // IsInNewGuild read that follows.
+                    if(IcNewGuideManagerUI.Instance != null && IcNewGuideManagerUI.Instance.IsInNewGuild)
                         IcNewGuideManagerUI.Instance.HandleGuild();
                 }
                 break;
