@@ -236,6 +236,7 @@ public class IcEquipItemInfoUi : MonoBehaviour
         m_heishiType = type;
         m_index = iBuyIndex;
         m_yzShopData = data;
+        m_vipShopData = null;
         bool isDebris = false;
         int itemVnum = 0;
         // For a fragment, the displayed stats come from the item it combines into (m_iVNum0). The
@@ -272,6 +273,8 @@ public class IcEquipItemInfoUi : MonoBehaviour
         m_heishiType = type;
 
         m_vipShopData = data;
+
+        m_yzShopData = null;
 
         bool isDebris = false;
 
@@ -329,8 +332,8 @@ public class IcEquipItemInfoUi : MonoBehaviour
 			m_pNowItem = debrisItem != null ? debrisItem : pItem;
 		}
 
-        // The slot is instantiated only once per panel lifetime. Later inits reuse it, so on those
-        // inits ServedObj is not updated here.
+        // The slot is instantiated only once per panel lifetime. Later inits reuse it and only
+        // refresh ServedObj.
         if (null == m_nowItemSlot && null != m_nowSlot && null != m_templateSlot)
         {
             CUtil.DeleteAllChildren(m_nowSlot);
@@ -342,6 +345,10 @@ public class IcEquipItemInfoUi : MonoBehaviour
                 m_nowItemSlot.ServedObj = pItem;
                 m_nowItemSlot.IsEnable = false;
             }
+        }
+        else if (null != m_nowItemSlot)
+        {
+            m_nowItemSlot.ServedObj = pItem;
         }
 
         m_oItemLabel[ID_TXT_ITEM_NAME].text = pItem.QualityName;
