@@ -113,8 +113,10 @@ public class IcFightManager
             // Targets that cannot be found are skipped after their fields are read, so the reading
             // stays aligned.
             IcRole targetRole = GetRole(targetRoleId);
-            if (targetRole == null)
+            if (targetRole == null) {
+                SkipUnknownTargetTail(pPacket, useSkill, hitState);
                 continue;
+            }
             // 注意 转换成RoleID
             targetRoleId = targetRole.GetId();
             // 分段伤害
@@ -192,6 +194,27 @@ public class IcFightManager
         // when there are no targets.
         RecvUseSkillEndPos(pPacket, fightData);
         useObj.ServerUseSkill(useSkill, fightData);
+    }
+
+    /// <summary>
+    /// Reads the per-target extra fields of a target that is not known locally, in the same order
+    /// as RecvUseSkill reads them for a known target.
+    /// </summary>
+    private void SkipUnknownTargetTail(CG_CmdPacket pPacket, CBaseSkill useSkill, int hitState)
+    {
+        if (hitState == (int)eSkillHitState.eNoHurt || hitState == (int)eSkillHitState.eKilled)
+            return;
+        if (useSkill.IsOtherEven((int)eSkillEffType.SKILL_OTHER_EVEN_SHUANGJI)) {
+            int nDetail = useSkill.GetValidAttr((int)eSkillAttr.SKILL_ATT_RESERVE10) - 1;
+            for (int j = 0; j < nDetail; j++) {
+                pPacket.ReadInt();
+                hitState = pPacket.ReadInt();
+                if (hitState == (int)eSkillHitState.eKilled)
+                    return;
+            }
+        }
+        if (hitState == (int)eSkillHitState.eHoldOn || hitState == (int)eSkillHitState.eCapture)
+            pPacket.ReadInt();
     }
 
     /// <summary>
