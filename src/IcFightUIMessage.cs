@@ -1016,6 +1016,7 @@ public class IcFightUIMessage : MonoBehaviour {
     {
         if (isauto_exitfuben)
         {
+            isauto_exitfuben = false;
             TriggerPauseReturnButton(this.gameObject);
         }       
 
@@ -1642,6 +1643,7 @@ public class IcFightUIMessage : MonoBehaviour {
             {
                 m_teamPlayers[i].gameObject.SetActive(false);
             }
+            m_playerRoles[i] = null;
         }
 
         m_addHpSkill.gameObject.SetActive(false);
@@ -1746,7 +1748,7 @@ public class IcFightUIMessage : MonoBehaviour {
 
     /// <summary>
     /// Counts down from 10 once per second, then sets isauto_exitfuben. After that, Update calls
-    /// the return handler on every frame.
+    /// the return handler once.
     /// </summary>
     IEnumerator UpDataDaoJiTime()
     {
