@@ -66,9 +66,8 @@ public class IcFuseItem : MonoBehaviour
 
         m_name.text = pObject.QualityName;
         int iStar = pObject.QueryData().GetAttr((int)ICE_ATTR_TYPE.ATTR_LEVEL_ADVANCE_COUNT);
-        // The star count is not clamped, so an advance count above the number of stars overruns
-        // m_stars.
-        for (int i = 0; i < iStar; ++i)
+        // The star count is capped at the number of star sprites in m_stars.
+        for (int i = 0; i < iStar && i < m_stars.Length; ++i)
         {
             m_stars[i].transform.localScale = new Vector3(30, 30, 1);
             m_stars[i].spriteName = "combat_icon_win_star";
