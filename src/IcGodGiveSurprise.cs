@@ -122,6 +122,11 @@ public class IcGodGiveSurprise : MonoBehaviour
         CGameWorld.GetItemManager().LookStateGodGiveSurprise();
     }
 
+    private void OnDestroy()
+    {
+        OnDestory();
+    }
+
     protected void Update()
     {
         if (m_regulator != null && m_regulator.IsReady())
@@ -268,8 +273,8 @@ public class IcGodGiveSurprise : MonoBehaviour
         float wait = 0;
 
         isPlaying = true;
-        // Each step turns the fan 72 degrees about the button's world position.
-        float angle = round > 0 ? -72 : 72;
+        // Each step turns the fan one slot about the button's world position.
+        float angle = round > 0 ? -360f / COUNT_PER_CERCLE : 360f / COUNT_PER_CERCLE;
         while (offset < count)
         {
             m_fan.cachedTransform.RotateAround(btnWorld, Vector3.forward, angle);
