@@ -178,6 +178,7 @@ public class IcHeroFriendlyUi : MonoBehaviour
 		if (pRole != m_selectRole)
 		{
 			m_selectRole = pRole;
+			EleAttValue = string.Empty;
 			if (pRole == null)
 			{
 				for (int i=0; i<ATTR_COUNT; ++i)
@@ -448,6 +449,13 @@ public class IcHeroFriendlyUi : MonoBehaviour
 	{
 		var slot = pObj as CIsObject;
 		if (m_selectRole == null || slot == null)
+		{
+			return;
+		}
+
+		CIsContainer favorContainer = CGameWorld.MainRole().GetItemContainer(EItemContainer.ITEM_PACK);
+		List<CIsObject> favorItems = favorContainer != null ? favorContainer.GetItemByIsType(EIsType.EIS_FAVOR, false) : null;
+		if (favorItems == null || !favorItems.Contains(slot))
 		{
 			return;
 		}
