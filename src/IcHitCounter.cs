@@ -47,9 +47,8 @@ public class IcHitCounter
             // 如果触发连击效果
             IcEffectManager effectMgr = CGameWorld.GetEffectManager();
             stComboHitEffect comboEffect;
-            // The threshold is read before effectMgr is checked for null, so that null check does
-            // not protect this access.
-            if (m_hit >= effectMgr.ComboEffectThreshold && effectMgr != null &&
+            // effectMgr is checked for null before the threshold is read.
+            if (effectMgr != null && m_hit >= effectMgr.ComboEffectThreshold &&
                 scTextTrans != null && effectMgr.GetComboEffect(m_hit, out comboEffect)) {
                 // Only one combo effect is kept. The earlier one is destroyed before the new one
                 // is attached.
