@@ -39,11 +39,7 @@ public class IcLookPanel : IcFightServantUI
 
     void OnDestroy()
     {
-        if (IcCommonUIManager.Instance.OnRoleSelected != null
-            && IcCommonUIManager.Instance.OnItemSelected != null)
-        {
-            IcCommonUIManager.Instance.OnSlotSelected -= OnOperateSelectedSlot;
-        }
+        IcCommonUIManager.Instance.OnSlotSelected -= OnOperateSelectedSlot;
     }
 
 	void TriggerMainButton(GameObject go)

@@ -121,6 +121,7 @@ public class IcShopPanelManager : MonoBehaviour {
 
     void OnDestroy()
     {
+        IcCommonUIManager.Instance.OnSlotSelected -= OnSelectedSlot;
         DestoryCloseButton();
         DestoryAddGemButton();
         DestoryPanelButtons();
