@@ -189,8 +189,8 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
 		m_lableItemInfo.text = string.Format("    {0}",pItem.Description);
 
 		IcRoleInfo pjiang = CGameWorld.GetRoleManager().GetZhaoMuJiangByItemId(pItem.m_iItemID);
-		// GetZhaoMuJiangByItemId must not return null for a listed fragment, and the player must
-		// own the servant, because m_pNowRole is dereferenced below without a check.
+		// GetZhaoMuJiangByItemId must not return null for a listed fragment; when the player does
+		// not own the servant, the star progress is left empty.
 		m_iNowSelectTypeId = pjiang.GetTypeId();
 		m_pNowRole = CGameWorld.MainRole().FindServantByTypeId( m_iNowSelectTypeId );
 		pSlot = CUtil.AddChild(m_selectServant, m_templateSlot).GetComponent<IcSlot>();
@@ -198,6 +198,13 @@ public class IcLotteryDuiHuanUI : MonoBehaviour
 		{
 			pSlot.ServedObj = m_pNowRole;
 			pSlot.IsEnable = false;
+		}
+		if( m_pNowRole == null )
+		{
+			m_labelTxt.text = string.Empty;
+			m_lableHaveNum.text = string.Empty;
+			m_sliderHaveNum.sliderValue = 0;
+			return;
 		}
 		// Below 4 stars the bar shows progress toward the next star; for example 6 owned of 20
 		// needed shows "6/20" and a bar at 0.3. At 4 stars or more the bar is full and only the
