@@ -93,7 +93,8 @@ public class IcMeiRiDengLuItem : MonoBehaviour
             pSlot.SetFont(20, UILabel.Effect.Outline);
             if (pSlot.SetAwardSlot((EAwardType)iType, iValue, true))
             {
-                iIndexSlot++;
+                iIndexSlot = i + 1;
+                goSlot.SetActive(true);
             }
             else
             {
