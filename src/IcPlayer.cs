@@ -271,9 +271,9 @@ public partial class IcPlayer : IcRole
                     {
                         IcRole pRole = m_fightServants[i];
                         if (pRole != null && (int)pRole.GetFightPosition() == pInfo.m_iValue1)
-                            return false;
+                            return true;
                     }
-                    return true;
+                    return false;
                 }
             default:
                 break;
@@ -884,7 +884,7 @@ public partial class IcPlayer : IcRole
     {
         foreach (KeyValuePair<long, IcRole> KeyValue in m_servants)
         {
-            if (!IsZhenServant(KeyValue.Value) && !IsHasHelpServant(KeyValue.Value.GetTypeId()))
+            if (!IsZhenServant(KeyValue.Value) && !IsHasHelpServant(KeyValue.Value.m_iDataId))
                 return true;
         }
         return false;
