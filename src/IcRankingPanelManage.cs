@@ -618,6 +618,7 @@ public class IcRankingPanelManage : MonoBehaviour
 	private void ClearAllRank()
 	{
 		m_myRank.text = string.Empty;
+		m_myRank.enabled = true;
 		CUtil.DeleteAllChildren(m_allRanks);
 		// Hides the cross-realm view; ClearKuaGuoKuaFu shows it again.
 		if(m_KuaGuoKuaFuWindown != null){

@@ -43,6 +43,11 @@ namespace GameServer
             pk.WriteByte(board);
             pk.WriteByte(type);
             pk.WriteInt(myRank);
+            // The arena ladder takes the roles in their order, as SendPvpList does, whoever asks first.
+            foreach (RoleData role in m_store.AllRoles())
+            {
+                ArenaRank(role);
+            }
             pk.WriteInt(ArenaRank(me));
             pk.WriteByte(n);
             for (int i = 0; i < n; i++)

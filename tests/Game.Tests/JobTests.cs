@@ -74,6 +74,12 @@ public class JobTests
         GameSession.Do("click UIRoot/CommonUI/cityui/menu/paiming");
         Assert.True(GameSession.WaitFor("rankitem(Clone)/name: " + CGameWorld.MainRole().GetName()), Player.Program.Screen());
         Assert.Contains("rankingpanel/title: Level ranking", Player.Program.Screen());
+        Assert.Contains("rankingpanel/myrank: ", Player.Program.Screen());
+
+        // The player's own line, hidden by the cross-realm tab, shows again on the level tab.
+        GameSession.Do("click UIRoot/CommonUI/rankingpanel/tabs/guozhan", "frames 10", "click UIRoot/CommonUI/rankingpanel/tabs/dengji");
+        Assert.True(GameSession.WaitFor("rankitem(Clone)/name: " + CGameWorld.MainRole().GetName()), Player.Program.Screen());
+        Assert.Contains("rankingpanel/myrank: ", Player.Program.Screen());
         GameSession.Do("click UIRoot/CommonUI/rankingpanel/close");
     }
 
