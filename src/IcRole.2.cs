@@ -304,7 +304,10 @@ public partial class IcRole : CBaseCreature
                 }
                 else
                 {
-                    m_roleEffect.SetAlpha(0, 1, true);     // 隐身，是不需要Hide物体身体的
+                    if (m_roleEffect != null)
+                    {
+                        m_roleEffect.SetAlpha(0, 1, true);     // 隐身，是不需要Hide物体身体的
+                    }
                     HideAllEffect(true);
                 }
             }
@@ -1305,7 +1308,7 @@ public partial class IcRole : CBaseCreature
                     }
                     else
                     {
-                        bItemEnough = false;
+                        return false;
                     }
                 }
             }
