@@ -486,6 +486,10 @@ public partial class IcRole : CBaseCreature
         // 恢复等待
         float skillCostTime = GetSkillCostTime(skill.GetActionState());
         yield return new WaitForSeconds(skillCostTime);
+        if (!IsAlive())
+        {
+            yield break;
+        }
         // After the skill animation's time span the role is sent back to await, then the fight AI
         // is cleared 0.2 seconds later so it picks a fresh target.
         ChangeStateAsync(eAnimatorState.await);
