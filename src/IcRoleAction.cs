@@ -159,7 +159,7 @@ public class IcRoleAction : MonoBehaviour
         actionTrans.position = begin;
 
         // The parabola component moves the object; it is removed once the duration ends.
-        IcMotionParabola motion = gameObject.AddComponent<IcMotionParabola>();
+        IcMotionParabola motion = actionTrans.gameObject.AddComponent<IcMotionParabola>();
 		motion.a = factor;
 		motion.autoDestory = false;
 		motion.destination = end;
@@ -180,9 +180,13 @@ public class IcRoleAction : MonoBehaviour
     {
         actionTrans.position = begin;
 
-        // Zero height or duration only sets the start position and skips the callback.
+        // Zero height or duration only sets the start position and calls the callback.
         if (height < float.Epsilon || duration < float.Epsilon)
+        {
+            if (callback != null)
+                callback(param);
             yield break;
+        }
 
         // Rises for half the duration and falls for the other half; e.g. height 2 over 1 s: t=0.5,
         // v=8, a=-16, peak height 0.5*8*0.5=2.
