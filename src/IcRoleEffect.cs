@@ -20,6 +20,20 @@ public class IcRoleEffect : MonoBehaviour
     private Transform m_transform;
     private Color mColor = Color.white;
     private bool mColored = false;
+    private Coroutine mHLRoutine = null;
+    private Coroutine mColorRoutine = null;
+    private Coroutine mTransRoutine = null;
+    private Coroutine mScaleRoutine = null;
+    private Coroutine mTurnRoutine = null;
+
+    private void StopRoutine(ref Coroutine routine)
+    {
+        if (routine != null)
+        {
+            StopCoroutine(routine);
+            routine = null;
+        }
+    }
 
     public IcRole owner = null;
 
@@ -170,11 +184,11 @@ public class IcRoleEffect : MonoBehaviour
 	
 	public void SetColor(Color color, float time)
     {
-        // Cancels a highlight and an earlier tint; StopCoroutine by name only stops coroutines
-        // started by name, so ones started with an IEnumerator may keep running.
-        StopCoroutine("HLCoroutine");
-		StopCoroutine("ColorCoroutine");
-		StartCoroutine(ColorCoroutine(color, time));
+        // Cancels a highlight and an earlier tint; both are stopped through their stored
+        // coroutine handles.
+        StopRoutine(ref mHLRoutine);
+		StopRoutine(ref mColorRoutine);
+		mColorRoutine = StartCoroutine(ColorCoroutine(color, time));
 	}
 	
 	private IEnumerator ColorCoroutine(Color color, float time)
@@ -216,6 +230,7 @@ public class IcRoleEffect : MonoBehaviour
 	{
 		// Stops every effect coroutine on this object, including fades and scaling.
 		StopAllCoroutines();
+		mColored = false;
 		
 		isOutline = bLine;
 		if (bLine)
@@ -256,8 +271,8 @@ public class IcRoleEffect : MonoBehaviour
 		// Highlight is skipped while a tint is running.
 		if (!mColored)
 		{	
-			StopCoroutine("HLCoroutine");
-			StartCoroutine(HLCoroutine(color, time));
+			StopRoutine(ref mHLRoutine);
+			mHLRoutine = StartCoroutine(HLCoroutine(color, time));
 		}
 	}
 	
@@ -293,9 +308,9 @@ public class IcRoleEffect : MonoBehaviour
 	/// <param name="time">Time.渐变为alpha值所花的时间 </param>
 	public void SetAlpha(float alpha, float time, bool dynamicRenderer)
 	{
-		StopCoroutine("HLCoroutine");
-		StopCoroutine("TransCoroutine");
-		StartCoroutine(TransCoroutine(alpha, time, dynamicRenderer));
+		StopRoutine(ref mHLRoutine);
+		StopRoutine(ref mTransRoutine);
+		mTransRoutine = StartCoroutine(TransCoroutine(alpha, time, dynamicRenderer));
 	}
 	
 	private IEnumerator TransCoroutine(float alpha, float time, bool dynamicRenderer)
@@ -552,8 +567,8 @@ public class IcRoleEffect : MonoBehaviour
 
     public void ChangeScale(float scale, float time = 0f)
     {
-        StopCoroutine("DoChangeScale");
-        StartCoroutine(DoChangeScale(scale, time));
+        StopRoutine(ref mScaleRoutine);
+        mScaleRoutine = StartCoroutine(DoChangeScale(scale, time));
     }
 
     IEnumerator DoChangeScale(float scale, float time)
@@ -587,8 +602,8 @@ public class IcRoleEffect : MonoBehaviour
 
     public void TurnTo(Vector3 dir, float turningSpeed)
     {
-        StopCoroutine("DoTurnTo");
-        StartCoroutine(DoTurnTo(dir, turningSpeed));
+        StopRoutine(ref mTurnRoutine);
+        mTurnRoutine = StartCoroutine(DoTurnTo(dir, turningSpeed));
     }
 
     IEnumerator DoTurnTo(Vector3 dir, float turningSpeed)

@@ -216,7 +216,7 @@ public class IcZhuHunDisplay : MonoBehaviour
                 }
 
                 // Blinks the can-activate effect while the row is in this state.
-                StartCoroutine(BlinkCoroutine(2.0f));
+                StartCoroutine("BlinkCoroutine", 2.0f);
                 break;
             case eDisplayStatus.Locked:
             case eDisplayStatus.Unopened:
