@@ -69,8 +69,8 @@ public class IcRoleShow
 
     public void DestroyShow()
     {
-        // Only clears m_gameObject when a show exists; a holder still waiting on its loader is
-        // left in place.
+        // Clears m_gameObject when a show exists or a copy is pending; a holder still waiting on
+        // its loader is left in place.
         if (m_goShow != null)
         {
             CUtil.Destroy(m_goShow.gameObject);
@@ -81,6 +81,11 @@ public class IcRoleShow
         {
             m_copyShowHandler.Stop();
             m_copyShowHandler = null;
+            if (m_gameObject != null)
+            {
+                CUtil.Destroy(m_gameObject);
+                m_gameObject = null;
+            }
         }
     }
 
