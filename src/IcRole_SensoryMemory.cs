@@ -116,7 +116,8 @@ public class IcRole_SensoryMemory
 
 	public Vector3 GetLastRecordedPositionOfOpponent(int roleId)
 	{
-		IcMemoryRecord record = this.GetRecord(roleId);
+		IcMemoryRecord record;
+		this.m_records.TryGetValue(roleId, out record);
 		if (record != null)
 		{
 			return record.vLastSensedPosition;
@@ -150,7 +151,8 @@ public class IcRole_SensoryMemory
 
 	public float GetTimeOpponentHasBeenOutOfView(int roleId)
 	{
-		IcMemoryRecord record = this.GetRecord(roleId);
+		IcMemoryRecord record;
+		this.m_records.TryGetValue(roleId, out record);
 		if (record != null)
 		{
 			return Time.time - record.fTimeLastVisible;
