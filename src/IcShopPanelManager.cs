@@ -803,10 +803,12 @@ public class IcShopPanelManager : MonoBehaviour {
                     // The career attribute is 1-based; subtracting 1 turns it into the index into
                     // the split description.
                     int nJob = CGameWorld.MainRole().GetAttr((int)IPD.METIER) - 1;
-                    if (nJob < 0 || nJob > 3)
+                    if (nJob < 0 || nJob > 2)
                         break;
                     
-                    int nID = int.Parse(strList[nJob]);
+                    int nID;
+                    if (!int.TryParse(strList[nJob], out nID))
+                        break;
                     CIsItem pEquipNext = CGameWorld.GetItemManager().Search(nID);
                     if (pEquipNext != null)
                     {
@@ -936,7 +938,7 @@ public class IcShopPanelManager : MonoBehaviour {
                 if (m_myVip_num0 != null)
                 {
                     m_myVip_num0.enabled = true;
-                    m_myVip_num0.spriteName = string.Format("vipFlag_{0}", curVipLvl);
+                    m_myVip_num0.spriteName = string.Format("vipFlag_{0}", tensPlace);
                 }
 
                 if (m_myVip_num1 != null)

@@ -260,7 +260,7 @@ public class IcVipConfigUI : MonoBehaviour
     }
 
     /// <summary>
-    /// For level 12 this shows sprite vipFlag_12 plus num_2 as a second digit.
+    /// For level 12 this shows sprite vipFlag_1 plus num_2 as a second digit.
     /// </summary>
     private void SetCurVipLvl(int lvl)
     {
@@ -270,7 +270,7 @@ public class IcVipConfigUI : MonoBehaviour
         if (major > 0)
         {
             MyVipNum0Enable = true;
-            MyVipNum0 = string.Format("vipFlag_{0}", lvl);
+            MyVipNum0 = string.Format("vipFlag_{0}", major);
             MyVipNum1Enable = true;
             MyVipNum1 = string.Format("num_{0}", lvl - 10 * major);
         }
