@@ -147,9 +147,9 @@ public class IcSimpleController : MonoBehaviour
         }
         if (position.y != mLastPosition.y)
         {
-            // Eases towards the ground point over about smoothDamp seconds; on a first frame with
-            // no hit it eases towards the origin.
-            position = Vector3.SmoothDamp(position, mLastPosition, ref mCurrentVelocity, smoothDamp);
+            // Eases the height towards the ground point over about smoothDamp seconds; on a first
+            // frame with no hit it eases towards height zero.
+            position.y = Mathf.SmoothDamp(position.y, mLastPosition.y, ref mCurrentVelocity.y, smoothDamp);
             cachedTransform.position = position;
         }
     }
