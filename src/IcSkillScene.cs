@@ -80,6 +80,11 @@ public class IcSkillScene : CBaseSkill
     /// </summary>
     void LoopCountMap()
     {
+        if (m_owner == null)
+        {
+            return;
+        }
+
         // 检测目标
         int maxRoleCount = (int)GetValidAttr((int)eSkillFunctionType.AoeRoles);
         float damageAngle = GetAttr((int)eSkillFunctionType.DamageAngle);
