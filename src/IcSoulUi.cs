@@ -110,6 +110,7 @@ public class IcSoulUi : MonoBehaviour
     {
         // Clears first, so a rejected item leaves the panel empty.
         ClearAll();
+        m_pNowItem = null;
         if (pItem == null || pItem.QueryData() == null)
         {
             return;
