@@ -63,14 +63,15 @@ public class IcSurroundProcessor
             {
 				Vector3 pt = fightRole.GetPosition();
 				// Nearest first on the XZ plane, so the player cap keeps the closest players. The
-				// comparer never returns 0, including for equal distances.
+				// comparer returns 0 for equal distances.
 				roles.Sort (
                     (IcRole left, IcRole right) =>
                     {
 						float dl = IcMathUtil.SqrMagnitudeXZ(left.GetPosition(), pt);
 						float dr = IcMathUtil.SqrMagnitudeXZ(right.GetPosition(), pt);
 						if (dl > dr) return 1;
-						else return -1;
+						else if (dl < dr) return -1;
+						else return 0;
 					}
                 );
             }
