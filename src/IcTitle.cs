@@ -55,7 +55,7 @@ public class IcTitle : MonoBehaviour {
 			Material mat = label.material;
 			string shader = topmost ? "Custom/Dynamic Font" : "Unlit/Dynamic Font";
 			Shader replace = Shader.Find(shader);
-			if (replace != null)
+			if (replace != null && (singleMaterial || mat.shader != replace))
 			{
 				Material newMat = new Material(replace);
 				// Copies label settings so only the shader changes.
