@@ -118,7 +118,7 @@ public class IcZhenPanel : MonoBehaviour
 			// Button i stands for formation slot i + 1, so with MAX_BUTTON_NUM = 2 slots 1 and 2
 			// are covered.
 			pRole = pMainPlayer.GetZhenServant(i + 1);
-			if (null != m_buttons[i] && null != pRole)
+			if (null != m_buttons[i])
 			{
 				m_buttons[i].UpdateInfo(pRole, i + 1);
 			}
@@ -142,7 +142,7 @@ public class IcZhenPanel : MonoBehaviour
 		if (null == pRole)
 		{
 			m_servants[iIndex].gameObject.SetActive (false);
-			m_buttons[iIndex - 1].UpdateInfo(null);
+			m_buttons[iIndex - 1].UpdateInfo(null, iIndex);
 		}
 		else
 		{
