@@ -174,11 +174,9 @@ public class RecordButton : MonoBehaviour, YunvaIM.AudioRecordListener, YunvaIM.
                 return;
             }
 
-            // A refused channel arms a swipe-end handler with isCanceling set, so the release path
-            // cancels instead of sending.
+            // A refused channel sets isCanceling and starts no recording.
             if (!CheckVoice())
             {
-                EasyTouch.On_SwipeEnd += On_SwipeEnd;
                 isCanceling = true;
                 return;
             }
@@ -197,11 +195,14 @@ public class RecordButton : MonoBehaviour, YunvaIM.AudioRecordListener, YunvaIM.
         }
         else
         {
-            // Finish only when the release lands on this button while still Pressed; a release
-            // after an upward swipe is handled by On_SwipeEnd.
-            if (UICamera.currentTouch.current == gameObject && mState == State.Pressed)
+            // A release on this button while still Pressed finishes; one elsewhere cancels as an
+            // upward swipe does; a release after an upward swipe is handled by On_SwipeEnd.
+            if (mState == State.Pressed)
             {
-                OnFinished();
+                if (UICamera.currentTouch.current == gameObject)
+                    OnFinished();
+                else
+                    On_SwipeEnd(null);
             }
         }
     }
@@ -463,6 +464,7 @@ public class RecordButton : MonoBehaviour, YunvaIM.AudioRecordListener, YunvaIM.
 
         IcLog.AddLogText(msg);
         hasTimeCount = true;
+        SetState(State.Normal);
         YunvaIM.ImAPI.GetInstance().RemoveListener(this);
 
         // Nothing is sent if onWillFinishTextRecognizeResp never supplied a path and a non-zero
