@@ -112,15 +112,23 @@ namespace UC
 				return "false";
 			}
 			
-			if (response.StatusCode == HttpStatusCode.OK) //200
+			try
 			{
-				Stream readstream = response.GetResponseStream();
-				StreamReader reader = new StreamReader(readstream, Encoding.GetEncoding("UTF-8"));
-				string res = reader.ReadToEnd();
-				reader.Close();
-				readstream.Close();
+				if (response.StatusCode == HttpStatusCode.OK) //200
+				{
+					Stream readstream = response.GetResponseStream();
+					StreamReader reader = new StreamReader(readstream, Encoding.GetEncoding("UTF-8"));
+					string res = reader.ReadToEnd();
+					reader.Close();
+					readstream.Close();
 				
-				return res;
+					return res;
+				}
+			}
+			catch(Exception e)
+			{
+				IcLog.Log(string.Format("请求失败:{0}", e.Message), null);
+				return "false";
 			}
 			
 			return "false";
