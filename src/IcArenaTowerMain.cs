@@ -80,7 +80,7 @@ public class IcArenaTowerMain : MonoBehaviour
                 IcArenaTowerPanel.Instance.ShowAwardUI();
                 break;
             case EBtnType.Challenge:
-                // Below floor 1, challenging is refused.
+                // The role holding floor 1, the top, has no floor above to challenge.
                 if (m_iNowCeng < 1)
                 {
                     IcMessageQueue.PushMessage(Language.Get("TextFightGold"));

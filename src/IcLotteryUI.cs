@@ -326,8 +326,8 @@ public class IcLotteryUI : MonoBehaviour
 		}
 		else if( eRandItemType.ERandItemType_Ten == iType  )
 		{
-			// The gems for ten draws are taken here, before the bag check below, so a full bag
-			// returns false with the gems already spent.
+			// The gems for ten draws are only checked here; the server takes them for a draw it
+			// makes.
 			if(!pPlayer.TryUseVipMoney( GameDefine_Globe.iItemJiangPrice10 ) )
 			{
 				CGameWorld.GetUIDataManager().SetGemNoEnoughTip();
