@@ -468,6 +468,7 @@ public class IcAttributeJinjieUI : MonoBehaviour
             return;       
         if(m_slotParent == null || m_slotPrefab == null )
             return ;
+        CUtil.DeleteAllChildren(m_slotParent);
          // This also sets m_pAdvanceInfo, which TriggerJinjieButton needs. A result of -1 means
          // top tier, missing config, or no usable material, and then the owned count and slot are
          // left unset.

@@ -604,8 +604,8 @@ public class IcCityUIManager : MonoBehaviour
             m_info.currentNaili = value;
         }
 
-        // The badge is enabled on a refresh where the VIP level changed and disabled on a refresh
-        // where it did not.
+        // The badge is enabled and its sprite set on a refresh where the VIP level changed; it
+        // then stays as it is.
         if (m_vipLvl != null)
         {
             int vipLevel = m_mainRole.GetVipLv();
@@ -614,10 +614,6 @@ public class IcCityUIManager : MonoBehaviour
                 m_vipLvl.enabled = true;
                 m_vipLvl.spriteName = string.Format("vipFlag_{0}", vipLevel);
                 m_info.vipLevel = vipLevel;
-            }
-            else
-            {
-                m_vipLvl.enabled = false;
             }
         }
 
@@ -701,6 +697,10 @@ public class IcCityUIManager : MonoBehaviour
     private void UpdateExp()
     {
         m_fightRole = CGameWorld.FightRole();
+        if (null == m_fightRole)
+        {
+            return;
+        }
         int level = m_fightRole.GetAttr((int)IPD.LEVEL);
         int mainExp = m_fightRole.GetAttr((int)IPD.LEVEL_EXP);
         // Shows the fraction of the level's required experience, e.g. 300 of 1200 gives 0.25. It

@@ -1092,8 +1092,10 @@ public partial class IcRole : CBaseCreature
                 IcAudioSource ia = m_audioSource[i];
                 if (ia != null)
                 {
-                    // The audio array is cleared after destroying, so a later VarifyAudio call
+                    // The channel goes with its AudioSource, which may stand on the shared audio
+                    // root; the array is cleared after destroying, so a later VarifyAudio call
                     // rebuilds it.
+                    CUtil.Destroy(ia.audio);
                     CUtil.Destroy(ia);
                 }
             }

@@ -321,15 +321,13 @@ public partial class IcRole : CBaseCreature
 
 	IEnumerator DyCoroutine(float fadeTime)
 	{
-		// Without m_roleEffect this coroutine ends without calling Delete, so the role is never
-		// marked deleted on this path.
+		// Without m_roleEffect there is nothing to fade, and the role is deleted at once.
 		if (m_roleEffect != null)
 		{
 			m_roleEffect.Fade(1.0f, 0.0f, fadeTime);
 			yield return new WaitForSeconds(fadeTime);
-
-			Delete();
 		}
+		Delete();
 	}
 
 	public bool IsDelete()

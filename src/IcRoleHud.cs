@@ -35,7 +35,7 @@ public partial class IcRoleHud
     {
         if (hud != null)
         {
-            hud.ShowHealthBar(true);
+            hud.ShowHealthBar(bShow);
         }
     }
 
@@ -43,7 +43,7 @@ public partial class IcRoleHud
     {
         if (hud != null)
         {
-            hud.ShowTitle(true);
+            hud.ShowTitle(bShow);
         }
     }
 

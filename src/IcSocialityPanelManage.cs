@@ -559,9 +559,6 @@ public class IcSocialityPanelManage : MonoBehaviour
             if (pData.ReadCmd(pPacket, false))
             {
                 AddSelectFriend(pData);
-                // Resetting the compare index forces TriggerButtonevent to redraw even though the
-                // tab has not changed.
-                m_buttonIndexByCompared = -1;
             }
             else
             {
@@ -591,8 +588,9 @@ public class IcSocialityPanelManage : MonoBehaviour
 			}
 		}
         
-        // When the recommend list is cleared but the tab index is unchanged and not reset, this
-        // call does nothing.
+        // Resetting the compare index forces TriggerButtonevent to redraw the new list even though
+        // the tab has not changed.
+        m_buttonIndexByCompared = -1;
         TriggerButtonevent();
     }
 

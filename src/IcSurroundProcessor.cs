@@ -133,9 +133,9 @@ public class IcSurroundProcessor
             if (pRole != CGameWorld.FightRole())
             {
                 bool isShow = false;
-                // Players are only enabled when online and the player filter bit is set; otherwise
+                // Players are only enabled when online and the player filter bit is clear; otherwise
                 // nothing here changes them.
-                if (CGameWorld.IsGameOnline() && CUtil.IsBitSet(filterMask, FilterPlayer))
+                if (CGameWorld.IsGameOnline() && !CUtil.IsBitSet(filterMask, FilterPlayer))
                 {
                     // playerCount caps visible players; with a cap of 0 every player not already
                     // listed is disabled.

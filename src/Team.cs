@@ -181,7 +181,7 @@ public class IcTeam
                 pos = CGameWorld.GetSceneManager().GetPosition(iX, iY);
             }
             role.SetPosition(pos);
-            role.SetAttr((int)IPD.MAX_HP, iHp);
+            role.SetAttr((int)IPD.MAX_HP, iMaxHp);
             role.SetAttr((int)IPD.HP, iHp);
         }
     }
@@ -904,8 +904,13 @@ public class IcTeamManager
 
 	public void ReadStartFightBigBoss(CG_CmdPacket pPacket)
 	{
-		// The member list is handed to the UI data before the group reference is cleared below.
-		CGameWorld.GetUIDataManager ().m_teamRole = this.GetNowBigBoss ().m_pPlayer;
+		// The member list is handed to the UI data before the group reference is cleared below;
+		// with no single group held there is none to hand on.
+		CBigBossBaoMing pNowBoss = this.GetNowBigBoss ();
+		if (pNowBoss != null)
+		{
+			CGameWorld.GetUIDataManager ().m_teamRole = pNowBoss.m_pPlayer;
+		}
 		m_block = false;
 		if (m_pNowFightBaoMing != null)
 		{
