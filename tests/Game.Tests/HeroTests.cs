@@ -123,6 +123,8 @@ public class HeroAdvanceTests
         Assert.Equal(1, squire.GetAttr((int)IPD.QUALITY));
         Assert.Equal(gold - 500, CGameWorld.MainRole().GetSaveAttr(0));
         Assert.Equal(0, ((CBaseCreature)CGameWorld.MainRole()).GetBackPack().Count(4001));
+        // The window shown again for the next tier holds one material slot, not one more each time.
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Player.Program.Screen(), "jinjie/down/mat/slot/name"));
 
         GameSession.Do("click UIRoot/CommonUI/attributepanel/lvltwo/jinjie/buttons/jinjie", "frames 10");
         Assert.Equal(1, squire.GetAttr((int)IPD.QUALITY));

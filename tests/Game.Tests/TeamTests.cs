@@ -68,7 +68,15 @@ public class TeamTests
         Assert.Contains("lookpanel/attr/attack: 30\n", Player.Program.Screen());
         Assert.Contains("lookpanel/attr/defence: 8\n", Player.Program.Screen());
         Assert.Contains("lookpanel/attr/hp: 300\n", Player.Program.Screen());
-        GameSession.Do("click UIRoot/CommonUI/lookpanel/close", "click UIRoot/CommonUI/socialitypanel/close");
+        GameSession.Do("click UIRoot/CommonUI/lookpanel/close");
+
+        // A search finds a role by name; a search for a name no one has empties the list.
+        GameSession.Do("click UIRoot/CommonUI/socialitypanel/tabs/tuijian", "type UIRoot/CommonUI/socialitypanel/tuijianbar/input Rival",
+            "click UIRoot/CommonUI/socialitypanel/tuijianbar/search", "frames 10");
+        Assert.Contains("tuijianbar/list/frienditem/name: Rival", Player.Program.Screen());
+        GameSession.Do("type UIRoot/CommonUI/socialitypanel/tuijianbar/input Nobody", "click UIRoot/CommonUI/socialitypanel/tuijianbar/search", "frames 10");
+        Assert.DoesNotContain("tuijianbar/list/frienditem", Player.Program.Screen());
+        GameSession.Do("click UIRoot/CommonUI/socialitypanel/close");
     }
 }
 
