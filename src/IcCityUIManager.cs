@@ -638,7 +638,7 @@ public class IcCityUIManager : MonoBehaviour
     {
         // Hero info and experience refresh at most every 0.5 seconds.
         m_refreshRoleInfoTime = new IcRegulator(0.5f);
-        m_info = new CityUIRoleInfo();
+        m_info = new CityUIRoleInfo(-1);
     }
 
     public void UpdateInfo()

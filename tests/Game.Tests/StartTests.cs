@@ -30,5 +30,8 @@ public class StartTests
             "click UIRoot/CommonUI/createrolepanel/create");
         Assert.True(GameSession.WaitFor("cityui/name: Aster"), Player.Program.Screen());
         Assert.Equal("Aster", CGameWorld.MainRole().GetName());
+        // A new role's stamina and endurance, endurance at 0 too.
+        Assert.True(GameSession.WaitFor("cityui/naili: 0/30"), Player.Program.Screen());
+        Assert.Contains("cityui/tili: 100/100", Player.Program.Screen());
     }
 }
